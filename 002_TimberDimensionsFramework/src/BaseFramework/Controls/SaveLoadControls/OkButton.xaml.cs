@@ -1,0 +1,25 @@
+using System;
+using System.Windows;
+using TimberDimensions.Framework.BaseFramework.Interfaces;
+
+namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+{
+    /// <summary>
+    /// Interaction logic for OkButton.xaml
+    /// </summary>
+    public partial class OkButton
+    {
+        public event EventHandler OnOkClicked;
+
+        public OkButton()
+        {
+            InitializeComponent();
+        }
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            // The sender passed on is the inner Button, not this control.
+            OnOkClicked?.Invoke(sender, e);
+        }
+    }
+}

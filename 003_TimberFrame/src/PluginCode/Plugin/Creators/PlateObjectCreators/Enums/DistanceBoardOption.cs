@@ -1,0 +1,13 @@
+using System.ComponentModel;
+
+namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.Enums
+{
+    /// <summary>
+    /// Only one board spacing mode exists, so its value is always 0.
+    /// </summary>
+    public enum DistanceBoardOption
+    {
+        [Description(nameof(Language.albl_by_start_and_distance))]
+        ByStartAndDistance
+    }
+}

@@ -1,0 +1,18 @@
+namespace Brimeto.Auth
+{
+    /// <summary>
+    /// License Model
+    /// </summary>
+    public enum LicenseModel
+    {
+        /// <summary>
+        /// Named license usage
+        /// </summary>
+        Named,
+
+        /// <summary>
+        /// Floating license usage
+        /// </summary>
+        Floating
+    }
+}
