@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interactivity;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberDimensions.Framework.BaseFramework.Controls.DialogControls;
 
 namespace TimberDimensions.Framework.BaseBehaviors

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendDictionary
     {

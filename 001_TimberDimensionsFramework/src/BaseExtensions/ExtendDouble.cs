@@ -1,6 +1,6 @@
 using System;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
  
 	public static class ExtendDouble

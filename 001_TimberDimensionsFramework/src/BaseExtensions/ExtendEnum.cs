@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using Britemex.Logger.BaseLogger.Extensions;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendEnum
     {

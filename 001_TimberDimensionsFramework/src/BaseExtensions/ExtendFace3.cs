@@ -7,7 +7,7 @@ using Tekla.Structures.Model;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Vector = Tekla.Structures.Geometry3d.Vector;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendFace3
     {

@@ -8,7 +8,7 @@ using Tekla.Structures.Model;
 using Point = Tekla.Structures.Geometry3d.Point;
 
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendFace3List
     {

@@ -3,10 +3,10 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using TimberDimensions.Framework.BaseExtensions.FrameworkExtensions;
-using TimberDimensions.Framework.BaseFramework.Singletons;
+using TimberFrame.Framework.BaseExtensions.FrameworkExtensions;
+using TimberFrame.Framework.BaseFramework.Singletons;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendJObject
     {

@@ -11,7 +11,7 @@ using Color = System.Windows.Media.Color;
 using Vector = Tekla.Structures.Geometry3d.Vector;
 
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendModelObject
     {

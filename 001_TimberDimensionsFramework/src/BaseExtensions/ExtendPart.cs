@@ -7,7 +7,7 @@ using Tekla.Structures.Model;
 using Point = System.Windows.Point;
 
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
 	public static class ExtendPart
 	{

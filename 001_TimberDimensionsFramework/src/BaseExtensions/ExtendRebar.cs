@@ -1,7 +1,7 @@
 using Tekla.Structures.Catalogs;
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendRebar
     {

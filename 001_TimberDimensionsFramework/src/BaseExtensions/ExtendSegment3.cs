@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Britemex.Logger.BaseLogger.Extensions;
-using TimberDimensions.Framework.BaseExtensions.Enums;
+using TimberFrame.Framework.BaseExtensions.Enums;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendSegment3
     {
@@ -84,7 +84,7 @@ namespace TimberDimensions.Framework.BaseExtensions
         /// Cuts endOffset from the end first, then startOffset from the start of the shortened
         /// segment. For example, length 100 with offsets 10 and 20 leaves 70.
         /// </summary>
-        public static Segment3 ResizeFromBothSides(this Segment3 segment, double startOffset, double endOffset)
+        public static Segment3 ResizeFromBothSides(this Segment3 segment, double startOffset, double endOffset = 0)
         {
             Segment3 newSeg = segment.ResizeFromStartPoint(segment.Length() - endOffset);
             Segment3 newSeg1 = newSeg.ResizeFromEndPoint(newSeg.Length() - startOffset);

@@ -4,7 +4,7 @@ using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseExtensions;
+namespace TimberFrame.Framework.BaseExtensions;
 
 /// <summary>
 /// Extension helpers over lists of 3D segments, used to find nearest edges and collect outline

@@ -5,7 +5,7 @@ using Tekla.Structures.Model;
 using Tekla.Structures.Solid;
 using Face = Tekla.Structures.Solid.Face;
 
-namespace TimberDimensions.Framework.BaseExtensions;
+namespace TimberFrame.Framework.BaseExtensions;
 
 public static class ExtendSolid
 {

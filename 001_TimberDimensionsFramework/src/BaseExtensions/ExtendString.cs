@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 
-namespace TimberDimensions.Framework.BaseExtensions;
+namespace TimberFrame.Framework.BaseExtensions;
 
 public static class ExtendString
 {

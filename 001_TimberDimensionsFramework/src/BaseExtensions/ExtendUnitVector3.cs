@@ -2,7 +2,7 @@ using System;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendUnitVector3
     {

@@ -3,7 +3,7 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Solid;
 
-namespace TimberDimensions.Framework.BaseExtensions;
+namespace TimberFrame.Framework.BaseExtensions;
 
 public static class ExtendVector3
 {

@@ -6,11 +6,10 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
-using Britemex.Logger.Framework.BaseExtensions;
-using TimberDimensions.Framework.BaseExtensions.Collectors;
-using Line = Tekla.Structures.Geometry3d.Line;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions.Collectors;
 
-namespace TimberDimensions.Framework.BaseExtensions;
+namespace TimberFrame.Framework.BaseExtensions;
 
 public static class ExtendVector3List
 {
@@ -160,7 +159,7 @@ public static class ExtendVector3List
     /// Rotates a closed outline so it starts at the corner nearest the given point, keeping the
     /// cyclic order, then makes it counter-clockwise.
     /// </summary>
-    public static List<Vector3> GetReorderedPoints(this List<Vector3> points, Vector3 newStartPoint)
+    public static List<Vector3> GetReorderedPoints(this IList<Vector3> points, Vector3 newStartPoint)
     {
         Vector3 newStart = new Face3(points).ClosestCornerTo(newStartPoint);
         var newStartIndex = points.IndexOf(newStart);

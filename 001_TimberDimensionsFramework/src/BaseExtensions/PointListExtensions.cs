@@ -3,7 +3,7 @@ using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Structures.Geometry3d;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class PointListExtensions
     {

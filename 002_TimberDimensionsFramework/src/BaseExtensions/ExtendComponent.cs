@@ -2,14 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TimberDimensions.Framework.BaseFramework.ExternalDatabase;
+using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 using Newtonsoft.Json.Linq;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using TimberDimensions.Framework.BaseFramework.Interfaces;
+using TimberFrame.Framework.BaseFramework.Interfaces;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendComponent
     {

@@ -1,7 +1,7 @@
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendCoordinateSystem
     {

@@ -1,7 +1,7 @@
 using Tekla.BIM.Geometry;
 using Tekla.Structures.Geometry3d;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendCoordinateSystem3
     {

@@ -1,6 +1,6 @@
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseExtensions
+namespace TimberFrame.Framework.BaseExtensions
 {
     public static class ExtendCustomPart
     {

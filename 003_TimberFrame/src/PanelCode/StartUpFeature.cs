@@ -19,7 +19,6 @@ using TimberFrame.PanelCode.SubControls.NailLineControls;
 using TimberFrame.PanelCode.SubControls.OpeningControls;
 using TimberFrame.PanelCode.SubControls.OpeningControls.SubWindows;
 using TimberFrame.PanelCode.SubControls.OpeningControls.SubWindows.Models;
-using TimberFrame.PanelCode.SubControls.PartsControls.Controls;
 using TimberFrame.PanelCode.SubControls.PlateControls;
 using TimberFrame.PanelCode.SubControls.ProfilesControls;
 using TimberFrame.PanelCode.SubControls.RandomControls;

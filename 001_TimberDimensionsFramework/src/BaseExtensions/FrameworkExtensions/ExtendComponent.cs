@@ -3,10 +3,10 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Catalogs;
 using Tekla.Structures.Dialog;
 using Tekla.Structures.Model.UI;
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
 using Vector3 = Tekla.Common.Geometry.Vector3;
 
-namespace TimberDimensions.Framework.BaseExtensions.FrameworkExtensions;
+namespace TimberFrame.Framework.BaseExtensions.FrameworkExtensions;
 
 public static class ExtendComponent
 {

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
-using TimberDimensions.Framework.BaseFramework.Singletons;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.Singletons;
 
 
-namespace TimberDimensions.Framework.BaseExtensions.FrameworkExtensions
+namespace TimberFrame.Framework.BaseExtensions.FrameworkExtensions
 {
     /// <summary>
     /// Extension methods on any object so a plugin window can call them on itself; the window

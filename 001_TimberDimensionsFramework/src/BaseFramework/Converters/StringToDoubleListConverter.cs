@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Data;
 
-namespace TimberDimensions.Framework.BaseFramework.Converters
+namespace TimberFrame.Framework.BaseFramework.Converters
 {
     /// <summary>
     /// Shows a list of doubles as short text, folding runs of neighbouring equal values into

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
-namespace TimberDimensions.Framework.BaseFramework.Converters
+namespace TimberFrame.Framework.BaseFramework.Converters
 {
     //------------------------------------------------------------------------------
     //

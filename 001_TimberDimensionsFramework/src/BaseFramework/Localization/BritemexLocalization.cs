@@ -1,4 +1,4 @@
-namespace TimberDimensions.Framework.BaseFramework.Localization;
+namespace TimberFrame.Framework.BaseFramework.Localization;
 
 /// <summary>
 /// Shared entry point for translations. LoadFile must be called before any text is translated.

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Markup;
 using Britemex.Logger.BaseLogger.Extensions;
 
-namespace TimberDimensions.Framework.BaseFramework.Localization
+namespace TimberFrame.Framework.BaseFramework.Localization
 {
     /// <summary>
     /// XAML markup extension that looks up a translated text for ResourceKey.

@@ -7,7 +7,7 @@ using Tekla.Structures.Datatype;
 using Tekla.Structures.Dialog;
 using Tekla.Structures.Dialog.UIControls.LocalizeForm;
 
-namespace TimberDimensions.Framework.BaseFramework.Localization
+namespace TimberFrame.Framework.BaseFramework.Localization
 {
     /// <summary>
     /// Class to read AIL file if it exists.

@@ -1,8 +1,8 @@
 using Newtonsoft.Json;
-using TimberDimensions.Framework.BaseFramework.Interfaces;
+using TimberFrame.Framework.BaseFramework.Interfaces;
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseFramework.Senders;
+namespace TimberFrame.Framework.BaseFramework.Senders;
 
 /// <summary>
 /// Writes the view model to a component as a JSON string attribute.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using TimberDimensions.Framework.BaseObjects.Booleans;
+using TimberFrame.Framework.BaseObjects.Booleans;
 
-namespace TimberDimensions.Framework.BaseObjects.Parts
+namespace TimberFrame.Framework.BaseObjects.Parts
 {
     /// <summary>
     /// Shared settings for every part written to the model. Depth, Plane, Rotation and CastUnitType

@@ -1,10 +1,9 @@
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using TimberDimensions.Infrastructure.Extentions.ExtentionsSystemObjects.ExtentionsExtendModel;
-using Tekniq.Logger.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions;
 
-namespace TimberDimensions.Framework.BaseObjects.Parts
+namespace TimberFrame.Framework.BaseObjects.Parts
 {
     /// <summary>
     /// Object for putting a beam into model
@@ -36,11 +35,11 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
                 Finish = this.Finish,
                 Position =
                 {
-                    Depth = this.Depth,
+                    Depth = (Tekla.Structures.Model.Position.DepthEnum)this.Depth,
                     DepthOffset = this.DepthOffset,
-                    Plane = this.Plane,
+                    Plane = (Tekla.Structures.Model.Position.PlaneEnum)this.Plane,
                     PlaneOffset = this.PlaneOffset,
-                    Rotation = this.Rotation,
+                    Rotation = (Tekla.Structures.Model.Position.RotationEnum)this.Rotation,
                     RotationOffset = this.RotationOffset
                 },
                 PartNumber =
@@ -55,7 +54,7 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
                 },
                 StartPointOffset = this.StartOffset,
                 EndPointOffset = this.EndOffset,
-                CastUnitType = this.CastUnitType
+                CastUnitType = (Tekla.Structures.Model.Part.CastUnitTypeEnum)this.CastUnitType
 
             };
             // Label from rounded end coordinates, for example (0,0,0) to (1000,0,0) gives

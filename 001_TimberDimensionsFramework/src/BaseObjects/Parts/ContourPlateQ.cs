@@ -3,9 +3,9 @@ using System.Linq;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
-namespace TimberDimensions.Framework.BaseObjects.Parts
+namespace TimberFrame.Framework.BaseObjects.Parts
 {
     /// <summary>
     /// Plate built from chamfered contour points. Its position uses depth and plane only; depth
@@ -33,8 +33,8 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
                 Finish = Finish,
                 Position =
                 {
-                    Depth = Depth,
-                    Plane = Plane,
+                    Depth = (Tekla.Structures.Model.Position.DepthEnum)Depth,
+                    Plane = (Tekla.Structures.Model.Position.PlaneEnum)Plane,
                     PlaneOffset = PlaneOffset,
                 },
                 PartNumber =

@@ -2,7 +2,7 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseObjects.Parts
+namespace TimberFrame.Framework.BaseObjects.Parts
 {
     /// <summary>
     /// Free-form item placed between two points with the shared part settings.
@@ -28,11 +28,11 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
                 Finish = Finish,
                 Position =
                 {
-                    Depth = Depth,
+                    Depth = (Tekla.Structures.Model.Position.DepthEnum)Depth,
                     DepthOffset = DepthOffset,
-                    Plane = Plane,
+                    Plane = (Tekla.Structures.Model.Position.PlaneEnum)Plane,
                     PlaneOffset = PlaneOffset,
-                    Rotation = Rotation,
+                    Rotation = (Tekla.Structures.Model.Position.RotationEnum)Rotation,
                     RotationOffset = RotationOffset,
                     
                 },

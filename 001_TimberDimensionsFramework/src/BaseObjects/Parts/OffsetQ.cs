@@ -1,6 +1,6 @@
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseObjects.Parts
+namespace TimberFrame.Framework.BaseObjects.Parts
 {
     /// <summary>
     /// Beam end offset along three axes, turned implicitly into the model Offset.

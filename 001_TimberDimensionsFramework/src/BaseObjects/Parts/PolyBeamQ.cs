@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
-namespace TimberDimensions.Framework.BaseObjects.Parts
+namespace TimberFrame.Framework.BaseObjects.Parts
 {
     /// <summary>
     /// Creates a plain beam from exactly two points, otherwise a polybeam through all points.
@@ -40,11 +40,11 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
                     Finish = Finish,
                     Position =
                     {
-                        Depth = Depth,
+                        Depth = (Tekla.Structures.Model.Position.DepthEnum)Depth,
                         DepthOffset = DepthOffset,
-                        Plane = Plane,
+                        Plane = (Tekla.Structures.Model.Position.PlaneEnum)Plane,
                         PlaneOffset = PlaneOffset,
-                        Rotation = Rotation,
+                        Rotation = (Tekla.Structures.Model.Position.RotationEnum)Rotation,
                     },
                     PartNumber =
                     {
@@ -58,7 +58,7 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
                     },
                     StartPointOffset = StartOffset,
                     EndPointOffset = EndOffset,
-                    CastUnitType = this.CastUnitType
+                    CastUnitType = (Tekla.Structures.Model.Part.CastUnitTypeEnum)this.CastUnitType
                 };
                 beam.Insert();
                 return beam;
@@ -77,10 +77,10 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
                     Finish = Finish,
                     Position =
                     {
-                        Depth = Depth,
-                        Plane = Plane,
+                        Depth = (Tekla.Structures.Model.Position.DepthEnum)Depth,
+                        Plane = (Tekla.Structures.Model.Position.PlaneEnum)Plane,
                         PlaneOffset = PlaneOffset,
-                        Rotation = Rotation,
+                        Rotation = (Tekla.Structures.Model.Position.RotationEnum)Rotation,
                     },
                 PartNumber =
                 {

@@ -2,7 +2,7 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Model = Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseObjects.Parts
+namespace TimberFrame.Framework.BaseObjects.Parts
 {
     /// <summary>
     /// Immutable point with its chamfer. The constructors without a chamfer give a default
@@ -28,7 +28,7 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
             Point = point;
             Chamfer = new ChamferQ
             {
-                Type = chamfer.Type,
+                Type = (TimberFrame.Framework.BaseObjects.Parts.ChamferType)chamfer.Type,
                 ChamferX = chamfer.X,
                 ChamferY = chamfer.Y,
                 Dz1 = chamfer.DZ1,
@@ -86,7 +86,7 @@ namespace TimberDimensions.Framework.BaseObjects.Parts
             {
                 DZ1 = chamfer.Dz1,
                 DZ2 = chamfer.Dz2,
-                Type = chamfer.Type,
+                Type = (Tekla.Structures.Model.Chamfer.ChamferTypeEnum)chamfer.Type,
                 X = chamfer.ChamferX,
                 Y = chamfer.ChamferY
             };

@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using TimberDimensions.Framework.TeklaRebars;
 using Tekla.Structures.Model;
-using TimberDimensions.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions;
 
-namespace TimberDimensions.Framework.BaseObjects.Rebars
+namespace TimberFrame.Framework.BaseObjects.Rebars
 {
     /// <summary>
     /// Serializable description of a rebar group. Enum values are written as names rather than
@@ -78,7 +77,7 @@ namespace TimberDimensions.Framework.BaseObjects.Rebars
         {
             return new RebarHookData()
             {
-                Shape = rebarHook.RebarHookType,
+                Shape = (Tekla.Structures.Model.RebarHookData.RebarHookShapeEnum)rebarHook.RebarHookType,
                 Radius = rebarHook.Radius,
                 Angle = rebarHook.Angle,
                 Length = rebarHook.Length

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TimberDimensions.Framework.BaseObjects.Common;
-using TimberDimensions.Infrastructure.Extentions.ExtentionsSystemObjects;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using Tekla.Structures.Geometry3d;
 using LineSegment = Tekla.Structures.Geometry3d.LineSegment;
 using Tekla.Structures.Datatype;
-using TimberDimensions.Infrastructure.Extentions.ExtentionsSystemObjects.ExtentionsExtendModel;
-using TimberDimensions.Framework.BaseObjects.Rebars.BaseClasses;
 
-namespace TimberDimensions.Framework.BaseObjects.Rebars
+namespace TimberFrame.Framework.BaseObjects.Rebars
 {
 
     /// <summary>
@@ -67,11 +63,11 @@ namespace TimberDimensions.Framework.BaseObjects.Rebars
                     Prefix = Prefix,
                     StartNumber = StartNumber
                 },
-                StartPointOffsetType = StartPointOffsetType,
+                StartPointOffsetType = (Tekla.Structures.Model.Reinforcement.RebarOffsetTypeEnum)StartPointOffsetType,
                 StartPointOffsetValue = StartPointOffset,
-                EndPointOffsetType = EndPointOffsetType,
+                EndPointOffsetType = (Tekla.Structures.Model.Reinforcement.RebarOffsetTypeEnum)EndPointOffsetType,
                 EndPointOffsetValue = EndPointOffset,
-                SpacingType = SpacingType,
+                SpacingType = (Tekla.Structures.Model.RebarGroup.RebarGroupSpacingTypeEnum)SpacingType,
                 Spacings = new System.Collections.ArrayList(Spacings),
                 Size = Diameter,
                 Class = Class,
@@ -81,10 +77,10 @@ namespace TimberDimensions.Framework.BaseObjects.Rebars
                 RadiusValues = new System.Collections.ArrayList(RadiusValues),
                 //Add shape to Polygon
                 Polygons = new System.Collections.ArrayList { polygon },
-                ExcludeType = ExcludeType,
+                ExcludeType = (Tekla.Structures.Model.RebarGroup.ExcludeTypeEnum)ExcludeType,
                 EndFromPlaneOffset = EndFromPlaneOffset,
                 StartFromPlaneOffset = StartFromPlaneOffset,
-                StirrupType = this.StirrupType,
+                StirrupType = (Tekla.Structures.Model.RebarGroup.RebarGroupStirrupTypeEnum)this.StirrupType,
                 FromPlaneOffset = FromPlaneOffset
                 
             };

@@ -1,10 +1,6 @@
-using TimberFrame.DashboardCode.Controls.Creators.ClashEliminators;
-using TimberFrame.DashboardCode.Controls.Creators.ClashEliminators.Models;
 using TimberFrame.DashboardCode.Controls.Creators.ConstructionObjectRemovers;
-using TimberFrame.DashboardCode.Controls.Creators.ConstructionObjectRemovers.Models;
 using TimberFrame.DashboardCode.Controls.Creators.PhaseEqualizers;
 using TimberFrame.DashboardCode.Controls.Creators.PhaseEqualizers.Models;
-using TimberFrame.DashboardCode.TokenCreators.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -10,7 +10,7 @@ using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 using Tekla.Structures.FilterExpressions;
 using Tekla.Structures.Geometry3d;
 using TimberFrame.PluginCode.Plugin.Profiles;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using System.Threading;
 
 namespace TimberFrame.DashboardCode.Updaters

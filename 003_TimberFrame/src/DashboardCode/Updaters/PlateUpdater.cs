@@ -3,17 +3,11 @@ using System.Collections.Generic;
 using System.Threading;
 using TimberFrame.DashboardCode.Models;
 using TimberFrame.PluginCode.Plugin.ViewModels;
-using TimberFrame.PluginCode.Plugin.Creators.AxisCalculations;
-using TimberFrame.PluginCode.Plugin.Creators.BeamCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.BeamCreators;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
-using TimberFrame.Framework.BaseFramework.Controls.General.Beams.BeamCustomDatagridControl.Models.PredefinedBeams;
-using TimberFrame.PluginCode.Plugin.Creators.General.Models;
 using Tekla.Structures.Geometry3d;
-using TimberFrame.PluginCode.Plugin.Creators.BeamCreators.Models.HideModels;
 using Britemex.Logger.BaseLogger.Extensions;
 using Tekla.Structures.Model;
 

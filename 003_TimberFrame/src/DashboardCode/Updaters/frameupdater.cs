@@ -8,7 +8,6 @@ using System.Linq;
 using System.Threading;
 using Tekla.Structures.Model;
 using Britemex.Logger;
-using Britemex.Logger.BaseLogger.Entities;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;

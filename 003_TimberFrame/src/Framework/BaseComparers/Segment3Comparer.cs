@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Britemex.Logger.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions;
 
 namespace TimberFrame.Framework.BaseComparers;
 

@@ -1,3 +1,4 @@
+using Tekla.Structures;
 using Tekla.Structures.Model;
 using static Tekla.Structures.Model.ModelObjectSolidExtension;
 using Tekla.Structures.Geometry3d;

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using Fusion;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Communicators;
-using TimberFrame.AppConstants;
-using TimberFrame.Enumerations;
 using TimberFrame.Framework.BaseFramework.Localization;
 using TimberFrame.PluginCode.DirectModification.Base;
 

@@ -1,5 +1,4 @@
 using Fusion;
-using TimberFrame.Communicators.Communicator;
 using TimberFrame.Framework.BaseExtensions.FrameworkExtensions;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
 using TimberFrame.Framework.BaseFramework.Localization;

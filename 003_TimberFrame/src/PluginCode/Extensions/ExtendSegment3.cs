@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
-using Tekniq.Logger.Framework.BaseExtensions;
+using Britemex.Logger.BaseLogger.Extensions;
+using TimberFrame.Framework.BaseExtensions;
 
 namespace TimberFrame.PluginCode.Extensions
 {

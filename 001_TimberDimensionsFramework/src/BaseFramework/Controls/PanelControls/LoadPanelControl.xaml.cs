@@ -6,22 +6,19 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Linq;
-using TimberDimensions.Framework.BaseFramework.Enums;
-using TimberDimensions.Framework.BaseFramework.ViewModels;
+using TimberFrame.Framework.BaseFramework.ViewModels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Tekla.Structures.Dialog.UIControls;
 using Tekla.Structures.Model.UI;
-using TimberDimensions.Framework.BaseFramework.Windows;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.Operations;
 using System.Windows.Forms;
-using TimberDimensions.Framework.BaseFramework.Extensions;
 using System.Windows.Markup;
-using TimberDimensions.Framework.BaseFramework.Converters;
+using TimberFrame.Framework.BaseFramework.Converters;
 using Britemex.Logger.BaseLogger.Extensions;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls
+namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
 {
     /// <summary>
     /// Interaction logic for LoadPanelControl.xaml

@@ -6,18 +6,16 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Newtonsoft.Json;
-using TimberDimensions.Framework.BaseFramework.Enums;
 using System.Windows.Input;
 using Britemex.Logger.BaseLogger.Extensions;
 using Tekla.Structures.Model;
 
-using TimberDimensions.Framework.BaseFramework.ViewModels;
+using TimberFrame.Framework.BaseFramework.ViewModels;
 using Tekla.Structures.Dialog.UIControls;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
-using TimberDimensions.Framework.BaseFramework.Extensions;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls
+namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
 {
     /// <summary>
     /// Carries the freshly deserialized view model to SourceChanged listeners.

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using Tekla.Structures.Dialog.UIControls;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     public partial class AllCheckUncheckControl
     {

@@ -6,11 +6,11 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Tekla.Structures;
 using Tekla.Structures.Model;
-using TimberDimensions.Framework.BaseExtensions;
-using TimberDimensions.Framework.BaseFramework.Interfaces;
-using TimberDimensions.Framework.BaseFramework.ExternalDatabase;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseFramework.Interfaces;
+using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     public static class ComponentContext
     {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     /// <summary>
     /// Starts checked, so by default every property is included, and it is skipped by Tab

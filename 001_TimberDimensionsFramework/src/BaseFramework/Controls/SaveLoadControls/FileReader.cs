@@ -2,9 +2,9 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.IO;
 using Tekla.Structures.Dialog.UIControls;
-using TimberDimensions.Framework.BaseFramework.Interfaces;
+using TimberFrame.Framework.BaseFramework.Interfaces;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
 
 /// <summary>
 /// Generic conversion of stored string to a certain view model type.

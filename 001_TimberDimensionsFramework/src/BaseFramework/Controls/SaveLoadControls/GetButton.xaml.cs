@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     public partial class GetButton
     {

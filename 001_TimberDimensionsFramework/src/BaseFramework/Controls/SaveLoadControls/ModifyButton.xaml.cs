@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     public partial class ModifyButton
     {

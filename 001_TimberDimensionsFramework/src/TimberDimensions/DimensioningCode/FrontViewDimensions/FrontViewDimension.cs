@@ -7,9 +7,9 @@ using Tekla.Structures.Model;
 using Tekla.Structures.ObjectDimensioningModel;
 using TimberDimensions.DimensioningCode.FrontViewDimensions.Models;
 using TimberDimensions.DimensioningCode.Models;
-using TimberDimensions.Framework.BaseExtensions;
-using TimberDimensions.Framework.BaseExtensions.Collectors;
-using Tekniq.Logger.BaseLogger.Extensions;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions.Collectors;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberDimensions.DimensioningCode.FrontViewDimensions
 {

@@ -2,14 +2,14 @@ using Tekla.Structures.ObjectDimensioningModel;
 using Tekla.Structures.Model;
 using Tekla.Structures.ObjectDimensioningPluginInterface;
 using TimberDimensions.DimensioningCode.FrontViewDimensions.Models;
-using TimberDimensions.Framework.BaseExtensions.Collectors;
-using TimberDimensions.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions.Collectors;
+using TimberFrame.Framework.BaseExtensions;
 using System.ComponentModel.Composition;
 using Fusion;
 using System;
 using System.Linq;
-using Tekniq.Logger;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberDimensions.DimensioningCode.FrontViewDimensions
 {
@@ -47,7 +47,7 @@ namespace TimberDimensions.DimensioningCode.FrontViewDimensions
                 var workPlane = projectionRule.Planes[0].Plane.GetCoordinateSystem();
                 model.SetWorkPlane(workPlane);
 
-                var assembly = TimberDimensions.Framework.BaseExtensions.ExtendMainPartId.GetDimensionedAssembly(mainPartId);
+                var assembly = TimberFrame.Framework.BaseExtensions.ExtendMainPartId.GetDimensionedAssembly(mainPartId);
                 if (assembly == null)
                 {
                     this.LogError("No assembly could be found in FrontViewDimensionPlugin");

@@ -3,7 +3,7 @@ using System.IO;
 using Newtonsoft.Json;
 using Tekla.Structures.Dialog.UIControls;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberDimensions.DimensioningCode.Models
 {

@@ -4,14 +4,14 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using TimberDimensions.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.Localization;
 
 using Tekla.Structures.Model;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 using System.Collections;
 using Tekla.Structures.Datatype;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.CatalogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
 {
     /// <summary>
     /// Interaction logic for BoltCatalogLengthControl.xaml

@@ -6,11 +6,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Tekla.Structures.Dialog.UIControls;
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
-using TimberDimensions.Framework.BaseFramework.Localization;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.CatalogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
 {
     /// <summary>
     /// Interaction logic for BoltCatalogSizeControl.xaml

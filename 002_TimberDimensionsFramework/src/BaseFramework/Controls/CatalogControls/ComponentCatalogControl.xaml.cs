@@ -3,11 +3,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using TimberDimensions.Framework.BaseFramework.Helpers.AttributeFiles;
-using TimberDimensions.Framework.BaseFramework.Localization;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.Helpers.AttributeFiles;
+using TimberFrame.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.CatalogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
 {
     public partial class ComponentCatalogControl : UserControl
     {

@@ -3,11 +3,11 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using TimberDimensions.Framework.BaseFramework.Controls.CatalogControls;
+using TimberFrame.Framework.BaseFramework.Controls.CatalogControls;
 using Tekla.Structures.Dialog.UIControls;
 using System;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.CatalogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
 {
     /// <summary>
     /// Bolt selection with standard and size.

@@ -6,11 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Tekla.Structures.Catalogs;
 using Tekla.Structures.Dialog.UIControls;
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers.Exceptions;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.CatalogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
 {
     /// <summary>
     /// Rebar selection with grade, size and bend radius

@@ -6,11 +6,11 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
-using TimberDimensions.Framework.BaseFramework.Localization;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     /// <summary>
     /// Interaction logic for ClassControl.xaml

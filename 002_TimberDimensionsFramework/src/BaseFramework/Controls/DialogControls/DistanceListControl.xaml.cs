@@ -7,11 +7,11 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using Britemex.Logger.BaseLogger.Extensions;
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
-using TimberDimensions.Framework.BaseFramework.Localization;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     /// <summary>
     /// Interaction logic for DistanceListControl.xaml

@@ -5,14 +5,13 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
-using TimberDimensions.Framework.BaseFramework.Converters;
-using TimberDimensions.Framework.BaseFramework.ExtensionsMethods;
-using TimberDimensions.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.Converters;
+using TimberFrame.Framework.BaseFramework.Localization;
 using Britemex.Logger.BaseLogger.Extensions;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     /// <summary>
     /// Wraps an enum value for the combo box: shown translated, compared by its description text.

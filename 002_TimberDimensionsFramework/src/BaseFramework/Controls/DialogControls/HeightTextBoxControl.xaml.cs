@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls;
-using TimberDimensions.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
+using TimberFrame.Framework.BaseFramework.Localization;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     /// <summary>
     /// Interaction logic for HeightTextBoxControl.xaml

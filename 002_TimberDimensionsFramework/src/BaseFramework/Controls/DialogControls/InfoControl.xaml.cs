@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using TimberDimensions.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.Localization;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     /// <summary>
     /// Interaction logic for InfoControl.xaml

@@ -6,10 +6,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Threading;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 using Tekla.Structures.Dialog.UIControls;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     public partial class ItemControl
     {
@@ -37,7 +37,7 @@ namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
             {
                 // Each change of Label writes a fresh localized text; LocalizedLabel has a private
                 // setter, so it can only change this way.
-                mainWindow.LocalizedLabel = TimberDimensions.Framework.BaseFramework.Localization.BritemexLocalization.GetText(mainWindow.Label);
+                mainWindow.LocalizedLabel = TimberFrame.Framework.BaseFramework.Localization.BritemexLocalization.GetText(mainWindow.Label);
             }
         }
         

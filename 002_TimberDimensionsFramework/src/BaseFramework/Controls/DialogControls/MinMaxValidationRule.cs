@@ -1,9 +1,9 @@
 using System.Globalization;
 using System.Windows.Controls;
 
-using TimberDimensions.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.Localization;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     /// <summary>
     /// Class implements validation of a value within the min and max range

@@ -5,13 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Binding = System.Windows.Data.Binding;
-using CheckBox = TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls.CustomCheckBox;
+using CheckBox = TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls.CustomCheckBox;
 
 using Tekla.Structures.Dialog.UIControls;
-using TimberDimensions.Framework.BaseFramework.Localization;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.DialogControls
+namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
 {
     /// <summary>
     /// Interaction logic for StringComboBoxControl.xaml

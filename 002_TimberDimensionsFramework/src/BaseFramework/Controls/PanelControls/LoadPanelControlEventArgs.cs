@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Controls;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls
+namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
 {
     /// <summary>
     /// Carries a loaded object and the label it goes with; both may be null.

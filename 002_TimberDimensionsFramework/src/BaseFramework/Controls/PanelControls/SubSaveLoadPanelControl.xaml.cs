@@ -5,12 +5,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TimberDimensions.Framework.BaseFramework.Converters;
+using TimberFrame.Framework.BaseFramework.Converters;
 using Tekla.Structures.Dialog.UIControls;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls
+namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
 {
     /// <summary>
     /// This control is attaching a standard ComboBox control to the environment file list. 

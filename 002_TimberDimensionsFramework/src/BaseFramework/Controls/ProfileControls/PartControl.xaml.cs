@@ -3,12 +3,12 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
 using Tekla.Structures.Dialog;
 using Tekla.Structures.Dialog.UIControls;
-using TimberDimensions.Framework.BaseFramework.Controls.DialogControls;
-using TimberDimensions.Framework.BaseFramework.Localization;
-using TimberDimensions.Framework.BaseObjects.Parts;
+using TimberFrame.Framework.BaseFramework.Controls.DialogControls;
+using TimberFrame.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseObjects.Parts;
 using Britemex.Logger.BaseLogger.Extensions;
 using Application = System.Windows.Application;
 using Binding = System.Windows.Data.Binding;
@@ -17,7 +17,7 @@ using Button = System.Windows.Controls.Button;
 using MessageBox = System.Windows.MessageBox;
 using TextBox = System.Windows.Controls.TextBox;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.ProfileControls
+namespace TimberFrame.Framework.BaseFramework.Controls.ProfileControls
 {
     public partial class PartControl
     {

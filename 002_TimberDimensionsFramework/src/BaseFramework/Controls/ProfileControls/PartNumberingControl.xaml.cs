@@ -1,10 +1,10 @@
 using System.ComponentModel;
 using System.Windows;
-using TimberDimensions.Framework.BaseFramework.StaticHelpers;
-using TimberDimensions.Framework.BaseFramework.Localization;
+using TimberFrame.Framework.BaseFramework.StaticHelpers;
+using TimberFrame.Framework.BaseFramework.Localization;
 using TextBox = System.Windows.Controls.TextBox;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.ProfileControls
+namespace TimberFrame.Framework.BaseFramework.Controls.ProfileControls
 {
     public partial class PartNumberingControl
     {

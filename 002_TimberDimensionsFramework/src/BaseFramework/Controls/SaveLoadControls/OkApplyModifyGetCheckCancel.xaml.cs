@@ -10,14 +10,14 @@ using Newtonsoft.Json.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
-using TimberDimensions.Framework.BaseExtensions;
-using TimberDimensions.Framework.BaseExtensions.FrameworkExtensions;
-using TimberDimensions.Framework.BaseFramework.ExternalDatabase;
-using TimberDimensions.Framework.BaseFramework.Interfaces;
-using TimberDimensions.Framework.BaseMappers;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions.FrameworkExtensions;
+using TimberFrame.Framework.BaseFramework.ExternalDatabase;
+using TimberFrame.Framework.BaseFramework.Interfaces;
+using TimberFrame.Framework.BaseMappers;
 using ListFunctions = Tekla.Structures.Dialog.ListFunctions;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     /// <summary>
     /// Interaction logic for OkApplyModifyGetCheckCancel.xaml

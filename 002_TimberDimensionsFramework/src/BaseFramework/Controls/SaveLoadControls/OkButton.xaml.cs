@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using TimberDimensions.Framework.BaseFramework.Interfaces;
+using TimberFrame.Framework.BaseFramework.Interfaces;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     /// <summary>
     /// Interaction logic for OkButton.xaml

@@ -7,15 +7,15 @@ using System.Windows;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using TimberDimensions.Framework.BaseExtensions;
-using TimberDimensions.Framework.BaseFramework.Interfaces;
-using TimberDimensions.Framework.BaseMappers;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseFramework.Interfaces;
+using TimberFrame.Framework.BaseMappers;
 using Tekla.Structures.Dialog;
 using Tekla.Structures.Dialog.UIControls;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     /// <summary>
     /// A user control (save and load) for loading and saving values to a .britemex.json file.

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.SaveLoadControls
+namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {
     public class WpfControlUtil
     {

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.DashboardCode.Creators.DrawingCreators.Models;
 using TimberFrame.DashboardCode.Windows.DrawingDetailWindows.Models;
 using Tekla.BIM.Geometry;
 using Tekla.Structures.Drawing;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekniq.Logger.Windows.MessageWindows.Models;
+using Britemex.Logger.Windows.MessageWindows.Models;
 using Line = Tekla.Structures.Drawing.Line;
 using ModelObject = Tekla.Structures.Model.ModelObject;
 

@@ -2,7 +2,6 @@ using Fusion;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using TimberFrame.Framework.BaseFramework.Enums;
 using TimberFrame.Framework.BaseFramework.Interfaces;
 using TimberFrame.Framework.BaseMappers;
 

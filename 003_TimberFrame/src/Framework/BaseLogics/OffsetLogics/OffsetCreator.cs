@@ -12,7 +12,7 @@ namespace TimberFrame.Framework.BaseLogics.OffsetLogics
         private readonly List<double> _offsets;
         private readonly double _defaultOffset;
 
-        public OffsetCreator(List<Vector3> points, List<double> offsets, double defaultOffset) : base(points)
+        public OffsetCreator(List<Vector3> points, List<double> offsets, double defaultOffset = 0.0) : base(points)
         {
             _offsets = offsets;
             _defaultOffset = defaultOffset;

@@ -5,8 +5,6 @@ using TimberFrame.Framework.BaseObjects.Casters;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseObjects.Parts;
 using Tekla.Structures.Geometry3d;
-using Tekla.Structures.ModelInternal;
-using Polyline = Tekla.Structures.Geometry3d.Polygon;
 using TimberFrame.Framework.BaseObjects.Rebars;
 using TimberFrame.Framework.BaseExtensions;
 
@@ -48,11 +46,11 @@ namespace TimberFrame.Framework.BaseObjects.Casters
                 Finish = part.Finish,
 
                 // Position
-                Rotation = part.Position.Rotation,
+                Rotation = (TimberFrame.Framework.BaseObjects.Parts.Rotation)part.Position.Rotation,
                 RotationOffset = part.Position.RotationOffset.Round(2),
-                Depth = part.Position.Depth,
+                Depth = (TimberFrame.Framework.BaseObjects.Parts.Depth)part.Position.Depth,
                 DepthOffset = part.Position.DepthOffset.Round(2),
-                Plane = part.Position.Plane,
+                Plane = (TimberFrame.Framework.BaseObjects.Parts.Plane)part.Position.Plane,
                 PlaneOffset = part.Position.PlaneOffset.Round(2),
 
                 // Numbering
@@ -96,11 +94,11 @@ namespace TimberFrame.Framework.BaseObjects.Casters
                 Finish = part.Finish,
 
                 // Position
-                Rotation = part.Position.Rotation,
+                Rotation = (TimberFrame.Framework.BaseObjects.Parts.Rotation)part.Position.Rotation,
                 RotationOffset = part.Position.RotationOffset,
-                Depth = part.Position.Depth,
+                Depth = (TimberFrame.Framework.BaseObjects.Parts.Depth)part.Position.Depth,
                 DepthOffset = part.Position.DepthOffset,
-                Plane = part.Position.Plane,
+                Plane = (TimberFrame.Framework.BaseObjects.Parts.Plane)part.Position.Plane,
                 PlaneOffset = part.Position.PlaneOffset,
 
                 // Numbering
@@ -150,11 +148,11 @@ namespace TimberFrame.Framework.BaseObjects.Casters
                 Finish = part.Finish,
 
                 // Position
-                Rotation = part.Position.Rotation,
+                Rotation = (TimberFrame.Framework.BaseObjects.Parts.Rotation)part.Position.Rotation,
                 RotationOffset = part.Position.RotationOffset,
-                Depth = part.Position.Depth,
+                Depth = (TimberFrame.Framework.BaseObjects.Parts.Depth)part.Position.Depth,
                 DepthOffset = part.Position.DepthOffset,
-                Plane = part.Position.Plane,
+                Plane = (TimberFrame.Framework.BaseObjects.Parts.Plane)part.Position.Plane,
                 PlaneOffset = part.Position.PlaneOffset,
 
                 // Numbering
@@ -192,11 +190,11 @@ namespace TimberFrame.Framework.BaseObjects.Casters
                 Finish = part.Finish,
 
                 // Position
-                Rotation = part.Position.Rotation,
+                Rotation = (TimberFrame.Framework.BaseObjects.Parts.Rotation)part.Position.Rotation,
                 RotationOffset = part.Position.RotationOffset,
-                Depth = part.Position.Depth,
+                Depth = (TimberFrame.Framework.BaseObjects.Parts.Depth)part.Position.Depth,
                 DepthOffset = part.Position.DepthOffset,
-                Plane = part.Position.Plane,
+                Plane = (TimberFrame.Framework.BaseObjects.Parts.Plane)part.Position.Plane,
                 PlaneOffset = part.Position.PlaneOffset,
 
                 // Numbering

@@ -4,8 +4,6 @@ using TimberFrame.Framework.BaseObjects.Casters;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseObjects.Parts;
 using Tekla.Structures.Geometry3d;
-using Tekla.Structures.ModelInternal;
-using Polyline = Tekla.Structures.Geometry3d.Polygon;
 using TimberFrame.Framework.BaseObjects.Rebars;
 using TimberFrame.Framework.BaseExtensions;
 
@@ -37,29 +35,29 @@ namespace TimberFrame.Framework.BaseObjects.Casters
                 Diameter = rebar.Size,
                 StartHook = new RebarHookQ()
                 {
-                    RebarHookType = rebar.StartHook.Shape,
+                    RebarHookType = (TimberFrame.Framework.BaseObjects.Rebars.RebarHookType)rebar.StartHook.Shape,
                     Angle = rebar.StartHook.Angle,
                     Radius = rebar.StartHook.Radius,
                     Length = rebar.StartHook.Length,
                 },
                 EndHook = new RebarHookQ()
                 {
-                    RebarHookType = rebar.EndHook.Shape,
+                    RebarHookType = (TimberFrame.Framework.BaseObjects.Rebars.RebarHookType)rebar.EndHook.Shape,
                     Angle = rebar.EndHook.Angle,
                     Radius = rebar.EndHook.Radius,
                     Length = rebar.EndHook.Length,
                 },
                 FromPlaneOffset = rebar.FromPlaneOffset,
-                SpacingType = rebar.SpacingType,
+                SpacingType = (TimberFrame.Framework.BaseObjects.Rebars.SpacingType)rebar.SpacingType,
                 Spacings = rebar.Spacings.Cast<double>().ToList(),
                 RadiusValues = rebar.RadiusValues.Cast<double>().ToList(),
                 OnPlaneOffsets = rebar.OnPlaneOffsets.Cast<double>().ToList(),
-                StartPointOffsetType = rebar.StartPointOffsetType,
+                StartPointOffsetType = (TimberFrame.Framework.BaseObjects.Rebars.OffsetType)rebar.StartPointOffsetType,
                 StartPointOffset = rebar.StartPointOffsetValue,
-                EndPointOffsetType = rebar.EndPointOffsetType,
+                EndPointOffsetType = (TimberFrame.Framework.BaseObjects.Rebars.OffsetType)rebar.EndPointOffsetType,
                 EndPointOffset = rebar.EndPointOffsetValue,
-                ExcludeType = rebar.ExcludeType,
-                StirrupType = rebar.StirrupType,
+                ExcludeType = (TimberFrame.Framework.BaseObjects.Rebars.ExcludeType)rebar.ExcludeType,
+                StirrupType = (TimberFrame.Framework.BaseObjects.Rebars.StirrupType)rebar.StirrupType,
                 StartFromPlaneOffset = rebar.StartFromPlaneOffset,
                 EndFromPlaneOffset = rebar.EndFromPlaneOffset
             };

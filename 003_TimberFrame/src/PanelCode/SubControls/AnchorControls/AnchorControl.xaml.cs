@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TimberFrame.Framework.BaseFramework.Models.Base;
-using TimberFrame.PanelCode.Base;
-using TimberFrame.PanelCode.SubControls.Base;
 
 namespace TimberFrame.PanelCode.SubControls.AnchorControls
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Tekla.BIM.DirectManipulation.Services;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
-using TimberFrame.PanelCode.SubControls.GeneralControls.SubSetting;
 using TimberFrame.PluginCode.DirectModification.Base;
 using static System.Collections.Specialized.BitVector32;
 

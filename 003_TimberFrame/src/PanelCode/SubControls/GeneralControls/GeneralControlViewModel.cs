@@ -6,7 +6,6 @@ using TimberFrame.Framework.BaseBehaviors;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PanelCode.SubControls.GeneralControls.SubSettings;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
-using TimberFrame.PluginCode.Components;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.DirectModification.Manipulators.FrameManipulators;
 using TimberFrame.PluginCode.DirectModification.Pickers;

@@ -5,8 +5,6 @@ using System.Windows.Controls.Primitives;
 using TimberFrame.Framework.BaseFramework.Controls;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
 using TimberFrame.Framework.BaseObjects.Parts;
-using TimberFrame.PanelCode.BasePanels.PartPanels;
-using TimberFrame.PluginCode.BaseCode.Utilities.StructuresUtilities.SettingsUtilities;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using Britemex.Logger.BaseLogger.Extensions;
 

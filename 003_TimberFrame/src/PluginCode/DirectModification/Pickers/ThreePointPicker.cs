@@ -8,7 +8,7 @@ using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.DirectModification.Base;
 
 namespace TimberFrame.PluginCode.DirectModification.Pickers

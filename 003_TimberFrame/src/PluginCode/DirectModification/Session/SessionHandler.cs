@@ -1,6 +1,6 @@
 using System;
 using Tekla.BIM.DirectManipulation.Services.Session;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Session
 {

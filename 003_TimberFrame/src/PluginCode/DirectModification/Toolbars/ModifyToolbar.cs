@@ -1,4 +1,4 @@
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseDirectModification.Toolbars;
 using TimberFrame.PluginCode.DirectModification.Base;
 

@@ -8,7 +8,6 @@ using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using Britemex.Logger.BaseLogger.Extensions;
-using VectorConversions = Tekla.Structures.Geometry3d.VectorConversions;
 using Tekla.Structures;
 using Tekla.Structures.Model.Operations;
 using TimberFrame.Framework.BaseExtensions;
@@ -79,9 +78,9 @@ public class FramePlateQ : ContourPlateQ
                 Finish = Finish,
                 Position =
                 {
-                    Depth = Depth,
+                    Depth = (Tekla.Structures.Model.Position.DepthEnum)Depth,
                     DepthOffset = DepthOffset,
-                    Plane = Plane,
+                    Plane = (Tekla.Structures.Model.Position.PlaneEnum)Plane,
                     PlaneOffset = PlaneOffset
                 },
                 PartNumber =

@@ -38,11 +38,11 @@ namespace TimberFrame.PluginCode.Plugin.Profiles
 					Finish = Finish,
 					Position =
 					{
-						Depth = Depth,
+						Depth = (Tekla.Structures.Model.Position.DepthEnum)Depth,
 						DepthOffset = DepthOffset,
-						Plane = Plane,
+						Plane = (Tekla.Structures.Model.Position.PlaneEnum)Plane,
 						PlaneOffset = PlaneOffset,
-						Rotation = Rotation,
+						Rotation = (Tekla.Structures.Model.Position.RotationEnum)Rotation,
 						RotationOffset = RotationOffset
 					},
 					PartNumber =

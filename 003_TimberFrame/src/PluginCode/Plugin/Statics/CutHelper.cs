@@ -17,7 +17,7 @@ namespace TimberFrame.PluginCode.Plugin.Statics
     /// Cuts parts with temporary antimaterial parts through boolean operations. Exceptions are
     /// logged and swallowed.
     /// </summary>
-    class CutHelper
+    static class CutHelper
     {
         /// <summary>
         /// Builds a contour plate cut from the points and subtracts it from fatherPart. The plate
@@ -36,7 +36,7 @@ namespace TimberFrame.PluginCode.Plugin.Statics
                     Class = "BlOpCl",
                     Name = "CUT",
                     Material = { MaterialString = "ANTIMATERIAL" },
-                    Position = { Depth = depth, DepthOffset = -2.5 }
+                    Position = { Depth = (Tekla.Structures.Model.Position.DepthEnum)depth, DepthOffset = -2.5 }
                 };
 
                 foreach (var vector3 in points)
@@ -101,7 +101,7 @@ namespace TimberFrame.PluginCode.Plugin.Statics
         /// Unlike InsertBoolean, this never tries a cut beam first. It turns operativePart itself
         /// into antimaterial and leaves it in the model.
         /// </summary>
-        public static void CutPartWithPart(Part? fatherPart, Part? operativePart)
+        public static void CutPartWithPart(this Part? fatherPart, Part? operativePart)
         {
             try
             {

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows;
 using Fusion.UI;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls.Converters
+namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls.Converters
 {
     /// <summary>
     /// If the value is not empty, it will make the parent visible. Else it will collapse the parent. 

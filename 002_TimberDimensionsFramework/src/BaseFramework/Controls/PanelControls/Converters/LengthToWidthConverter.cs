@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Fusion.UI;
 
-namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls.Converters
+namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls.Converters
 {
     /// <summary>
     /// Gives a fixed width of 40 for any non-empty text and 0 for null or empty, so a column only

@@ -10,9 +10,9 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
-using Tekniq.Logger.BaseLogger.Extensions;
-using Tekniq.Logger.Framework.BaseExtensions;
-using Tekniq.Logger.Framework.BaseLogics.OffsetLogics;
+using Britemex.Logger.BaseLogger.Extensions;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Vector3 = Tekla.Common.Geometry.Vector3;
 

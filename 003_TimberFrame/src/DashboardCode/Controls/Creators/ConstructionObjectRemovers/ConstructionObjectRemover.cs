@@ -1,11 +1,9 @@
-using TimberFrame.DashboardCode.Controls.Creators.ConstructionObjectRemovers.Models;
-using TimberFrame.DashboardCode.Misc;
 using System;
 using Tekla.Structures.Dialog;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.Operations;
-using Tekniq.Logger.BaseLogger.Extensions;
-using Tekniq.Logger.Windows.MessageWindows.Models;
+using Britemex.Logger.BaseLogger.Extensions;
+using Britemex.Logger.Windows.MessageWindows.Models;
 
 namespace TimberFrame.DashboardCode.Controls.Creators.ConstructionObjectRemovers
 {

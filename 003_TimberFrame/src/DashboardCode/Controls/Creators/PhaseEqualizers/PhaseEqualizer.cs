@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.Operations;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.DashboardCode.Controls.Creators.PhaseEqualizers
 {

@@ -9,7 +9,7 @@ using Tekla.Structures.Filtering.Categories;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using Model = Tekla.Structures.Model.Model;
 using Part = Tekla.Structures.Drawing.Part;
 using Grid = Tekla.Structures.Drawing.Grid;

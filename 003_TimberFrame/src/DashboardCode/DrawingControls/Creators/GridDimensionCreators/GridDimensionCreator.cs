@@ -7,7 +7,7 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Drawing;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using Grid = Tekla.Structures.Drawing.Grid;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Line = Tekla.Structures.Drawing.Line;

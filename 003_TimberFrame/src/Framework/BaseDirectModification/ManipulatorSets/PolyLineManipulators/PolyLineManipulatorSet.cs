@@ -6,7 +6,6 @@ using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Britemex.Logger.BaseLogger.Extensions;
-using TimberFrame.PluginCode.Configuration.DTO.Tekla_Structures_Geometry;
 using TimberFrame.PluginCode.DirectModification.Base;
 
 namespace TimberFrame.Framework.BaseDirectModification.ManipulatorSets.PolyLineManipulators;

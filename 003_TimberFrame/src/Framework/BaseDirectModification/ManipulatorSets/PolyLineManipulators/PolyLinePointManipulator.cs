@@ -4,7 +4,7 @@ using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Britemex.Logger.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions;
 using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.Framework.BaseDirectModification.ManipulatorSets.PolyLineManipulators;

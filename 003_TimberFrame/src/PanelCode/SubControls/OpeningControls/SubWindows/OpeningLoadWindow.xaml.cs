@@ -6,7 +6,6 @@ using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PanelCode.SubControls.OpeningControls.SubWindows.Enums;
 using TimberFrame.PanelCode.SubControls.OpeningControls.SubWindows.Models;
 using TimberFrame.PluginCode.DirectModification.Base;
-using TimberFrame.PluginCode.DirectModification.Modifications.OpeningModifications;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 
 namespace TimberFrame.PanelCode.SubControls.OpeningControls.SubWindows

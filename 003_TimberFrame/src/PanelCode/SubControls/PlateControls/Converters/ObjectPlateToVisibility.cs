@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using Fusion.UI;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Enums;
 
 namespace TimberFrame.PanelCode.SubControls.PlateControls.Converters

@@ -7,7 +7,7 @@ using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.BooleanManipulators
 {

@@ -6,7 +6,7 @@ using TimberFrame.Framework.BaseDirectModification.ManipulatorSets.PolygonManipu
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.Framework.BaseExtensions;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.BooleanManipulators
 {

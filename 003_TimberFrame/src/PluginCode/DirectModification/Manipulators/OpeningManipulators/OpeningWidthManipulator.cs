@@ -5,7 +5,7 @@ using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipulators
 {

@@ -12,7 +12,7 @@ using Tekla.BIM.DirectManipulation.Services.Snapping;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.PlateManipulators
 {

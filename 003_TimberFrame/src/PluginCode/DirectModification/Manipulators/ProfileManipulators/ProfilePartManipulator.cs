@@ -6,7 +6,7 @@ using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.Plugin.Profiles;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators
 {

@@ -7,7 +7,7 @@ using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.RandomManipulators
 {

@@ -1,6 +1,6 @@
 using Tekla.BIM.DirectManipulation.Features;
 using TimberFrame.PluginCode.DirectModification.Base;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using System.Collections.Generic;
 using Tekla.Common.Geometry;
 using System;

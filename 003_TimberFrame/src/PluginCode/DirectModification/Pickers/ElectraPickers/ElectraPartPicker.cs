@@ -10,7 +10,7 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Pickers.ElectraPickers
 {

@@ -14,7 +14,7 @@ using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Pickers.RandomPickers
 {

@@ -8,7 +8,7 @@ using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using TimberFrame.PluginCode.Plugin.Profiles;
 using TimberFrame.PluginCode.PluginSetup;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.AdjustmentFrameCreators {
     /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
@@ -11,6 +11,7 @@ using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
 using Segment3 = Tekla.Common.Geometry.Segment3;
+using Brep = Tekla.Structures.Model.Brep;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.AnchorCreators
 {

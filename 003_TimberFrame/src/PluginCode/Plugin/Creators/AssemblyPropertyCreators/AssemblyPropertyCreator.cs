@@ -1,7 +1,7 @@
 using TimberFrame.PluginCode.Plugin.Creators.UserDefinedCreators;
 using TimberFrame.PluginCode.PluginSetup;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.AssemblyPropertyCreators {
     public class AssemblyPropertyCreator

@@ -3,7 +3,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.ConnectionCreators
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Tekniq.Logger.Framework.BaseLogics.OffsetLogics;
+    using TimberFrame.Framework.BaseLogics.OffsetLogics;
     using Framework.BaseExtensions;
     using Models;
     using Profiles;
@@ -11,10 +11,9 @@ namespace TimberFrame.PluginCode.Plugin.Creators.ConnectionCreators
     using Tekla.Structures;
     using Tekla.Structures.Geometry3d;
     using Point = Tekla.Common.Geometry.Vector3;
-    using Tekniq.Logger.BaseLogger.Extensions;
+    using Britemex.Logger.BaseLogger.Extensions;
     using Tekla.BIM.Geometry;
     using Tekla.Structures.Model;
-    using Tekla.Structures.Model.Solid;
     using Tekla.Common.Geometry;
     using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
     using TimberFrame.PluginCode.Plugin.Trackers;

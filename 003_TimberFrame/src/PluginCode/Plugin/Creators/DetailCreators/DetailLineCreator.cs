@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseExtensions;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using Tekla.Structures;
 using Tekla.Structures.Geometry3d;
 using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Enums;

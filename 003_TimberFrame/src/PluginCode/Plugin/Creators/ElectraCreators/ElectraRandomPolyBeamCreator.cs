@@ -16,6 +16,7 @@ using TimberFrame.PluginCode.Plugin.Creators.RandomCutCreators;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
 using Vector = Tekla.Structures.Geometry3d.Vector;
+using Direction = TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums.CopyDirection;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.ElectraCreators;
 public class ElectraRandomPolyBeamCreator

@@ -5,7 +5,7 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
-using Britemex.Logger.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.PluginSetup;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.FrameEdgeCreators.Models;

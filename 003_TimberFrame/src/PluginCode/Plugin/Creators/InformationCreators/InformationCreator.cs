@@ -6,7 +6,6 @@ using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekla.Structures.Model.Solid;
 
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseLogics.OffsetLogics;
@@ -16,7 +15,7 @@ using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Clipper;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
 
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.InformationCreators
 {

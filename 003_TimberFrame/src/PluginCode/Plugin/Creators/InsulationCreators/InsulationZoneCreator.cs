@@ -4,14 +4,13 @@ using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
-using Tekla.Structures.Model.Solid;
-using Britemex.Logger.Framework.BaseLogics.OffsetLogics;
+using static Tekla.Structures.Model.Solid;
+using TimberFrame.Framework.BaseObjects.Parts;
+using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.Framework.SolidFaceExtensions;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Clipper;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Trackers;
-using TimberFrame.Framework.BaseObjects.Objects.TimberEntitys.Profiles.Standard.PolyObjects.Parts;
 using TimberFrame.PluginCode.PluginSetup;
 using Britemex.Logger.BaseLogger.Extensions;
 

@@ -12,8 +12,6 @@ using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.NailLineCreators.Models;
 using TimberFrame.PluginCode.PluginSetup;
-using TimberFrame.PluginCode.ViewModel;
-using TimberFrameFeature.PluginCode.Tools;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.NailLineCreators
 {
@@ -119,7 +117,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.NailLineCreators
         /// A back edge beam takes the nailing over from its frame beam: the edge beam is marked
         /// "SINGLE" and the frame beam's mark is cleared, so only one of the two gets a nail line.
         /// </summary>
-        private void CorrectNailLineData(Model model, Profiles.FrameBeamQ frameQ, Profiles.FrameBeamQ frameEdgeQ)
+        private void CorrectNailLineData(Model model, Plugin.Profiles.FrameBeamQ frameQ, Plugin.Profiles.FrameBeamQ frameEdgeQ)
         {
             try
             {

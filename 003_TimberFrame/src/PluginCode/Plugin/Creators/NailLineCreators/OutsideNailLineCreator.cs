@@ -13,7 +13,7 @@ using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Profiles;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
-using Britemex.Logger.Framework.BaseLogics.OffsetLogics;
+using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.NailLineCreators

@@ -4,6 +4,7 @@ using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
+using Tekla.Structures;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseLogics.OffsetLogics;
@@ -19,16 +20,12 @@ using TimberFrame.PluginCode.Plugin.Creators.PolygonGeometyCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
-using Tekniq.Logger.BaseLogger.Extensions;
-using Tekla.BIM.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using Tekla.Structures.Model.UI;
-using Tekniq.Logger.Windows.MessageWindows.Models;
+using Britemex.Logger.Windows.MessageWindows.Models;
 using TimberFrame.PluginCode.Plugin.Creators.AdjustmentFrameCreators;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Enums;
-using TimberFrame.PluginCode.Plugin.Creators.WindowPositionCreators;
 using TimberFrame.PluginCode.Plugin.Profiles;
-using Tekla.Structures.Geometry3d.Compatibility;
-using Contour = TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models.Contour;
 using Point = Tekla.Structures.Geometry3d.Point;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.OpeningCreators

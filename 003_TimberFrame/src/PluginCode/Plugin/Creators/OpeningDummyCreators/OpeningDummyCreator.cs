@@ -3,7 +3,7 @@ using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using TimberFrame.Framework.BaseObjects.Parts;

@@ -2,11 +2,9 @@ using System;
 using Tekla.Common.Geometry;
 using Tekla.BIM.Geometry;
 using Tekla.Structures.Model;
-using TimberFrame.Framework.BaseObjects.Mathematic;
-using Tekniq.Logger.BaseLogger.Extensions;
-using Tekniq.Logger;
+using Britemex.Logger.BaseLogger.Extensions;
+using Britemex.Logger;
 
-using Orientation = Tekla.Structures.Model.Orientation;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using TimberFrame.PluginCode.PluginSetup;
 using TimberFrame.PluginCode.Plugin.Profiles;

@@ -1,7 +1,6 @@
-using Collinear;
+
 using System.Security.Policy;
 using System.Windows.Media.Animation;
-using Tekla.BIM.Creators;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Enums;
@@ -13,8 +12,6 @@ using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateC
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.PluginSetup;
-using TimberFrame.PluginCode.Profiles;
-using TimberFrame.PluginCode.Utilities;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators
 {

@@ -8,8 +8,8 @@ using Tekla.Common.Geometry;
 using Tekla.Structures;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
-using BaseExtensions = Tekniq.Logger.Framework.BaseExtensions;
+using Britemex.Logger.BaseLogger.Extensions;
+using BaseExtensions = TimberFrame.Framework.BaseExtensions;
 using Tekla.BIM.Geometry;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.SlotCreators

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCalculators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Enums;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCalculators
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfileCreators;
 using TimberFrame.PluginCode.Plugin.Creators.PolygonGeometyCreators.Models;

@@ -5,7 +5,7 @@ using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByDistan
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByManualDistanceCreators;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators;
 using TimberFrame.PluginCode.PluginSetup;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators
 {
     /// <summary>

@@ -41,7 +41,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators
         /// between its two crossings; any other count or an error returns the input segment
         /// unchanged.
         /// </summary>
-        public static Segment3 FindIntersections(Segment3 segment, PolygonGeometry geometry)
+        public static Segment3 FindIntersections(this Segment3 segment, PolygonGeometry geometry)
         {
             try
             {

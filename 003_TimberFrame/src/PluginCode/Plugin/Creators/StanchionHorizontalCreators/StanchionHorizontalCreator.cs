@@ -4,6 +4,7 @@ using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
+using Tekla.Structures;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseLogics.OffsetLogics;

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Enums;
 
 #endregion

@@ -2,6 +2,7 @@
 
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
+using Brep = Tekla.Structures.Model.Brep;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Enums;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseObjects.Parts;
-using TimberFrame.PluginCode.CatalogCreator;
 using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.Plugin.Profiles;
 

@@ -8,7 +8,7 @@ using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.Plugin.Models;
 using TimberFrame.PluginCode.PluginSetup;
 using TimberFrame.PluginCode.Plugin.Statics;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using Tekla.Structures.Model;
 using System.Linq;
 using TimberFrame.PluginCode.Plugin.Trackers;

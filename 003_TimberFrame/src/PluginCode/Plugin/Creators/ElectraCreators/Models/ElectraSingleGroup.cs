@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using TimberFrame.PluginCode.Plugin.Statics;
 using TimberFrame.PluginCode.PluginSetup;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Enums;
 using Newtonsoft.Json;
 

@@ -6,7 +6,7 @@ using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.TubeCreators;
 using TimberFrame.PluginCode.Plugin.Models;
 using TimberFrame.PluginCode.PluginSetup;
 using TimberFrame.PluginCode.Plugin.Statics;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Enums;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Models

@@ -9,7 +9,7 @@ using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
 using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.Plugin.Profiles;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.PluginSetup;
 using Newtonsoft.Json;
 

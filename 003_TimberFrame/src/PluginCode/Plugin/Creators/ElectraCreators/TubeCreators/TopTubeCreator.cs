@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Enums;

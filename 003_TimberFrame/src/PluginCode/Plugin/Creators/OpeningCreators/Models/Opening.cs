@@ -11,7 +11,6 @@ using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.AdjustmentFrameCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.DaySideCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.OpeningAreaCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningDummyCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningSillCutCreators.Models;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Enums;
-using TimberFrame.PluginCode.Plugin.Structs;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.DaySideCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.AdjustmentFrameCreators.Models;

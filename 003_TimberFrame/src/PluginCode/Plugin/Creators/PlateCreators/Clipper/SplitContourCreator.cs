@@ -25,7 +25,7 @@ public class SplitContourCreator
     private readonly bool _useOffsetForAllLines;
     private readonly double _maxHeight;
 
-    public SplitContourCreator(List<Vector3> outsidePoints, List<List<Vector3>> cuts, List<Segment3> splitLines, double splitLineOffset, bool useOffsetForAllLines, double maxHeight)
+    public SplitContourCreator(List<Vector3> outsidePoints, List<List<Vector3>> cuts, List<Segment3> splitLines, double splitLineOffset, bool useOffsetForAllLines, double maxHeight = 0)
     {
         _outsidePoints = outsidePoints;
         _cuts = cuts;

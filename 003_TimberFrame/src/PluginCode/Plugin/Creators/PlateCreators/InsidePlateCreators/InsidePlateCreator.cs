@@ -8,22 +8,16 @@ using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.PluginSetup;
-using TimberFrame.PluginCode.Plugin.Creators.BeamCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators;
-using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.Models;
 using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.Plugin.Statics;
-using TimberFrame.PluginCode.Plugin.Filters;
-using TimberFrame.PluginCode.Plugin.Lines;
 using TimberFrame.PluginCode.Plugin.Profiles;
 using TimberFrame.PluginCode.Plugin.Trackers;
-using TimberFrame.Framework.BaseObjects.Mathematic;
-using Tekniq.Logger;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
-using Enums = TimberFrame.Framework.BaseObjects.Parts.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreators

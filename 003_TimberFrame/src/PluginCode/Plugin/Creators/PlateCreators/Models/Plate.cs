@@ -6,14 +6,12 @@ using Tekla.BIM.Geometry;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Enums;
-using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfileCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.Plugin.Profiles;
 using TimberFrame.PluginCode.PluginSetup;
-using TimberFrame.PluginCode.Profiles;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models
 {

@@ -8,6 +8,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.Enums
     public enum DistanceBoardOption
     {
         [Description(nameof(Language.albl_by_start_and_distance))]
-        ByStartAndDistance
+        ByStartAndDistance,
+        [Description(nameof(Language.albl_by_distance_with_rest))]
+        ByDistanceWithRest
     }
 }

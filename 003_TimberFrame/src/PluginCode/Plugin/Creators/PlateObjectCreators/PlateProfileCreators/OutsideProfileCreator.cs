@@ -3,9 +3,7 @@ using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.Plugin.Statics;
-using TimberFrame.PluginCode.WallMaterialInfo;
 using TimberFrame.PluginCode.PluginSetup;
-using Line = Tekla.Structures.Geometry3d.Line;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfileCreators
 {
@@ -13,7 +11,6 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfil
     using System.Collections.Generic;
     using System.Linq;
     using Tekla.BIM.Geometry;
-    using TimberFrame.Diary.FrameComponent.Model.Gaps;
     using TimberFrame.PluginCode.Plugin.Trackers;
     using Britemex.Logger.BaseLogger.Extensions;
 

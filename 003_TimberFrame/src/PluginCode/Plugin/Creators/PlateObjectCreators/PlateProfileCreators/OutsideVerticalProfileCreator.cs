@@ -10,7 +10,6 @@ using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using Tekla.BIM.Geometry;
 using TimberFrame.PluginCode.PluginSetup;
 using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfileCreators.Models;
-using Tekla.Application.Library;
 using System.Collections.Concurrent;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators;

@@ -3,17 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tekla.Structures.Geometry3d;
-using TimberFrame.PluginCode.WallMaterialInfo;
-using Line = Tekla.Structures.Geometry3d.Line;
-using Polygon = Tekla.Structures.Geometry2d.Polygon;
 using System.Windows.Media.TextFormatting;
 using Tekla.BIM.Geometry;
-using Tekla.Structures.Filtering.Categories;
-using Britemex.Logger.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseExtensions;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.Plugin.Statics;
 using TimberFrame.PluginCode.PluginSetup;
-using TimberFrame.Diary.FrameComponent.Model.Gaps;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PolygonGeometyCreators.Models
 {

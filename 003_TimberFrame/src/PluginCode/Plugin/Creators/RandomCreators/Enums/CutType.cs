@@ -12,6 +12,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums
         [Description(nameof(Language.albl_fitting))]
         Fitting,
         [Description(nameof(Language.albl_trim_line))]
-        TrimLine
+        TrimLine,
+        [Description(nameof(Language.albl_disabled))]
+        Disabled
     }
 }

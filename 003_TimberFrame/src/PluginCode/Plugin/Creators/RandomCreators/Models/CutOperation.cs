@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Geometry;

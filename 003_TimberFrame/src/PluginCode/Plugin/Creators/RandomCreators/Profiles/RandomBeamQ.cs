@@ -6,7 +6,6 @@ using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.ViewModels.CoordinateSystem;
 using TimberFrame.PluginCode.Plugin.Enums;
 using TimberFrame.PluginCode.PluginSetup;
 using Newtonsoft.Json;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums;
@@ -55,7 +55,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles
         {
             return new RandomContourQ()
             {
-                Guid = Guid.NewGuid().ToString(),
+                Guid = System.Guid.NewGuid().ToString(),
                 Points = new List<Vector3>(),
                 ReferencePoints = new List<ReferenceVector>(),
                 Name = "RANDOM",
@@ -82,7 +82,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles
         {
             string json = JsonConvert.SerializeObject(this);
             var clone = JsonConvert.DeserializeObject<RandomContourQ>(json);
-            clone.Guid = Guid.NewGuid().ToString();
+            clone.Guid = System.Guid.NewGuid().ToString();
             return clone;
         }
         public override string ToString()

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums;
@@ -53,7 +53,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles
         {
             return new RandomPolyBeamQ()
             {
-                Guid = Guid.NewGuid().ToString(),
+                Guid = System.Guid.NewGuid().ToString(),
                 Name = "RANDOM",
                 Material = "VUREN",
                 Profile = "100*100",
@@ -78,7 +78,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles
         {
             string json = JsonConvert.SerializeObject(this);
             var clone = JsonConvert.DeserializeObject<RandomPolyBeamQ>(json);
-            clone.Guid = Guid.NewGuid().ToString();
+            clone.Guid = System.Guid.NewGuid().ToString();
             return clone;
         }
 

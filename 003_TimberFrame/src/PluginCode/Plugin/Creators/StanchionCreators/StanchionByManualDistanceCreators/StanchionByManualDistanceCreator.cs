@@ -14,9 +14,9 @@ using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateC
 using TimberFrame.PluginCode.PluginSetup;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
+using Britemex.Logger.BaseLogger.Extensions;
 using static Tekla.Structures.Model.Position;
-using BaseExtensions = Tekniq.Logger.Framework.BaseExtensions;
+using BaseExtensions = TimberFrame.Framework.BaseExtensions;
 using Tekla.BIM.Geometry;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByManualDistanceCreators

@@ -7,7 +7,7 @@ using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using TimberFrame.PluginCode.PluginSetup;
 using Britemex.Logger.BaseLogger.Extensions;
-using Britemex.Logger.Framework.BaseLogics.OffsetLogics;
+using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using TimberFrame.Framework.BaseExtensions;
 using System.Linq;
 

@@ -13,7 +13,7 @@ using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateC
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
 using TimberFrame.PluginCode.PluginSetup;
 using Britemex.Logger.BaseLogger.Extensions;
-using Britemex.Logger.Framework.BaseLogics.OffsetLogics;
+using TimberFrame.Framework.BaseLogics.OffsetLogics;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators
 {

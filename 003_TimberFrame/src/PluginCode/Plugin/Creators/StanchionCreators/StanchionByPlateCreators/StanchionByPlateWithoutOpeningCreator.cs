@@ -11,8 +11,8 @@ using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateC
 using TimberFrame.PluginCode.PluginSetup;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
-using Tekniq.Logger.BaseLogger.Extensions;
-using BaseExtensions = Tekniq.Logger.Framework.BaseExtensions;
+using Britemex.Logger.BaseLogger.Extensions;
+using BaseExtensions = TimberFrame.Framework.BaseExtensions;
 using Tekla.BIM.Geometry;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators

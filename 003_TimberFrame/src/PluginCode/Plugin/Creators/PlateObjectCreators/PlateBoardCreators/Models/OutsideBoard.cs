@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.Enums;
-using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators.Profiles;
 using TimberFrame.PluginCode.PluginSetup;
-using TimberFrame.PluginCode.Profiles;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators.Models
 {

@@ -1,4 +1,3 @@
-using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Profiles;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators.Profiles

@@ -1,8 +1,8 @@
 using System;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Enums;
 using Tekla.Common.Geometry;
-using Tekniq.Logger.BaseLogger.Extensions;
-using Tekniq.Logger.Framework.BaseExtensions;
+using Britemex.Logger.BaseLogger.Extensions;
+using TimberFrame.Framework.BaseExtensions;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models
 {

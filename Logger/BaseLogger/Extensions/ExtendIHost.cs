@@ -1,0 +1,32 @@
+using System;
+using Britemex.Logger.Windows.MessageWindows.Models;
+using Fusion;
+
+namespace Britemex.Logger.BaseLogger.Extensions
+{
+    /// <summary>
+    /// Logging on any object (the source of the entry) and on Fusion's host.
+    /// </summary>
+    public static class ExtendIHost
+    {
+        /// <summary>Sends the entries of this host's features to the log file of <paramref name="name"/>.</summary>
+        public static void ActivateLogger(this IHost host, string name)
+        {
+            Logger.Name = name;
+            Logger.Write("INFO", host, $"Logger activated for {name}");
+        }
+
+        public static void LogError(this object source, string methodName, Exception exception = null)
+            => Logger.Write("ERROR", source, methodName, exception);
+
+        public static void LogWarning(this object source, string message, Exception exception = null)
+            => Logger.Write("WARNING", source, message, exception);
+
+        public static void LogInfo(this object source, string message, Exception exception = null)
+            => Logger.Write("INFO", source, message, exception);
+
+        /// <summary>A message meant for the user: its title and text are logged.</summary>
+        public static void LogMessageWindow(this object source, MessageWindowInput input)
+            => Logger.Write("MESSAGE", source, $"{input?.Title}: {input?.Message}");
+    }
+}

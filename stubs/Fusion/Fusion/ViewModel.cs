@@ -1,0 +1,28 @@
+// Stand-in for Fusion (the Tekla Structures UI framework): see README.
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace Fusion
+{
+    /// <summary>Base of the view models: property change notification.</summary>
+    public abstract class ViewModel : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>Stores the value and raises PropertyChanged when it differs.</summary>
+        protected bool SetValue<T>(ref T field, T value, string propertyName)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+            {
+                return false;
+            }
+
+            field = value;
+            OnPropertyChanged(propertyName);
+            return true;
+        }
+
+        protected void OnPropertyChanged(string propertyName) =>
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+    }
+}

@@ -1,0 +1,1 @@
+namespace System.Windows.Interactivity { internal class _Placeholder {} }

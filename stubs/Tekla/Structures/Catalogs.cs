@@ -1,0 +1,160 @@
+// Stand-in for Tekla.Structures.Catalogs (the catalogs of the Tekla Structures host): see README.
+// Plain in-memory catalogs with a small default content.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Tekla.Structures.Catalogs
+{
+    public class MaterialItem
+    {
+        public string MaterialName { get; set; }
+    }
+
+    public class RebarItem
+    {
+        public string Grade { get; set; }
+
+        public string Size { get; set; }
+
+        public string Usage { get; set; }
+
+        public double NominalDiameter { get; set; }
+
+        public double ActualDiameter { get; set; }
+
+        public double BendRadius { get; set; }
+    }
+
+    public class ComponentItem
+    {
+        public string Name { get; set; }
+
+        public string UIName { get; set; }
+
+        public int Number { get; set; }
+    }
+
+    public class BoltItem
+    {
+        public string Standard { get; set; }
+
+        public double Size { get; set; }
+    }
+
+    public class ShapeItem
+    {
+        public string Name { get; set; }
+    }
+
+    public abstract class ProfileItem
+    {
+        public string ProfileName { get; set; }
+    }
+
+    public class LibraryProfileItem : ProfileItem
+    {
+    }
+
+    public class ParametricProfileItem : ProfileItem
+    {
+    }
+
+    public class CatalogEnumerator<T> : IEnumerator
+    {
+        private readonly List<T> _items;
+        private int _index = -1;
+
+        internal CatalogEnumerator(List<T> items)
+        {
+            _items = items;
+        }
+
+        public T Current => _index >= 0 && _index < _items.Count ? _items[_index] : default;
+
+        object IEnumerator.Current => Current;
+
+        public bool MoveNext() => ++_index < _items.Count;
+
+        public void Reset() => _index = -1;
+    }
+
+    public class MaterialItemEnumerator : CatalogEnumerator<MaterialItem>
+    {
+        internal MaterialItemEnumerator() : base(CatalogHandler.Materials)
+        {
+        }
+    }
+
+    public class RebarItemEnumerator : CatalogEnumerator<RebarItem>
+    {
+        internal RebarItemEnumerator() : base(CatalogHandler.Rebars)
+        {
+        }
+    }
+
+    public class ComponentItemEnumerator : CatalogEnumerator<ComponentItem>
+    {
+        internal ComponentItemEnumerator() : base(CatalogHandler.Components)
+        {
+        }
+    }
+
+    public class BoltItemEnumerator : CatalogEnumerator<BoltItem>
+    {
+        internal BoltItemEnumerator() : base(CatalogHandler.Bolts)
+        {
+        }
+    }
+
+    public class ShapeItemEnumerator : CatalogEnumerator<ShapeItem>
+    {
+        internal ShapeItemEnumerator() : base(CatalogHandler.Shapes)
+        {
+        }
+    }
+
+    public class ProfileItemEnumerator : CatalogEnumerator<ProfileItem>
+    {
+        internal ProfileItemEnumerator() : base(CatalogHandler.Profiles)
+        {
+        }
+    }
+
+    public class CatalogHandler
+    {
+        internal static readonly List<MaterialItem> Materials = new List<MaterialItem>
+        {
+            new MaterialItem { MaterialName = "C24" }, new MaterialItem { MaterialName = "GL24h" }, new MaterialItem { MaterialName = "S235JR" }
+        };
+
+        internal static readonly List<RebarItem> Rebars = new List<RebarItem>
+        {
+            new RebarItem { Grade = "B500B", Size = "8", Usage = "stirrup", NominalDiameter = 8, ActualDiameter = 8, BendRadius = 16 },
+            new RebarItem { Grade = "B500B", Size = "10", Usage = "stirrup", NominalDiameter = 10, ActualDiameter = 10, BendRadius = 20 },
+            new RebarItem { Grade = "B500B", Size = "12", Usage = "main", NominalDiameter = 12, ActualDiameter = 12, BendRadius = 42 }
+        };
+
+        internal static readonly List<ComponentItem> Components = new List<ComponentItem>();
+
+        internal static readonly List<BoltItem> Bolts = new List<BoltItem> { new BoltItem { Standard = "8.8XOX", Size = 12 } };
+
+        internal static readonly List<ShapeItem> Shapes = new List<ShapeItem>();
+
+        internal static readonly List<ProfileItem> Profiles = new List<ProfileItem>
+        {
+            new LibraryProfileItem { ProfileName = "HEA200" }, new ParametricProfileItem { ProfileName = "PL" }, new ParametricProfileItem { ProfileName = "D" }
+        };
+
+        public bool GetConnectionStatus() => true;
+
+        public MaterialItemEnumerator GetMaterialItems() => new MaterialItemEnumerator();
+
+        public RebarItemEnumerator GetRebarItems() => new RebarItemEnumerator();
+
+        public ComponentItemEnumerator GetComponentItems() => new ComponentItemEnumerator();
+
+        public BoltItemEnumerator GetBoltItems() => new BoltItemEnumerator();
+
+        public ShapeItemEnumerator GetShapeItems() => new ShapeItemEnumerator();
+    }
+}

@@ -1,0 +1,404 @@
+// Stand-in for Tekla.Structures.Model (the Tekla Structures host): see README.
+// Booleans, cut planes and fittings on their father, assemblies, control objects and solids.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Tekla.Structures.Geometry3d;
+
+namespace Tekla.Structures.Model
+{
+    /// <summary>Base of the objects that change their father part.</summary>
+    public abstract class Boolean : ModelObject
+    {
+        internal int FatherIdentifier;
+
+        public ModelObject Father
+        {
+            get => FatherIdentifier > 0 ? ModelStore.Read(FatherIdentifier) : _father;
+            set
+            {
+                _father = value;
+                FatherIdentifier = value?.Identifier.ID ?? 0;
+            }
+        }
+
+        private ModelObject _father;
+
+        public override bool Insert() => (FatherIdentifier > 0 || _father?.Identifier.ID > 0) && base.Insert();
+
+        internal override void OnStore()
+        {
+            FatherIdentifier = _father?.Identifier.ID ?? FatherIdentifier;
+            _father = null;
+        }
+
+        internal override bool DependsOn(int id) => FatherIdentifier == id;
+    }
+
+    /// <summary>A part used as a cut (or an added part) of its father.</summary>
+    public class BooleanPart : Boolean
+    {
+        public const string BooleanOperativeClassName = "BlOpCl";
+
+        public enum BooleanTypeEnum
+        {
+            BOOLEAN_ADD,
+            BOOLEAN_CUT,
+            BOOLEAN_WELDPREP
+        }
+
+        internal int OperativeIdentifier;
+
+        public BooleanTypeEnum Type { get; set; } = BooleanTypeEnum.BOOLEAN_CUT;
+
+        public Part OperativePart
+        {
+            get => OperativeIdentifier > 0 ? ModelStore.Read(OperativeIdentifier) as Part : _operative;
+            set
+            {
+                _operative = value;
+                OperativeIdentifier = value?.Identifier.ID ?? 0;
+            }
+        }
+
+        private Part _operative;
+
+        public bool SetOperativePart(Part part)
+        {
+            OperativePart = part;
+            return true;
+        }
+
+        internal override void OnStore()
+        {
+            base.OnStore();
+            OperativeIdentifier = _operative?.Identifier.ID ?? OperativeIdentifier;
+            _operative = null;
+        }
+    }
+
+    public class Plane
+    {
+        public Point Origin { get; set; } = new Point();
+
+        public Vector AxisX { get; set; } = new Vector(1, 0, 0);
+
+        public Vector AxisY { get; set; } = new Vector(0, 1, 0);
+    }
+
+    /// <summary>Base of the planes that cut or fit their father.</summary>
+    public abstract class PlaneBoolean : Boolean
+    {
+        public Plane Plane { get; set; } = new Plane();
+
+        internal override void Transform(Matrix matrix)
+        {
+            Plane = new Plane { Origin = Move(matrix, Plane.Origin), AxisX = Turn(matrix, Plane.AxisX), AxisY = Turn(matrix, Plane.AxisY) };
+        }
+
+        internal override ModelObject Clone()
+        {
+            var copy = (PlaneBoolean)base.Clone();
+            copy.Plane = new Plane { Origin = new Point(Plane.Origin), AxisX = new Vector(Plane.AxisX), AxisY = new Vector(Plane.AxisY) };
+            return copy;
+        }
+    }
+
+    public class CutPlane : PlaneBoolean
+    {
+    }
+
+    public class Fitting : PlaneBoolean
+    {
+    }
+
+    public class Assembly : ModelObject
+    {
+        internal int MainPartIdentifier;
+        internal List<int> Members = new List<int>();
+
+        public string Name { get; set; } = string.Empty;
+
+        public NumberingSeries AssemblyNumber { get; set; } = new NumberingSeries();
+
+        public bool Add(ModelObject modelObject)
+        {
+            var id = modelObject?.Identifier.ID ?? 0;
+            if (id <= 0 || Members.Contains(id))
+            {
+                return false;
+            }
+
+            // A part belongs to one assembly: it leaves the one it was in.
+            foreach (var other in ModelStore.Objects.Values.OfType<Assembly>().Where(a => a.Identifier.ID != Identifier.ID))
+            {
+                other.Members.Remove(id);
+            }
+
+            Members.Add(id);
+            return true;
+        }
+
+        public bool Add(ArrayList modelObjects) => modelObjects.Cast<ModelObject>().Select(Add).ToList().All(added => added);
+
+        public ModelObject GetMainPart() => MainPartIdentifier > 0 ? ModelStore.Read(MainPartIdentifier) : null;
+
+        public bool SetMainPart(Part part)
+        {
+            MainPartIdentifier = part.Identifier.ID;
+            Add(part);
+            return true;
+        }
+
+        public ArrayList GetSecondaries() =>
+            new ArrayList(Members.Where(id => id != MainPartIdentifier && ModelStore.Objects.ContainsKey(id) && !(ModelStore.Objects[id] is Assembly)).Select(ModelStore.Read).ToList());
+
+        public ArrayList GetSubAssemblies() =>
+            new ArrayList(Members.Where(id => ModelStore.Objects.TryGetValue(id, out var o) && o is Assembly).Select(ModelStore.Read).ToList());
+
+        internal bool Contains(int id) => Members.Contains(id) || MainPartIdentifier == id;
+
+        public override bool Modify()
+        {
+            if (!IsInserted)
+            {
+                return false;
+            }
+
+            // Parts added since the last read join the stored assembly.
+            foreach (var id in Members)
+            {
+                foreach (var other in ModelStore.Objects.Values.OfType<Assembly>().Where(a => a.Identifier.ID != Identifier.ID))
+                {
+                    other.Members.Remove(id);
+                }
+            }
+
+            return base.Modify();
+        }
+
+        internal override ModelObject Clone()
+        {
+            var copy = (Assembly)base.Clone();
+            copy.Members = new List<int>(Members);
+            copy.AssemblyNumber = new NumberingSeries(AssemblyNumber.Prefix, AssemblyNumber.StartNumber);
+            return copy;
+        }
+
+        internal override object ReportProperty(string name) => name == "ASSEMBLY_POS" ? AssemblyNumber.Prefix + AssemblyNumber.StartNumber : null;
+    }
+
+    public class ControlPoint : ModelObject
+    {
+        public ControlPoint()
+        {
+        }
+
+        public ControlPoint(Point point)
+        {
+            Point = point;
+        }
+
+        public Point Point { get; set; } = new Point();
+
+        internal override void Transform(Matrix matrix) => Point = Move(matrix, Point);
+
+        internal override ModelObject Clone()
+        {
+            var copy = (ControlPoint)base.Clone();
+            copy.Point = new Point(Point);
+            return copy;
+        }
+    }
+
+    public class ControlLine : ModelObject
+    {
+        public enum ControlLineColorEnum
+        {
+            BLACK,
+            WHITE,
+            RED,
+            GREEN,
+            BLUE,
+            CYAN,
+            YELLOW,
+            MAGENTA,
+            GRAY
+        }
+
+        public ControlLine()
+        {
+        }
+
+        public ControlLine(LineSegment line, bool isMagnetic)
+        {
+            Line = line;
+            IsMagnetic = isMagnetic;
+        }
+
+        public LineSegment Line { get; set; }
+
+        public bool IsMagnetic { get; set; }
+
+        public ControlLineColorEnum Color { get; set; }
+
+        internal override void Transform(Matrix matrix) => Line = new LineSegment(Move(matrix, Line.Point1), Move(matrix, Line.Point2));
+
+        internal override ModelObject Clone()
+        {
+            var copy = (ControlLine)base.Clone();
+            copy.Line = new LineSegment(new Point(Line.Point1), new Point(Line.Point2));
+            return copy;
+        }
+    }
+
+    /// <summary>The faces of a part, in the work plane that was current when it was asked for.</summary>
+    public class Solid
+    {
+        public enum SolidCreationTypeEnum
+        {
+            NORMAL,
+            RAW,
+            FITTED,
+            PLANECUTTED,
+            NORMAL_WITHOUT_EDGECHAMFERS,
+            HIGH_ACCURACY,
+            COARSE_MATHEMATICAL
+        }
+
+        private readonly List<List<List<Point>>> _faces;
+
+        internal Solid(List<List<List<Point>>> faces)
+        {
+            _faces = faces;
+            var points = faces.SelectMany(f => f).SelectMany(l => l).ToList();
+            MinimumPoint = points.Count == 0 ? new Point() : new Point(points.Min(p => p.X), points.Min(p => p.Y), points.Min(p => p.Z));
+            MaximumPoint = points.Count == 0 ? new Point() : new Point(points.Max(p => p.X), points.Max(p => p.Y), points.Max(p => p.Z));
+        }
+
+        public Point MinimumPoint { get; }
+
+        public Point MaximumPoint { get; }
+
+        public Structures.Solid.FaceEnumerator GetFaceEnumerator() => new Structures.Solid.FaceEnumerator(_faces.Select(f => new Structures.Solid.Face(f)).ToList());
+
+        internal double Volume() => (MaximumPoint.X - MinimumPoint.X) * (MaximumPoint.Y - MinimumPoint.Y) * (MaximumPoint.Z - MinimumPoint.Z);
+    }
+
+    /// <summary>Which solid <c>GetObjectSolid</c>-style helpers take.</summary>
+    public static class ModelObjectSolidExtension
+    {
+        public static Solid.SolidCreationTypeEnum PartSolidCreationType { get; set; } = Solid.SolidCreationTypeEnum.NORMAL;
+
+        public static Solid GetObjectSolid(this Part part) => part.GetSolid(PartSolidCreationType);
+
+        public static List<BIM.Geometry.Face3> GetFaces(this Solid solid)
+        {
+            var faces = new List<BIM.Geometry.Face3>();
+            var enumerator = solid.GetFaceEnumerator();
+            while (enumerator.MoveNext())
+            {
+                faces.Add(Structures.Solid.FaceExtensions.ToFace3(enumerator.Current));
+            }
+
+            return faces;
+        }
+    }
+}
+
+namespace Tekla.Structures.Solid
+{
+    using Tekla.BIM.Geometry;
+    using Tekla.Common.Geometry;
+
+    public static class FaceExtensions
+    {
+        /// <summary>The face as a Face3: its first loop is the outline, the others its cuts.</summary>
+        public static Face3 ToFace3(this Face face)
+        {
+            var loops = new List<List<Vector3>>();
+            var loopEnumerator = face.GetLoopEnumerator();
+            while (loopEnumerator.MoveNext())
+            {
+                var points = new List<Vector3>();
+                var vertices = loopEnumerator.Current.GetVertexEnumerator();
+                while (vertices.MoveNext())
+                {
+                    points.Add(new Vector3(vertices.Current.X, vertices.Current.Y, vertices.Current.Z));
+                }
+
+                loops.Add(points);
+            }
+
+            return loops.Count == 0 ? null : new Face3(loops[0], loops.Skip(1).Select(l => new Face3(l)));
+        }
+    }
+
+    public class Face
+    {
+        private readonly List<List<Point>> _loops;
+
+        internal Face(List<List<Point>> loops)
+        {
+            _loops = loops;
+        }
+
+        /// <summary>Outward normal (the outer loop is counter-clockwise seen from outside).</summary>
+        public Vector Normal => Model.ContourPlate.Normal(_loops[0]);
+
+        public LoopEnumerator GetLoopEnumerator() => new LoopEnumerator(_loops.Select(l => new Loop(l)).ToList());
+    }
+
+    public class Loop
+    {
+        private readonly List<Point> _vertices;
+
+        internal Loop(List<Point> vertices)
+        {
+            _vertices = vertices;
+        }
+
+        public VertexEnumerator GetVertexEnumerator() => new VertexEnumerator(_vertices);
+    }
+
+    public class Enumerator<T> : IEnumerator
+    {
+        private readonly List<T> _items;
+        private int _index = -1;
+
+        internal Enumerator(List<T> items)
+        {
+            _items = items;
+        }
+
+        public T Current => _items[_index];
+
+        object IEnumerator.Current => Current;
+
+        public bool MoveNext() => ++_index < _items.Count;
+
+        public void Reset() => _index = -1;
+    }
+
+    public class FaceEnumerator : Enumerator<Face>
+    {
+        internal FaceEnumerator(List<Face> faces) : base(faces)
+        {
+        }
+    }
+
+    public class LoopEnumerator : Enumerator<Loop>
+    {
+        internal LoopEnumerator(List<Loop> loops) : base(loops)
+        {
+        }
+    }
+
+    public class VertexEnumerator : Enumerator<Point>
+    {
+        internal VertexEnumerator(List<Point> vertices) : base(vertices)
+        {
+        }
+    }
+}

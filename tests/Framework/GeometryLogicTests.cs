@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using Tekla.Common.Geometry;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseLogics.OffsetLogics;
+using TimberFrame.Framework.BaseLogics.Splitters;
+using Xunit;
+
+namespace TimberFrame.Tests.Framework
+{
+    public class GeometryLogicTests
+    {
+        private static readonly List<Vector3> Wall = new List<Vector3>
+        {
+            new Vector3(0, 0, 0), new Vector3(6000, 0, 0), new Vector3(6000, 0, 2700), new Vector3(0, 0, 2700)
+        };
+
+        [Fact]
+        public void OffsetCreatorMovesEachEdgeByItsOffsetAndTheRestByTheDefault()
+        {
+            var points = new OffsetCreator(Wall, new List<double> { 100, 50 }, 10).GetPoints();
+
+            Assert.Equal(4, points.Count);
+            // bottom edge moved 100 inward, end edge 50, top and start edges by the default 10
+            Assert.Equal(new Vector3(10, 0, 100), points[0].Round(3));
+            Assert.Equal(new Vector3(5950, 0, 100), points[1].Round(3));
+            Assert.Equal(new Vector3(5950, 0, 2690), points[2].Round(3));
+            Assert.Equal(new Vector3(10, 0, 2690), points[3].Round(3));
+        }
+
+        [Fact]
+        public void BoundaryPointsOfASlopedOutlineAreItsBoundingRectangle()
+        {
+            var sloped = new List<Vector3> { new Vector3(0, 0, 0), new Vector3(4000, 0, 0), new Vector3(4000, 0, 3000), new Vector3(0, 0, 2000) };
+
+            var boundary = sloped.GetBoundaryPoints();
+
+            Assert.Equal(4, boundary.Count);
+            Assert.Contains(new Vector3(0, 0, 3000), boundary.Select(p => p.Round(3)));
+            Assert.Equal(4000 * 3000, new Tekla.BIM.Geometry.Face3(boundary).Area(), 3);
+        }
+
+        [Fact]
+        public void ResizeFromBothSidesCutsTheEndThenTheStart()
+        {
+            var segment = new Segment3(new Vector3(0, 0, 0), new Vector3(100, 0, 0));
+
+            var resized = segment.ResizeFromBothSides(10, 20);
+
+            Assert.Equal(new Vector3(10, 0, 0), resized.NegativeEnd);
+            Assert.Equal(new Vector3(80, 0, 0), resized.PositiveEnd);
+        }
+
+        [Fact]
+        public void OrderedSegmentStartsAtTheEndNearestTheReference()
+        {
+            var segment = new Segment3(new Vector3(0, 0, 0), new Vector3(100, 0, 0));
+
+            var ordered = segment.GetOrderedSegment(new Vector3(90, 0, 0));
+
+            Assert.Equal(new Vector3(100, 0, 0), ordered.NegativeEnd);
+            Assert.Equal(new Vector3(0, 0, 0), ordered.PositiveEnd);
+        }
+
+        [Fact]
+        public void PointListsTranslateAndReorderFromTheNearestCorner()
+        {
+            var moved = Wall.Translate(new Vector3(0, 50, 0));
+            var reordered = Wall.GetReorderedPoints(new Vector3(5900, 0, 2600));
+
+            Assert.All(moved, p => Assert.Equal(50, p.Y));
+            Assert.Equal(new[] { Wall[2], Wall[3], Wall[0], Wall[1] }, reordered);
+        }
+
+        [Fact]
+        public void SplitByExactNumberLeavesTheGapsBetweenEqualPieces()
+        {
+            var pieces = new SplitByExactNumber(new Segment3(new Vector3(0, 0, 0), new Vector3(1000, 0, 0)), 10, 3).GetSegments().ToList();
+
+            Assert.Equal(3, pieces.Count);
+            Assert.All(pieces, p => Assert.Equal(980.0 / 3, p.Length(), 6));
+            Assert.Equal(1000, pieces.Last().PositiveEnd.X, 6);
+        }
+    }
+}
