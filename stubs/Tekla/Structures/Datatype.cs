@@ -1,0 +1,16 @@
+// Stand-in for Tekla.Structures.Datatype (the value types of the Tekla Structures host): see README.
+namespace Tekla.Structures.Datatype
+{
+    /// <summary>A distance in millimetres.</summary>
+    public struct Distance
+    {
+        public Distance(double millimeters)
+        {
+            Millimeters = millimeters;
+        }
+
+        public double Millimeters { get; set; }
+
+        public override string ToString() => Millimeters.ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
+}
