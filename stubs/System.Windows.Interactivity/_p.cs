@@ -1,1 +1,0 @@
-namespace System.Windows.Interactivity { internal class _Placeholder {} }
