@@ -226,12 +226,16 @@ namespace Tekla.BIM.Geometry
             return removed;
         }
 
-        /// <summary>Segments between consecutive points, and from the last back to the first when <paramref name="closed"/>.</summary>
+        /// <summary>
+        /// Segments between consecutive points, and from the last back to the first when
+        /// <paramref name="closed"/> and the points enclose an area (points on one line give no
+        /// closing segment).
+        /// </summary>
         public static List<Segment3> ToLinkedSegmentList(this IEnumerable<Vector3> pointList, bool closed = true, bool skipZeroLength = false)
         {
             var points = pointList as IList<Vector3> ?? pointList.ToList();
             var segments = new List<Segment3>();
-            var count = closed ? points.Count : points.Count - 1;
+            var count = closed && new Face3(points).Area() > GeometryTolerance.Model.Distance ? points.Count : points.Count - 1;
             for (var i = 0; i < count; i++)
             {
                 var segment = new Segment3(points[i], points[(i + 1) % points.Count]);

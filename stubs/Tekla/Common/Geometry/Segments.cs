@@ -15,9 +15,9 @@ namespace Tekla.Common.Geometry
             PositiveEnd = positiveEnd;
         }
 
-        /// <summary>A segment of <paramref name="length"/> along <paramref name="direction"/> with its midpoint at <paramref name="origin"/>.</summary>
-        public Segment3(Vector3 origin, UnitVector3 direction, double length)
-            : this(origin - 0.5 * length * direction, origin + 0.5 * length * direction)
+        /// <summary>A segment along <paramref name="direction"/> reaching <paramref name="extent"/> to both sides of <paramref name="origin"/>.</summary>
+        public Segment3(Vector3 origin, UnitVector3 direction, double extent)
+            : this(origin - extent * direction, origin + extent * direction)
         {
         }
 
@@ -46,7 +46,7 @@ namespace Tekla.Common.Geometry
         public Segment3 ResizeFromEndPoint(double length) => new Segment3(PositiveEnd - length * Direction, PositiveEnd);
 
         /// <summary>The midpoint stays; the segment gets <paramref name="length"/>.</summary>
-        public Segment3 ResizeFromOrigin(double length) => new Segment3(Origin, Direction, length);
+        public Segment3 ResizeFromOrigin(double length) => new Segment3(Origin, Direction, 0.5 * length);
 
         public Vector3 ClosestPointTo(Vector3 point)
         {

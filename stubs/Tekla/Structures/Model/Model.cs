@@ -114,6 +114,8 @@ namespace Tekla.Structures.Model
 
         public bool CommitChanges() => true;
 
+        public bool CommitChanges(string undoName) => true;
+
         public WorkPlaneHandler GetWorkPlaneHandler() => new WorkPlaneHandler();
 
         public ModelObject SelectModelObject(Identifier identifier) => ModelStore.Read(identifier.ID) ??

@@ -113,6 +113,10 @@ namespace Tekla.Structures.Model
     {
     }
 
+    /// <summary>
+    /// An assembly: every part is inserted in one of its own and can be added to another, which it
+    /// then leaves when that one is modified.
+    /// </summary>
     public class Assembly : ModelObject
     {
         internal int MainPartIdentifier;
@@ -125,15 +129,9 @@ namespace Tekla.Structures.Model
         public bool Add(ModelObject modelObject)
         {
             var id = modelObject?.Identifier.ID ?? 0;
-            if (id <= 0 || Members.Contains(id))
+            if (id <= 0 || Contains(id))
             {
                 return false;
-            }
-
-            // A part belongs to one assembly: it leaves the one it was in.
-            foreach (var other in ModelStore.Objects.Values.OfType<Assembly>().Where(a => a.Identifier.ID != Identifier.ID))
-            {
-                other.Members.Remove(id);
             }
 
             Members.Add(id);
@@ -146,13 +144,13 @@ namespace Tekla.Structures.Model
 
         public bool SetMainPart(Part part)
         {
-            MainPartIdentifier = part.Identifier.ID;
             Add(part);
+            MainPartIdentifier = part.Identifier.ID;
             return true;
         }
 
         public ArrayList GetSecondaries() =>
-            new ArrayList(Members.Where(id => id != MainPartIdentifier && ModelStore.Objects.ContainsKey(id) && !(ModelStore.Objects[id] is Assembly)).Select(ModelStore.Read).ToList());
+            new ArrayList(Members.Where(id => id != MainPartIdentifier && ModelStore.Objects.TryGetValue(id, out var o) && o is Part).Select(ModelStore.Read).ToList());
 
         public ArrayList GetSubAssemblies() =>
             new ArrayList(Members.Where(id => ModelStore.Objects.TryGetValue(id, out var o) && o is Assembly).Select(ModelStore.Read).ToList());
@@ -166,17 +164,25 @@ namespace Tekla.Structures.Model
                 return false;
             }
 
-            // Parts added since the last read join the stored assembly.
-            foreach (var id in Members)
+            // The members leave the assemblies they were in; an assembly left empty is removed.
+            foreach (var other in ModelStore.Objects.Values.OfType<Assembly>().Where(a => a.Identifier.ID != Identifier.ID).ToList())
             {
-                foreach (var other in ModelStore.Objects.Values.OfType<Assembly>().Where(a => a.Identifier.ID != Identifier.ID))
+                other.Members.RemoveAll(Contains);
+                if (Contains(other.MainPartIdentifier))
                 {
-                    other.Members.Remove(id);
+                    other.MainPartIdentifier = other.Members.FirstOrDefault();
+                }
+
+                if (other.MainPartIdentifier == 0)
+                {
+                    ModelStore.Objects.Remove(other.Identifier.ID);
                 }
             }
 
             return base.Modify();
         }
+
+        internal override bool DependsOn(int id) => MainPartIdentifier == id;
 
         internal override ModelObject Clone()
         {

@@ -203,6 +203,19 @@ namespace Tekla.Structures.Model
             return assembly == null ? null : (Assembly)ModelStore.Read(assembly.Identifier.ID);
         }
 
+        /// <summary>Inserts the part in an assembly of its own, named after it.</summary>
+        public override bool Insert()
+        {
+            if (!base.Insert())
+            {
+                return false;
+            }
+
+            var assembly = new Assembly { Name = Name, AssemblyNumber = new NumberingSeries(AssemblyNumber.Prefix, AssemblyNumber.StartNumber) };
+            assembly.SetMainPart(this);
+            return assembly.Insert();
+        }
+
         /// <summary>The booleans, cut planes and fittings whose father is this part.</summary>
         public ModelObjectEnumerator GetBooleans() =>
             new ModelObjectEnumerator(ModelStore.All.OfType<Boolean>().Where(b => b.FatherIdentifier == Identifier.ID).Select(b => ModelStore.Read(b.Identifier.ID)));

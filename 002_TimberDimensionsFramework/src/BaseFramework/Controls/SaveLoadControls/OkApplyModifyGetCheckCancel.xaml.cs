@@ -15,7 +15,6 @@ using TimberFrame.Framework.BaseExtensions.FrameworkExtensions;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 using TimberFrame.Framework.BaseFramework.Interfaces;
 using TimberFrame.Framework.BaseMappers;
-using ListFunctions = Tekla.Structures.Dialog.ListFunctions;
 
 namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
 {

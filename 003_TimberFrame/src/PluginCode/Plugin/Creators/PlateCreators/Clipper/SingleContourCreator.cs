@@ -41,7 +41,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Clipper
                 {
                     // A candidate is dropped when its Origin lies within 0.01 of the Origin of an
                     // edge already built from the traced points, so edges are not reused.
-                    var linkedSegments = contourPoints.ToLinkedSegmentList();
+                    var linkedSegments = contourPoints.ToLinkedSegmentList(false);
 
                     var linkedSegmentDistances = linkedSegments.Select(s => s.Origin.DistanceTo(possibleNextSegment.Origin));
 

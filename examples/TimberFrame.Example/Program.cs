@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseFramework.ExternalDatabase;
+using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
+using TimberFrame.PluginCode.Plugin.ViewModels;
+
+namespace TimberFrame.Example
+{
+    /// <summary>
+    /// Does what Tekla Structures does for the wall plug-in: puts a wall component with its two base
+    /// points and outline into a fresh model, stores its settings, runs the plug-in and prints what it
+    /// made. Usage: TimberFrame.Example.exe wall.json
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length != 1)
+            {
+                Console.Error.WriteLine("Usage: TimberFrame.Example.exe <wall.json>");
+                return 2;
+            }
+
+            var input = JObject.Parse(File.ReadAllText(args[0]));
+            var modelPath = Path.Combine(Path.GetTempPath(), "TimberFrameExample", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("TEKLA_MODEL_PATH", modelPath);
+
+            var component = PlaceWall(input);
+            Print(component);
+            return 0;
+        }
+
+        /// <summary>Inserts the wall, stores its settings (the code's defaults where the input is silent) and runs it again.</summary>
+        public static Component PlaceWall(JObject input)
+        {
+            var component = new Component { Name = "Britemex_Timber_Frame", Number = BaseComponent.PLUGIN_OBJECT_NUMBER };
+            var inputs = new ComponentInput();
+            var basePoints = ToPoints(input["basePoints"]);
+            inputs.AddTwoInputPositions(basePoints[0], basePoints[1]);
+            inputs.AddInputPolygon(new Polygon { Points = new ArrayList(ToPoints(input["outline"])) });
+            component.SetComponentInput(inputs);
+            component.Insert();
+            component.UpdateDatabase(Settings(input["settings"] as JObject));
+            component.Modify();
+            return component;
+        }
+
+        /// <summary>The default view model with the given settings merged in; each opening starts from the default opening.</summary>
+        public static JObject Settings(JObject settings)
+        {
+            var viewModel = new MainWindowViewModel();
+            viewModel.Validate();
+            var merged = JObject.FromObject(viewModel);
+            if (settings == null)
+            {
+                return merged;
+            }
+
+            if (settings.SelectToken("General.Openings") is JArray openings)
+            {
+                for (var i = 0; i < openings.Count; i++)
+                {
+                    var opening = JObject.FromObject(Opening.GetDefault());
+                    opening.Merge(openings[i], new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+                    openings[i] = opening;
+                }
+            }
+
+            merged.Merge(settings, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+            return merged;
+        }
+
+        private static Point[] ToPoints(JToken points) =>
+            points.Select(p => new Point((double)p[0], (double)p[1], (double)p[2])).ToArray();
+
+        private static void Print(Component component)
+        {
+            var children = component.GetChildren();
+            while (children.MoveNext())
+            {
+                var modelObject = children.Current;
+                Console.WriteLine($"{modelObject.GetType().Name} {modelObject.Identifier.ID}{Describe(modelObject)}");
+                var properties = modelObject.GetAllUserProperties();
+                foreach (var key in properties.Keys.Cast<string>().OrderBy(k => k))
+                {
+                    Console.WriteLine($"    {key} = {Convert.ToString(properties[key], CultureInfo.InvariantCulture)}");
+                }
+            }
+        }
+
+        private static string Describe(ModelObject modelObject)
+        {
+            switch (modelObject)
+            {
+                case Part part:
+                    var assembly = part.GetAssembly();
+                    return $" {part.Name} {part.Profile.ProfileString} {part.Material.MaterialString} class {part.Class}" +
+                           $" [{string.Join(" ", part.GetCenterLine(false).Cast<Point>())}]" +
+                           $" assembly {assembly?.Name}({assembly?.Identifier.ID})";
+                case BooleanPart booleanPart:
+                    return $" cuts {booleanPart.Father?.Identifier.ID} with {booleanPart.OperativePart?.Identifier.ID}";
+                case Fitting fitting:
+                    return $" fits {fitting.Father?.Identifier.ID} at {fitting.Plane.Origin}";
+                case CutPlane cutPlane:
+                    return $" cuts {cutPlane.Father?.Identifier.ID} at {cutPlane.Plane.Origin}";
+                default:
+                    return string.Empty;
+            }
+        }
+    }
+}
