@@ -51,29 +51,48 @@ namespace TimberFrame.Example
             return component;
         }
 
-        /// <summary>The default view model with the given settings merged in; each opening starts from the default opening.</summary>
+        /// <summary>
+        /// The default view model with the given settings merged in. An item of a list starts from
+        /// the default list's first item (an opening from the default opening).
+        /// </summary>
         public static JObject Settings(JObject settings)
         {
             var viewModel = new MainWindowViewModel();
             viewModel.Validate();
             var merged = JObject.FromObject(viewModel);
-            if (settings == null)
+            if (settings != null)
             {
-                return merged;
+                FillFromDefaults(settings, merged);
+                merged.Merge(settings, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
             }
 
-            if (settings.SelectToken("General.Openings") is JArray openings)
+            return merged;
+        }
+
+        private static void FillFromDefaults(JToken given, JToken defaults)
+        {
+            if (given is JObject givenObject)
             {
-                for (var i = 0; i < openings.Count; i++)
+                foreach (var property in givenObject.Properties().ToList())
                 {
-                    var opening = JObject.FromObject(Opening.GetDefault());
-                    opening.Merge(openings[i], new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
-                    openings[i] = opening;
+                    var template = property.Name == "Openings" ? JObject.FromObject(Opening.GetDefault()) : defaults?[property.Name];
+                    FillFromDefaults(property.Value, template);
                 }
             }
-
-            merged.Merge(settings, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
-            return merged;
+            else if (given is JArray items)
+            {
+                var template = defaults is JArray list ? list.FirstOrDefault() : defaults;
+                for (var i = 0; i < items.Count; i++)
+                {
+                    if (items[i] is JObject item && template is JObject)
+                    {
+                        FillFromDefaults(item, template);
+                        var filled = (JObject)template.DeepClone();
+                        filled.Merge(item, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
+                        items[i] = filled;
+                    }
+                }
+            }
         }
 
         private static Point[] ToPoints(JToken points) =>

@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace TimberFrame.Tests.Plugin
+{
+    public class FrameTests
+    {
+        [Fact]
+        public void RectangularWallGetsPlatesEndStudsAndStudsAtTheDistance()
+        {
+            var wall = new Wall(Wall.Rectangle(6000, 2700));
+
+            var plates = wall.Beams("REGEL");
+            Assert.Equal(2, plates.Count);
+            Assert.All(plates, p => Assert.Equal(6000, Math.Abs(p.EndPoint.X - p.StartPoint.X), 3));
+            Assert.Contains(plates, p => p.StartPoint.Z < 38);
+            Assert.Contains(plates, p => p.StartPoint.Z > 2662);
+            var studs = wall.StudPositions(2700);
+            Assert.Equal(new[] { 19.0, 57.0 }, studs.Take(2));
+            Assert.Equal(new[] { 5943.0, 5981.0 }, studs.Skip(studs.Count - 2));
+            var middle = studs.Skip(2).Take(studs.Count - 4).ToList();
+            Assert.Equal(9, middle.Count);
+            Assert.All(middle.Zip(middle.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 599, 602));
+        }
+
+        [Fact]
+        public void SlopedOutlineGetsSkewedTopMembers()
+        {
+            var wall = new Wall("{\"basePoints\": [[0,0,0],[6000,0,0]], \"outline\": [[0,0,0],[6000,0,0],[6000,0,3500],[0,0,2700]]}");
+
+            var top = Assert.Single(wall.Beams("REGEL").Where(b => Math.Abs(b.EndPoint.Z - b.StartPoint.Z) > 100));
+            Assert.Equal(800, Math.Abs(top.EndPoint.Z - top.StartPoint.Z), 0);
+            Assert.True(wall.Objects.OfType<Tekla.Structures.Model.Fitting>().Any());
+        }
+
+        [Fact]
+        public void PlatesLongerThanMaxLengthAreSplitThere()
+        {
+            var wall = new Wall(Wall.Rectangle(9000, 2700, "{\"General\": {\"Frame\": {\"MaxLength\": 7700}}}"));
+
+            var bottom = wall.Beams("REGEL").Where(b => b.StartPoint.Z < 38 && b.EndPoint.Z < 38).OrderBy(b => Math.Min(b.StartPoint.X, b.EndPoint.X)).ToList();
+            Assert.Equal(2, bottom.Count);
+            Assert.Equal(7700, Math.Max(bottom[0].StartPoint.X, bottom[0].EndPoint.X), 3);
+            Assert.Equal(9000, Math.Max(bottom[1].StartPoint.X, bottom[1].EndPoint.X), 3);
+        }
+
+        [Fact]
+        public void StudsFollowThePlateJoints()
+        {
+            var wall = new Wall(Wall.Rectangle(6000, 2700, "{\"General\": {\"Frame\": {\"StanchionDivideOption\": 1, " +
+                "\"OutsidePlates\": [{\"PlateWidth\": 1000}], \"InsidePlates\": [{\"PlateWidth\": 1000}]}}}"));
+
+            var studs = wall.StudPositions(2700);
+            foreach (var joint in new[] { 1000.5, 2001.5, 3002.5, 4003.5, 5004.5 })
+            {
+                Assert.Contains(studs, x => Math.Abs(x - joint) < 1);
+            }
+        }
+
+        [Fact]
+        public void ManualDistancesPlaceStudsAtTheirRunningSum()
+        {
+            var wall = new Wall(Wall.Rectangle(6000, 2700,
+                "{\"General\": {\"Frame\": {\"StanchionDivideOption\": 2, \"MiddleStanchionDistances\": [1000, 1500, 2000]}}}"));
+
+            Assert.Equal(new[] { 19.0, 57.0, 1000, 2500, 4500, 5943, 5981 }, wall.StudPositions(2700));
+        }
+    }
+}

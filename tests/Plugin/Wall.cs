@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using TimberFrame.Example;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TimberFrame.Tests.Plugin
+{
+    /// <summary>A wall placed by the example host: the component and what its plug-in made.</summary>
+    public class Wall
+    {
+        public Wall(string json)
+        {
+            Environment.SetEnvironmentVariable("TEKLA_MODEL_PATH", Path.Combine(Path.GetTempPath(), "TimberFrameTests", Guid.NewGuid().ToString("N")));
+            Component = Program.PlaceWall(JObject.Parse(json));
+            var children = Component.GetChildren();
+            while (children.MoveNext())
+            {
+                Objects.Add(children.Current);
+            }
+        }
+
+        public Component Component { get; }
+
+        public List<ModelObject> Objects { get; } = new List<ModelObject>();
+
+        public List<Beam> Beams(string name) => Objects.OfType<Beam>().Where(b => b.Name == name).ToList();
+
+        public static string Rectangle(double length, double height, string settings = "{}") =>
+            $"{{\"basePoints\": [[0,0,0],[{length},0,0]], \"outline\": [[0,0,0],[{length},0,0],[{length},0,{height}],[0,0,{height}]], \"settings\": {settings}}}";
+
+        /// <summary>The x of each full-height stud between the start and end studs, left to right.</summary>
+        public List<double> StudPositions(double height) => Beams("STIJL")
+            .Where(b => Math.Abs(Math.Abs(b.EndPoint.Z - b.StartPoint.Z) - (height - 76)) < 1)
+            .Select(b => Math.Round(((Point)b.GetCenterLine(false)[0]).X, 1))
+            .OrderBy(x => x)
+            .ToList();
+    }
+}
