@@ -19,7 +19,7 @@ namespace TimberFrame.Framework.BaseLicensing
     /// </summary>
     public static class HttpLogic
     {
-        private static string _baseUrl = "https://api.licensing.example/api/";
+        private static string _baseUrl => Properties.Settings.Default.LicenceApiUrl;
 
         /// <summary>
         /// Returns true only for a success status whose body contains "true". Any other status,
