@@ -122,14 +122,6 @@ namespace Tekla.Structures.Model
             (identifier.GUID != Guid.Empty ? ModelStore.Read(new Identifier(identifier.GUID).ID) : null);
 
         public PhaseCollection GetPhases() => new PhaseCollection(ModelStore.Phases);
-
-        /// <summary>Empties the model (the host's "new model").</summary>
-        public static void Clear()
-        {
-            ModelStore.Objects.Clear();
-            ModelStore.Plane = new TransformationPlane();
-            ModelStore.Phases.RemoveRange(1, ModelStore.Phases.Count - 1);
-        }
     }
 
     public class ModelObjectEnumerator : IEnumerator, IEnumerable
