@@ -1,11 +1,16 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
+using Tekla.Structures.ObjectDimensioningModel;
+using Tekla.Structures.ObjectDimensioningPluginInterface;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using TimberFrame.PluginCode.Plugin.ViewModels;
@@ -15,25 +20,78 @@ namespace TimberFrame.Example
     /// <summary>
     /// Does what Tekla Structures does for the wall plug-in: puts a wall component with its two base
     /// points and outline into a fresh model, stores its settings, runs the plug-in and prints what it
-    /// made. Usage: TimberFrame.Example.exe wall.json
+    /// made. Usage: TimberFrame.Example.exe wall.json. With "dimension" before the file it then loads
+    /// the dimensioning plug-in through MEF, as the host does for a drawing view, and prints the front
+    /// view dimensions of the wall's assembly.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            if (args.Length != 1)
+            var dimension = args.Length == 2 && args[0] == "dimension";
+            if (args.Length != 1 && !dimension)
             {
-                Console.Error.WriteLine("Usage: TimberFrame.Example.exe <wall.json>");
+                Console.Error.WriteLine("Usage: TimberFrame.Example.exe [dimension] <wall.json>");
                 return 2;
             }
 
-            var input = JObject.Parse(File.ReadAllText(args[0]));
+            var input = JObject.Parse(File.ReadAllText(args[args.Length - 1]));
             var modelPath = Path.Combine(Path.GetTempPath(), "TimberFrameExample", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("TEKLA_MODEL_PATH", modelPath);
 
             var component = PlaceWall(input);
+            if (dimension)
+            {
+                PrintDimensions(DimensionFrontView(component));
+                return 0;
+            }
+
             Print(component);
             return 0;
+        }
+
+        /// <summary>The front view of the wall's assembly: X along its main part, Y up, Z towards the viewer.</summary>
+        public static ObjectDimensioningModel DimensionFrontView(Component wall)
+        {
+            var assembly = wall.GetChildren().Cast<ModelObject>().OfType<Part>().First().GetAssembly();
+            var mainPart = (Beam)assembly.GetMainPart();
+            var axisX = (mainPart.EndPoint - mainPart.StartPoint).ToVector3().GetNormal();
+            var plane = new AffineTransform3(axisX, UnitVector3.UnitZ, axisX.Cross(UnitVector3.UnitZ).GetNormal(), mainPart.StartPoint.ToVector3());
+            var rule = new ObjectProjectionRule();
+            rule.Planes.Add(new ObjectProjectionPlane(plane));
+            return Dimension(assembly.Identifier.ID, rule);
+        }
+
+        /// <summary>
+        /// Finds the dimensioning plug-ins exported in TimberDimensions.dll next to this program (the
+        /// host's plug-in folder) and asks the timber frame one for the object's dimensions.
+        /// </summary>
+        public static ObjectDimensioningModel Dimension(int objectId, ObjectProjectionRule rule)
+        {
+            using (var catalog = new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory, "TimberDimensions.dll"))
+            using (var container = new CompositionContainer(catalog))
+            {
+                var plugin = container.GetExports<IObjectDimensioningPlugin, IDictionary<string, object>>()
+                    .First(e => Equals(e.Metadata["DimensioningType"], "TekniqTimberFrameDimension")).Value;
+                return plugin.CreateObjectDimensioningModel(objectId, rule, "front view");
+            }
+        }
+
+        private static void PrintDimensions(ObjectDimensioningModel model)
+        {
+            foreach (var group in model?.DimensionedPlanes.SelectMany(p => p.DimensionsInPlane) ?? Enumerable.Empty<DimensionGroup>())
+            {
+                foreach (var set in group.DimensionSets)
+                {
+                    Console.WriteLine($"Dimension set '{set.PresentationAttributes}' towards {group.Direction}");
+                    foreach (var dimension in set.Dimensions)
+                    {
+                        var (start, end) = (dimension.Start.Point, dimension.End.Point);
+                        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "    ({0:0.#}, {1:0.#}) - ({2:0.#}, {3:0.#}): {4:0.#}",
+                            start.X, start.Y, end.X, end.Y, start.DistanceTo(end)));
+                    }
+                }
+            }
         }
 
         /// <summary>Inserts the wall, stores its settings (the code's defaults where the input is silent) and runs it again.</summary>

@@ -29,13 +29,18 @@ namespace Tekla.Structures.Dialog.UIControls
 
         public static FileInfo GetAttributeFile(string fileName) => GetAttributeFile(GetStandardPropertyFileDirectories(), fileName);
 
-        /// <summary>The names (without extension) of the files with that extension in the folders.</summary>
+        /// <summary>
+        /// The names of the files with that extension in the folders, without the extension (which
+        /// may hold dots itself: "standard.X.britemex.json" with extension "X.britemex.json" is "standard").
+        /// </summary>
         public static List<string> GetMultiDirectoryFileList(List<string> directories, string extension)
         {
-            var pattern = "*." + extension.TrimStart('.');
+            var suffix = "." + extension.TrimStart('.');
             return directories.Where(Directory.Exists)
-                .SelectMany(d => Directory.GetFiles(d, pattern))
-                .Select(Path.GetFileNameWithoutExtension)
+                .SelectMany(d => Directory.GetFiles(d, "*" + suffix))
+                .Select(f => Path.GetFileName(f))
+                .Where(f => f.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
+                .Select(f => f.Substring(0, f.Length - suffix.Length))
                 .Distinct()
                 .ToList();
         }

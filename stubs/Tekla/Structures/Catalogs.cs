@@ -23,6 +23,24 @@ namespace Tekla.Structures.Catalogs
         public double ActualDiameter { get; set; }
 
         public double BendRadius { get; set; }
+
+        /// <summary>Loads the catalog's item of that grade and size into this one; false when there is none.</summary>
+        public bool Select(string grade, string size)
+        {
+            var item = CatalogHandler.Rebars.Find(r => r.Grade == grade && r.Size == size);
+            if (item == null)
+            {
+                return false;
+            }
+
+            Grade = item.Grade;
+            Size = item.Size;
+            Usage = item.Usage;
+            NominalDiameter = item.NominalDiameter;
+            ActualDiameter = item.ActualDiameter;
+            BendRadius = item.BendRadius;
+            return true;
+        }
     }
 
     public class ComponentItem
@@ -32,6 +50,8 @@ namespace Tekla.Structures.Catalogs
         public string UIName { get; set; }
 
         public int Number { get; set; }
+
+        public string AttributeFileExtension { get; set; }
     }
 
     public class BoltItem
@@ -39,6 +59,8 @@ namespace Tekla.Structures.Catalogs
         public string Standard { get; set; }
 
         public double Size { get; set; }
+
+        public List<double> Lengths { get; set; } = new List<double>();
     }
 
     public class ShapeItem
@@ -136,7 +158,7 @@ namespace Tekla.Structures.Catalogs
 
         internal static readonly List<ComponentItem> Components = new List<ComponentItem>();
 
-        internal static readonly List<BoltItem> Bolts = new List<BoltItem> { new BoltItem { Standard = "8.8XOX", Size = 12 } };
+        internal static readonly List<BoltItem> Bolts = new List<BoltItem> { new BoltItem { Standard = "8.8XOX", Size = 12, Lengths = new List<double> { 40, 50, 60 } } };
 
         internal static readonly List<ShapeItem> Shapes = new List<ShapeItem>();
 

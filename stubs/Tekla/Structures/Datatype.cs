@@ -11,6 +11,9 @@ namespace Tekla.Structures.Datatype
 
         public double Millimeters { get; set; }
 
+        /// <summary>The distance in millimetres.</summary>
+        public double Value => Millimeters;
+
         public override string ToString() => Millimeters.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 }

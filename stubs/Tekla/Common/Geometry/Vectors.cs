@@ -5,6 +5,22 @@ using System.Globalization;
 
 namespace Tekla.Common.Geometry
 {
+    /// <summary>A direction or point in a plane.</summary>
+    public struct Vector2
+    {
+        public Vector2(double x, double y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public double X { get; set; }
+
+        public double Y { get; set; }
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0}, {1})", X, Y);
+    }
+
     public struct Vector3 : IEquatable<Vector3>
     {
         public Vector3(double x, double y, double z)

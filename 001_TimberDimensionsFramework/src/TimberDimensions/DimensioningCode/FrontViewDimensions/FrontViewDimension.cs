@@ -6,7 +6,7 @@ using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.ObjectDimensioningModel;
 using TimberDimensions.DimensioningCode.FrontViewDimensions.Models;
-using TimberDimensions.DimensioningCode.Models;
+using TimberFrame.DashboardCode.DrawingControls.Models;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseExtensions.Collectors;
 using Britemex.Logger.BaseLogger.Extensions;

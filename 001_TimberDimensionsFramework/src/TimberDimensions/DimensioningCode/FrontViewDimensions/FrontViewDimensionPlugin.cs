@@ -75,13 +75,15 @@ namespace TimberDimensions.DimensioningCode.FrontViewDimensions
                 }
                 // The plane is added even when Create logged an error.
                 dimensioningModel.DimensionedPlanes.Add(dimensioningPlane);
-                
-                // Reset the work plane to what the user had selected before this method got called
-                model.GetWorkPlaneHandler().SetCurrentTransformationPlane(oldWorkPlane);
             }
             catch (System.Exception exception)
             {
                 this.LogError("Error in CreateObjectDimensioningModel in FrontViewDimensionPlugin",exception);
+            }
+            finally
+            {
+                // Reset the work plane to what the user had selected before this method got called
+                model.GetWorkPlaneHandler().SetCurrentTransformationPlane(oldWorkPlane);
             }
             
             return  dimensioningModel;

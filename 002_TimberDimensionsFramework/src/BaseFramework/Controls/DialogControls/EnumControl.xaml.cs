@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls;
 using TimberFrame.Framework.BaseFramework.Converters;
 using TimberFrame.Framework.BaseFramework.Localization;

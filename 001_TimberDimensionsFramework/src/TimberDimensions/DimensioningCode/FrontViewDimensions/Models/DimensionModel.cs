@@ -2,7 +2,7 @@ using Tekla.Structures.Model;
 using Tekla.Structures.ObjectDimensioningModel;
 
 using Tekla.Structures.Geometry3d;
-using TimberDimensions.DimensioningCode.Models;
+using TimberFrame.DashboardCode.DrawingControls.Models;
 
 namespace TimberDimensions.DimensioningCode.FrontViewDimensions.Models
 {
