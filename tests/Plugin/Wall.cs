@@ -19,16 +19,31 @@ namespace TimberFrame.Tests.Plugin
         {
             Environment.SetEnvironmentVariable("TEKLA_MODEL_PATH", Path.Combine(Path.GetTempPath(), "TimberFrameTests", Guid.NewGuid().ToString("N")));
             Component = Program.PlaceWall(JObject.Parse(json));
-            var children = Component.GetChildren();
-            while (children.MoveNext())
-            {
-                Objects.Add(children.Current);
-            }
+            Objects = Children(Component);
+        }
+
+        /// <summary>A wall already in the model (its objects as they are now).</summary>
+        public Wall(Component component)
+        {
+            Component = component;
+            Objects = Children(component);
         }
 
         public Component Component { get; }
 
-        public List<ModelObject> Objects { get; } = new List<ModelObject>();
+        public List<ModelObject> Objects { get; }
+
+        private static List<ModelObject> Children(Component component)
+        {
+            var objects = new List<ModelObject>();
+            var children = component.GetChildren();
+            while (children.MoveNext())
+            {
+                objects.Add(children.Current);
+            }
+
+            return objects;
+        }
 
         public List<Beam> Beams(string name) => Objects.OfType<Beam>().Where(b => b.Name == name).ToList();
 
