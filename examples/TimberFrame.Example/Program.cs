@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -7,7 +8,13 @@ using Newtonsoft.Json.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;
+using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Profiles;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using TimberFrame.PluginCode.Plugin.ViewModels;
 
 namespace TimberFrame.Example
@@ -51,9 +58,25 @@ namespace TimberFrame.Example
             return component;
         }
 
+        /// <summary>The item a list of the settings starts a new entry from, as the settings window adds one.</summary>
+        private static readonly Dictionary<string, Func<object>> ItemDefaults = new Dictionary<string, Func<object>>
+        {
+            ["Openings"] = Opening.GetDefault,
+            ["RandomParts"] = RandomBeamQ.GetDefault,
+            ["RandomContours"] = RandomContourQ.GetDefault,
+            ["RandomPolyParts"] = RandomPolyBeamQ.GetDefault,
+            ["CutOperations"] = CutOperation.GetDefault,
+            ["AnchorLines"] = AnchorLine.GetDefault,
+            ["Details"] = Detail.GetDefault,
+            ["DetailLines"] = DetailLine.GetDefault,
+            ["ElectraGroups"] = ElectraMainGroup.GetDefault,
+            ["ElectraRandomTubes"] = ElectraRandomTubeQ.GetDefault,
+        };
+
         /// <summary>
         /// The default view model with the given settings merged in. An item of a list starts from
-        /// the default list's first item (an opening from the default opening).
+        /// the default list's first item, or from the default item of its kind (an opening from the
+        /// default opening, a random part from the default random part, …).
         /// </summary>
         public static JObject Settings(JObject settings)
         {
@@ -75,7 +98,7 @@ namespace TimberFrame.Example
             {
                 foreach (var property in givenObject.Properties().ToList())
                 {
-                    var template = property.Name == "Openings" ? JObject.FromObject(Opening.GetDefault()) : defaults?[property.Name];
+                    var template = ItemDefaults.TryGetValue(property.Name, out var item) ? JObject.FromObject(item()) : defaults?[property.Name];
                     FillFromDefaults(property.Value, template);
                 }
             }

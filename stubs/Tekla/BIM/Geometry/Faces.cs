@@ -186,7 +186,6 @@ namespace Tekla.BIM.Geometry
             return list.Count == 0 ? Vector3.Zero : list.Aggregate(Vector3.Zero, (sum, p) => sum + p) / list.Count;
         }
 
-        /// <summary>Removes each point that repeats its predecessor (the last also against the first); returns how many went.</summary>
         /// <summary>A system at <paramref name="origin"/> whose Z axis is <paramref name="normal"/>.</summary>
         public static CoordinateSystem3 GetLocalCoordinateSystem(this UnitVector3 normal, Vector3 origin)
         {
@@ -210,13 +209,15 @@ namespace Tekla.BIM.Geometry
             return result;
         }
 
+        /// <summary>Removes each point that repeats an earlier one (within the tolerance); returns how many went.</summary>
         public static int RemoveDuplicates(this IList<Vector3> points, GeometryTolerance tolerance = null)
         {
             var distance = (tolerance ?? GeometryTolerance.Model).Distance;
             var removed = 0;
             for (var i = points.Count - 1; i > 0; i--)
             {
-                if (points[i].DistanceTo(points[i - 1]) <= distance || (i == points.Count - 1 && points.Count > 2 && points[i].DistanceTo(points[0]) <= distance))
+                var point = points[i];
+                if (Enumerable.Range(0, i).Any(j => point.DistanceTo(points[j]) <= distance))
                 {
                     points.RemoveAt(i);
                     removed++;

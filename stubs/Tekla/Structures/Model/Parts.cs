@@ -396,11 +396,18 @@ namespace Tekla.Structures.Model
             return true;
         }
 
-        /// <summary>Origin at the start point, X along the beam, Z up for a beam that does not stand upright.</summary>
+        /// <summary>
+        /// Origin at the start point, X along the beam, Y along the profile's height: the section's
+        /// y for FRONT (Z up for a beam that does not stand upright), turned about X by the rotation.
+        /// </summary>
         public override CoordinateSystem GetCoordinateSystem()
         {
-            var (x, y, _, _, _, _, _) = Section(StartPoint, EndPoint);
-            return new CoordinateSystem(new Point(StartPoint), x, y);
+            var (x, y, z, _, _, _, _) = Section(StartPoint, EndPoint);
+            var height = Position.Rotation == Position.RotationEnum.TOP ? z
+                : Position.Rotation == Position.RotationEnum.BACK ? -y
+                : Position.Rotation == Position.RotationEnum.BELOW ? -z
+                : y;
+            return new CoordinateSystem(new Point(StartPoint), x, height);
         }
 
         internal override void Transform(Matrix matrix)

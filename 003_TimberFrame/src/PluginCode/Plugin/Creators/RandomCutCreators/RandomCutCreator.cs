@@ -51,8 +51,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCutCreators
         }
 
         /// <summary>
-        /// Only parts typed Cut or PartAndCut are processed here; other types are ignored,
-        /// including SplitByParts.
+        /// Only parts typed Cut, PartAndCut or SplitByParts are processed here; plain parts are
+        /// ignored.
         /// </summary>
         public void CutRandomParts(List<Part> possibleParts)
         {
@@ -62,7 +62,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCutCreators
                 foreach (var randomPart in _input.ViewModel.General.RandomParts)
                 {
                     if (randomPart.ObjectType == ObjectType.Cut ||
-                        randomPart.ObjectType == ObjectType.PartAndCut)
+                        randomPart.ObjectType == ObjectType.PartAndCut ||
+                        randomPart.ObjectType == ObjectType.SplitByParts)
                     {
                         CutParts(randomPart, possibleParts);
 
