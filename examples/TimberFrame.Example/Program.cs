@@ -98,7 +98,7 @@ namespace TimberFrame.Example
             {
                 foreach (var property in givenObject.Properties().ToList())
                 {
-                    var template = ItemDefaults.TryGetValue(property.Name, out var item) ? JObject.FromObject(item()) : defaults?[property.Name];
+                    var template = ItemDefaults.TryGetValue(property.Name, out var item) ? JObject.FromObject(item()) : (defaults as JObject)?[property.Name];
                     FillFromDefaults(property.Value, template);
                 }
             }
@@ -123,16 +123,32 @@ namespace TimberFrame.Example
 
         private static void Print(Component component)
         {
+            var assemblies = new List<Assembly>();
             var children = component.GetChildren();
             while (children.MoveNext())
             {
                 var modelObject = children.Current;
-                Console.WriteLine($"{modelObject.GetType().Name} {modelObject.Identifier.ID}{Describe(modelObject)}");
-                var properties = modelObject.GetAllUserProperties();
-                foreach (var key in properties.Keys.Cast<string>().OrderBy(k => k))
+                PrintObject(modelObject, Describe(modelObject));
+                if (modelObject is Part part && part.GetAssembly() is Assembly assembly && assemblies.All(a => a.Identifier.ID != assembly.Identifier.ID))
                 {
-                    Console.WriteLine($"    {key} = {Convert.ToString(properties[key], CultureInfo.InvariantCulture)}");
+                    assemblies.Add(assembly);
                 }
+            }
+
+            // The assemblies the parts went into, with their own UDAs (areas, phase, …).
+            foreach (var assembly in assemblies)
+            {
+                PrintObject(assembly, $" {assembly.Name}");
+            }
+        }
+
+        private static void PrintObject(ModelObject modelObject, string description)
+        {
+            Console.WriteLine($"{modelObject.GetType().Name} {modelObject.Identifier.ID}{description}");
+            var properties = modelObject.GetAllUserProperties();
+            foreach (var key in properties.Keys.Cast<string>().OrderBy(k => k))
+            {
+                Console.WriteLine($"    {key} = {Convert.ToString(properties[key], CultureInfo.InvariantCulture)}");
             }
         }
 

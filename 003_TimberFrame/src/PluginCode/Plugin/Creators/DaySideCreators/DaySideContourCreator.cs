@@ -142,9 +142,9 @@ namespace TimberFrame.PluginCode.Plugin.Creators.DaySideCreators
             try
             {
                 // Side plates are shortened by the top and bottom member widths so they sit
-                // between those plates rather than overlapping them.
-                var resizedSegment = segment.ResizeFromBothSides(_daySide.TopQ.GetWidth(), _daySide.BottomQ.GetWidth());
-                var resizedInsideSegment = insideSegment.ResizeFromBothSides(_daySide.TopQ.GetWidth(), _daySide.BottomQ.GetWidth());
+                // between those plates rather than overlapping them; the right side runs upward.
+                var resizedSegment = segment.ResizeFromBothSides(_daySide.BottomQ.GetWidth(), _daySide.TopQ.GetWidth());
+                var resizedInsideSegment = insideSegment.ResizeFromBothSides(_daySide.BottomQ.GetWidth(), _daySide.TopQ.GetWidth());
 
                 var points = new System.Collections.Generic.List<Vector3>
                 {

@@ -42,9 +42,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.DetailCreators
 
                 foreach (var detail in _input.ViewModel.General.Details)
                 {
-                    // Guid.NewGuid() yields a fresh value on every call, so this comparison is
-                    // practically never true and no detail is skipped here.
-                    if (detail.OpeningGuid == Guid.NewGuid()) continue;
+                    // A detail tied to no opening is skipped, and so dropped from the list.
+                    if (detail.OpeningGuid == Guid.Empty) continue;
 
                     // The match is made on the opening Guid. If no opening matches, the first
                     // opening is used instead, so a detail is dropped only when there are no

@@ -180,9 +180,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.NailLineCreators
                 foreach (NailSegment nailSegment in verticalLines)
                 {
                     Segment3 orderedSegment = nailSegment.Segment.GetOrderedSegment(_input.ViewModel.General.PolygonGeometry.PolygonContour[0]);
-                    // Vertical lines are trimmed with the horizontal start and end offsets as
-                    // well.
-                    Segment3 resizeFromBothSides = orderedSegment.ResizeFromBothSides(_nailLine.HorizontalLineStartOffset, _nailLine.HorizontalLineEndOffset);
+                    Segment3 resizeFromBothSides = orderedSegment.ResizeFromBothSides(_nailLine.VerticalLineStartOffset, _nailLine.VerticalLineEndOffset);
                     list.Add(new SingleNailLine
                     {
                         Guid = Guid.NewGuid(),

@@ -96,9 +96,9 @@ namespace TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.TubeCreators
 
                 if (_electraBox.TopPointType == ElectraPointType.InsideBox)
                 {
-                    // With a top box, the tube loses another BottomBoxQ height at the top end so
+                    // With a top box, the tube loses another TopBoxQ height at the top end so
                     // it ends below the top box.
-                    tubeSegment = tubeSegment.ResizeFromBothSides(0d, _electraBox.BottomBoxQ.Height);
+                    tubeSegment = tubeSegment.ResizeFromBothSides(0d, _electraBox.TopBoxQ.Height);
                 }
 
                 CreateTopTubes(tubeSegment);
