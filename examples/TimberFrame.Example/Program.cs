@@ -12,7 +12,13 @@ using Tekla.Structures.Model;
 using Tekla.Structures.ObjectDimensioningModel;
 using Tekla.Structures.ObjectDimensioningPluginInterface;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;
+using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Profiles;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using TimberFrame.PluginCode.Plugin.ViewModels;
 
 namespace TimberFrame.Example
@@ -109,9 +115,25 @@ namespace TimberFrame.Example
             return component;
         }
 
+        /// <summary>The item a list of the settings starts a new entry from, as the settings window adds one.</summary>
+        private static readonly Dictionary<string, Func<object>> ItemDefaults = new Dictionary<string, Func<object>>
+        {
+            ["Openings"] = Opening.GetDefault,
+            ["RandomParts"] = RandomBeamQ.GetDefault,
+            ["RandomContours"] = RandomContourQ.GetDefault,
+            ["RandomPolyParts"] = RandomPolyBeamQ.GetDefault,
+            ["CutOperations"] = CutOperation.GetDefault,
+            ["AnchorLines"] = AnchorLine.GetDefault,
+            ["Details"] = Detail.GetDefault,
+            ["DetailLines"] = DetailLine.GetDefault,
+            ["ElectraGroups"] = ElectraMainGroup.GetDefault,
+            ["ElectraRandomTubes"] = ElectraRandomTubeQ.GetDefault,
+        };
+
         /// <summary>
         /// The default view model with the given settings merged in. An item of a list starts from
-        /// the default list's first item (an opening from the default opening).
+        /// the default list's first item, or from the default item of its kind (an opening from the
+        /// default opening, a random part from the default random part, …).
         /// </summary>
         public static JObject Settings(JObject settings)
         {
@@ -133,7 +155,7 @@ namespace TimberFrame.Example
             {
                 foreach (var property in givenObject.Properties().ToList())
                 {
-                    var template = property.Name == "Openings" ? JObject.FromObject(Opening.GetDefault()) : defaults?[property.Name];
+                    var template = ItemDefaults.TryGetValue(property.Name, out var item) ? JObject.FromObject(item()) : (defaults as JObject)?[property.Name];
                     FillFromDefaults(property.Value, template);
                 }
             }
@@ -158,16 +180,32 @@ namespace TimberFrame.Example
 
         private static void Print(Component component)
         {
+            var assemblies = new List<Assembly>();
             var children = component.GetChildren();
             while (children.MoveNext())
             {
                 var modelObject = children.Current;
-                Console.WriteLine($"{modelObject.GetType().Name} {modelObject.Identifier.ID}{Describe(modelObject)}");
-                var properties = modelObject.GetAllUserProperties();
-                foreach (var key in properties.Keys.Cast<string>().OrderBy(k => k))
+                PrintObject(modelObject, Describe(modelObject));
+                if (modelObject is Part part && part.GetAssembly() is Assembly assembly && assemblies.All(a => a.Identifier.ID != assembly.Identifier.ID))
                 {
-                    Console.WriteLine($"    {key} = {Convert.ToString(properties[key], CultureInfo.InvariantCulture)}");
+                    assemblies.Add(assembly);
                 }
+            }
+
+            // The assemblies the parts went into, with their own UDAs (areas, phase, …).
+            foreach (var assembly in assemblies)
+            {
+                PrintObject(assembly, $" {assembly.Name}");
+            }
+        }
+
+        private static void PrintObject(ModelObject modelObject, string description)
+        {
+            Console.WriteLine($"{modelObject.GetType().Name} {modelObject.Identifier.ID}{description}");
+            var properties = modelObject.GetAllUserProperties();
+            foreach (var key in properties.Keys.Cast<string>().OrderBy(k => k))
+            {
+                Console.WriteLine($"    {key} = {Convert.ToString(properties[key], CultureInfo.InvariantCulture)}");
             }
         }
 
