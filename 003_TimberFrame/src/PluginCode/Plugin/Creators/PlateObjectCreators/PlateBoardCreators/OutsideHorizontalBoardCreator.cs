@@ -42,8 +42,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
             }
 
             _board = _plate.OutsideBoard;
-            // As for vertical boards, the board body sits behind its reference line.
-            _board.BoardQ.Depth = Depth.Behind;
+            // The board body sits above its row line, so the rows are stacked up from the bottom.
+            _board.BoardQ.Depth = Depth.Front;
 
             if (plate.MaxProfileLength < 1)
             {
