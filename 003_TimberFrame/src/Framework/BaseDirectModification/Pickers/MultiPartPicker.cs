@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Face3 = Tekla.BIM.Geometry.Face3;
 using TimberFrame.Framework.BaseExtensions;
-using Tekla.BIM.DirectManipulation.Services.Localization;
 
 namespace TimberFrame.Framework.BaseDirectModification.Pickers
 {

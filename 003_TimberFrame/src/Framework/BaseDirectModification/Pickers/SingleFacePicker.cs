@@ -1,6 +1,5 @@
 using Tekla.BIM.DirectManipulation.Features;
 using Tekla.BIM.DirectManipulation.Services.Graphics;
-using Tekla.BIM.DirectManipulation.Services.Localization;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using System;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
 using Fusion;
 using Tekla.BIM.DirectManipulation.Features;
-using Tekla.BIM.DirectManipulation.Services.State;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Features.Pickers;
 using TimberFrame.PluginCode.Plugin.ViewModels;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using Fusion;
 using Tekla.BIM.DirectManipulation.Features;
-using Tekla.BIM.DirectManipulation.Services.State;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.DirectModification.Session;

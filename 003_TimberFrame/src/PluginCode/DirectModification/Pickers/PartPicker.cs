@@ -1,6 +1,5 @@
 using System;
 using Tekla.BIM.DirectManipulation.Features;
-using Tekla.BIM.DirectManipulation.Services.Localization;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using TimberFrame.PluginCode.DirectModification.Base;

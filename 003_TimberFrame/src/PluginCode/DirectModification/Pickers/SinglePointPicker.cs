@@ -4,8 +4,6 @@ using System.Linq;
 using Tekla.BIM.DirectManipulation.Features;
 using Tekla.BIM.DirectManipulation.Services;
 using Tekla.BIM.DirectManipulation.Services.Graphics;
-using Tekla.BIM.DirectManipulation.Services.GeometryEngine;
-using Tekla.BIM.DirectManipulation.Services.Localization;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Tekla.BIM.Geometry;

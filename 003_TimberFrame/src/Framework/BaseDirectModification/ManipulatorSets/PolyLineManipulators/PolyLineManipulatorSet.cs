@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Tekla.BIM.DirectManipulation.Inputs;
-using Tekla.BIM.DirectManipulation.Services.GhostShapes;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;

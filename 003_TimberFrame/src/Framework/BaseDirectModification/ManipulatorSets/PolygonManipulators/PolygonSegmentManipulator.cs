@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tekla.BIM.DirectManipulation.Services.GhostShapes;
 using Tekla.BIM.DirectManipulation.Services.Graphics;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;

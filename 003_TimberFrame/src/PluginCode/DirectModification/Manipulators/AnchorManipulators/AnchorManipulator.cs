@@ -1,5 +1,4 @@
 using System;
-using Tekla.BIM.DirectManipulation.Data;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.Common.Geometry;

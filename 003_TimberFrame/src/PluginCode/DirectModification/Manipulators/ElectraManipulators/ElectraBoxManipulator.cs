@@ -1,4 +1,3 @@
-using Tekla.BIM.DirectManipulation.Data;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using TimberFrame.Framework.BaseExtensions;

@@ -1,8 +1,6 @@
 using System;
-using Tekla.BIM.DirectManipulation.Data;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
-using Tekla.BIM.DirectManipulation.Services.Snapping;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Base;

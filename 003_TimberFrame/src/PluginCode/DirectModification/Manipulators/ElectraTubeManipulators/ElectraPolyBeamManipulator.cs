@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Tekla.BIM.DirectManipulation.Data;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
-using Tekla.BIM.DirectManipulation.Services.Manipulators.DirectModels;
-using Tekla.BIM.DirectManipulation.Services.Manipulators.DirectModels.Nodes.primitives;
-using Tekla.BIM.DirectManipulation.Services.Snapping;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseDirectModification.ManipulatorSets.PolygonManipulators;
 using TimberFrame.Framework.BaseExtensions;

@@ -1,13 +1,11 @@
 using TimberFrame.PluginCode.DirectModification.Base;
 using Tekla.BIM.DirectManipulation.Features;
 using Tekla.BIM.DirectManipulation.Services.Graphics;
-using Tekla.BIM.DirectManipulation.Services.Localization;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.BIM.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using System;
-using System.Collections.Immutable;
 using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Britemex.Logger.BaseLogger.Extensions;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Tekla.BIM.DirectManipulation.Features;
 using Tekla.BIM.DirectManipulation.Services.Graphics;
-using Tekla.BIM.DirectManipulation.Services.Localization;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Tekla.Structures.Geometry3d;

@@ -7,7 +7,6 @@ using TimberFrame.PluginCode.DirectModification.Base;
 using Tekla.BIM.DirectManipulation.Features;
 using Tekla.BIM.DirectManipulation.Services.Graphics;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
-using Tekla.BIM.DirectManipulation.Services.Localization;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.BIM.DirectManipulation.Services.Toleration;

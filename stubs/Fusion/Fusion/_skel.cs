@@ -1,0 +1,1 @@
+namespace Fusion { public partial class App { } public partial class Feature { } }
