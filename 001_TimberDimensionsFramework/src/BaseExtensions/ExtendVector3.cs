@@ -29,6 +29,14 @@ public static class ExtendVector3
     }
 
     /// <summary>
+    /// The point moved by the matrix, e.g. from a wall's local coordinates to global ones.
+    /// </summary>
+    public static Vector3 Transform(this Vector3 input, Matrix matrix)
+    {
+        return ExtendVector3List.Transform(matrix, input);
+    }
+
+    /// <summary>
     /// Circumcentre of three points: each chord's perpendicular bisector is built in the plane
     /// given by upNormal, and the two bisectors are intersected. Returns null when they do not
     /// meet, for example with collinear points.

@@ -1,8 +1,16 @@
 // Stand-in for Fusion (the Tekla Structures UI framework): see README.
 // The host that features and view models talk to.
+using System;
+using System.Threading.Tasks;
+
 namespace Fusion
 {
     public interface IHost
     {
+        /// <summary>
+        /// Calls the published methods named like the delegate type (a message to whoever publishes
+        /// it): the call gets each one as a delegate of that type.
+        /// </summary>
+        Task Invoke<TDelegate>(Action<TDelegate> call) where TDelegate : Delegate;
     }
 }

@@ -41,6 +41,9 @@ namespace Tekla.BIM.Geometry
             }
         }
 
+        /// <summary>At least three points that span an area.</summary>
+        public bool IsValid => Points.Count >= 3 && Area() > GeometryTolerance.Model.Distance;
+
         public Plane3 Plane => new Plane3(Normal, Points.Count > 0 ? Points[0] : Vector3.Zero);
 
         public List<Segment3> GetEdgeSegments() => Points.ToLinkedSegmentList(true, true);

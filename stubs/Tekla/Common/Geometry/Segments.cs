@@ -158,7 +158,24 @@ namespace Tekla.Common.Geometry
             return points;
         }
 
+        /// <summary>The infinite line the segment lies on.</summary>
+        public Line3 AsLine3() => new Line3(NegativeEnd, Direction);
+
         public override string ToString() => $"{NegativeEnd} - {PositiveEnd}";
+    }
+
+    /// <summary>An infinite line through Origin along Direction.</summary>
+    public struct Line3
+    {
+        public Line3(Vector3 origin, UnitVector3 direction)
+        {
+            Origin = origin;
+            Direction = direction;
+        }
+
+        public Vector3 Origin { get; }
+
+        public UnitVector3 Direction { get; }
     }
 
     /// <summary>A plane through Origin with the unit Normal.</summary>

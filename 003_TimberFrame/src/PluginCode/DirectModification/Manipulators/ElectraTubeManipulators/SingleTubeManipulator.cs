@@ -6,7 +6,7 @@ using TimberFrame.Framework.BaseDirectModification.ManipulatorSets.PolyLineManip
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Models;
-using Britemex.Logger.BaseLogger;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.ElectraTubeManipulators
 {

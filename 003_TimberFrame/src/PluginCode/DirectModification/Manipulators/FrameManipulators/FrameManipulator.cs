@@ -8,7 +8,7 @@ using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Britemex.Logger.BaseLogger;
+using Britemex.Logger.BaseLogger.Extensions;
 using Polygon = Tekla.Structures.Model.Polygon;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.FrameManipulators

@@ -5,7 +5,7 @@ using TimberFrame.PluginCode.Plugin.Creators.NailLineCreators.Models;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.Common.Geometry;
-using Britemex.Logger.BaseLogger;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.NailLineManipulators
 {

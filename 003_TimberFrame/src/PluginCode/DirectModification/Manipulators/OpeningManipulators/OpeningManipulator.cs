@@ -7,7 +7,7 @@ using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
-using Britemex.Logger.BaseLogger;
+using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipulators
 {

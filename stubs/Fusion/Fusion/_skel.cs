@@ -1,1 +1,0 @@
-namespace Fusion { public partial class App { } public partial class Feature { } }
