@@ -1,39 +1,75 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Tekla.BIM.DirectManipulation.Features;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;
+using TimberFrame.PluginCode.DirectModification.Features;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
+using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.Plugin.ViewModels;
+using Vector3 = Tekla.Common.Geometry.Vector3;
 
 namespace TimberFrame.Example
 {
     /// <summary>
     /// Does what Tekla Structures does for the wall plug-in: puts a wall component with its two base
     /// points and outline into a fresh model, stores its settings, runs the plug-in and prints what it
-    /// made. Usage: TimberFrame.Example.exe wall.json
+    /// made. Usage: TimberFrame.Example.exe wall.json; or, placing the wall by picking as the wall's
+    /// create command does: TimberFrame.Example.exe place x,y,z x,y,z [x,y,z]
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            if (args.Length != 1)
+            var place = args.Length is 3 or 4 && args[0] == "place";
+            if (args.Length != 1 && !place)
             {
-                Console.Error.WriteLine("Usage: TimberFrame.Example.exe <wall.json>");
+                Console.Error.WriteLine("Usage: TimberFrame.Example.exe <wall.json> | place x,y,z x,y,z [x,y,z]");
                 return 2;
             }
 
-            var input = JObject.Parse(File.ReadAllText(args[0]));
             var modelPath = Path.Combine(Path.GetTempPath(), "TimberFrameExample", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("TEKLA_MODEL_PATH", modelPath);
 
-            var component = PlaceWall(input);
+            var component = place
+                ? PlaceByPicking(args.Skip(1).Select(a => a.Split(',').Select(c => double.Parse(c, CultureInfo.InvariantCulture)).ToArray())
+                    .Select(c => new Vector3(c[0], c[1], c[2])).ToList())
+                : PlaceWall(JObject.Parse(File.ReadAllText(args[0])));
+            if (component == null)
+            {
+                Console.Error.WriteLine("No wall was placed.");
+                return 1;
+            }
+
             Print(component);
             return 0;
+        }
+
+        /// <summary>
+        /// The host's part of the wall's create command: activates CreateFeature, picks the points
+        /// (a third sets the height), ends a pick of two, and returns the wall that was inserted.
+        /// </summary>
+        public static Component PlaceByPicking(IList<Vector3> picks, FeatureConnection connection = null)
+        {
+            connection ??= new FeatureConnection();
+            new CreateFeature().Activate(new FeatureActivationEventArgs(connection));
+            foreach (var pick in picks)
+            {
+                connection.Picker.Pick(pick);
+            }
+
+            if (picks.Count == 2)
+            {
+                connection.Picker.End();
+            }
+
+            return PartTracker.GetMainPart()?.GetFatherComponent() as Component;
         }
 
         /// <summary>Inserts the wall, stores its settings (the code's defaults where the input is silent) and runs it again.</summary>
