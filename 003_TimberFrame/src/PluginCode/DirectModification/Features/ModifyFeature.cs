@@ -107,8 +107,17 @@ namespace TimberFrame.PluginCode.DirectModification.Features
             {
                 // Refresh errors are shown to the user instead of logged, unlike the other
                 // handlers.
-                MessageBox.Show(e.ToString());
+                ShowError(e);
             }
+        }
+
+        /// <summary>
+        /// Kept apart from the refresh, so that the refresh loads the message box's library only
+        /// when it has an error to show.
+        /// </summary>
+        private static void ShowError(Exception e)
+        {
+            MessageBox.Show(e.ToString());
         }
 
         protected override void OnDeactivated()
