@@ -28,6 +28,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipula
             try
             {
                 var globalCenterPoint = _input.MatrixToGlobal.Transform(_opening.CenterPoint);
+                var heightPlane = new Plane3(_input.AxisZ, globalCenterPoint);
                 // The centre is projected onto the wall base line (first two global points), so
                 // the dimension sits on the wall base regardless of the opening height.
                 var referenceSegment = new Segment3(_input.GlobalPoints[0], _input.GlobalPoints[1]);
@@ -46,7 +47,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipula
                         var end = args.EndPoint;
                         // The new centre is the drag start projected onto the plane through the
                         // old centre normal to AxisZ, so it stays at the original height.
-                        var plane = new Plane3(_input.AxisZ, globalCenterPoint);
+                        var plane = heightPlane;
                         var line = new Segment3((Vector3)start, (Vector3)end);
                         var point = plane.ClosestPointTo(line.Origin);
                         _opening.CenterPoint = _input.MatrixToLocal.Transform(point);
