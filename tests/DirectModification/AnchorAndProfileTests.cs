@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Tekla.BIM.DirectManipulation.Services.Interaction;
+using Tekla.BIM.DirectManipulation.Services.Manipulators;
+using Tekla.BIM.DirectManipulation.Services.Picking;
+using Tekla.Common.Geometry;
+using Tekla.Structures.Model;
+using TimberFrame.PluginCode.DirectModification.Manipulators.AnchorManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators;
+using TimberFrame.PluginCode.DirectModification.Pickers;
+using TimberFrame.PluginCode.DirectModification.Pickers.CutOperationPickers;
+using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
+using Xunit;
+
+namespace TimberFrame.Tests.DirectModification
+{
+    /// <summary>
+    /// Anchor lines and frame beams. The callers are the anchor and profile controls' view models (the
+    /// side panel), so the manipulators and pickers run from their constructors.
+    /// </summary>
+    public class AnchorAndProfileTests
+    {
+        private static string AnchorLineFrom(double start, double end)
+        {
+            var line = AnchorLine.GetDefault();
+            line.NegativeEnd = new Vector3(start, 0, 0);
+            line.PositiveEnd = new Vector3(end, 0, 0);
+            return new JObject { ["General"] = new JObject { ["AnchorLines"] = JArray.FromObject(new[] { line }) } }.ToString();
+        }
+
+        private static List<Brep> Anchors(SelectedWall wall) => wall.Objects().OfType<Brep>().Where(b => b.Name == "ANKER").ToList();
+
+        [Fact]
+        public void DraggingAnAnchorLinesEndMovesItAndRunsThePluginAgain()
+        {
+            var wall = new SelectedWall(AnchorLineFrom(1000, 2000));
+            var before = Anchors(wall).Max(b => b.StartPoint.X);
+            wall.Attach(new AnchorManipulator(wall.Setup, wall.Setup.ViewModel.General.AnchorLines[0]));
+
+            wall.Handles<PointHandle>()[1].Drag(new Vector3(3000, 0, 0));
+
+            var line = wall.Stored.General.AnchorLines.Single();
+            Assert.Equal((new Vector3(1000, 0, 0), new Vector3(5000, 0, 0)), (line.NegativeEnd, line.PositiveEnd));
+            Assert.True(before < 2000 && Anchors(wall).Max(b => b.StartPoint.X) > 4000);
+        }
+
+        [Fact]
+        public void TypingTheDistanceFromTheWallsEndPutsTheLineThere()
+        {
+            var wall = new SelectedWall(AnchorLineFrom(1000, 2000));
+            wall.Attach(new AnchorManipulator(wall.Setup, wall.Setup.ViewModel.General.AnchorLines[0]));
+
+            wall.Handles<PointHandle>()[0].Select();
+            wall.Manipulators<DimensionManipulator>()[1].ChangeMeasure(1500);
+
+            var line = wall.Stored.General.AnchorLines.Single();
+            Assert.Equal((new Vector3(4500, 0, 0), new Vector3(5000, 0, 0)), (line.NegativeEnd, line.PositiveEnd));
+        }
+
+        [Fact]
+        public void DeletingAnEndRemovesTheAnchorLine()
+        {
+            var wall = new SelectedWall(AnchorLineFrom(1000, 2000));
+            wall.Attach(new AnchorManipulator(wall.Setup, wall.Setup.ViewModel.General.AnchorLines[0]));
+
+            Assert.True(wall.Handles<PointHandle>()[0].Delete());
+
+            Assert.Empty(wall.Stored.General.AnchorLines);
+            Assert.Empty(Anchors(wall));
+        }
+
+        [Fact]
+        public void TheBeamPickerHighlightsOnlyFrameBeamsAndHandsOverThePickedOne()
+        {
+            var wall = new SelectedWall();
+            var bottom = wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First();
+            var stud = wall.Beams("STIJL").First();
+            wall.Setup.ViewModel.General.Frame.BottomQ.Guid = bottom.Identifier.GUID.ToString();
+            var picker = new PartPicker(wall.Args, wall.Setup);
+            SinglePickCompletedEventArgs picked = null;
+            picker.OnPickPointCompletedEvent += args => picked = args;
+
+            picker.StartPicking();
+            wall.Connection.Picker.Hover(new Vector3(100, 70, 19), bottom, stud);
+            var highlighted = wall.Connection.GraphicsDrawer.Graphics.Count(g => g.Kind == "Mesh");
+            wall.Connection.Picker.Pick(new Vector3(100, 70, 19), bottom);
+
+            Assert.Equal(6, highlighted);
+            Assert.Equal(bottom.Identifier.GUID, ((Part)picked.Object.Object).Identifier.GUID);
+        }
+
+        [Fact]
+        public void DraggingTheEndOfAManuallySetBeamMovesItInTheModel()
+        {
+            var wall = new SelectedWall("{\"General\": {\"Frame\": {\"EndQ\": {\"IsManuallyChanged\": true, \"Width\": 38, \"Height\": 140, " +
+                "\"DummyNegativeEnd\": {\"X\": 6000, \"Y\": 0, \"Z\": 38}, \"DummyPositiveEnd\": {\"X\": 6000, \"Y\": 0, \"Z\": 2662}}}}}");
+            wall.Attach(new ProfilePartManipulator(wall.Setup, wall.Setup.ViewModel.General.Frame.EndQ));
+
+            wall.Handles<PointHandle>()[0].Drag(new Vector3(0, 0, 300));
+
+            Assert.Equal(new Vector3(6000, 0, 338), wall.Stored.General.Frame.EndQ.DummyNegativeEnd);
+            var endStud = wall.Beams("STIJL").OrderByDescending(b => b.StartPoint.X).First();
+            Assert.Equal(338, Math.Min(endStud.StartPoint.Z, endStud.EndPoint.Z), 0);
+        }
+
+        [Fact]
+        public void ThreePicksGiveTheCutsPoints()
+        {
+            var wall = new SelectedWall();
+            var picker = new CutOperationPicker(wall.Setup);
+            List<Vector3> cut = null;
+            picker.OnPickPointsCompletedEvent += points => cut = points.ToList();
+
+            picker.Create();
+            wall.Connection.Picker.Pick(new Vector3(0, 0, 2000));
+            wall.Connection.Picker.Pick(new Vector3(1000, 0, 2700));
+            wall.Connection.Picker.Pick(new Vector3(0, 100, 2700));
+
+            Assert.Equal(new[] { new Vector3(0, 0, 2000), new Vector3(1000, 0, 2700), new Vector3(0, 100, 2700) }, cut);
+            Assert.Null(wall.Connection.Picker.Current);
+        }
+    }
+}
