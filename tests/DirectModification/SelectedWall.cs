@@ -60,6 +60,9 @@ namespace TimberFrame.Tests.DirectModification
             return objects;
         }
 
+        /// <summary>True when none of the given objects is left: the plug-in ran again and made new ones.</summary>
+        public bool RanAgain(List<ModelObject> before) => !Objects().Select(o => o.Identifier.ID).Intersect(before.Select(o => o.Identifier.ID)).Any();
+
         public List<Beam> Beams(string name) => Objects().OfType<Beam>().Where(b => b.Name == name).ToList();
     }
 
