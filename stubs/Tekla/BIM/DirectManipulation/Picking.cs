@@ -88,15 +88,13 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
         /// <summary>The pick now running, or null.</summary>
         public IPickerListener Current => _current;
 
-        public LocalizedString Prompt => _current?.Prompt;
-
         public IPickerListener StartSinglePick(PickType pickType, LocalizedString prompt,
             Action<IPickerListener, SinglePickCompletedEventArgs> completed,
             Action<IPickerListener, PickDeltaEventArgs> picked,
             Action<IPickerListener, PickerEndingEventArgs> ending,
             Action<IPickerListener, PickPointResolveEventArgs> tolerated)
         {
-            _current = new PickerListener(prompt) { Completed = completed, Picked = picked, Ending = ending, Tolerated = tolerated };
+            _current = new PickerListener { Completed = completed, Picked = picked, Ending = ending, Tolerated = tolerated };
             return _current;
         }
 
@@ -106,7 +104,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
             Action<IPickerListener, PickEventArgs> undone,
             Action<IPickerListener, PickPointResolveEventArgs> tolerated)
         {
-            _current = new PickerListener(prompt) { Picked = picked, Ending = ending, Undone = undone, Tolerated = tolerated };
+            _current = new PickerListener { Picked = picked, Ending = ending, Undone = undone, Tolerated = tolerated };
             return _current;
         }
 
@@ -156,13 +154,6 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
 
         private class PickerListener : IPickerListener
         {
-            public PickerListener(LocalizedString prompt)
-            {
-                Prompt = prompt;
-            }
-
-            public LocalizedString Prompt { get; }
-
             public PickerConfiguration Configuration { get; } = new PickerConfiguration();
 
             public Action<IPickerListener, SinglePickCompletedEventArgs> Completed { get; set; }

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using Tekla.BIM.DirectManipulation.Services.Interaction;
+using Tekla.BIM.DirectManipulation.Services.Picking;
+using Tekla.Common.Geometry;
+using TimberFrame.PluginCode.DirectModification.Manipulators.DetailManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraTubeManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.NailLineManipulators;
+using TimberFrame.PluginCode.DirectModification.Pickers.ElectraPickers;
+using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.NailLineCreators.Models;
+using Xunit;
+
+namespace TimberFrame.Tests.DirectModification
+{
+    /// <summary>
+    /// Electra, nail lines and details. Their callers are the electra control's view model (missing
+    /// from the side panel), the nail-line control and the detail control's view model, so the
+    /// manipulators and the picker run from their constructors.
+    /// </summary>
+    public class ElectraNailLineAndDetailTests
+    {
+        private static ElectraMainGroup AddElectraGroup(SelectedWall wall)
+        {
+            var group = ElectraMainGroup.GetDefault();
+            group.Location = new Vector3(1000, 0, 0);
+            wall.Setup.ViewModel.General.ElectraGroups.Add(group);
+            return group;
+        }
+
+        [Fact]
+        public void DraggingAnElectraGroupSlidesItAlongTheWall()
+        {
+            var wall = new SelectedWall();
+            var group = AddElectraGroup(wall);
+            wall.Attach(new ElectraManipulator(wall.Setup, group));
+            var before = wall.Objects();
+
+            wall.Handles<PointHandle>().Single().Drag(new Vector3(1000, 80, 0));
+
+            Assert.Equal(new Vector3(2000, 0, 0), wall.Stored.General.ElectraGroups.Single().Location);
+            Assert.True(wall.RanAgain(before));
+        }
+
+        [Fact]
+        public void DraggingAPointOfATubeStoresItsPointsAsChangedByHand()
+        {
+            var wall = new SelectedWall();
+            var tube = ElectraTube.GetDefault();
+            tube.Points = new List<Vector3> { new Vector3(1000, 0, 1200), new Vector3(1000, 0, 2700) };
+            AddElectraGroup(wall).SingleGroups[0].CenterBox.TubeTopMiddle = tube;
+            wall.Attach(new SingleTubeManipulator(wall.Setup, tube));
+
+            wall.Handles<PointHandle>().Single(h => h.Location == new Vector3(1000, 0, 2700)).Drag(new Vector3(200, 0, 0));
+
+            var stored = wall.Stored.General.ElectraGroups.Single().SingleGroups[0].CenterBox.TubeTopMiddle;
+            Assert.Equal(new[] { new Vector3(1000, 0, 1200), new Vector3(1200, 0, 2700) }, stored.Points);
+            Assert.True(stored.IsManualChanged);
+        }
+
+        [Fact]
+        public void TheElectraPartPickerHighlightsTheBeamUnderTheCursorAndHandsOverThePickedOne()
+        {
+            var wall = new SelectedWall();
+            var stud = wall.Beams("STIJL").First();
+            var picker = new ElectraPartPicker(wall.Args, wall.Setup);
+            SinglePickCompletedEventArgs picked = null;
+            picker.OnPickPointCompletedEvent += args => picked = args;
+
+            picker.StartPicking();
+            wall.Connection.Picker.Hover(new Vector3(19, 70, 1000), stud);
+            var highlighted = wall.Connection.GraphicsDrawer.Graphics.Count(g => g.Kind == "Mesh");
+            wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), stud);
+
+            Assert.Equal(6, highlighted);
+            Assert.Same(stud, picked.Object.Object);
+        }
+
+        [Fact]
+        public void SelectingANailLineSendsItToThePanel()
+        {
+            var wall = new SelectedWall();
+            var nailLine = wall.Setup.ViewModel.General.NailLineOutside;
+            var line = new SingleNailLine { NegativeEnd = new Vector3(0, 0, 100), PositiveEnd = new Vector3(6000, 0, 100) };
+            nailLine.NailLines = new List<SingleNailLine> { line };
+            wall.Attach(new NailLineManipulator(wall.Setup, nailLine));
+            var handle = wall.Handles<SegmentHandle>().Single();
+
+            handle.Select();
+            handle.Select(false);
+
+            Assert.Equal(("BritemexTimberFrame_NailLineSender", (object)line), wall.Panel.Calls.Single());
+        }
+
+        [Fact]
+        public void ADetailGetsAHandleAtItsPlace()
+        {
+            var wall = new SelectedWall();
+            var detail = Detail.GetDefault();
+            detail.Location = new Vector3(1500, 0, 2700);
+            wall.Attach(new DetailManipulator(wall.Setup, detail));
+
+            var handle = wall.Handles<PointHandle>().Single();
+            Assert.Equal((new Vector3(1500, 0, 2700), (object)detail), (handle.Location, handle.Tag));
+        }
+    }
+}
