@@ -1,5 +1,5 @@
 // Stand-in for Fusion (the Tekla Structures UI framework): see README.
-// The running application and its features; the host (the example or a test) adds the features.
+// The running application and the features it has loaded.
 using System.Collections.Generic;
 
 namespace Fusion
@@ -8,12 +8,7 @@ namespace Fusion
     {
         public static App Current { get; } = new App();
 
-        public List<Feature> Features { get; } = new List<Feature>();
-    }
-
-    /// <summary>A feature of the application; Host is set once the host has loaded it.</summary>
-    public class Feature
-    {
-        public IHost Host { get; set; }
+        /// <summary>The loaded features (a Host adds those it loads).</summary>
+        public ICollection<Feature> Features { get; } = new List<Feature>();
     }
 }
