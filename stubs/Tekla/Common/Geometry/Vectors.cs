@@ -51,10 +51,11 @@ namespace Tekla.Common.Geometry
 
         public UnitVector3 GetNormal() => new UnitVector3(X, Y, Z);
 
+        /// <summary>False for a vector too short to have a direction (within the model tolerance).</summary>
         public bool TryGetNormalized(out UnitVector3 direction)
         {
             direction = new UnitVector3(X, Y, Z);
-            return Length() > 0;
+            return Length() > GeometryTolerance.Model.Distance;
         }
 
         public bool ZeroVector() => Length() <= GeometryTolerance.Model.Distance;
