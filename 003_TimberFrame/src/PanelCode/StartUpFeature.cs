@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Fusion;
-using Fusion.App;
 using TimberFrame.Framework.BaseLicensing.LicenseResult;
 using PublishedMethodAttribute = Fusion.PublishedMethodAttribute;
 using TimberFrame.Framework.BaseLicensing;
@@ -10,7 +9,6 @@ using TimberFrame.Framework.BaseFramework.Localization;
 using TimberFrame.Framework.BaseLicensing.BuyWindow;
 using TimberFrame.Framework.BaseLicensing.TrialWindow;
 using TimberFrame.PanelCode.Controls;
-using TimberFrame.PanelCode.Controls.Events;
 using TimberFrame.PanelCode.SubControls.AnchorControls;
 using TimberFrame.PanelCode.SubControls.DetailControls;
 using TimberFrame.PanelCode.SubControls.ElectraControls;
@@ -22,14 +20,12 @@ using TimberFrame.PanelCode.SubControls.OpeningControls.SubWindows.Models;
 using TimberFrame.PanelCode.SubControls.PlateControls;
 using TimberFrame.PanelCode.SubControls.ProfilesControls;
 using TimberFrame.PanelCode.SubControls.RandomControls;
-using TimberFrame.PanelCode.SubControls.RandomControls.Events;
 using TimberFrame.PanelCode.SubWindows.CopyWindows;
 using TimberFrame.PanelCode.SubWindows.CopyWindows.Models;
 using TimberFrame.PanelCode.SubWindows.PartPropertiesWindows;
 using TimberFrame.PanelCode.SubWindows.PartPropertiesWindows.Models;
 using TimberFrame.PanelCode.SubWindows.UdaWindows;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
-using TimberFrame.PluginCode.Events;
 using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PanelCode

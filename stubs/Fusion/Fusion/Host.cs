@@ -1,5 +1,6 @@
 // Stand-in for Fusion (the Tekla Structures UI framework): see README.
-// The host: loads features and passes messages to the methods they publish.
+// The host: loads features, shows their published views and passes messages to the methods that
+// features and shown view models publish.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,27 +17,65 @@ namespace Fusion
 
     public class Host : IHost
     {
-        private readonly List<Feature> _features = new List<Feature>();
+        /// <summary>The loaded features and the view models of the views now shown.</summary>
+        private readonly List<object> _receivers = new List<object>();
+
+        public Host()
+        {
+            UI = new UserInterface(this);
+        }
+
+        public UserInterface UI { get; }
 
         /// <summary>Loads the feature: it gets this host, joins App.Current.Features and publishes its methods.</summary>
         public void Load(Feature feature)
         {
             feature.Host = this;
-            _features.Add(feature);
+            _receivers.Add(feature);
             App.Current.Features.Add(feature);
         }
 
-        /// <summary>Calls every published method of a loaded feature whose name is the delegate type's; none: nothing happens.</summary>
+        /// <summary>
+        /// Shows a view: the loaded feature's [PublishedView] method of that name makes its view
+        /// model from the parameter; a window view model gets this host and publishes its methods
+        /// while shown. Null when no feature publishes the view.
+        /// </summary>
+        public ViewModel Show(string viewName, object parameter = null)
+        {
+            foreach (var feature in _receivers.OfType<Feature>().ToList())
+            {
+                var method = feature.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                    .FirstOrDefault(m => m.GetCustomAttribute<PublishedViewAttribute>()?.Name == viewName);
+                if (method != null)
+                {
+                    var viewModel = (ViewModel)method.Invoke(feature, new[] { parameter });
+                    if (viewModel is WindowViewModel windowViewModel)
+                    {
+                        _receivers.Add(windowViewModel);
+                        windowViewModel.Open(this);
+                    }
+
+                    return viewModel;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>Closes a shown view: its view model publishes nothing more.</summary>
+        public void Close(ViewModel viewModel) => _receivers.Remove(viewModel);
+
+        /// <summary>Calls every published method of a loaded feature or shown view model whose name is the delegate type's; none: nothing happens.</summary>
         public Task Invoke<TDelegate>(Action<TDelegate> call) where TDelegate : Delegate
         {
             var name = typeof(TDelegate).Name;
-            foreach (var feature in _features.ToList())
+            foreach (var receiver in _receivers.ToList())
             {
-                var methods = feature.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                var methods = receiver.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                     .Where(m => m.Name == name && m.GetCustomAttribute<PublishedMethodAttribute>() != null);
                 foreach (var method in methods)
                 {
-                    call((TDelegate)Delegate.CreateDelegate(typeof(TDelegate), feature, method));
+                    call((TDelegate)Delegate.CreateDelegate(typeof(TDelegate), receiver, method));
                 }
             }
 

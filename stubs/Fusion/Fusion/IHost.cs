@@ -12,5 +12,8 @@ namespace Fusion
         /// it): the call gets each one as a delegate of that type.
         /// </summary>
         Task Invoke<TDelegate>(Action<TDelegate> call) where TDelegate : Delegate;
+
+        /// <summary>The host's user interface (dialogs).</summary>
+        UserInterface UI { get; }
     }
 }

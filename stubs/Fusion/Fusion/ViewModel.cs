@@ -1,6 +1,7 @@
 // Stand-in for Fusion (the Tekla Structures UI framework): see README.
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace Fusion
 {
@@ -10,7 +11,7 @@ namespace Fusion
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>Stores the value and raises PropertyChanged when it differs.</summary>
-        protected bool SetValue<T>(ref T field, T value, string propertyName)
+        protected bool SetValue<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
             {
@@ -24,5 +25,8 @@ namespace Fusion
 
         protected void OnPropertyChanged(string propertyName) =>
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        /// <summary>Tells the bindings that the property changed (when it changed inside).</summary>
+        public void RaisePropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
     }
 }

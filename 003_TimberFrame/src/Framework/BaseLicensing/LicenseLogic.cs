@@ -1,4 +1,3 @@
-using Fusion.Diagnostics;
 using System;
 using System.Linq;
 using System.Security.Principal;

@@ -5,6 +5,7 @@ using TimberFrame.Framework.BaseFramework.Localization;
 using TimberFrame.Framework.BaseLicensing;
 using TimberFrame.Framework.BaseLicensing.BuyWindow;
 using TimberFrame.Framework.BaseLicensing.LicenseResult;
+using static TimberFrame.Communicators.Communicator;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.DirectModification.Session;
 using Britemex.Logger.BaseLogger.Extensions;

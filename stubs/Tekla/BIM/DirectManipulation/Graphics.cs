@@ -12,6 +12,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Graphics
     {
         Standard,
         Dashed,
+        GrayDash,
         Ghost,
         LineCenterline,
         LineFull,
@@ -23,11 +24,14 @@ namespace Tekla.BIM.DirectManipulation.Services.Graphics
 
     public enum FaceType
     {
+        BackAndForward,
         Coloring1st,
         Hatching,
         Line,
+        NonPlanarSolid,
         PREVIEW,
         Preselection,
+        Relation,
         Selection2,
         SharpUnpickable,
         Wire
@@ -67,13 +71,15 @@ namespace Tekla.BIM.DirectManipulation.Services.Graphics
 
         void DrawMesh(List<Vector3> points);
 
+        void DrawMesh(List<Vector3> points, FaceType faceType, bool flag = false, object style = null);
+
         void DrawMesh(Face3 face, FaceType faceType, bool flag = false, object style = null);
 
         void DrawLine(Segment3 segment, CurveType curveType = CurveType.Standard, object style = null, bool flag = false);
 
         void DrawLine(Vector3 startPoint, Vector3 endPoint, CurveType curveType = CurveType.Standard, object style = null, bool flag = false);
 
-        void DrawText(string text, Vector3 location);
+        void DrawText(string text, Vector3 location, object style = null);
 
         void DrawMeasurement(Segment3 segment, MeasurementEndPointSizeType endPointSize, object style = null, bool flag = false);
 
@@ -116,6 +122,8 @@ namespace Tekla.BIM.DirectManipulation.Services.Graphics
 
         public void DrawMesh(List<Vector3> points) => _graphics.Add(new Graphic("Mesh", null, points));
 
+        public void DrawMesh(List<Vector3> points, FaceType faceType, bool flag = false, object style = null) => DrawMesh(points);
+
         public void DrawMesh(Face3 face, FaceType faceType, bool flag = false, object style = null) => DrawMesh(face.Points);
 
         public void DrawLine(Segment3 segment, CurveType curveType = CurveType.Standard, object style = null, bool flag = false) =>
@@ -124,7 +132,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Graphics
         public void DrawLine(Vector3 startPoint, Vector3 endPoint, CurveType curveType = CurveType.Standard, object style = null, bool flag = false) =>
             _graphics.Add(new Graphic("Line", null, new[] { startPoint, endPoint }));
 
-        public void DrawText(string text, Vector3 location) => _graphics.Add(new Graphic("Text", text, new[] { location }));
+        public void DrawText(string text, Vector3 location, object style = null) => _graphics.Add(new Graphic("Text", text, new[] { location }));
 
         public void DrawMeasurement(Segment3 segment, MeasurementEndPointSizeType endPointSize, object style = null, bool flag = false) =>
             _graphics.Add(new Graphic("Measurement", segment.Length().ToString("0.#", System.Globalization.CultureInfo.InvariantCulture),

@@ -184,6 +184,8 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
 
     public class PickEventArgs : EventArgs
     {
+        /// <summary>The object picked, when the pick has one.</summary>
+        public ToleratedObject Object { get; protected set; }
     }
 
     /// <summary>One pick of a multi pick.</summary>
@@ -196,8 +198,6 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
         }
 
         public PickedPoint Point { get; }
-
-        public ToleratedObject Object { get; }
     }
 
     /// <summary>The end of a single pick.</summary>
@@ -211,8 +211,6 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
         }
 
         public PickedPoint Point { get; }
-
-        public ToleratedObject Object { get; }
 
         public bool Interrupted { get; }
     }

@@ -126,6 +126,14 @@ namespace Tekla.Common.Geometry
 
         public UnitVector3 UnitCross(Vector3 other) => new UnitVector3(Cross(other));
 
+        /// <summary>The direction across both; false (and the zero direction) when they are parallel.</summary>
+        public bool TryGetUnitCross(Vector3 other, out UnitVector3 unitCross)
+        {
+            var cross = Cross(other);
+            unitCross = cross.ZeroVector() ? default : new UnitVector3(cross);
+            return !cross.ZeroVector();
+        }
+
         /// <summary>The angle between the directions, from 0 to a half circle.</summary>
         public Angle AngleTo(UnitVector3 other)
         {

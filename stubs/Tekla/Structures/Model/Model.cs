@@ -187,6 +187,10 @@ namespace Tekla.Structures.Model
         {
         }
 
+        public Phase(int number) : this(number, string.Empty, string.Empty, 0)
+        {
+        }
+
         public Phase(int number, string name, string comment, int isCurrent)
         {
             PhaseNumber = number;

@@ -268,7 +268,7 @@ namespace Tekla.Structures.Model
             {
                 case "HEIGHT": return Profile.Size.height;
                 case "WIDTH": return Profile.Size.width;
-                case "LENGTH": return Length();
+                case "LENGTH": return PartLength();
                 case "PROFILE": return Profile.ProfileString;
                 case "MATERIAL": return Material.MaterialString;
                 case "NAME": return Name;
@@ -285,7 +285,7 @@ namespace Tekla.Structures.Model
             }
         }
 
-        internal abstract double Length();
+        internal abstract double PartLength();
 
         internal abstract List<Point> CenterLine();
 
@@ -427,7 +427,16 @@ namespace Tekla.Structures.Model
             return copy;
         }
 
-        internal override double Length() => (Ends().end - Ends().start).GetLength();
+        internal override double PartLength() => (Ends().end - Ends().start).GetLength();
+
+        /// <summary>The model's identifier number of the beam.</summary>
+        public int ObjectId => Identifier.ID;
+
+        /// <summary>The width of the beam's profile.</summary>
+        public double Width => Profile.Size.width;
+
+        /// <summary>The length of the beam, from end to end.</summary>
+        public double Length => PartLength();
 
         internal override List<Point> CenterLine()
         {
@@ -506,7 +515,7 @@ namespace Tekla.Structures.Model
         {
         }
 
-        internal override double Length()
+        internal override double PartLength()
         {
             var points = Points;
             return points.Zip(points.Skip(1), (a, b) => (b - a).GetLength()).Sum();
@@ -538,7 +547,7 @@ namespace Tekla.Structures.Model
             return new CoordinateSystem(new Point(points[0]), x, n.Cross(x));
         }
 
-        internal override double Length()
+        internal override double PartLength()
         {
             var points = Points;
             var x = points.Count > 1 ? points[1] - points[0] : new Vector(1, 0, 0);
@@ -636,7 +645,7 @@ namespace Tekla.Structures.Model
             return copy;
         }
 
-        internal override double Length() => (EndPoint - StartPoint).GetLength();
+        internal override double PartLength() => (EndPoint - StartPoint).GetLength();
 
         internal override List<Point> CenterLine() => new List<Point> { StartPoint, EndPoint };
 

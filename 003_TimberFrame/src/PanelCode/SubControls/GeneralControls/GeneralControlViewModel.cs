@@ -24,7 +24,6 @@ using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
 using Tekla.Structures.Geometry3d;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
-using TimberFrameFeature.Properties;
 using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PanelCode.SubControls.GeneralControls

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Fusion;
 using Newtonsoft.Json;
-using Tekla.BIM.DirectManipulation.Base;
 using Tekla.BIM.DirectManipulation.Services.Graphics;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;

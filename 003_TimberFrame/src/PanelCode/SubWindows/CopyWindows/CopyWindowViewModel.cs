@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Controls;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
-using Tekla.Structures.Drawing;
 using TimberFrame.PanelCode.SubWindows.CopyWindows.Models;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Base;
@@ -13,7 +12,6 @@ using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Profiles;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
-using Line = Tekla.Common.Geometry.Line;
 using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PanelCode.SubWindows.CopyWindows

@@ -15,7 +15,6 @@ using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PanelCode.SubWindows.PartPropertiesWindows;
 using TimberFrame.PanelCode.SubWindows.PartPropertiesWindows.Models;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
-using TimberFrame.PluginCode.Events;
 using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PanelCode.SubWindows.UdaWindows

@@ -37,6 +37,8 @@ namespace TimberFrame.PluginCode.DirectModification.Base
         public List<Vector3> GlobalPoints { get; set; }
         public List<Vector3> GlobalPolygonPoints { get; set; }
 
+        public PluginCasters Plugin { get; } = new PluginCasters();
+
 
         public ViewModelSetup(Component component, FeatureActivationEventArgs eventArgs) : base(component, eventArgs)
         {

@@ -92,6 +92,8 @@ namespace TimberFrame.PluginCode.Plugin.Models
         public ObservableCollection<RandomPolyBeamQ> RandomPolyParts { get; set; }
         public ObservableCollection<ElectraMainGroup> ElectraGroups { get; set; }
         public ObservableCollection<ElectraRandomTubeQ> ElectraRandomTubes { get; set; }
+        /// <summary>The start of the electra's host stud, as "x;y;z 0.000 0.000 0.000".</summary>
+        public string ElectraHostPoints { get; set; }
         public double PlaneOffset { get; set; }
         public double OffsetInZ { get; set; }
         public List<AnchorLine> AnchorLines { get; set; }

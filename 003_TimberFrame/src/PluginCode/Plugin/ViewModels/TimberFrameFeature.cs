@@ -66,6 +66,8 @@ namespace TimberFrame.PluginCode.Plugin.ViewModels
             set => this.SetValue<Models.General>(ref this._general, value, nameof (General));
         }
 
+        public BaseModel BaseModel { get; set; } = new BaseModel();
+
         public override void Validate()
         {
             // A General that is still at its default value is replaced by a fully filled default,

@@ -30,7 +30,7 @@ namespace TimberFrame.PanelCode.SubControls.AnchorControls.Converters
                     // ExactSpacing.
                     if (int.TryParse(parameter.ToString(), out var par))
                     {
-                        if (value == AnchorSpacingType.ByNumberWithFixedSpacing && par == 0)
+                        if (value == AnchorSpacingType.ByNumber && par == 0)
                         {
                             return Visibility.Visible;
                         }

@@ -8,7 +8,7 @@ using Britemex.Logger.BaseLogger.Extensions;
 namespace TimberFrame.PanelCode.SubControls.GeneralControls.Converters
 {
     /// <summary>
-    /// The converter parameter picks the option that shows the element: 0 for None, 1 for
+    /// The converter parameter picks the option that shows the element: 0 for Free, 1 for
     /// PreDefined. Any other option, a missing or non-numeric parameter, or an error gives
     /// Collapsed.
     /// </summary>
@@ -22,7 +22,7 @@ namespace TimberFrame.PanelCode.SubControls.GeneralControls.Converters
                 {
                     if (int.TryParse(parameter.ToString(), out int parameterValue))
                     {
-                        if (value == ProfileHeadOption.None && parameterValue == 0)
+                        if (value == ProfileHeadOption.Free && parameterValue == 0)
                         {
                             return Visibility.Visible;
                         }

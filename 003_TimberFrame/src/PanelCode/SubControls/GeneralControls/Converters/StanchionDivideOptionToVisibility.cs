@@ -7,7 +7,7 @@ using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Enums;
 namespace TimberFrame.PanelCode.SubControls.GeneralControls.Converters
 {
     /// <summary>
-    /// The parameter picks the option that shows the element: 0 for None, 1 for ByPlates, 2 for
+    /// The parameter picks the option that shows the element: 0 for ByDistance, 1 for ByPlates, 2 for
     /// ByManualDistances. A null or non-numeric parameter, any other option, or an exception gives
     /// Collapsed, and no error is logged.
     /// </summary>
@@ -24,7 +24,7 @@ namespace TimberFrame.PanelCode.SubControls.GeneralControls.Converters
 
                 if (int.TryParse(parameter.ToString(), out int parameterValue))
                 {
-                    if (value == StanchionDivideOption.None && parameterValue == 0)
+                    if (value == StanchionDivideOption.ByDistance && parameterValue == 0)
                     {
                         return Visibility.Visible;
                     }
