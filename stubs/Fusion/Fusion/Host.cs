@@ -3,8 +3,12 @@
 // features and shown view models publish.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
 using System.Threading.Tasks;
 
 namespace Fusion
@@ -45,7 +49,7 @@ namespace Fusion
             foreach (var feature in _receivers.OfType<Feature>().ToList())
             {
                 var method = feature.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                    .FirstOrDefault(m => m.GetCustomAttribute<PublishedViewAttribute>()?.Name == viewName);
+                    .FirstOrDefault(m => PublishedViewName(m) == viewName);
                 if (method != null)
                 {
                     var viewModel = (ViewModel)method.Invoke(feature, new[] { parameter });
@@ -56,6 +60,35 @@ namespace Fusion
                     }
 
                     return viewModel;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The name a method's [PublishedView] gives, read from the assembly's metadata without
+        /// making the attribute (its ViewType is a WPF type, which not every runtime loads).
+        /// </summary>
+        private static string PublishedViewName(MethodInfo method)
+        {
+            using (var stream = File.OpenRead(method.Module.Assembly.Location))
+            using (var peReader = new PEReader(stream))
+            {
+                var reader = peReader.GetMetadataReader();
+                var definition = reader.GetMethodDefinition(MetadataTokens.MethodDefinitionHandle(method.MetadataToken));
+                foreach (var handle in definition.GetCustomAttributes())
+                {
+                    var attribute = reader.GetCustomAttribute(handle);
+                    var typeName = attribute.Constructor.Kind == HandleKind.MemberReference
+                        ? reader.GetString(reader.GetTypeReference((TypeReferenceHandle)reader.GetMemberReference((MemberReferenceHandle)attribute.Constructor).Parent).Name)
+                        : reader.GetString(reader.GetTypeDefinition(reader.GetMethodDefinition((MethodDefinitionHandle)attribute.Constructor).GetDeclaringType()).Name);
+                    if (typeName == nameof(PublishedViewAttribute))
+                    {
+                        var blob = reader.GetBlobReader(attribute.Value);
+                        blob.ReadUInt16();
+                        return blob.ReadSerializedString();
+                    }
                 }
             }
 

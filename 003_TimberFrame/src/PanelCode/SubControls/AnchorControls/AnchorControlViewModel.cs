@@ -144,7 +144,7 @@ namespace TimberFrame.PanelCode.SubControls.AnchorControls
                             // The lookup below runs only when the session holds a guid for a line
                             // present in this wall's list; with no match the previous selection
                             // stays.
-                            if (input.SessionData.AnchorLineGuid != Guid.NewGuid())
+                            if (input.SessionData.AnchorLineGuid != Guid.Empty)
                             {
                                 var anchorline = Input.ViewModel.General.AnchorLines.FirstOrDefault(s => s.Guid.Equals(input.SessionData.AnchorLineGuid));
                                 if (anchorline != null)

@@ -109,7 +109,7 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
 
                         if (input.ViewModel.General.Details.Any())
                         { // make the last selected item as selected at reload
-                            if (input.SessionData.DetailGuid != Guid.NewGuid())
+                            if (input.SessionData.DetailGuid != Guid.Empty)
                             {
                                 // No match leaves SelectedDetail null, which lets the detail-line
                                 // restore below run.
@@ -128,7 +128,7 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
                         {
                             if (input.ViewModel.General.DetailLines.Any())
                             {
-                                if (input.SessionData.DetailLineGuid != Guid.NewGuid())
+                                if (input.SessionData.DetailLineGuid != Guid.Empty)
                                 {
                                     var item = Input.ViewModel.General.DetailLines.FirstOrDefault(s => s.Guid.Equals(input.SessionData.DetailLineGuid));
 
@@ -258,7 +258,7 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
                         // the plugin is updated.
                         SelectedDetail = Input.ViewModel.General.Details.Last();
 
-                        SessionHandler.SaveDetail(Input.Session, ActiveControl.Opening, SelectedDetail.Guid);
+                        SessionHandler.SaveDetail(Input.Session, ActiveControl.Detail, SelectedDetail.Guid);
                         Input.UpdatePlugin();
                     }
                 }
@@ -288,7 +288,7 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
                         }
                         SelectedDetailLine = Input.ViewModel.General.DetailLines.Last();
 
-                        SessionHandler.SaveDetailLine(Input.Session, ActiveControl.Opening, SelectedDetailLine.Guid);
+                        SessionHandler.SaveDetailLine(Input.Session, ActiveControl.Detail, SelectedDetailLine.Guid);
                         Input.UpdatePlugin();
                     }
                 }

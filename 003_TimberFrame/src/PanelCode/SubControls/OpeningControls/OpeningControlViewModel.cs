@@ -102,7 +102,7 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
                     {
                         if (input.ViewModel.General.Openings.Any())
                         {
-                            if (input.SessionData.OpeningGuid != Guid.NewGuid())
+                            if (input.SessionData.OpeningGuid != Guid.Empty)
                             {
                                 var opening = Input.ViewModel.General.Openings.FirstOrDefault(s => s.Guid.Equals(input.SessionData.OpeningGuid));
                                 if (opening != null)

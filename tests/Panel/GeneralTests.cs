@@ -1,0 +1,133 @@
+using System.Collections.ObjectModel;
+using System.Linq;
+using Tekla.Common.Geometry;
+using Tekla.Structures.Model;
+using Tekla.Structures.Geometry3d;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
+using TimberFrame.PanelCode.SubControls.GeneralControls;
+using TimberFrame.PanelCode.SubControls.GeneralControls.SubSettings;
+using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
+using TimberFrame.PluginCode.Plugin.Creators.InformationCreators.Models;
+using Xunit;
+using static TimberFrame.Communicators.Communicator;
+
+namespace TimberFrame.Tests.Panel
+{
+    /// <summary>The general section: phases, Rc values, the wall's UDA window, cutting and resetting the outline.</summary>
+    public class GeneralTests
+    {
+        private static GeneralControlViewModel General(OpenPanel panel) =>
+            panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
+
+        private static double Phase(Part part)
+        {
+            var phase = 0.0;
+            part.GetUserProperty("PHASE", ref phase);
+            return phase;
+        }
+
+        private static string Text(ModelObject modelObject, string name)
+        {
+            var value = "";
+            modelObject.GetUserProperty(name, ref value);
+            return value;
+        }
+
+        private static Vector3[] Outline(OpenPanel panel) => panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List()
+            .Select(p => new Vector3(System.Math.Round(p.X, 3), System.Math.Round(p.Y, 3), System.Math.Round(p.Z, 3))).ToArray();
+
+        [Fact]
+        public void ThePhasesOfTheModelAreOfferedAfterAnEmptyOneAndTheChosenOneGoesOnTheParts()
+        {
+            new Phase(7, "Fase 7", "", 0).Insert();
+            var panel = new OpenPanel();
+            var general = General(panel);
+
+            Assert.Equal(0, general.Phases[0].Phase.PhaseNumber);
+            Assert.Equal(general.Phases.Select(p => p.Phase.PhaseNumber).OrderBy(n => n), general.Phases.Select(p => p.Phase.PhaseNumber));
+            Assert.Same(general.Phases[1], panel.Wall.Setup.ViewModel.General.SelectedPhase);
+
+            panel.Wall.Setup.ViewModel.General.SelectedPhase = general.Phases.Single(p => p.Name == "Fase 7");
+            panel.Wall.Setup.UpdatePlugin();
+
+            Assert.Equal(7, panel.Wall.Stored.General.SelectedPhase.Phase.PhaseNumber);
+            Assert.All(panel.Wall.Objects().OfType<Part>(), part => Assert.Equal(7, Phase(part)));
+        }
+
+        [Fact]
+        public void SavedRcValuesAreTheWallsAndLoadedOnesReplaceThem()
+        {
+            var panel = new OpenPanel();
+            var general = General(panel);
+            general.RcValuesSaveCommand();
+            Assert.Same(panel.Wall.Setup.ViewModel.General.Information.RcValues, general.InformationSubSetting.RcValues);
+            var before = panel.Wall.Objects();
+
+            var loaded = new InformationSubSetting { RcValues = new ObservableCollection<RcValue> { new RcValue { Percentage = 10, Rc = 5 }, new RcValue { Percentage = 30, Rc = 5 } } };
+            general.SourceChangedCommand(new SubSaveLoadPanelControlEventArgs { Object = loaded });
+
+            Assert.Equal(new[] { (10.0, 5.0), (30.0, 5.0) }, panel.Wall.Stored.General.Information.RcValues.Select(v => (v.Percentage, v.Rc)));
+            Assert.True(panel.Wall.RanAgain(before));
+            var rc = 0.0;
+            panel.Wall.Beams("REGEL").First().GetAssembly().GetUserProperty("UDA_RC_VALUE", ref rc);
+            Assert.Equal(5, rc, 2);
+        }
+
+        [Fact]
+        public void AnAttributeAddedInTheUdaWindowGoesOnTheAssemblyWhenTheWallIsUpdated()
+        {
+            var panel = new OpenPanel();
+            var general = General(panel);
+            panel.OnDialog(window =>
+            {
+                window.Value<ObservableCollection<UserDefinedAttribute>>("Attributes").Add(new UserDefinedAttribute { Name = "PANEL_NOTE", Value = "gips" });
+                window.Command("OK");
+            });
+
+            general.OpenUdaProperties();
+            panel.Wall.Setup.UpdatePlugin();
+
+            Assert.Contains(panel.Wall.Stored.General.AssemblyProperty.UserDefinedAttributes, a => a.Name == "PANEL_NOTE" && a.Value == "gips");
+            Assert.Equal("gips", Text(panel.Wall.Beams("REGEL").First().GetAssembly(), "PANEL_NOTE"));
+        }
+
+        [Fact]
+        public void CancellingTheUdaWindowKeepsTheAttributes()
+        {
+            var panel = new OpenPanel();
+            var general = General(panel);
+            var attributes = panel.Wall.Setup.ViewModel.General.AssemblyProperty.UserDefinedAttributes;
+            panel.OnDialog(window =>
+            {
+                window.Value<ObservableCollection<UserDefinedAttribute>>("Attributes").Add(new UserDefinedAttribute { Name = "PANEL_NOTE", Value = "gips" });
+                window.Command("Cancel");
+            });
+
+            general.OpenUdaProperties();
+
+            Assert.Same(attributes, panel.Wall.Setup.ViewModel.General.AssemblyProperty.UserDefinedAttributes);
+            Assert.DoesNotContain(attributes ?? new ObservableCollection<UserDefinedAttribute>(), a => a.Name == "PANEL_NOTE");
+        }
+
+        [Fact]
+        public void ALinePickedAcrossACornerCutsTheOutlineAndResetGivesARectangleOfTheFrameHeight()
+        {
+            var panel = new OpenPanel("{\"General\": {\"Frame\": {\"Height\": 2500}}}");
+            var general = General(panel);
+
+            general.PickPoints();
+            panel.Wall.Connection.Picker.Pick(new Vector3(4000, 0, 2700));
+            panel.Wall.Connection.Picker.Pick(new Vector3(6000, 0, 1500));
+
+            var cut = Outline(panel);
+            Assert.Equal(5, cut.Length);
+            Assert.Contains(new Vector3(4000, 0, 2700), cut);
+            Assert.Contains(new Vector3(6000, 0, 1500), cut);
+
+            general.ResetPolygon();
+
+            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(6000, 0, 0), new Vector3(6000, 0, 2500), new Vector3(0, 0, 2500) }, Outline(panel));
+        }
+    }
+}
