@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using System.Linq;
+using Tekla.Common.Geometry;
+using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
+using TimberFrame.PanelCode.SubControls.AnchorControls;
+using TimberFrame.PanelCode.SubControls.AnchorControls.SubSetting;
+using TimberFrame.PanelCode.SubControls.ProfilesControls;
+using TimberFrame.PluginCode.DirectModification.Base;
+using TimberFrame.PluginCode.DirectModification.Manipulators.AnchorManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators;
+using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
+using Xunit;
+using static TimberFrame.Communicators.Communicator;
+
+namespace TimberFrame.Tests.Panel
+{
+    /// <summary>The anchor and profile sections.</summary>
+    public class AnchorAndProfileTests
+    {
+        private static AnchorControlViewModel Anchors(OpenPanel panel) =>
+            panel.Section<AnchorControlViewModel, Activate_BritemexTimberFrame_AnchorControl>("Britemex.Timber.Frame.AnchorLine");
+
+        private static List<Brep> AnchorParts(OpenPanel panel) => panel.Wall.Objects().OfType<Brep>().Where(b => b.Name == "ANKER").ToList();
+
+        [Fact]
+        public void AStartAnchorLineRunsUpTheWallsStartAndIsSelectedAgainWhenTheSectionOpens()
+        {
+            var panel = new OpenPanel("{\"General\": {\"Frame\": {\"Height\": 2700}}}");
+            var anchors = Anchors(panel);
+            Assert.Empty(AnchorParts(panel));
+
+            anchors.AddAnchorLineStart();
+
+            var line = panel.Wall.Stored.General.AnchorLines.Single();
+            Assert.Equal("ANKERLIJN START", line.Name);
+            Assert.Equal((0.0, 0.0, 0.0, 2700.0), (line.NegativeEnd.X, line.NegativeEnd.Z, line.PositiveEnd.X, line.PositiveEnd.Z));
+            Assert.NotEmpty(AnchorParts(panel));
+
+            // The wall selected again: a new setup reads the session.
+            anchors.Activate_BritemexTimberFrame_AnchorControl(new ViewModelSetup(panel.Wall.Wall.Component, panel.Wall.Args));
+            Assert.Equal(line.Guid, anchors.SelectedAnchorLine.Guid);
+        }
+
+        [Fact]
+        public void RemovingTheSelectedAnchorLineTakesItsAnchorsAway()
+        {
+            var panel = new OpenPanel();
+            var anchors = Anchors(panel);
+            anchors.AddAnchorLineBottom();
+            Assert.NotEmpty(AnchorParts(panel));
+
+            anchors.RemoveAnchorLine();
+
+            Assert.Empty(panel.Wall.Stored.General.AnchorLines);
+            Assert.Empty(AnchorParts(panel));
+        }
+
+        [Fact]
+        public void LoadedAnchorLinesAreAddedWithNewGuids()
+        {
+            var panel = new OpenPanel();
+            var anchors = Anchors(panel);
+            var loaded = AnchorLine.GetDefault();
+            loaded.NegativeEnd = new Vector3(0, 0, 0);
+            loaded.PositiveEnd = new Vector3(6000, 0, 0);
+            var guid = loaded.Guid;
+
+            anchors.SourceChangedCommand(new SubSaveLoadPanelControlEventArgs { Object = new AnchorSubSetting { AnchorLines = new List<AnchorLine> { loaded } } });
+
+            var stored = panel.Wall.Stored.General.AnchorLines.Single();
+            Assert.NotEqual(guid, stored.Guid);
+            Assert.Equal(stored.Guid, anchors.SelectedAnchorLine.Guid);
+            Assert.NotEmpty(AnchorParts(panel));
+        }
+
+        [Fact]
+        public void APickedFrameBeamIsShownWithItsHandlesAndThreePicksCutIt()
+        {
+            var panel = new OpenPanel();
+            var profiles = panel.Section<ProfileControlViewModel, Activate_BritemexTimberFrame_ProfileControl>("Britemex.Timber.Frame.Profile");
+            var bottom = panel.Wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First();
+            panel.Wall.Setup.ViewModel.General.Frame.BottomQ.Guid = bottom.Identifier.GUID.ToString();
+
+            profiles.PickObject();
+            panel.Wall.Connection.Picker.Pick(new Vector3(100, 70, 19), bottom);
+
+            Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.BottomQ, profiles.BeamQ);
+            Assert.Single(panel.Wall.Manipulators<ProfilePartManipulator>());
+            Assert.Equal(new[] { "Start", "Eind" }, panel.Wall.Connection.GraphicsDrawer.Graphics.Where(g => g.Kind == "Text").Select(g => g.Text));
+
+            profiles.PickPointsForCut();
+            panel.Wall.Connection.Picker.Pick(new Vector3(0, 0, 100));
+            panel.Wall.Connection.Picker.Pick(new Vector3(500, 0, 0));
+            panel.Wall.Connection.Picker.Pick(new Vector3(0, 100, 100));
+
+            var cut = panel.Wall.Stored.General.Frame.BottomQ.CutOperations.Single();
+            Assert.Equal((new Vector3(0, 0, 100), new Vector3(500, 0, 0)), (cut.StartPoint, cut.EndPoint));
+
+            profiles.SelectedCutOperation = profiles.BeamQ.CutOperations.Single();
+            profiles.RemoveCut();
+
+            Assert.Empty(panel.Wall.Stored.General.Frame.BottomQ.CutOperations);
+        }
+    }
+}
