@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Linq;
+using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
+using TimberFrame.PanelCode.SubControls.DetailControls;
+using TimberFrame.PanelCode.SubControls.DetailControls.SubSetting;
+using TimberFrame.PanelCode.SubControls.NailLineControls;
+using TimberFrame.PluginCode.DirectModification.Features;
+using TimberFrame.PluginCode.DirectModification.Manipulators.DetailManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.NailLineManipulators;
+using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Enums;
+using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.NailLineCreators.Models;
+using Xunit;
+using static TimberFrame.Communicators.Communicator;
+
+namespace TimberFrame.Tests.Panel
+{
+    /// <summary>The detail and nail line sections.</summary>
+    public class DetailAndNailLineTests
+    {
+        private static DetailControlViewModel Details(OpenPanel panel) =>
+            panel.Section<DetailControlViewModel, Activate_BritemexTimberFrame_DetailControl>("Britemex.Timber.Frame.Detail");
+
+        private static NailLineControlViewModel NailLines(OpenPanel panel) =>
+            panel.Section<NailLineControlViewModel, Activate_BritemexTimberFrame_NailLineControl>("Britemex.Timber.Frame.NailLineOutside");
+
+        [Fact]
+        public void EachOpeningGetsADetailOnEverySide()
+        {
+            var panel = new OpenPanel(PanelTests.Window);
+            var details = Details(panel);
+
+            details.AddDetailInOpening();
+
+            var stored = panel.Wall.Stored.General.Details;
+            Assert.Equal(new[] { DetailLocation.OpeningBottom, DetailLocation.OpeningRight, DetailLocation.OpeningTop, DetailLocation.OpeningLeft }, stored.Select(d => d.DetailLocation).ToArray());
+            Assert.All(stored, d => Assert.Equal(panel.Wall.Stored.General.Openings[0].Guid, d.OpeningGuid));
+            Assert.Equal(4, panel.Wall.Beams("DETAILLABEL").Count);
+        }
+
+        [Fact]
+        public void LoadedDetailsAreSelectedAndTheDetailSectionOpensAgainOnThem()
+        {
+            var panel = new OpenPanel(PanelTests.Window);
+            var details = Details(panel);
+            var loaded = Detail.GetDefault();
+            loaded.OpeningGuid = panel.Wall.Setup.ViewModel.General.Openings[0].Guid;
+
+            details.SourceChangedCommand(new SubSaveLoadPanelControlEventArgs { Object = new DetailSubSetting { Details = new List<Detail> { loaded } } });
+            var feature = new ModifyFeature();
+            feature.Activate(panel.Wall.Args);
+            feature.SuggestRefresh(panel.Wall.Args);
+
+            Assert.Equal("Activate_BritemexTimberFrame_DetailControl", panel.Wall.Panel.Calls.Last().Method);
+            Assert.Equal(loaded.Guid, details.SelectedDetail.Guid);
+            Assert.Single(panel.Wall.Manipulators<DetailManipulator>());
+            Assert.Single(panel.Wall.Beams("DETAILLABEL"));
+        }
+
+        [Fact]
+        public void ADetailLineIsAddedAndRemoved()
+        {
+            var panel = new OpenPanel();
+            var details = Details(panel);
+
+            details.AddDetailLine();
+            Assert.Single(panel.Wall.Stored.General.DetailLines);
+
+            details.RemoveDetailLine();
+            Assert.Empty(panel.Wall.Stored.General.DetailLines);
+        }
+
+        [Fact]
+        public void ASkinWhoseNailLinesAreSetByHandGetsHandlesUntilItIsSwitchedOff()
+        {
+            var panel = new OpenPanel("{\"General\": {\"NailLineOutside\": {\"OverwriteLogic\": true}}}");
+            var nailLines = NailLines(panel);
+            Assert.Single(panel.Wall.Manipulators<NailLineManipulator>());
+
+            panel.Wall.Setup.ViewModel.General.NailLineInside.OverwriteLogic = true;
+            nailLines.CheckChanged();
+            Assert.Equal(2, panel.Wall.Manipulators<NailLineManipulator>().Count);
+
+            panel.Wall.Setup.ViewModel.General.NailLineOutside.OverwriteLogic = false;
+            panel.Wall.Setup.ViewModel.General.NailLineInside.OverwriteLogic = false;
+            nailLines.CheckChanged();
+            Assert.Empty(panel.Wall.Manipulators<NailLineManipulator>());
+        }
+
+        [Fact]
+        public void ANailLineSentThroughTheHostIsSelected()
+        {
+            var panel = new OpenPanel();
+            var nailLines = NailLines(panel);
+            var line = new SingleNailLine();
+
+            panel.Host.Invoke<BritemexTimberFrame_NailLineSender>(m => m(line));
+
+            Assert.Same(line, nailLines.SelectedSingleNailLine);
+        }
+    }
+}
