@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Tekla.Common.Geometry;
+using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
+using TimberFrame.PanelCode.SubControls.ElectraControls;
+using TimberFrame.PanelCode.SubControls.PlateControls;
+using TimberFrame.PanelCode.SubControls.PlateControls.SubSetting;
+using TimberFrame.PanelCode.SubControls.RandomControls;
+using TimberFrame.PanelCode.SubControls.RandomControls.SubSetting;
+using TimberFrame.PluginCode.DirectModification.Base;
+using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraTubeManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.PlateManipulators;
+using TimberFrame.PluginCode.DirectModification.Manipulators.RandomManipulators;
+using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
+using Xunit;
+using static TimberFrame.Communicators.Communicator;
+
+namespace TimberFrame.Tests.Panel
+{
+    /// <summary>The plate, random part and electra sections.</summary>
+    public class PlateRandomAndElectraTests
+    {
+        private static PlateControlViewModel Plates(OpenPanel panel) =>
+            panel.Section<PlateControlViewModel, Activate_BritemexTimberFrame_PlateControl>("Britemex.Timber.Frame.Plate");
+
+        private static RandomControlViewModel Random(OpenPanel panel) =>
+            panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
+
+        private static ElectraControlViewModel Electra(OpenPanel panel) =>
+            panel.Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
+
+        private static List<ContourPlate> Sheets(OpenPanel panel, string material) =>
+            panel.Wall.Objects().OfType<ContourPlate>().Where(p => p.Material.MaterialString == material).ToList();
+
+        private static ViewModelSetup SelectedAgain(OpenPanel panel) => new ViewModelSetup(panel.Wall.Wall.Component, panel.Wall.Args);
+
+        [Fact]
+        public void ThePlatesSectionSelectsTheFirstOutsidePlateWithItsSplitLineHandles()
+        {
+            var panel = new OpenPanel();
+            var plates = Plates(panel);
+
+            Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.OutsidePlates[0], plates.SelectedOutsidePlate);
+            Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.InsidePlates[0], plates.SelectedInsidePlate);
+            Assert.Single(panel.Wall.Manipulators<PlateManipulator>());
+            Assert.Single(panel.Wall.Manipulators<HorizontalPlateManipulator>());
+        }
+
+        [Fact]
+        public void RemovingTheOutsidePlateTakesItsSheetsAwayAndAddingOneBringsThemBack()
+        {
+            var panel = new OpenPanel();
+            var plates = Plates(panel);
+            Assert.NotEmpty(Sheets(panel, "RWH"));
+
+            plates.RemoveOutsidePlate();
+            Assert.Empty(panel.Wall.Stored.General.Frame.OutsidePlates);
+            Assert.Empty(Sheets(panel, "RWH"));
+
+            plates.AddOutsidePlate();
+            Assert.Single(panel.Wall.Stored.General.Frame.OutsidePlates);
+            Assert.NotEmpty(Sheets(panel, "RWH"));
+            plates.Activate_BritemexTimberFrame_PlateControl(SelectedAgain(panel));
+            Assert.Equal(panel.Wall.Stored.General.Frame.OutsidePlates[0].Guid, plates.SelectedOutsidePlate.Guid);
+        }
+
+        [Fact]
+        public void LoadedInsidePlatesAreAddedWithNewGuids()
+        {
+            var panel = new OpenPanel();
+            var plates = Plates(panel);
+            var loaded = Plate.GetDefaultInside();
+            var guid = loaded.Guid;
+
+            plates.SourceChangedInsideCommand(new SubSaveLoadPanelControlEventArgs { Object = new PlateInsideSetting { Plates = new List<Plate> { loaded } } });
+
+            var stored = panel.Wall.Stored.General.Frame.InsidePlates;
+            Assert.Equal(2, stored.Count);
+            Assert.NotEqual(guid, stored[1].Guid);
+            Assert.Same(loaded, plates.SelectedInsidePlate);
+        }
+
+        [Fact]
+        public void TwoPicksAddARandomBeamThatIsSelectedWithItsHandlesWhenTheSectionOpensAgain()
+        {
+            var panel = new OpenPanel();
+            var random = Random(panel);
+
+            random.AddRandomPart();
+            panel.Wall.Connection.Picker.Pick(new Vector3(1000, 0, 1200));
+            panel.Wall.Connection.Picker.Pick(new Vector3(3000, 0, 1200));
+
+            var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal((new Vector3(1000, 0, 1200), new Vector3(3000, 0, 1200)), (stored.NegativeEnd, stored.PositiveEnd));
+            Assert.Single(panel.Wall.Beams("RANDOM"));
+
+            random.Activate_BritemexTimberFrame_RandomControl(SelectedAgain(panel));
+            Assert.Equal(stored.Guid, random.SelectedRandomPart.Guid);
+            Assert.Single(panel.Wall.Manipulators<RandomPartManipulator>());
+        }
+
+        [Fact]
+        public void APickedBeamOfTheModelBecomesARandomPartAndRemovingItTakesItAway()
+        {
+            var panel = new OpenPanel();
+            var random = Random(panel);
+            var stud = panel.Wall.Beams("STIJL").First();
+            var studs = panel.Wall.Beams("STIJL").Count;
+
+            random.AddPartFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), stud);
+
+            var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal((stud.StartPoint.Z, stud.EndPoint.Z, stud.Profile.ProfileString), (stored.NegativeEnd.Z, stored.PositiveEnd.Z, stored.Profile));
+            Assert.Equal(studs + 1, panel.Wall.Beams(stored.Name).Count);
+
+            random.RemoveRandomPart();
+            Assert.Empty(panel.Wall.Stored.General.RandomParts);
+        }
+
+        [Fact]
+        public void LoadedRandomPartsAreAddedWithNewGuids()
+        {
+            var panel = new OpenPanel();
+            var random = Random(panel);
+            var loaded = RandomBeamQ.GetDefault();
+            loaded.NegativeEnd = new Vector3(1000, 0, 500);
+            loaded.PositiveEnd = new Vector3(2000, 0, 500);
+            var setting = new RandomSubSetting();
+            setting.RandomBeamQs.Add(loaded);
+            var guid = loaded.Guid;
+
+            random.SourceChangedCommand(new SubSaveLoadPanelControlEventArgs { Object = setting });
+
+            Assert.NotEqual(guid, panel.Wall.Stored.General.RandomParts.Single().Guid);
+            Assert.Single(panel.Wall.Beams("RANDOM"));
+        }
+
+        [Fact]
+        public void APointPickedOnTheBaseLineAddsAnElectraGroupWithItsHandles()
+        {
+            var panel = new OpenPanel();
+            var electra = Electra(panel);
+
+            electra.AddMainGroup();
+            panel.Wall.Connection.Picker.Pick(new Vector3(2000, 0, 0));
+
+            var group = panel.Wall.Stored.General.ElectraGroups.Single();
+            Assert.Equal(2000, group.Location.X, 1);
+            Assert.NotEmpty(panel.Wall.Beams("E-doos"));
+
+            electra.Activate_BritemexTimberFrame_ElectraControl(SelectedAgain(panel));
+            Assert.Equal(group.Guid, electra.SelectedMainGroup.Guid);
+            Assert.Single(panel.Wall.Manipulators<ElectraManipulator>());
+            Assert.NotEmpty(panel.Wall.Manipulators<ElectraBoxManipulator>());
+
+            electra.RemoveMainGroup();
+            Assert.Empty(panel.Wall.Stored.General.ElectraGroups);
+            Assert.Empty(panel.Wall.Beams("E-doos"));
+        }
+
+        [Fact]
+        public void APickedStudGivesAFreeTubeAlongItAtHalfItsWidth()
+        {
+            var panel = new OpenPanel();
+            var electra = Electra(panel);
+            var stud = panel.Wall.Beams("STIJL").First();
+
+            electra.AddRandomTubeFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), stud);
+
+            var tube = panel.Wall.Stored.General.ElectraRandomTubes.Single();
+            Assert.Equal(3, tube.Points.Count);
+            // Up the stud, beside its axis by half its width.
+            Assert.All(tube.Points, p => Assert.Equal(stud.Width / 2, Math.Sqrt(Math.Pow(p.X - stud.StartPoint.X, 2) + Math.Pow(p.Y - stud.StartPoint.Y, 2)), 1));
+            Assert.Equal(stud.Length, Math.Abs(tube.Points[2].Z - tube.Points[0].Z), 1);
+            Assert.Single(panel.Wall.Objects().OfType<PolyBeam>(), p => p.Name == tube.Name);
+        }
+    }
+}
