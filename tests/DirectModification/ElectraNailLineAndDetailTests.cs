@@ -16,9 +16,8 @@ using Xunit;
 namespace TimberFrame.Tests.DirectModification
 {
     /// <summary>
-    /// Electra, nail lines and details. Their callers are the electra control's view model (missing
-    /// from the side panel), the nail-line control and the detail control's view model, so the
-    /// manipulators and the picker run from their constructors.
+    /// Electra, nail lines and details: the manipulators and the picker run from their constructors
+    /// (their callers, the panel's view models, run in tests/Panel).
     /// </summary>
     public class ElectraNailLineAndDetailTests
     {

@@ -18,9 +18,8 @@ using Xunit;
 namespace TimberFrame.Tests.DirectModification
 {
     /// <summary>
-    /// Plate split lines and random parts. Their callers, the plate and random controls' view models,
-    /// are missing from the side panel, so the manipulators and pickers run from their constructors;
-    /// what those view models would set on the plate or part is set here.
+    /// Plate split lines and random parts: the manipulators and pickers run from their constructors,
+    /// with the plate or part set here (their callers, the panel's view models, run in tests/Panel).
     /// </summary>
     public class PlateAndRandomTests
     {
