@@ -37,7 +37,7 @@ namespace TimberFrame.PluginCode.DirectModification.Base
         public List<Vector3> GlobalPoints { get; set; }
         public List<Vector3> GlobalPolygonPoints { get; set; }
 
-        public PluginCasters Plugin { get; } = new PluginCasters();
+        public TimberFrame.Framework.BaseObjects.Casters.PluginCasters Plugin { get; } = new TimberFrame.Framework.BaseObjects.Casters.PluginCasters();
 
 
         public ViewModelSetup(Component component, FeatureActivationEventArgs eventArgs) : base(component, eventArgs)

@@ -1,6 +1,4 @@
-using TimberFrame.Framework.BaseObjects.Casters;
-
-namespace TimberFrame.PluginCode.DirectModification.Base
+namespace TimberFrame.Framework.BaseObjects.Casters
 {
     /// <summary>The plug-in's casters that the panel's logics use on model parts.</summary>
     public class PluginCasters
