@@ -1,3 +1,6 @@
+// The tests point the licensing settings at the licence server stand-in.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TimberFrame.Tests")]
+
 namespace TimberFrame.Properties
 {
     /// <summary>
