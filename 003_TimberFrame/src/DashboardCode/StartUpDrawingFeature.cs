@@ -2,7 +2,6 @@
 
 using System;
 using Fusion;
-using Fusion.App;
 using System.ComponentModel;
 using Tekla.Structures.Ui.WpfKit.Commands;
 

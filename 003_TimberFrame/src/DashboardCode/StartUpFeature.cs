@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using Fusion;
-using Fusion.App;
 using Tekla.Structures.Ui.WpfKit;
 using Tekla.Structures.Ui.WpfKit.Commands;
 using TimberFrame.DashboardCode.Windows.DrawingDetailWindows;

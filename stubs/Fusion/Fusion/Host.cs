@@ -31,12 +31,13 @@ namespace Fusion
 
         public UserInterface UI { get; }
 
-        /// <summary>Loads the feature: it gets this host, joins App.Current.Features and publishes its methods.</summary>
+        /// <summary>Loads the feature: it gets this host, joins App.Current.Features, publishes its methods and starts.</summary>
         public void Load(Feature feature)
         {
             feature.Host = this;
             _receivers.Add(feature);
             App.Current.Features.Add(feature);
+            feature.Starting(new System.ComponentModel.CancelEventArgs());
         }
 
         /// <summary>
@@ -113,6 +114,13 @@ namespace Fusion
             }
 
             return Task.CompletedTask;
+        }
+
+        public Task<TResult> Invoke<TDelegate, TResult>(Func<TDelegate, TResult> call) where TDelegate : Delegate
+        {
+            var result = default(TResult);
+            Invoke<TDelegate>(m => result = call(m));
+            return Task.FromResult(result);
         }
     }
 }

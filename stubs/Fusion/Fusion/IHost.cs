@@ -13,6 +13,9 @@ namespace Fusion
         /// </summary>
         Task Invoke<TDelegate>(Action<TDelegate> call) where TDelegate : Delegate;
 
+        /// <summary>As Invoke, with the answer of the last method called (the default when none is).</summary>
+        Task<TResult> Invoke<TDelegate, TResult>(Func<TDelegate, TResult> call) where TDelegate : Delegate;
+
         /// <summary>The host's user interface (dialogs).</summary>
         UserInterface UI { get; }
     }

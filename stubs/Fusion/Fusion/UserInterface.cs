@@ -41,5 +41,32 @@ namespace Fusion
 
             return viewModel.Window.Result;
         }
+
+        /// <summary>Shows the published view in a window of its own (not modal): its view model is made from the parameter.</summary>
+        public IWindowController ShowWindow(string viewName, object parameter) =>
+            new WindowController(_host.Show(viewName, parameter) != null);
+
+        private class WindowController : IWindowController
+        {
+            public WindowController(bool isOpen)
+            {
+                IsOpen = isOpen;
+            }
+
+            public bool IsOpen { get; }
+
+            /// <summary>Nothing to bring forward: no window is drawn here.</summary>
+            public void BringToTop()
+            {
+            }
+        }
+    }
+
+    /// <summary>A window the host shows.</summary>
+    public interface IWindowController
+    {
+        bool IsOpen { get; }
+
+        void BringToTop();
     }
 }

@@ -10,7 +10,6 @@ using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
 using Newtonsoft.Json;
 using Tekla.Structures.Dialog.UIControls;
 using Tekla.Structures.Drawing;
-using Tekla.Structures.Drawing.UI;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;

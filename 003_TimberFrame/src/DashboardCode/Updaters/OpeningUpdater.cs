@@ -7,7 +7,6 @@ using Tekla.Structures.Model;
 using TimberFrame.PluginCode.Plugin.ViewModels;
 using static System.Net.Mime.MediaTypeNames;
 using TimberFrame.Framework.BaseFramework.ExternalDatabase;
-using Tekla.Structures.FilterExpressions;
 using Tekla.Structures.Geometry3d;
 using TimberFrame.PluginCode.Plugin.Profiles;
 using Britemex.Logger.BaseLogger.Extensions;

@@ -51,6 +51,8 @@ namespace Tekla.Common.Geometry
 
         public UnitVector3 GetNormal() => new UnitVector3(X, Y, Z);
 
+        public UnitVector3 GetNormalized() => GetNormal();
+
         /// <summary>False for a vector too short to have a direction (within the model tolerance).</summary>
         public bool TryGetNormalized(out UnitVector3 direction)
         {
@@ -274,5 +276,17 @@ namespace Tekla.Common.Geometry
         public Vector3 Origin { get; }
 
         public static AffineTransform3 Identity => new AffineTransform3(UnitVector3.UnitX, UnitVector3.UnitY, UnitVector3.UnitZ);
+
+        /// <summary>This placement applied after the other one.</summary>
+        public AffineTransform3 Transform(AffineTransform3 other) =>
+            new AffineTransform3(Turn(other.AxisX).GetNormal(), Turn(other.AxisY).GetNormal(), Turn(other.AxisZ).GetNormal(), Turn(other.Origin) + Origin);
+
+        private Vector3 Turn(Vector3 v) => v.X * AxisX + v.Y * AxisY + v.Z * AxisZ;
+    }
+
+    public static class Transform3Factory
+    {
+        public static AffineTransform3 CreateTranslate(Vector3 offset) =>
+            new AffineTransform3(UnitVector3.UnitX, UnitVector3.UnitY, UnitVector3.UnitZ, offset);
     }
 }

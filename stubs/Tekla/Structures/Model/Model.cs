@@ -108,7 +108,7 @@ namespace Tekla.Structures.Model
         public ModelInfo GetInfo()
         {
             var path = Environment.GetEnvironmentVariable("TEKLA_MODEL_PATH") ?? Path.Combine(Path.GetTempPath(), "TeklaModel");
-            Directory.CreateDirectory(path);
+            Directory.CreateDirectory(Path.Combine(path, "attributes"));
             return new ModelInfo { ModelPath = path, ModelName = Path.GetFileName(path.TrimEnd(Path.DirectorySeparatorChar)) };
         }
 
@@ -122,6 +122,19 @@ namespace Tekla.Structures.Model
             (identifier.GUID != Guid.Empty ? ModelStore.Read(new Identifier(identifier.GUID).ID) : null);
 
         public PhaseCollection GetPhases() => new PhaseCollection(ModelStore.Phases);
+
+        public ModelSelector GetModelObjectSelector() => new ModelSelector();
+    }
+
+    /// <summary>Selects objects of the whole model by their type.</summary>
+    public class ModelSelector
+    {
+        public ModelObjectEnumerator GetAllObjectsWithType(ModelObject.ModelObjectEnum type) =>
+            GetAllObjectsWithType(new[] { type == ModelObject.ModelObjectEnum.ASSEMBLY ? typeof(Assembly) : typeof(ModelObject) });
+
+        /// <summary>The objects of the given types (or types derived from them).</summary>
+        public ModelObjectEnumerator GetAllObjectsWithType(Type[] types) =>
+            new ModelObjectEnumerator(ModelStore.All.Where(o => types.Any(t => t.IsInstanceOfType(o))).Select(o => ModelStore.Read(o.Identifier.ID)));
     }
 
     public class ModelObjectEnumerator : IEnumerator, IEnumerable
@@ -133,6 +146,9 @@ namespace Tekla.Structures.Model
         {
             _items = items.ToList();
         }
+
+        /// <summary>Whether objects are read all at once (they always are here).</summary>
+        public static bool AutoFetch { get; set; }
 
         public ModelObject Current => _index >= 0 && _index < _items.Count ? _items[_index] : null;
 
@@ -236,6 +252,11 @@ namespace Tekla.Structures.Model
     /// <summary>Base of everything the model holds.</summary>
     public abstract class ModelObject
     {
+        public enum ModelObjectEnum
+        {
+            ASSEMBLY
+        }
+
         private Dictionary<string, object> _userProperties = new Dictionary<string, object>();
         internal int FatherId;
 

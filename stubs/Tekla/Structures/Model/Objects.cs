@@ -36,7 +36,10 @@ namespace Tekla.Structures.Model
         internal override bool DependsOn(int id) => FatherIdentifier == id;
     }
 
-    /// <summary>A part used as a cut (or an added part) of its father.</summary>
+    /// <summary>
+    /// A part used as a cut (or an added part) of its father. The boolean keeps its own copy of the
+    /// part as it was when the boolean was stored, so the part itself may be deleted afterwards.
+    /// </summary>
     public class BooleanPart : Boolean
     {
         public const string BooleanOperativeClassName = "BlOpCl";
@@ -48,21 +51,9 @@ namespace Tekla.Structures.Model
             BOOLEAN_WELDPREP
         }
 
-        internal int OperativeIdentifier;
-
         public BooleanTypeEnum Type { get; set; } = BooleanTypeEnum.BOOLEAN_CUT;
 
-        public Part OperativePart
-        {
-            get => OperativeIdentifier > 0 ? ModelStore.Read(OperativeIdentifier) as Part : _operative;
-            set
-            {
-                _operative = value;
-                OperativeIdentifier = value?.Identifier.ID ?? 0;
-            }
-        }
-
-        private Part _operative;
+        public Part OperativePart { get; set; }
 
         public bool SetOperativePart(Part part)
         {
@@ -70,11 +61,13 @@ namespace Tekla.Structures.Model
             return true;
         }
 
-        internal override void OnStore()
+        internal override void Transform(Matrix matrix) => OperativePart?.Transform(matrix);
+
+        internal override ModelObject Clone()
         {
-            base.OnStore();
-            OperativeIdentifier = _operative?.Identifier.ID ?? OperativeIdentifier;
-            _operative = null;
+            var copy = (BooleanPart)base.Clone();
+            copy.OperativePart = (Part)OperativePart?.Clone();
+            return copy;
         }
     }
 
@@ -184,6 +177,15 @@ namespace Tekla.Structures.Model
 
         internal override bool DependsOn(int id) => MainPartIdentifier == id;
 
+        /// <summary>The assembly's phase is its main part's.</summary>
+        public bool GetPhase(out Phase phase)
+        {
+            phase = null;
+            return GetMainPart() is Part main && main.GetPhase(out phase);
+        }
+
+        public bool SetPhase(Phase phase) => GetMainPart() is Part main && main.SetPhase(phase);
+
         internal override ModelObject Clone()
         {
             var copy = (Assembly)base.Clone();
@@ -192,7 +194,17 @@ namespace Tekla.Structures.Model
             return copy;
         }
 
-        internal override object ReportProperty(string name) => name == "ASSEMBLY_POS" ? AssemblyNumber.Prefix + AssemblyNumber.StartNumber : null;
+        internal override object ReportProperty(string name) =>
+            name == "ASSEMBLY_POS" ? AssemblyNumber.Prefix + AssemblyNumber.StartNumber
+            : name == "HIERARCHY_LEVEL" ? Level(Identifier.ID)
+            : null;
+
+        /// <summary>0 for an assembly that is no other's sub-assembly, else one more than its parent's.</summary>
+        private static int Level(int id)
+        {
+            var parent = ModelStore.Objects.Values.OfType<Assembly>().FirstOrDefault(a => a.Members.Contains(id));
+            return parent == null ? 0 : 1 + Level(parent.Identifier.ID);
+        }
     }
 
     public class ControlPoint : ModelObject
@@ -216,6 +228,16 @@ namespace Tekla.Structures.Model
             copy.Point = new Point(Point);
             return copy;
         }
+    }
+
+    /// <summary>A construction circle.</summary>
+    public class ControlCircle : ModelObject
+    {
+    }
+
+    /// <summary>A construction arc.</summary>
+    public class ControlArc : ModelObject
+    {
     }
 
     public class ControlLine : ModelObject

@@ -1,9 +1,10 @@
 // Stand-in for Tekla.Structures.Model.UI and Tekla.Structures.Model.Operations (the Tekla Structures
 // host's user interface): see README. Selections and picks are set by the caller (the example host or
-// a test); prompts and macros are recorded.
+// a test); prompts are recorded, macros are looked up in the macro folder and recorded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Tekla.Structures.Geometry3d;
 
@@ -55,15 +56,32 @@ namespace Tekla.Structures.Model.Operations
         /// <summary>What was shown in the status bar, last first.</summary>
         public static List<string> Prompts { get; } = new List<string>();
 
-        /// <summary>The macros that were run.</summary>
+        /// <summary>The full paths of the macros that were run.</summary>
         public static List<string> Macros { get; } = new List<string>();
 
         public static void DisplayPrompt(string message) => Prompts.Insert(0, message);
 
+        /// <summary>
+        /// Runs a macro file: its name is taken from the macro folder's "modeling" folder ("drawings"
+        /// while a drawing is open); the macro folder is the first of XS_MACRO_DIRECTORY. False when
+        /// there is no such file. The script itself is not run here.
+        /// </summary>
         public static bool RunMacro(string fileName)
         {
-            Macros.Add(fileName);
+            var directories = string.Empty;
+            TeklaStructuresSettings.GetAdvancedOption("XS_MACRO_DIRECTORY", ref directories);
+            var folder = new Drawing.DrawingHandler().GetActiveDrawing() != null ? "drawings" : "modeling";
+            var path = Path.GetFullPath(Path.Combine(directories.Split(';')[0], folder, fileName.Replace('\\', Path.DirectorySeparatorChar)));
+            if (!File.Exists(path))
+            {
+                return false;
+            }
+
+            Macros.Add(path);
             return true;
         }
+
+        /// <summary>A macro runs to its end inside RunMacro, so none is ever running in between.</summary>
+        public static bool IsMacroRunning() => false;
     }
 }

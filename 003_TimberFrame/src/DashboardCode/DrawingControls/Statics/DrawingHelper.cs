@@ -10,7 +10,7 @@ namespace TimberFrame.DashboardCode.DrawingControls.Statics
         /// Returns the last View on the sheet, since each match overwrites the previous one.
         /// Returns null if the sheet has none or the listing throws.
         /// </summary>
-        public static View GetView(Drawing gaDrawing)
+        public static View GetView(this Drawing gaDrawing)
         {
             View view = null;
             try

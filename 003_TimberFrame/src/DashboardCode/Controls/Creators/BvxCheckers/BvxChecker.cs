@@ -488,7 +488,7 @@ namespace TimberFrame.DashboardCode.Controls.Creators.BvxCheckers
                                                                 .ToList();
                                 projectedBeamPointsPoints.RemoveDuplicates(GeometryTolerance.Graphics);
                                 projectedBeamPointsPoints = projectedBeamPointsPoints
-                                                            .MakeConvexPolygon(centerPlane)
+                                                            .ToConvexPolygon(centerPlane)
                                                             .ToList();
                                 // This 1-unit enlargement is applied on top of the one inside
                                 // IsValidCut, so beam outlines grow by both offsets.

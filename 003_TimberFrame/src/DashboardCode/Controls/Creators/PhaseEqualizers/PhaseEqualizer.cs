@@ -49,17 +49,17 @@ namespace TimberFrame.DashboardCode.Controls.Creators.PhaseEqualizers
                 {
                     assembly.GetPhase(out Phase phase);
 
-                    ModelObject mainPart = assembly.GetMainPart();
-                    if (mainPart is Part mp)
-                    {
-                        // Start number is phase number times the factor, e.g. phase 3 with
-                        // StartNumber 1000 gives 3000.
-                        mp.PartNumber.StartNumber = phase.PhaseNumber * _data.StartNumber;
-                        mp.Modify();
-                    }
-
                     if (phase != null)
                     {
+                        ModelObject mainPart = assembly.GetMainPart();
+                        if (mainPart is Part mp)
+                        {
+                            // Start number is phase number times the factor, e.g. phase 3 with
+                            // StartNumber 1000 gives 3000.
+                            mp.PartNumber.StartNumber = phase.PhaseNumber * _data.StartNumber;
+                            mp.Modify();
+                        }
+
                         // Errors here are swallowed, so a failure among the secondaries still lets
                         // the sub-assembly step run.
                         try

@@ -5,7 +5,6 @@ using TimberFrame.DashboardCode.DrawingControls.Statics;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Drawing;
-using Tekla.Structures.Filtering.Categories;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;

@@ -1,0 +1,20 @@
+// Stand-in for Fusion (the Tekla Structures UI framework): see README.
+// Two view elements that XAML names: an overlay that hosts another window's content over the view,
+// and the place where a published view is shown. Nothing is drawn here.
+using System.Windows;
+
+namespace Fusion.UI
+{
+    public class Overlay : FrameworkElement
+    {
+        /// <summary>What the overlay shows.</summary>
+        public object Child { get; set; }
+
+        /// <summary>The window that holds the overlay's content (none here).</summary>
+        public Window Window { get; set; }
+    }
+
+    public class PublishedView : FrameworkElement
+    {
+    }
+}

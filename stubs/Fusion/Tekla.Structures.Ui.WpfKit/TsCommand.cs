@@ -1,0 +1,42 @@
+// Stand-in for Tekla.Structures.Ui.WpfKit (the host's WPF kit), kept in the Fusion stand-in: see README.
+// A command a feature adds to the host's command repository (ribbon).
+using System;
+
+namespace Tekla.Structures.Ui.WpfKit.Commands
+{
+    /// <summary>Where the host offers a command: in the model only, or everywhere (drawings too).</summary>
+    public enum CommandAvailabilities
+    {
+        Always,
+        Model,
+    }
+
+    public class TsCommand
+    {
+        private TsCommand()
+        {
+        }
+
+        public string FullText { get; set; }
+
+        public string ShortText { get; set; }
+
+        public string BigIcon { get; set; }
+
+        public string SmallIcon { get; set; }
+
+        public string ToolTip { get; set; }
+
+        /// <summary>A command of that name that runs the action; the context lets its maker change it later.</summary>
+        public static TsCommand Create(string name, CommandAvailabilities availability, Action<object> execute, out TsCommandContext context)
+        {
+            context = new TsCommandContext();
+            return new TsCommand();
+        }
+    }
+
+    /// <summary>What the maker of a command keeps of it.</summary>
+    public class TsCommandContext
+    {
+    }
+}
