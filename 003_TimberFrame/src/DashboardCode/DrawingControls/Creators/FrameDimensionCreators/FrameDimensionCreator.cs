@@ -252,8 +252,8 @@ namespace TimberFrame.DashboardCode.DrawingControls.Creators.FrameDimensionCreat
                     {
 
 
-                        // Negative values shrink the segment by 500 at each end. Crossings within
-                        // 500 of an end are therefore not dimensioned.
+                        // Negative values lengthen the segment by 500 at each end, so crossings up
+                        // to 500 beyond an end are dimensioned too.
                         var extended = segment.ResizeFromBothSides(-500, -500);
 
                         var correctNormals = modelPlanes.Where(s => s.Normal.ParallelTo(extended.Direction, GeometryTolerance.Graphics));
