@@ -1,20 +1,18 @@
 using System;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using DrawingHandler = Tekla.Structures.Drawing.DrawingHandler;
-using GADrawing = Tekla.Structures.Drawing.GADrawing;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.Operations;
 using TimberFrame.DashboardCode.Controls.Creators.PhaseEqualizers.Models;
 using TimberFrame.DashboardCode.MacroBuilders;
 using TimberFrame.DashboardCode.TokenCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.PluginCode.Plugin.ViewModels;
+using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
 using Xunit;
 using static TimberFrame.Tests.Dashboard.Dashboards;
+using DrawingHandler = Tekla.Structures.Drawing.DrawingHandler;
+using GADrawing = Tekla.Structures.Drawing.GADrawing;
 
 namespace TimberFrame.Tests.Dashboard
 {
@@ -98,7 +96,7 @@ namespace TimberFrame.Tests.Dashboard
         }
 
         [Fact]
-        public void TheFrameUpdaterGivesEveryFrameMemberTheChosenMaterialAndClass()
+        public void TheFrameUpdaterStoresTheChosenMaterialAndClassForEveryFrameMember()
         {
             var dashboards = new Dashboards();
             Select(dashboards.Wall.Component);
@@ -114,7 +112,7 @@ namespace TimberFrame.Tests.Dashboard
         }
 
         [Fact]
-        public void TheOpeningUpdaterSetsTheAdjustmentFramesAndDaySidesOfEveryOpening()
+        public void TheOpeningUpdaterStoresTheChosenAdjustmentFrameAndDaySideOfEveryOpening()
         {
             var dashboards = new Dashboards("{\"General\": {\"Openings\": [{\"CenterPoint\": {\"X\": 3000, \"Y\": 0, \"Z\": 1400}, \"Width\": 1210, \"Height\": 1210, \"TopLevel\": 2100}]}}");
             Select(dashboards.Wall.Component);
@@ -144,6 +142,7 @@ namespace TimberFrame.Tests.Dashboard
             Assert.Equal("OSB3", dashboards.Stored.General.Frame.OutsidePlates[0].PlateQ.Material);
             Assert.DoesNotContain(dashboards.Stored.General.Frame.InsidePlates, p => p.PlateQ.Material == "GIPS");
             Assert.True(dashboards.RanAgain());
+            Assert.Contains(dashboards.Now.Objects.OfType<ContourPlate>(), p => p.Name == "PLAAT" && p.Material.MaterialString == "OSB3");
         }
 
         [Fact]
