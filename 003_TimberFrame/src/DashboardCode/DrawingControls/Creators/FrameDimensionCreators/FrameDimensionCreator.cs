@@ -5,7 +5,6 @@ using TimberFrame.DashboardCode.DrawingControls.Statics;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Drawing;
-using Tekla.Structures.Filtering.Categories;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
@@ -253,8 +252,8 @@ namespace TimberFrame.DashboardCode.DrawingControls.Creators.FrameDimensionCreat
                     {
 
 
-                        // Negative values shrink the segment by 500 at each end. Crossings within
-                        // 500 of an end are therefore not dimensioned.
+                        // Negative values lengthen the segment by 500 at each end, so crossings up
+                        // to 500 beyond an end are dimensioned too.
                         var extended = segment.ResizeFromBothSides(-500, -500);
 
                         var correctNormals = modelPlanes.Where(s => s.Normal.ParallelTo(extended.Direction, GeometryTolerance.Graphics));
