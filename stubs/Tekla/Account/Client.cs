@@ -30,10 +30,7 @@ namespace Tekla.Account.Client
     {
         public TeklaAccountClient(string redirectUri)
         {
-            RedirectUri = redirectUri;
         }
-
-        public string RedirectUri { get; }
 
         public Task<AccountTokens> SignInAsync(CancellationToken cancellationToken) =>
             Refuse<AccountTokens>("NotSignedIn", "The sign-in page cannot be shown here.");

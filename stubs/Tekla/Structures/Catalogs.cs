@@ -70,7 +70,6 @@ namespace Tekla.Structures.Catalogs
 
     public abstract class ProfileItem
     {
-        public string ProfileName { get; set; }
     }
 
     public class LibraryProfileItem : ProfileItem
@@ -162,10 +161,7 @@ namespace Tekla.Structures.Catalogs
 
         internal static readonly List<ShapeItem> Shapes = new List<ShapeItem>();
 
-        internal static readonly List<ProfileItem> Profiles = new List<ProfileItem>
-        {
-            new LibraryProfileItem { ProfileName = "HEA200" }, new ParametricProfileItem { ProfileName = "PL" }, new ParametricProfileItem { ProfileName = "D" }
-        };
+        internal static readonly List<ProfileItem> Profiles = new List<ProfileItem> { new LibraryProfileItem(), new ParametricProfileItem() };
 
         public bool GetConnectionStatus() => true;
 

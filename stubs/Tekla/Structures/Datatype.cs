@@ -6,14 +6,12 @@ namespace Tekla.Structures.Datatype
     {
         public Distance(double millimeters)
         {
-            Millimeters = millimeters;
+            Value = millimeters;
         }
 
-        public double Millimeters { get; set; }
-
         /// <summary>The distance in millimetres.</summary>
-        public double Value => Millimeters;
+        public double Value { get; }
 
-        public override string ToString() => Millimeters.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        public override string ToString() => Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 }

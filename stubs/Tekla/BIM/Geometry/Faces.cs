@@ -83,21 +83,10 @@ namespace Tekla.BIM.Geometry
             GetEdgeSegments().OrderBy(edge => edge.DistanceTo(point)).First();
 
         /// <summary>Distance from the point to the face: to the plane above the face, else to the nearest edge.</summary>
-        public double DistanceTo(Vector3 point)
-        {
-            var projected = Plane.ClosestPointTo(point);
-            if (Contains(projected))
-            {
-                return Plane.DistanceTo(point);
-            }
-
-            return GetEdgeSegments().Concat(GetCutEdgeSegments()).Min(edge => edge.DistanceTo(point));
-        }
+        public double DistanceTo(Vector3 point) => ClosestPointTo(point).DistanceTo(point);
 
         /// <summary>Whether the direction runs along the face (it is square to the normal).</summary>
         public bool ParallelTo(UnitVector3 direction) => Math.Abs(Normal.Dot(direction)) <= Math.Sin(GeometryTolerance.Model.Angle * Math.PI / 180);
-
-        public Vector3? IntersectionWith(Segment3 segment) => IntersectionWith(segment, false, GeometryTolerance.Model);
 
         /// <summary>The point where the segment (or, with <paramref name="asLine"/>, its line) passes through the face.</summary>
         public Vector3? IntersectionWith(Segment3 segment, bool asLine, GeometryTolerance tolerance)
@@ -286,6 +275,6 @@ namespace Tekla.BIM.Geometry
     {
         public static double Length(Segment3 segment) => segment.Length();
 
-        public static Vector3? IntersectionWith(Segment3 a, Segment3 b, bool asLines) => a.IntersectionWith(b, asLines);
+        public static Vector3? IntersectionWith(Segment3 a, Segment3 b, bool asLines) => a.IntersectionWith(b, asLines, GeometryTolerance.Model);
     }
 }

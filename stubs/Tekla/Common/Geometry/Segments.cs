@@ -78,18 +78,14 @@ namespace Tekla.Common.Geometry
         }
 
         /// <summary>The same ends, in either order.</summary>
-        public bool Equivalent(Segment3 other) => Equivalent(other, GeometryTolerance.Model);
-
-        public bool Equivalent(Segment3 other, GeometryTolerance tolerance)
+        public bool Equivalent(Segment3 other)
         {
-            var d = tolerance.Distance;
+            var d = GeometryTolerance.Model.Distance;
             return (NegativeEnd.DistanceTo(other.NegativeEnd) <= d && PositiveEnd.DistanceTo(other.PositiveEnd) <= d)
                    || (NegativeEnd.DistanceTo(other.PositiveEnd) <= d && PositiveEnd.DistanceTo(other.NegativeEnd) <= d);
         }
 
         public Vector3? IntersectionWith(Segment3 other) => IntersectionWith(other, false, GeometryTolerance.Model);
-
-        public Vector3? IntersectionWith(Segment3 other, bool includeOutsideSegmentPoints) => IntersectionWith(other, includeOutsideSegmentPoints, GeometryTolerance.Model);
 
         /// <summary>
         /// The point where the two meet within the tolerance; with <paramref name="includeOutsideSegmentPoints"/> both
@@ -244,7 +240,5 @@ namespace Tekla.Common.Geometry
     public static class ParallelUnitVector3
     {
         public static bool ParallelTo(UnitVector3 a, UnitVector3 b) => a.ParallelTo(b);
-
-        public static bool ParallelTo(UnitVector3 a, UnitVector3 b, GeometryTolerance tolerance) => a.ParallelTo(b, tolerance);
     }
 }

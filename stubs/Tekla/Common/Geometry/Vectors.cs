@@ -66,8 +66,6 @@ namespace Tekla.Common.Geometry
 
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.X, -a.Y, -a.Z);
-
         public static Vector3 operator *(Vector3 a, double d) => new Vector3(a.X * d, a.Y * d, a.Z * d);
 
         public static Vector3 operator *(double d, Vector3 a) => a * d;
@@ -174,10 +172,6 @@ namespace Tekla.Common.Geometry
 
         public static Vector3 operator *(double d, UnitVector3 u) => (Vector3)u * d;
 
-        public static bool operator ==(UnitVector3 a, UnitVector3 b) => a.Equals(b);
-
-        public static bool operator !=(UnitVector3 a, UnitVector3 b) => !a.Equals(b);
-
         public bool Equals(UnitVector3 other) => X == other.X && Y == other.Y && Z == other.Z;
 
         public override bool Equals(object obj) => obj is UnitVector3 other && Equals(other);
@@ -188,7 +182,7 @@ namespace Tekla.Common.Geometry
     }
 
     /// <summary>An angle, kept in radians.</summary>
-    public struct Angle : IComparable<Angle>
+    public struct Angle
     {
         private Angle(double radians)
         {
@@ -209,20 +203,14 @@ namespace Tekla.Common.Geometry
 
         public static Angle FromRadians(double radians) => new Angle(radians);
 
-        public static Angle FromDegrees(double degrees) => new Angle(degrees * Math.PI / 180.0);
-
         public bool Equivalent(Angle other, GeometryTolerance tolerance) =>
             Math.Abs(Degrees - other.Degrees) <= tolerance.Angle;
 
         public bool ZeroAngle(GeometryTolerance tolerance) => Equivalent(Zero, tolerance);
 
-        public int CompareTo(Angle other) => Radians.CompareTo(other.Radians);
-
         public static Angle operator +(Angle a, Angle b) => new Angle(a.Radians + b.Radians);
 
         public static Angle operator -(Angle a, Angle b) => new Angle(a.Radians - b.Radians);
-
-        public static Angle operator -(Angle a) => new Angle(-a.Radians);
 
         public static bool operator <(Angle a, Angle b) => a.Radians < b.Radians;
 

@@ -48,10 +48,6 @@ namespace Tekla.Structures.Geometry3d
 
     public class Vector : Point
     {
-        public Vector()
-        {
-        }
-
         public Vector(double x, double y, double z) : base(x, y, z)
         {
         }
@@ -137,8 +133,6 @@ namespace Tekla.Structures.Geometry3d
         public Point Point1 { get; set; }
 
         public Point Point2 { get; set; }
-
-        public double Length() => (Point2 - Point1).GetLength();
     }
 
     /// <summary>A 4x3 matrix: rotation rows 0-2 and translation row 3 (points are row vectors).</summary>
@@ -156,29 +150,6 @@ namespace Tekla.Structures.Geometry3d
             p.X * _m[0, 0] + p.Y * _m[1, 0] + p.Z * _m[2, 0] + _m[3, 0],
             p.X * _m[0, 1] + p.Y * _m[1, 1] + p.Z * _m[2, 1] + _m[3, 1],
             p.X * _m[0, 2] + p.Y * _m[1, 2] + p.Z * _m[2, 2] + _m[3, 2]);
-
-        public static Point operator *(Matrix m, Point p) => m.Transform(p);
-
-        public static Matrix operator *(Matrix a, Matrix b)
-        {
-            // Applying the product is applying a first, then b.
-            var r = new Matrix();
-            for (var i = 0; i < 4; i++)
-            {
-                for (var j = 0; j < 3; j++)
-                {
-                    var sum = i == 3 ? b[3, j] : 0;
-                    for (var k = 0; k < 3; k++)
-                    {
-                        sum += a[i, k] * b[k, j];
-                    }
-
-                    r[i, j] = sum;
-                }
-            }
-
-            return r;
-        }
     }
 
     public static class MatrixFactory
@@ -186,9 +157,8 @@ namespace Tekla.Structures.Geometry3d
         /// <summary>Takes global coordinates into the local coordinates of <paramref name="cs"/>.</summary>
         public static Matrix ToCoordinateSystem(CoordinateSystem cs)
         {
-            Axes(cs, out var x, out var y, out var z);
             var m = new Matrix();
-            var axes = new[] { x, y, z };
+            var axes = Axes(cs);
             for (var j = 0; j < 3; j++)
             {
                 m[0, j] = axes[j].X;
@@ -203,9 +173,8 @@ namespace Tekla.Structures.Geometry3d
         /// <summary>Takes local coordinates of <paramref name="cs"/> into global coordinates.</summary>
         public static Matrix FromCoordinateSystem(CoordinateSystem cs)
         {
-            Axes(cs, out var x, out var y, out var z);
             var m = new Matrix();
-            var axes = new[] { x, y, z };
+            var axes = Axes(cs);
             for (var i = 0; i < 3; i++)
             {
                 m[i, 0] = axes[i].X;
@@ -219,15 +188,11 @@ namespace Tekla.Structures.Geometry3d
             return m;
         }
 
-        /// <summary>Takes coordinates of <paramref name="from"/> into coordinates of <paramref name="to"/>.</summary>
-        public static Matrix ByCoordinateSystems(CoordinateSystem from, CoordinateSystem to) =>
-            FromCoordinateSystem(from) * ToCoordinateSystem(to);
-
-        private static void Axes(CoordinateSystem cs, out UnitVector3 x, out UnitVector3 y, out UnitVector3 z)
+        /// <summary>The unit axes X, Y, Z of the right-handed system that <paramref name="cs"/> spans.</summary>
+        private static UnitVector3[] Axes(CoordinateSystem cs)
         {
-            x = new UnitVector3(cs.AxisX.X, cs.AxisX.Y, cs.AxisX.Z);
-            z = x.UnitCross(new Vector3(cs.AxisY.X, cs.AxisY.Y, cs.AxisY.Z));
-            y = z.UnitCross(x);
+            var system = cs.ToCoordinateSystem3();
+            return new[] { system.UnitX, system.UnitY, system.UnitZ };
         }
     }
 
@@ -260,8 +225,6 @@ namespace Tekla.Structures.Geometry3d
 
         public static Vector ToVector(this UnitVector3 u) => new Vector(u.X, u.Y, u.Z);
 
-        public static Vector ToVector(this Vector3 v) => new Vector(v.X, v.Y, v.Z);
-
         public static UnitVector3 ToUnitVector3(this Vector v) => new UnitVector3(v.X, v.Y, v.Z);
 
         public static List<Vector3> ToVector3List(this IEnumerable<Point> points) => points.Select(ToVector3).ToList();
@@ -273,9 +236,6 @@ namespace Tekla.Structures.Geometry3d
         public static List<Point> ToPointList(this IEnumerable<Vector3> points) => points.Select(ToPoint).ToList();
 
         public static LineSegment ToLineSegment(this Segment3 segment) => new LineSegment(segment.NegativeEnd.ToPoint(), segment.PositiveEnd.ToPoint());
-
-        public static Segment3 ToSegment3(this LineSegment segment) => new Segment3(segment.Point1.ToVector3(), segment.Point2.ToVector3());
-
     }
 
     public static class CoordinateSystemConversions

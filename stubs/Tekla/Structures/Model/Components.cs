@@ -19,8 +19,7 @@ namespace Tekla.Structures.Model
             INPUT_1_POINT,
             INPUT_2_POINTS,
             INPUT_POLYGON,
-            INPUT_1_OBJECT,
-            INPUT_N_OBJECTS
+            INPUT_1_OBJECT
         }
 
         private readonly InputTypeEnum _type;
@@ -34,38 +33,22 @@ namespace Tekla.Structures.Model
 
         public InputTypeEnum GetInputType() => _type;
 
-        /// <summary>A point, an ArrayList of points, a model object or an ArrayList of model objects.</summary>
+        /// <summary>An ArrayList of points.</summary>
         public object GetData() => _data;
 
-        internal InputItem Map(Matrix matrix)
-        {
-            switch (_data)
-            {
-                case Point point:
-                    return new InputItem(_type, matrix.Transform(point));
-                case ArrayList list when _type != InputTypeEnum.INPUT_N_OBJECTS:
-                    return new InputItem(_type, new ArrayList(list.Cast<Point>().Select(matrix.Transform).ToList()));
-                default:
-                    return new InputItem(_type, _data);
-            }
-        }
+        internal InputItem Map(Matrix matrix) =>
+            new InputItem(_type, new ArrayList(((ArrayList)_data).Cast<Point>().Select(matrix.Transform).ToList()));
     }
 
     public class ComponentInput : IEnumerable
     {
         internal List<InputItem> Items = new List<InputItem>();
 
-        public bool AddOneInputPosition(Point point) => Add(InputItem.InputTypeEnum.INPUT_1_POINT, new Point(point));
-
         public bool AddTwoInputPositions(Point point1, Point point2) =>
             Add(InputItem.InputTypeEnum.INPUT_2_POINTS, new ArrayList { new Point(point1), new Point(point2) });
 
         public bool AddInputPolygon(Polygon polygon) =>
             Add(InputItem.InputTypeEnum.INPUT_POLYGON, new ArrayList(polygon.Points.Cast<Point>().Select(p => new Point(p)).ToList()));
-
-        public bool AddInputObject(ModelObject modelObject) => Add(InputItem.InputTypeEnum.INPUT_1_OBJECT, modelObject);
-
-        public bool AddInputObjects(ArrayList modelObjects) => Add(InputItem.InputTypeEnum.INPUT_N_OBJECTS, modelObjects);
 
         public IEnumerator GetEnumerator() => Items.GetEnumerator();
 
@@ -85,32 +68,11 @@ namespace Tekla.Structures.Model
         public string Name { get; set; } = string.Empty;
 
         public int Number { get; set; } = PLUGIN_OBJECT_NUMBER;
-
-        public bool SetAttribute(string name, string value) => SetUserProperty(name, value);
-
-        public bool SetAttribute(string name, double value) => SetUserProperty(name, value);
-
-        public bool SetAttribute(string name, int value) => SetUserProperty(name, value);
-
-        public bool GetAttribute(string name, ref string value) => GetUserProperty(name, ref value);
-
-        public bool GetAttribute(string name, ref double value) => GetUserProperty(name, ref value);
-
-        public bool GetAttribute(string name, ref int value) => GetUserProperty(name, ref value);
     }
 
     public class Component : BaseComponent
     {
         private ComponentInput _input = new ComponentInput();
-
-        public Component()
-        {
-        }
-
-        public Component(Identifier identifier)
-        {
-            Identifier = identifier;
-        }
 
         public ComponentInput GetComponentInput() => _input;
 
@@ -197,10 +159,6 @@ namespace Tekla.Structures.Plugins
                 _input = input;
             }
 
-            public InputDefinition(Point point1, Point point2) : this(new ArrayList { point1, point2 })
-            {
-            }
-
             public object GetInput() => _input;
         }
     }
@@ -221,10 +179,7 @@ namespace Tekla.Structures.Plugins
     {
         public PluginUserInterfaceAttribute(string description)
         {
-            Description = description;
         }
-
-        public string Description { get; }
     }
 }
 

@@ -11,11 +11,10 @@ namespace Tekla.Structures.Model
 {
     public class Grid : ModelObject
     {
-        // The work plane axes at the time of storing.
+        // The work plane origin at the time of inserting, and its axes at the time of storing.
+        private Point _origin = new Point();
         private Vector _axisX = new Vector(1, 0, 0);
         private Vector _axisY = new Vector(0, 1, 0);
-
-        public Point Origin { get; set; } = new Point();
 
         public string CoordinateX { get; set; } = "0";
 
@@ -32,12 +31,8 @@ namespace Tekla.Structures.Model
                 return false;
             }
 
-            var x = Values(CoordinateX);
-            var y = Values(CoordinateY);
-            var labelsX = Labels(LabelX);
-            var labelsY = Labels(LabelY);
-            var planes = x.Select((v, i) => new GridPlane { Label = Label(labelsX, i), Plane = new Plane { Origin = Origin + new Vector(v, 0, 0), AxisX = new Vector(0, 1, 0), AxisY = new Vector(0, 0, 1) } })
-                .Concat(y.Select((v, i) => new GridPlane { Label = Label(labelsY, i), Plane = new Plane { Origin = Origin + new Vector(0, v, 0), AxisX = new Vector(1, 0, 0), AxisY = new Vector(0, 0, 1) } }));
+            var planes = Values(CoordinateX).Select(v => new GridPlane { Plane = new Plane { Origin = _origin + new Vector(v, 0, 0), AxisX = new Vector(0, 1, 0), AxisY = new Vector(0, 0, 1) } })
+                .Concat(Values(CoordinateY).Select(v => new GridPlane { Plane = new Plane { Origin = _origin + new Vector(0, v, 0), AxisX = new Vector(1, 0, 0), AxisY = new Vector(0, 0, 1) } }));
             foreach (var plane in planes)
             {
                 plane.FatherId = Identifier.ID;
@@ -52,7 +47,7 @@ namespace Tekla.Structures.Model
         {
             var x = Values(CoordinateX);
             var y = Values(CoordinateY);
-            Point At(double dx, double dy) => Origin + _axisX * dx + _axisY * dy;
+            Point At(double dx, double dy) => _origin + _axisX * dx + _axisY * dy;
             return x.Select((v, i) => (Label(Labels(LabelX), i), At(v, y.Min()), At(v, y.Max())))
                 .Concat(y.Select((v, i) => (Label(Labels(LabelY), i), At(x.Min(), v), At(x.Max(), v))));
         }
@@ -65,7 +60,7 @@ namespace Tekla.Structures.Model
 
         internal override void Transform(Matrix matrix)
         {
-            Origin = Move(matrix, Origin);
+            _origin = Move(matrix, _origin);
             _axisX = Turn(matrix, _axisX);
             _axisY = Turn(matrix, _axisY);
         }
@@ -73,7 +68,7 @@ namespace Tekla.Structures.Model
         internal override ModelObject Clone()
         {
             var copy = (Grid)base.Clone();
-            copy.Origin = new Point(Origin);
+            copy._origin = new Point(_origin);
             copy._axisX = new Vector(_axisX);
             copy._axisY = new Vector(_axisY);
             return copy;
@@ -88,22 +83,17 @@ namespace Tekla.Structures.Model
         private static string Label(List<string> labels, int index) => index < labels.Count ? labels[index] : string.Empty;
     }
 
-    /// <summary>One plane of a grid: its plane (axes in the plane) and its label.</summary>
+    /// <summary>One plane of a grid (axes in the plane).</summary>
     public class GridPlane : ModelObject
     {
         public Plane Plane { get; set; } = new Plane();
 
-        public string Label { get; set; } = string.Empty;
-
-        internal override void Transform(Matrix matrix)
-        {
-            Plane = new Plane { Origin = Move(matrix, Plane.Origin), AxisX = Turn(matrix, Plane.AxisX), AxisY = Turn(matrix, Plane.AxisY) };
-        }
+        internal override void Transform(Matrix matrix) => Plane = Plane.Transform(matrix);
 
         internal override ModelObject Clone()
         {
             var copy = (GridPlane)base.Clone();
-            copy.Plane = new Plane { Origin = new Point(Plane.Origin), AxisX = new Vector(Plane.AxisX), AxisY = new Vector(Plane.AxisY) };
+            copy.Plane = Plane.Copy();
             return copy;
         }
     }

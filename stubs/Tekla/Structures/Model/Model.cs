@@ -55,9 +55,9 @@ namespace Tekla.Structures.Model
         internal static readonly List<Phase> Phases = new List<Phase> { new Phase(1, "Phase 1", "", 0) };
         internal static readonly Stack<BaseComponent> Running = new Stack<BaseComponent>();
 
-        internal static Matrix ToGlobal => Plane.TransformationMatrixToGlobal;
+        internal static Matrix ToGlobal => MatrixFactory.FromCoordinateSystem(Plane.CoordinateSystem);
 
-        internal static Matrix ToLocal => Plane.TransformationMatrixToLocal;
+        internal static Matrix ToLocal => MatrixFactory.ToCoordinateSystem(Plane.CoordinateSystem);
 
         internal static IEnumerable<ModelObject> All => Objects.Values.OrderBy(o => o.Identifier.ID).ToList();
 
@@ -97,8 +97,6 @@ namespace Tekla.Structures.Model
     public class ModelInfo
     {
         public string ModelPath { get; set; }
-
-        public string ModelName { get; set; }
     }
 
     public class Model
@@ -109,7 +107,7 @@ namespace Tekla.Structures.Model
         {
             var path = Environment.GetEnvironmentVariable("TEKLA_MODEL_PATH") ?? Path.Combine(Path.GetTempPath(), "TeklaModel");
             Directory.CreateDirectory(Path.Combine(path, "attributes"));
-            return new ModelInfo { ModelPath = path, ModelName = Path.GetFileName(path.TrimEnd(Path.DirectorySeparatorChar)) };
+            return new ModelInfo { ModelPath = path };
         }
 
         public bool CommitChanges() => true;
@@ -154,8 +152,6 @@ namespace Tekla.Structures.Model
 
         object IEnumerator.Current => Current;
 
-        public int GetSize() => _items.Count;
-
         public bool MoveNext() => ++_index < _items.Count;
 
         public void Reset() => _index = -1;
@@ -175,15 +171,7 @@ namespace Tekla.Structures.Model
             CoordinateSystem = coordinateSystem;
         }
 
-        public TransformationPlane(Point origin, Vector axisX, Vector axisY) : this(new CoordinateSystem(origin, axisX, axisY))
-        {
-        }
-
         internal CoordinateSystem CoordinateSystem { get; }
-
-        public Matrix TransformationMatrixToGlobal => MatrixFactory.FromCoordinateSystem(CoordinateSystem);
-
-        public Matrix TransformationMatrixToLocal => MatrixFactory.ToCoordinateSystem(CoordinateSystem);
     }
 
     public class WorkPlaneHandler
@@ -243,8 +231,6 @@ namespace Tekla.Structures.Model
         {
             _phases = phases.ToList();
         }
-
-        public int Count => _phases.Count;
 
         public IEnumerator GetEnumerator() => _phases.GetEnumerator();
     }
@@ -345,41 +331,11 @@ namespace Tekla.Structures.Model
         public bool SetDynamicStringProperty(string name, string value) => SetProperty(name, value);
 
         /// <summary>Report properties: the object's computed values, then its user properties.</summary>
-        public bool GetReportProperty(string name, ref string value)
-        {
-            var report = ReportProperty(name);
-            if (report != null)
-            {
-                value = Convert.ToString(report, System.Globalization.CultureInfo.InvariantCulture);
-                return true;
-            }
+        public bool GetReportProperty(string name, ref string value) => GetReport(name, ref value);
 
-            return GetProperty(name, ref value);
-        }
+        public bool GetReportProperty(string name, ref double value) => GetReport(name, ref value);
 
-        public bool GetReportProperty(string name, ref double value)
-        {
-            var report = ReportProperty(name);
-            if (report != null)
-            {
-                value = Convert.ToDouble(report, System.Globalization.CultureInfo.InvariantCulture);
-                return true;
-            }
-
-            return GetProperty(name, ref value);
-        }
-
-        public bool GetReportProperty(string name, ref int value)
-        {
-            var report = ReportProperty(name);
-            if (report != null)
-            {
-                value = Convert.ToInt32(report, System.Globalization.CultureInfo.InvariantCulture);
-                return true;
-            }
-
-            return GetProperty(name, ref value);
-        }
+        public bool GetReportProperty(string name, ref int value) => GetReport(name, ref value);
 
         internal IDictionary<string, object> Properties =>
             IsInserted ? ModelStore.Objects[Identifier.ID]._userProperties : _userProperties;
@@ -413,6 +369,18 @@ namespace Tekla.Structures.Model
                 _userProperties[name] = value;
             }
 
+            return true;
+        }
+
+        private bool GetReport<T>(string name, ref T value)
+        {
+            var report = ReportProperty(name);
+            if (report == null)
+            {
+                return GetProperty(name, ref value);
+            }
+
+            value = (T)Convert.ChangeType(report, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
             return true;
         }
 

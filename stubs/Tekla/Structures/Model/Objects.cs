@@ -1,6 +1,5 @@
 // Stand-in for Tekla.Structures.Model (the Tekla Structures host): see README.
 // Booleans, cut planes and fittings on their father, assemblies, control objects and solids.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,22 +43,7 @@ namespace Tekla.Structures.Model
     {
         public const string BooleanOperativeClassName = "BlOpCl";
 
-        public enum BooleanTypeEnum
-        {
-            BOOLEAN_ADD,
-            BOOLEAN_CUT,
-            BOOLEAN_WELDPREP
-        }
-
-        public BooleanTypeEnum Type { get; set; } = BooleanTypeEnum.BOOLEAN_CUT;
-
         public Part OperativePart { get; set; }
-
-        public bool SetOperativePart(Part part)
-        {
-            OperativePart = part;
-            return true;
-        }
 
         internal override void Transform(Matrix matrix) => OperativePart?.Transform(matrix);
 
@@ -78,6 +62,11 @@ namespace Tekla.Structures.Model
         public Vector AxisX { get; set; } = new Vector(1, 0, 0);
 
         public Vector AxisY { get; set; } = new Vector(0, 1, 0);
+
+        internal Plane Transform(Matrix matrix) =>
+            new Plane { Origin = ModelObject.Move(matrix, Origin), AxisX = ModelObject.Turn(matrix, AxisX), AxisY = ModelObject.Turn(matrix, AxisY) };
+
+        internal Plane Copy() => new Plane { Origin = new Point(Origin), AxisX = new Vector(AxisX), AxisY = new Vector(AxisY) };
     }
 
     /// <summary>Base of the planes that cut or fit their father.</summary>
@@ -85,15 +74,12 @@ namespace Tekla.Structures.Model
     {
         public Plane Plane { get; set; } = new Plane();
 
-        internal override void Transform(Matrix matrix)
-        {
-            Plane = new Plane { Origin = Move(matrix, Plane.Origin), AxisX = Turn(matrix, Plane.AxisX), AxisY = Turn(matrix, Plane.AxisY) };
-        }
+        internal override void Transform(Matrix matrix) => Plane = Plane.Transform(matrix);
 
         internal override ModelObject Clone()
         {
             var copy = (PlaneBoolean)base.Clone();
-            copy.Plane = new Plane { Origin = new Point(Plane.Origin), AxisX = new Vector(Plane.AxisX), AxisY = new Vector(Plane.AxisY) };
+            copy.Plane = Plane.Copy();
             return copy;
         }
     }
@@ -130,8 +116,6 @@ namespace Tekla.Structures.Model
             Members.Add(id);
             return true;
         }
-
-        public bool Add(ArrayList modelObjects) => modelObjects.Cast<ModelObject>().Select(Add).ToList().All(added => added);
 
         public ModelObject GetMainPart() => MainPartIdentifier > 0 ? ModelStore.Read(MainPartIdentifier) : null;
 
@@ -194,10 +178,7 @@ namespace Tekla.Structures.Model
             return copy;
         }
 
-        internal override object ReportProperty(string name) =>
-            name == "ASSEMBLY_POS" ? AssemblyNumber.Prefix + AssemblyNumber.StartNumber
-            : name == "HIERARCHY_LEVEL" ? Level(Identifier.ID)
-            : null;
+        internal override object ReportProperty(string name) => name == "HIERARCHY_LEVEL" ? Level(Identifier.ID) : null;
 
         /// <summary>0 for an assembly that is no other's sub-assembly, else one more than its parent's.</summary>
         private static int Level(int id)
@@ -209,24 +190,8 @@ namespace Tekla.Structures.Model
 
     public class ControlPoint : ModelObject
     {
-        public ControlPoint()
-        {
-        }
-
         public ControlPoint(Point point)
         {
-            Point = point;
-        }
-
-        public Point Point { get; set; } = new Point();
-
-        internal override void Transform(Matrix matrix) => Point = Move(matrix, Point);
-
-        internal override ModelObject Clone()
-        {
-            var copy = (ControlPoint)base.Clone();
-            copy.Point = new Point(Point);
-            return copy;
         }
     }
 
@@ -244,41 +209,14 @@ namespace Tekla.Structures.Model
     {
         public enum ControlLineColorEnum
         {
-            BLACK,
-            WHITE,
-            RED,
-            GREEN,
-            BLUE,
-            CYAN,
-            YELLOW,
-            MAGENTA,
-            GRAY
-        }
-
-        public ControlLine()
-        {
+            YELLOW
         }
 
         public ControlLine(LineSegment line, bool isMagnetic)
         {
-            Line = line;
-            IsMagnetic = isMagnetic;
         }
-
-        public LineSegment Line { get; set; }
-
-        public bool IsMagnetic { get; set; }
 
         public ControlLineColorEnum Color { get; set; }
-
-        internal override void Transform(Matrix matrix) => Line = new LineSegment(Move(matrix, Line.Point1), Move(matrix, Line.Point2));
-
-        internal override ModelObject Clone()
-        {
-            var copy = (ControlLine)base.Clone();
-            copy.Line = new LineSegment(new Point(Line.Point1), new Point(Line.Point2));
-            return copy;
-        }
     }
 
     /// <summary>The faces of a part, in the work plane that was current when it was asked for.</summary>
@@ -290,7 +228,6 @@ namespace Tekla.Structures.Model
             RAW,
             FITTED,
             PLANECUTTED,
-            NORMAL_WITHOUT_EDGECHAMFERS,
             HIGH_ACCURACY,
             COARSE_MATHEMATICAL
         }
@@ -310,8 +247,6 @@ namespace Tekla.Structures.Model
         public Point MaximumPoint { get; }
 
         public Structures.Solid.FaceEnumerator GetFaceEnumerator() => new Structures.Solid.FaceEnumerator(_faces.Select(f => new Structures.Solid.Face(f)).ToList());
-
-        internal double Volume() => (MaximumPoint.X - MinimumPoint.X) * (MaximumPoint.Y - MinimumPoint.Y) * (MaximumPoint.Z - MinimumPoint.Z);
     }
 
     /// <summary>Which solid <c>GetObjectSolid</c>-style helpers take.</summary>
@@ -373,7 +308,7 @@ namespace Tekla.Structures.Solid
         }
 
         /// <summary>Outward normal (the outer loop is counter-clockwise seen from outside).</summary>
-        public Vector Normal => Model.ContourPlate.Normal(_loops[0]);
+        public Vector Normal => new Face3(_loops[0].ToVector3List()).Normal.ToVector();
 
         public LoopEnumerator GetLoopEnumerator() => new LoopEnumerator(_loops.Select(l => new Loop(l)).ToList());
     }

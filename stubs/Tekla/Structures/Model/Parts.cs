@@ -119,17 +119,6 @@ namespace Tekla.Structures.Model
             CHAMFER_LINE_AND_ARC
         }
 
-        public Chamfer()
-        {
-        }
-
-        public Chamfer(double x, double y, ChamferTypeEnum type)
-        {
-            X = x;
-            Y = y;
-            Type = type;
-        }
-
         public ChamferTypeEnum Type { get; set; }
 
         public double X { get; set; }
@@ -143,10 +132,6 @@ namespace Tekla.Structures.Model
 
     public class ContourPoint : Point
     {
-        public ContourPoint()
-        {
-        }
-
         public ContourPoint(Point point, Chamfer chamfer) : base(point)
         {
             Chamfer = chamfer ?? new Chamfer();
@@ -158,8 +143,6 @@ namespace Tekla.Structures.Model
     public class Contour
     {
         public ArrayList ContourPoints { get; set; } = new ArrayList();
-
-        public void AddContourPoint(ContourPoint point) => ContourPoints.Add(point);
     }
 
     public class Polygon
@@ -263,29 +246,16 @@ namespace Tekla.Structures.Model
 
         internal override object ReportProperty(string name)
         {
-            var solid = GetSolid();
             switch (name)
             {
                 case "HEIGHT": return Profile.Size.height;
                 case "WIDTH": return Profile.Size.width;
-                case "LENGTH": return PartLength();
-                case "PROFILE": return Profile.ProfileString;
-                case "MATERIAL": return Material.MaterialString;
-                case "NAME": return Name;
-                case "CLASS_ATTR": return Class;
                 case "PART_POS": return PartNumber.Prefix + PartNumber.StartNumber;
-                case "ASSEMBLY_POS": return AssemblyNumber.Prefix + AssemblyNumber.StartNumber;
-                case "HIERARCHY_LEVEL": return 0;
-                case "VOLUME": return solid.Volume();
                 case "BOTTOM_LEVEL_GLOBAL_UNFORMATTED":
-                case "TOP_LEVEL_GLOBAL_UNFORMATTED":
-                    var global = ((Part)ModelStore.Objects[Identifier.ID]).SolidFaces().SelectMany(f => f[0]).ToList();
-                    return name.StartsWith("BOTTOM") ? global.Min(p => p.Z) : global.Max(p => p.Z);
+                    return ((Part)ModelStore.Objects[Identifier.ID]).SolidFaces().SelectMany(f => f[0]).Min(p => p.Z);
                 default: return null;
             }
         }
-
-        internal abstract double PartLength();
 
         internal abstract List<Point> CenterLine();
 
@@ -354,31 +324,11 @@ namespace Tekla.Structures.Model
 
     public class Beam : Part
     {
-        public enum BeamTypeEnum
-        {
-            BEAM,
-            COLUMN,
-            PANEL,
-            STRIP_FOOTING,
-            PAD_FOOTING
-        }
-
-        public Beam()
-        {
-        }
-
-        public Beam(BeamTypeEnum type)
-        {
-            Type = type;
-        }
-
         public Beam(Point startPoint, Point endPoint)
         {
             StartPoint = startPoint;
             EndPoint = endPoint;
         }
-
-        public BeamTypeEnum Type { get; set; }
 
         public Point StartPoint { get; set; } = new Point();
 
@@ -427,8 +377,6 @@ namespace Tekla.Structures.Model
             return copy;
         }
 
-        internal override double PartLength() => (Ends().end - Ends().start).GetLength();
-
         /// <summary>The model's identifier number of the beam.</summary>
         public int ObjectId => Identifier.ID;
 
@@ -436,7 +384,7 @@ namespace Tekla.Structures.Model
         public double Width => Profile.Size.width;
 
         /// <summary>The length of the beam, from end to end.</summary>
-        public double Length => PartLength();
+        public double Length => (Ends().end - Ends().start).GetLength();
 
         internal override List<Point> CenterLine()
         {
@@ -475,7 +423,7 @@ namespace Tekla.Structures.Model
 
         public bool AddContourPoint(ContourPoint point)
         {
-            Contour.AddContourPoint(point);
+            Contour.ContourPoints.Add(point);
             return true;
         }
 
@@ -501,26 +449,6 @@ namespace Tekla.Structures.Model
 
     public class PolyBeam : ContourPart
     {
-        public enum PolyBeamTypeEnum
-        {
-            BEAM,
-            COLUMN
-        }
-
-        public PolyBeam()
-        {
-        }
-
-        public PolyBeam(PolyBeamTypeEnum type)
-        {
-        }
-
-        internal override double PartLength()
-        {
-            var points = Points;
-            return points.Zip(points.Skip(1), (a, b) => (b - a).GetLength()).Sum();
-        }
-
         internal override List<Point> CenterLine() => Points;
 
         internal override List<List<List<Point>>> SolidFaces()
@@ -545,14 +473,6 @@ namespace Tekla.Structures.Model
             var x = points[1] - points[0];
             x.Normalize();
             return new CoordinateSystem(new Point(points[0]), x, n.Cross(x));
-        }
-
-        internal override double PartLength()
-        {
-            var points = Points;
-            var x = points.Count > 1 ? points[1] - points[0] : new Vector(1, 0, 0);
-            x.Normalize();
-            return points.Count == 0 ? 0 : points.Max(p => x.Dot(p - points[0])) - points.Min(p => x.Dot(p - points[0]));
         }
 
         internal override List<Point> CenterLine()
@@ -596,30 +516,12 @@ namespace Tekla.Structures.Model
         }
 
         /// <summary>Normal of the contour by Newell's method (counter-clockwise seen from the normal).</summary>
-        internal static Vector Normal(IList<Point> points)
-        {
-            var n = new Vector();
-            for (var i = 0; i < points.Count; i++)
-            {
-                var a = points[i];
-                var b = points[(i + 1) % points.Count];
-                n.X += (a.Y - b.Y) * (a.Z + b.Z);
-                n.Y += (a.Z - b.Z) * (a.X + b.X);
-                n.Z += (a.X - b.X) * (a.Y + b.Y);
-            }
-
-            n.Normalize();
-            return n;
-        }
+        private static Vector Normal(IList<Point> points) => new BIM.Geometry.Face3(points.ToVector3List()).Normal.ToVector();
     }
 
     /// <summary>A part of a free shape between two points; its solid is the box of its profile.</summary>
     public class Brep : Part
     {
-        public Brep()
-        {
-        }
-
         public Brep(Point startPoint, Point endPoint)
         {
             StartPoint = startPoint;
@@ -644,8 +546,6 @@ namespace Tekla.Structures.Model
             copy.EndPoint = new Point(EndPoint);
             return copy;
         }
-
-        internal override double PartLength() => (EndPoint - StartPoint).GetLength();
 
         internal override List<Point> CenterLine() => new List<Point> { StartPoint, EndPoint };
 

@@ -1,12 +1,11 @@
 // Stand-in for Tekla.Structures.Model.UI and Tekla.Structures.Model.Operations (the Tekla Structures
-// host's user interface): see README. Selections and picks are set by the caller (the example host or
-// a test); prompts are recorded, macros are looked up in the macro folder and recorded.
+// host's user interface): see README. Selections are set by the caller (the example host or a test);
+// no user picks here, prompts are not shown, macros are looked up in the macro folder and recorded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Tekla.Structures.Geometry3d;
 
 namespace Tekla.Structures.Model.UI
 {
@@ -24,28 +23,16 @@ namespace Tekla.Structures.Model.UI
         }
     }
 
-    /// <summary>Picks of the user: the caller queues them in <see cref="Picks"/> before they are asked for.</summary>
+    /// <summary>Picks of the user: there is no user here, so every pick is interrupted.</summary>
     public class Picker
     {
         public enum PickPointEnum
         {
-            PICK_ONE_POINT,
             PICK_TWO_POINTS,
-            PICK_POLYGON,
-            PICK_LINE
+            PICK_POLYGON
         }
 
-        public static Queue<ArrayList> Picks { get; } = new Queue<ArrayList>();
-
-        public ArrayList PickPoints(PickPointEnum type, string prompt)
-        {
-            if (Picks.Count == 0)
-            {
-                throw new ApplicationException("User interrupt: " + prompt);
-            }
-
-            return Picks.Dequeue();
-        }
+        public ArrayList PickPoints(PickPointEnum type, string prompt) => throw new ApplicationException("User interrupt: " + prompt);
     }
 }
 
@@ -53,13 +40,12 @@ namespace Tekla.Structures.Model.Operations
 {
     public static class Operation
     {
-        /// <summary>What was shown in the status bar, last first.</summary>
-        public static List<string> Prompts { get; } = new List<string>();
-
         /// <summary>The full paths of the macros that were run.</summary>
         public static List<string> Macros { get; } = new List<string>();
 
-        public static void DisplayPrompt(string message) => Prompts.Insert(0, message);
+        public static void DisplayPrompt(string message)
+        {
+        }
 
         /// <summary>
         /// Runs a macro file: its name is taken from the macro folder's "modeling" folder ("drawings"
