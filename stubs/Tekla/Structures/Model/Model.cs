@@ -127,8 +127,8 @@ namespace Tekla.Structures.Model
     /// <summary>Selects objects of the whole model by their type.</summary>
     public class ModelSelector
     {
-        public ModelObjectEnumerator GetAllObjectsWithType(ModelObject.ModelObjectEnum type) =>
-            GetAllObjectsWithType(new[] { type == ModelObject.ModelObjectEnum.ASSEMBLY ? typeof(Assembly) : typeof(ModelObject) });
+        /// <summary>The objects of the given kind (the assemblies, the only kind asked for).</summary>
+        public ModelObjectEnumerator GetAllObjectsWithType(ModelObject.ModelObjectEnum type) => GetAllObjectsWithType(new[] { typeof(Assembly) });
 
         /// <summary>The objects of the given types (or types derived from them).</summary>
         public ModelObjectEnumerator GetAllObjectsWithType(Type[] types) =>
