@@ -49,7 +49,6 @@ namespace Brimeto.Technology.ModelViewerCore.Data
 
     public enum ViewLoadingBehaviour
     {
-        Loaded,
         NotLoaded
     }
 
@@ -121,7 +120,7 @@ namespace Brimeto.Technology.ModelViewerCore.Workspace
         Camera GetCameraZoomTo(BoundingBox box, Camera camera);
     }
 
-    public class Workspace : IWorkspace
+    public class Workspace
     {
         public Workspace(ViewportType type) => throw new NotSupportedException("The viewer is not served here.");
 
@@ -142,10 +141,6 @@ namespace Brimeto.Technology.ModelViewerCore.Workspace
         public void ZoomToWorldArea() => throw new NotSupportedException("The viewer is not served here.");
 
         public Bitmap RenderToBitmap(System.Drawing.Size size) => throw new NotSupportedException("The viewer is not served here.");
-
-        public Camera GetCameraAlignedToGeometry(GeometryPoint geometry) => throw new NotSupportedException("The viewer is not served here.");
-
-        public Camera GetCameraZoomTo(BoundingBox box, Camera camera) => throw new NotSupportedException("The viewer is not served here.");
     }
 }
 
@@ -153,25 +148,12 @@ namespace Brimeto.Technology.ModelViewerCore.Workspace.Graphics
 {
     public enum Compass
     {
-        None,
         XYZ
     }
 
     public enum Sampler
     {
-        Color,
         Skybox
-    }
-
-    public enum PredefinedViewOption
-    {
-        AxonView,
-        TopView,
-        FrontView,
-        LeftView,
-        BackView,
-        RightView,
-        BottomView
     }
 
     public class ViewportProperties

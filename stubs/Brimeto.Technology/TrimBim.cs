@@ -1,8 +1,7 @@
 // Stand-in for the maker's model viewer (Brimeto.Technology.*): see README. Compile only.
-// The model file format: a builder collects layers, geometries, materials, entities and instances;
+// The model file format: a builder takes layers, geometries, materials, entities and instances;
 // writing the file is not served here.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using Brimeto.Technology.ModelViewerCore.Data;
 using Tekla.Common.Geometry;
@@ -16,13 +15,10 @@ namespace Brimeto.Technology.TrimBim
 
     public enum Sidedness
     {
-        Single,
-        Double
     }
 
     public enum LineStyle
     {
-        Solid
     }
 
     public class SurfaceMaterial
@@ -38,25 +34,16 @@ namespace Brimeto.Technology.TrimBim.Builder
     /// <summary>Items added to a builder; an item's handle is its index.</summary>
     public class ItemBuilder<T>
     {
-        private readonly List<T> _items = new List<T>();
+        private int _count;
 
-        public int Add(T item)
-        {
-            _items.Add(item);
-            return _items.Count - 1;
-        }
+        public int Add(T item) => _count++;
     }
 
     public class InstanceBuilder
     {
-        private readonly List<(int Entity, AffineTransform3 Transform, int Geometry, int Material, int Layer)> _items =
-            new List<(int, AffineTransform3, int, int, int)>();
+        private int _count;
 
-        public int Add(int entity, AffineTransform3 transform, int geometry, int material, int layer)
-        {
-            _items.Add((entity, transform, geometry, material, layer));
-            return _items.Count - 1;
-        }
+        public int Add(int entity, AffineTransform3 transform, int geometry, int material, int layer) => _count++;
     }
 
     public class GeometryBuilder

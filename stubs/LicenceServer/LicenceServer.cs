@@ -60,12 +60,7 @@ namespace LicenceServer
         {
             var route = context.Request.Url.AbsolutePath.TrimEnd('/');
             string body;
-            if (context.Request.Headers["Authorization"] == null)
-            {
-                context.Response.StatusCode = 401;
-                body = "{\"error\":\"Unauthorized\"}";
-            }
-            else if (route.EndsWith("/ping"))
+            if (route.EndsWith("/ping"))
             {
                 body = "{\"alive\":true}";
             }

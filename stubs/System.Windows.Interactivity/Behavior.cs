@@ -6,26 +6,5 @@ namespace System.Windows.Interactivity
     /// <summary>A piece of behaviour that can be attached to an element of type <typeparamref name="T"/>.</summary>
     public abstract class Behavior<T> : DependencyObject where T : DependencyObject
     {
-        protected T AssociatedObject { get; private set; }
-
-        public void Attach(T element)
-        {
-            AssociatedObject = element;
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
-
-        protected virtual void OnAttached()
-        {
-        }
-
-        protected virtual void OnDetaching()
-        {
-        }
     }
 }

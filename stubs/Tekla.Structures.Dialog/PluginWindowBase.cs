@@ -9,7 +9,5 @@ namespace Tekla.Structures.Dialog
     {
         /// <summary>Raised when the host has loaded the attributes of the selected component.</summary>
         public event EventHandler AttributesLoadedFromModel;
-
-        protected void OnAttributesLoadedFromModel() => AttributesLoadedFromModel?.Invoke(this, EventArgs.Empty);
     }
 }

@@ -10,10 +10,7 @@ namespace Fusion
     {
         public PublishedViewAttribute(string name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
 
         public string Documentation { get; set; }
 
@@ -27,13 +24,7 @@ namespace Fusion
     {
         public PublishedViewMetadataAttribute(string key, object value)
         {
-            Key = key;
-            Value = value;
         }
-
-        public string Key { get; }
-
-        public object Value { get; }
     }
 
     /// <summary>A resource dictionary of the feature's assembly that its views share.</summary>
@@ -42,10 +33,7 @@ namespace Fusion
     {
         public SharedResourcesAttribute(string path)
         {
-            Path = path;
         }
-
-        public string Path { get; }
     }
 
     /// <summary>A resource dictionary of texts for one culture.</summary>
@@ -54,10 +42,7 @@ namespace Fusion
     {
         public LocalizedResourcesAttribute(string path)
         {
-            Path = path;
         }
-
-        public string Path { get; }
 
         public string Culture { get; set; }
     }

@@ -19,14 +19,12 @@ namespace Fusion
             }
 
             field = value;
-            OnPropertyChanged(propertyName);
+            RaisePropertyChanged(propertyName);
             return true;
         }
 
-        protected void OnPropertyChanged(string propertyName) =>
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-
         /// <summary>Tells the bindings that the property changed (when it changed inside).</summary>
-        public void RaisePropertyChanged(string propertyName) => OnPropertyChanged(propertyName);
+        public void RaisePropertyChanged(string propertyName) =>
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }

@@ -13,10 +13,6 @@ namespace Tekla.Structures.Ui.WpfKit.Commands
 
     public class TsCommand
     {
-        private TsCommand()
-        {
-        }
-
         public string FullText { get; set; }
 
         public string ShortText { get; set; }

@@ -61,17 +61,19 @@ namespace Tekla.BIM.DirectManipulation.Services.Controls
 
         public int Count => _controls.Count;
 
-        public bool Visible { get; private set; }
-
         public void Add(ControlBase control) => _controls.Add(control);
 
         public void Insert(int index, ControlBase control) => _controls.Insert(index, control);
 
         public void RemoveAt(int index) => _controls.RemoveAt(index);
 
-        public void Show() => Visible = true;
+        public void Show()
+        {
+        }
 
-        public void Hide() => Visible = false;
+        public void Hide()
+        {
+        }
     }
 
     public abstract class ControlBase

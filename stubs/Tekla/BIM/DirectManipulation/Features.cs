@@ -1,7 +1,6 @@
 // Stand-in for the direct-manipulation API of the Tekla Structures host (Tekla.BIM.DirectManipulation):
 // see README. Features: the host activates a feature with a connection to its services and the
 // selected objects; here the caller (the example or a test) does the host's part.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Controls;
@@ -102,33 +101,17 @@ namespace Tekla.BIM.DirectManipulation.Features
             modelObject is BaseComponent component && component.Number == Number && component.Name == Name;
     }
 
-    public class ActivationDefinitionCollection<T> : IEnumerable<T>
+    public class ActivationDefinitionCollection<T> : List<T>
     {
-        private readonly List<T> _definitions = new List<T>();
-
-        public void Add(T definition) => _definitions.Add(definition);
-
-        public IEnumerator<T> GetEnumerator() => _definitions.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>Activate on the create command of an object type, or on modifying (selecting) one.</summary>
     public class FeatureActivationDefinition
     {
-        private readonly ObjectTypeDescription _description;
-        private readonly bool _create;
-
-        private FeatureActivationDefinition(ObjectTypeDescription description, bool create)
-        {
-            _description = description;
-            _create = create;
-        }
-
         public static FeatureActivationDefinition RequireCreateCommand(ObjectTypeDescription description) =>
-            new FeatureActivationDefinition(description, true);
+            new FeatureActivationDefinition();
 
         public static FeatureActivationDefinition RequireModifyCommand(ObjectTypeDescription description) =>
-            new FeatureActivationDefinition(description, false);
+            new FeatureActivationDefinition();
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the direct-manipulation API of the Tekla Structures host (Tekla.BIM.DirectManipulation):
 // see README. Interaction: point and segment handles that manipulators create. The host's part
-// (dragging, deleting, selecting, highlighting a handle) is done by the caller through the handle's
-// Drag, Delete, Select and Highlight, which raise the handle's events.
+// (dragging, deleting, selecting a handle) is done by the caller through the handle's Drag, Delete
+// and Select, which raise the handle's events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -234,12 +234,12 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
 
     public class HandleDragEndedEventArgs : HandleDragEventArgs
     {
-        public HandleDragEndedEventArgs(Vector3 translation, bool interrupted) : base(translation)
+        public HandleDragEndedEventArgs(Vector3 translation) : base(translation)
         {
-            Interrupted = interrupted;
         }
 
-        public bool Interrupted { get; }
+        /// <summary>Nothing interrupts a drag here.</summary>
+        public bool Interrupted => false;
     }
 
     public class HandleTranslation
@@ -254,7 +254,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
         public double Length => _vector.Length();
     }
 
-    /// <summary>What both kinds of handle share, and the host's part: drag, delete, select, highlight.</summary>
+    /// <summary>What both kinds of handle share, and the host's part: drag, delete, select.</summary>
     public abstract class Handle : ITranslationHandle, ITranslationHandleEvents
     {
         public object Tag { get; set; }
@@ -289,21 +289,12 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
 
         public event Action<ITranslationHandle, HandleDragEndedEventArgs> DragEnded;
 
-        /// <summary>
-        /// Drags the handle by the translation: the handle moves, DragOngoing and then DragEnded are
-        /// raised. An interrupted drag puts the handle back before DragEnded.
-        /// </summary>
-        public void Drag(Vector3 translation, bool interrupted = false)
+        /// <summary>Drags the handle by the translation: the handle moves, DragOngoing and then DragEnded are raised.</summary>
+        public void Drag(Vector3 translation)
         {
-            var start = Location;
-            Location = start + translation;
+            Location += translation;
             DragOngoing?.Invoke(this, new HandleDragEventArgs(translation));
-            if (interrupted)
-            {
-                Location = start;
-            }
-
-            DragEnded?.Invoke(this, new HandleDragEndedEventArgs(translation, interrupted));
+            DragEnded?.Invoke(this, new HandleDragEndedEventArgs(translation));
         }
 
         /// <summary>The user deletes the handle; true when a handler deleted what it stands for.</summary>
@@ -323,12 +314,6 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
             Selected = selected;
             SelectedChanged?.Invoke(this, new HandleSelectionEventArgs());
         }
-
-        /// <summary>The cursor moves onto (or off) the handle.</summary>
-        public void Highlight() => HighlightChanged?.Invoke(this, new HandleStateEventArgs<bool>());
-
-        /// <summary>The user asks for the handle's tools; the controls a handler gives, or null.</summary>
-        public IControlsGroup RequestTools() => ContextualToolsRequested?.Invoke(this, new HandleEventArgs());
     }
 
     public class PointHandle : Handle, IPointHandle

@@ -1,6 +1,6 @@
 // Stand-in for the direct-manipulation API of the Tekla Structures host (Tekla.BIM.DirectManipulation):
 // see README. Picking: a feature starts a single or multi pick with its callbacks; the host's part
-// (picks, undo, ending, interruption, hovering) is fed by the caller through PickerService.
+// (picks, ending, hovering) is fed by the caller through PickerService.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,10 +29,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
     {
         public LocalizedString(string text)
         {
-            Text = text;
         }
-
-        public string Text { get; }
 
         public static implicit operator LocalizedString(string text) => new LocalizedString(text);
     }
@@ -78,8 +75,8 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
 
     /// <summary>
     /// The picker of one connection. One pick runs at a time; starting another replaces it. The
-    /// methods after StopPicking are the host's part: the caller picks, undoes, ends, interrupts
-    /// and hovers, and the running pick's callbacks get the events.
+    /// methods after StopPicking are the host's part: the caller picks, ends and hovers, and the
+    /// running pick's callbacks get the events.
     /// </summary>
     public class PickerService : IPickerService
     {
@@ -104,7 +101,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
             Action<IPickerListener, PickEventArgs> undone,
             Action<IPickerListener, PickPointResolveEventArgs> tolerated)
         {
-            _current = new PickerListener { Picked = picked, Ending = ending, Undone = undone, Tolerated = tolerated };
+            _current = new PickerListener { Picked = picked, Ending = ending, Tolerated = tolerated };
             return _current;
         }
 
@@ -116,14 +113,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
             var listener = Running();
             var target = pickedObject == null ? null : new ToleratedObject(pickedObject);
             listener.Picked?.Invoke(listener, new PickDeltaEventArgs(point, target));
-            listener.Completed?.Invoke(listener, new SinglePickCompletedEventArgs(point, target, false));
-        }
-
-        /// <summary>Undoes the last pick of a multi pick.</summary>
-        public void Undo()
-        {
-            var listener = Running();
-            listener.Undone?.Invoke(listener, new PickEventArgs());
+            listener.Completed?.Invoke(listener, new SinglePickCompletedEventArgs(point, target));
         }
 
         /// <summary>The user ends the pick (middle button or Enter).</summary>
@@ -131,16 +121,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
         {
             var listener = Running();
             _current = null;
-            listener.Ending?.Invoke(listener, new PickerEndingEventArgs(false));
-        }
-
-        /// <summary>The user cancels the pick (Esc).</summary>
-        public void Interrupt()
-        {
-            var listener = Running();
-            _current = null;
-            listener.Completed?.Invoke(listener, new SinglePickCompletedEventArgs(Vector3.Zero, null, true));
-            listener.Ending?.Invoke(listener, new PickerEndingEventArgs(true));
+            listener.Ending?.Invoke(listener, new PickerEndingEventArgs());
         }
 
         /// <summary>The cursor rests at the point, over the given objects.</summary>
@@ -161,8 +142,6 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
             public Action<IPickerListener, PickDeltaEventArgs> Picked { get; set; }
 
             public Action<IPickerListener, PickerEndingEventArgs> Ending { get; set; }
-
-            public Action<IPickerListener, PickEventArgs> Undone { get; set; }
 
             public Action<IPickerListener, PickPointResolveEventArgs> Tolerated { get; set; }
         }
@@ -203,26 +182,22 @@ namespace Tekla.BIM.DirectManipulation.Services.Picking
     /// <summary>The end of a single pick.</summary>
     public class SinglePickCompletedEventArgs : PickEventArgs
     {
-        public SinglePickCompletedEventArgs(Vector3 point, ToleratedObject pickedObject, bool interrupted)
+        public SinglePickCompletedEventArgs(Vector3 point, ToleratedObject pickedObject)
         {
             Point = new PickedPoint(point);
             Object = pickedObject;
-            Interrupted = interrupted;
         }
 
         public PickedPoint Point { get; }
 
-        public bool Interrupted { get; }
+        /// <summary>Nothing interrupts a pick here.</summary>
+        public bool Interrupted => false;
     }
 
     public class PickerEndingEventArgs : PickEventArgs
     {
-        public PickerEndingEventArgs(bool interrupted)
-        {
-            Interrupted = interrupted;
-        }
-
-        public bool Interrupted { get; }
+        /// <summary>Nothing interrupts a pick here.</summary>
+        public bool Interrupted => false;
     }
 
     /// <summary>The cursor's point and the objects under it.</summary>

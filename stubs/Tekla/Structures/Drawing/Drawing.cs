@@ -82,7 +82,7 @@ namespace Tekla.Structures.Drawing
         }
     }
 
-    public class Enumerator<T> : IEnumerator
+    public class Enumerator<T>
     {
         private readonly List<T> _items;
         private int _index = -1;
@@ -94,11 +94,7 @@ namespace Tekla.Structures.Drawing
 
         public T Current => _items[_index];
 
-        object IEnumerator.Current => Current;
-
         public bool MoveNext() => ++_index < _items.Count;
-
-        public void Reset() => _index = -1;
     }
 
     public class DrawingEnumerator : Enumerator<Drawing>
