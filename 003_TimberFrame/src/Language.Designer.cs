@@ -1,883 +1,151 @@
-namespace TimberFrame {
-    
-    
+namespace TimberFrame
+{
     /// <summary>
-    ///   The display texts of the albl_ keys (src/Language.resx).
+    /// The albl_ keys that the enums name through nameof(Language.albl_X) in their Description. Only the
+    /// key is used: its text comes from the host's translations (BritemexLocalization), not from here.
     /// </summary>
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Language {
-        
-        private static global::System.Resources.ResourceManager resourceMan;
-        
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
-        internal Language() {
-        }
-        
-        internal static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if (object.ReferenceEquals(resourceMan, null)) {
-                    resourceMan = new global::System.Resources.ResourceManager("TimberFrame.Language", typeof(Language).Assembly);
-                }
-                return resourceMan;
-            }
-        }
-        
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
-
-        internal static string albl_300 {
-            get {
-                return ResourceManager.GetString("albl_300", resourceCulture);
-            }
-        }
-
-        internal static string albl_400 {
-            get {
-                return ResourceManager.GetString("albl_400", resourceCulture);
-            }
-        }
-
-        internal static string albl_600 {
-            get {
-                return ResourceManager.GetString("albl_600", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_Arc {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_Arc", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_ArcPoint {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_ArcPoint", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_Line {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_Line", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_LineAndArc {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_LineAndArc", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_None {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_None", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_Rounding {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_Rounding", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_Square {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_Square", resourceCulture);
-            }
-        }
-
-        internal static string albl_Chamfer_SquareParallel {
-            get {
-                return ResourceManager.GetString("albl_Chamfer_SquareParallel", resourceCulture);
-            }
-        }
-
-        internal static string albl_CustomHook {
-            get {
-                return ResourceManager.GetString("albl_CustomHook", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExactNumber {
-            get {
-                return ResourceManager.GetString("albl_ExactNumber", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExactSpacingFlexAtBoth {
-            get {
-                return ResourceManager.GetString("albl_ExactSpacingFlexAtBoth", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExactSpacingFlexAtEnd {
-            get {
-                return ResourceManager.GetString("albl_ExactSpacingFlexAtEnd", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExactSpacingFlexAtMiddle {
-            get {
-                return ResourceManager.GetString("albl_ExactSpacingFlexAtMiddle", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExactSpacingFlexAtStart {
-            get {
-                return ResourceManager.GetString("albl_ExactSpacingFlexAtStart", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExactSpacings {
-            get {
-                return ResourceManager.GetString("albl_ExactSpacings", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExcludeTypeBoth {
-            get {
-                return ResourceManager.GetString("albl_ExcludeTypeBoth", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExcludeTypeFirst {
-            get {
-                return ResourceManager.GetString("albl_ExcludeTypeFirst", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExcludeTypeLast {
-            get {
-                return ResourceManager.GetString("albl_ExcludeTypeLast", resourceCulture);
-            }
-        }
-
-        internal static string albl_ExcludeTypeNone {
-            get {
-                return ResourceManager.GetString("albl_ExcludeTypeNone", resourceCulture);
-            }
-        }
-
-        internal static string albl_Hook135Degrees {
-            get {
-                return ResourceManager.GetString("albl_Hook135Degrees", resourceCulture);
-            }
-        }
-
-        internal static string albl_Hook180Degrees {
-            get {
-                return ResourceManager.GetString("albl_Hook180Degrees", resourceCulture);
-            }
-        }
-
-        internal static string albl_Hook90Degrees {
-            get {
-                return ResourceManager.GetString("albl_Hook90Degrees", resourceCulture);
-            }
-        }
-
-        internal static string albl_NoHook {
-            get {
-                return ResourceManager.GetString("albl_NoHook", resourceCulture);
-            }
-        }
-
-        internal static string albl_TargetSpacing {
-            get {
-                return ResourceManager.GetString("albl_TargetSpacing", resourceCulture);
-            }
-        }
-
-        internal static string albl_Underfined {
-            get {
-                return ResourceManager.GetString("albl_Underfined", resourceCulture);
-            }
-        }
-
-        internal static string albl_aluminium {
-            get {
-                return ResourceManager.GetString("albl_aluminium", resourceCulture);
-            }
-        }
-
-        internal static string albl_anchor_by_number {
-            get {
-                return ResourceManager.GetString("albl_anchor_by_number", resourceCulture);
-            }
-        }
-
-        internal static string albl_anchor_by_number_with_start_end {
-            get {
-                return ResourceManager.GetString("albl_anchor_by_number_with_start_end", resourceCulture);
-            }
-        }
-
-        internal static string albl_anchor_exact_spacing {
-            get {
-                return ResourceManager.GetString("albl_anchor_exact_spacing", resourceCulture);
-            }
-        }
-
-        internal static string albl_anchor_exact_spacing_absolute {
-            get {
-                return ResourceManager.GetString("albl_anchor_exact_spacing_absolute", resourceCulture);
-            }
-        }
-
-        internal static string albl_anchor_target_spacing {
-            get {
-                return ResourceManager.GetString("albl_anchor_target_spacing", resourceCulture);
-            }
-        }
-
-        internal static string albl_back {
-            get {
-                return ResourceManager.GetString("albl_back", resourceCulture);
-            }
-        }
-
-        internal static string albl_bearing {
-            get {
-                return ResourceManager.GetString("albl_bearing", resourceCulture);
-            }
-        }
-
-        internal static string albl_behind {
-            get {
-                return ResourceManager.GetString("albl_behind", resourceCulture);
-            }
-        }
-
-        internal static string albl_below {
-            get {
-                return ResourceManager.GetString("albl_below", resourceCulture);
-            }
-        }
-
-        internal static string albl_bottom {
-            get {
-                return ResourceManager.GetString("albl_bottom", resourceCulture);
-            }
-        }
-
-        internal static string albl_box_inside {
-            get {
-                return ResourceManager.GetString("albl_box_inside", resourceCulture);
-            }
-        }
-
-        internal static string albl_box_none {
-            get {
-                return ResourceManager.GetString("albl_box_none", resourceCulture);
-            }
-        }
-
-        internal static string albl_box_tube_inside {
-            get {
-                return ResourceManager.GetString("albl_box_tube_inside", resourceCulture);
-            }
-        }
-
-        internal static string albl_box_tube_outside {
-            get {
-                return ResourceManager.GetString("albl_box_tube_outside", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_distance {
-            get {
-                return ResourceManager.GetString("albl_by_distance", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_distance_with_rest {
-            get {
-                return ResourceManager.GetString("albl_by_distance_with_rest", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_distances {
-            get {
-                return ResourceManager.GetString("albl_by_distances", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_manual_distances {
-            get {
-                return ResourceManager.GetString("albl_by_manual_distances", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_plates {
-            get {
-                return ResourceManager.GetString("albl_by_plates", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_stanchions {
-            get {
-                return ResourceManager.GetString("albl_by_stanchions", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_start_and_distance {
-            get {
-                return ResourceManager.GetString("albl_by_start_and_distance", resourceCulture);
-            }
-        }
-
-        internal static string albl_by_target_distance {
-            get {
-                return ResourceManager.GetString("albl_by_target_distance", resourceCulture);
-            }
-        }
-
-        internal static string albl_castinplace {
-            get {
-                return ResourceManager.GetString("albl_castinplace", resourceCulture);
-            }
-        }
-
-        internal static string albl_connection_long {
-            get {
-                return ResourceManager.GetString("albl_connection_long", resourceCulture);
-            }
-        }
-
-        internal static string albl_connection_short {
-            get {
-                return ResourceManager.GetString("albl_connection_short", resourceCulture);
-            }
-        }
-
-        internal static string albl_custom {
-            get {
-                return ResourceManager.GetString("albl_custom", resourceCulture);
-            }
-        }
-
-        internal static string albl_cut {
-            get {
-                return ResourceManager.GetString("albl_cut", resourceCulture);
-            }
-        }
-
-        internal static string albl_detail_a {
-            get {
-                return ResourceManager.GetString("albl_detail_a", resourceCulture);
-            }
-        }
-
-        internal static string albl_detail_b {
-            get {
-                return ResourceManager.GetString("albl_detail_b", resourceCulture);
-            }
-        }
-
-        internal static string albl_detail_c {
-            get {
-                return ResourceManager.GetString("albl_detail_c", resourceCulture);
-            }
-        }
-
-        internal static string albl_detail_d {
-            get {
-                return ResourceManager.GetString("albl_detail_d", resourceCulture);
-            }
-        }
-
-        internal static string albl_detail_e {
-            get {
-                return ResourceManager.GetString("albl_detail_e", resourceCulture);
-            }
-        }
-
-        internal static string albl_detail_none {
-            get {
-                return ResourceManager.GetString("albl_detail_none", resourceCulture);
-            }
-        }
-
-        internal static string albl_dont_split_plate {
-            get {
-                return ResourceManager.GetString("albl_dont_split_plate", resourceCulture);
-            }
-        }
-
-        internal static string albl_disabled {
-            get {
-                return ResourceManager.GetString("albl_disabled", resourceCulture);
-            }
-        }
-
-        internal static string albl_door {
-            get {
-                return ResourceManager.GetString("albl_door", resourceCulture);
-            }
-        }
-
-        internal static string albl_end {
-            get {
-                return ResourceManager.GetString("albl_end", resourceCulture);
-            }
-        }
-
-        internal static string albl_end_line {
-            get {
-                return ResourceManager.GetString("albl_end_line", resourceCulture);
-            }
-        }
-
-        internal static string albl_fitting {
-            get {
-                return ResourceManager.GetString("albl_fitting", resourceCulture);
-            }
-        }
-
-        internal static string albl_flag {
-            get {
-                return ResourceManager.GetString("albl_flag", resourceCulture);
-            }
-        }
-
-        internal static string albl_floor_level {
-            get {
-                return ResourceManager.GetString("albl_floor_level", resourceCulture);
-            }
-        }
-
-        internal static string albl_frame_bottom_q {
-            get {
-                return ResourceManager.GetString("albl_frame_bottom_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_frame_left_q {
-            get {
-                return ResourceManager.GetString("albl_frame_left_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_frame_right_q {
-            get {
-                return ResourceManager.GetString("albl_frame_right_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_frame_top_q {
-            get {
-                return ResourceManager.GetString("albl_frame_top_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_free {
-            get {
-                return ResourceManager.GetString("albl_free", resourceCulture);
-            }
-        }
-
-        internal static string albl_front {
-            get {
-                return ResourceManager.GetString("albl_front", resourceCulture);
-            }
-        }
-
-        internal static string albl_ground_floor {
-            get {
-                return ResourceManager.GetString("albl_ground_floor", resourceCulture);
-            }
-        }
-
-        internal static string albl_inside {
-            get {
-                return ResourceManager.GetString("albl_inside", resourceCulture);
-            }
-        }
-
-        internal static string albl_keep {
-            get {
-                return ResourceManager.GetString("albl_keep", resourceCulture);
-            }
-        }
-
-        internal static string albl_left {
-            get {
-                return ResourceManager.GetString("albl_left", resourceCulture);
-            }
-        }
-
-        internal static string albl_long {
-            get {
-                return ResourceManager.GetString("albl_long", resourceCulture);
-            }
-        }
-
-        internal static string albl_main_part {
-            get {
-                return ResourceManager.GetString("albl_main_part", resourceCulture);
-            }
-        }
-
-        internal static string albl_middle {
-            get {
-                return ResourceManager.GetString("albl_middle", resourceCulture);
-            }
-        }
-
-        internal static string albl_middle_line {
-            get {
-                return ResourceManager.GetString("albl_middle_line", resourceCulture);
-            }
-        }
-
-        internal static string albl_nail_line_none {
-            get {
-                return ResourceManager.GetString("albl_nail_line_none", resourceCulture);
-            }
-        }
-
-        internal static string albl_nail_line_single {
-            get {
-                return ResourceManager.GetString("albl_nail_line_single", resourceCulture);
-            }
-        }
-
-        internal static string albl_negative_x {
-            get {
-                return ResourceManager.GetString("albl_negative_x", resourceCulture);
-            }
-        }
-
-        internal static string albl_negative_y {
-            get {
-                return ResourceManager.GetString("albl_negative_y", resourceCulture);
-            }
-        }
-
-        internal static string albl_negative_z {
-            get {
-                return ResourceManager.GetString("albl_negative_z", resourceCulture);
-            }
-        }
-
-        internal static string albl_new_with_defaul {
-            get {
-                return ResourceManager.GetString("albl_new_with_defaul", resourceCulture);
-            }
-        }
-
-        internal static string albl_new_with_loaded {
-            get {
-                return ResourceManager.GetString("albl_new_with_loaded", resourceCulture);
-            }
-        }
-
-        internal static string albl_none {
-            get {
-                return ResourceManager.GetString("albl_none", resourceCulture);
-            }
-        }
-
-        internal static string albl_none_bearing {
-            get {
-                return ResourceManager.GetString("albl_none_bearing", resourceCulture);
-            }
-        }
-
-        internal static string albl_not_define {
-            get {
-                return ResourceManager.GetString("albl_not_define", resourceCulture);
-            }
-        }
-
-        internal static string albl_opening {
-            get {
-                return ResourceManager.GetString("albl_opening", resourceCulture);
-            }
-        }
-
-        internal static string albl_opening_bottom_q {
-            get {
-                return ResourceManager.GetString("albl_opening_bottom_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_opening_left_q {
-            get {
-                return ResourceManager.GetString("albl_opening_left_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_opening_line {
-            get {
-                return ResourceManager.GetString("albl_opening_line", resourceCulture);
-            }
-        }
-
-        internal static string albl_opening_middle {
-            get {
-                return ResourceManager.GetString("albl_opening_middle", resourceCulture);
-            }
-        }
-
-        internal static string albl_opening_right_q {
-            get {
-                return ResourceManager.GetString("albl_opening_right_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_opening_top_q {
-            get {
-                return ResourceManager.GetString("albl_opening_top_q", resourceCulture);
-            }
-        }
-
-        internal static string albl_outside {
-            get {
-                return ResourceManager.GetString("albl_outside", resourceCulture);
-            }
-        }
-
-        internal static string albl_overwrite_selected {
-            get {
-                return ResourceManager.GetString("albl_overwrite_selected", resourceCulture);
-            }
-        }
-
-        internal static string albl_part {
-            get {
-                return ResourceManager.GetString("albl_part", resourceCulture);
-            }
-        }
-
-        internal static string albl_part_and_cut {
-            get {
-                return ResourceManager.GetString("albl_part_and_cut", resourceCulture);
-            }
-        }
-
-        internal static string albl_plastic {
-            get {
-                return ResourceManager.GetString("albl_plastic", resourceCulture);
-            }
-        }
-
-        internal static string albl_plate_object {
-            get {
-                return ResourceManager.GetString("albl_plate_object", resourceCulture);
-            }
-        }
-
-        internal static string albl_positive_x {
-            get {
-                return ResourceManager.GetString("albl_positive_x", resourceCulture);
-            }
-        }
-
-        internal static string albl_positive_y {
-            get {
-                return ResourceManager.GetString("albl_positive_y", resourceCulture);
-            }
-        }
-
-        internal static string albl_positive_z {
-            get {
-                return ResourceManager.GetString("albl_positive_z", resourceCulture);
-            }
-        }
-
-        internal static string albl_precast {
-            get {
-                return ResourceManager.GetString("albl_precast", resourceCulture);
-            }
-        }
-
-        internal static string albl_predefined {
-            get {
-                return ResourceManager.GetString("albl_predefined", resourceCulture);
-            }
-        }
-
-        internal static string albl_profile_free {
-            get {
-                return ResourceManager.GetString("albl_profile_free", resourceCulture);
-            }
-        }
-
-        internal static string albl_profile_object_horizontal {
-            get {
-                return ResourceManager.GetString("albl_profile_object_horizontal", resourceCulture);
-            }
-        }
-
-        internal static string albl_profile_object_vertical {
-            get {
-                return ResourceManager.GetString("albl_profile_object_vertical", resourceCulture);
-            }
-        }
-
-        internal static string albl_remove {
-            get {
-                return ResourceManager.GetString("albl_remove", resourceCulture);
-            }
-        }
-
-        internal static string albl_right {
-            get {
-                return ResourceManager.GetString("albl_right", resourceCulture);
-            }
-        }
-
-        internal static string albl_shelf_object_horizontal {
-            get {
-                return ResourceManager.GetString("albl_shelf_object_horizontal", resourceCulture);
-            }
-        }
-
-        internal static string albl_shelf_object_vertical {
-            get {
-                return ResourceManager.GetString("albl_shelf_object_vertical", resourceCulture);
-            }
-        }
-
-        internal static string albl_short {
-            get {
-                return ResourceManager.GetString("albl_short", resourceCulture);
-            }
-        }
-
-        internal static string albl_split_by_parts {
-            get {
-                return ResourceManager.GetString("albl_split_by_parts", resourceCulture);
-            }
-        }
-
-        internal static string albl_split_plate {
-            get {
-                return ResourceManager.GetString("albl_split_plate", resourceCulture);
-            }
-        }
-
-        internal static string albl_stanchion {
-            get {
-                return ResourceManager.GetString("albl_stanchion", resourceCulture);
-            }
-        }
-
-        internal static string albl_start {
-            get {
-                return ResourceManager.GetString("albl_start", resourceCulture);
-            }
-        }
-
-        internal static string albl_timber {
-            get {
-                return ResourceManager.GetString("albl_timber", resourceCulture);
-            }
-        }
-
-        internal static string albl_top {
-            get {
-                return ResourceManager.GetString("albl_top", resourceCulture);
-            }
-        }
-
-        internal static string albl_trim_line {
-            get {
-                return ResourceManager.GetString("albl_trim_line", resourceCulture);
-            }
-        }
-
-        internal static string albl_tube_double {
-            get {
-                return ResourceManager.GetString("albl_tube_double", resourceCulture);
-            }
-        }
-
-        internal static string albl_tube_left {
-            get {
-                return ResourceManager.GetString("albl_tube_left", resourceCulture);
-            }
-        }
-
-        internal static string albl_tube_middle {
-            get {
-                return ResourceManager.GetString("albl_tube_middle", resourceCulture);
-            }
-        }
-
-        internal static string albl_tube_right {
-            get {
-                return ResourceManager.GetString("albl_tube_right", resourceCulture);
-            }
-        }
-
-        internal static string albl_window {
-            get {
-                return ResourceManager.GetString("albl_window", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_minus_one {
-            get {
-                return ResourceManager.GetString("albl_zone_minus_one", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_minus_three {
-            get {
-                return ResourceManager.GetString("albl_zone_minus_three", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_minus_two {
-            get {
-                return ResourceManager.GetString("albl_zone_minus_two", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_none {
-            get {
-                return ResourceManager.GetString("albl_zone_none", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_one {
-            get {
-                return ResourceManager.GetString("albl_zone_one", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_six {
-            get {
-                return ResourceManager.GetString("albl_zone_six", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_three {
-            get {
-                return ResourceManager.GetString("albl_zone_three", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_two {
-            get {
-                return ResourceManager.GetString("albl_zone_two", resourceCulture);
-            }
-        }
-
-        internal static string albl_zone_zero {
-            get {
-                return ResourceManager.GetString("albl_zone_zero", resourceCulture);
-            }
-        }
+    internal static class Language
+    {
+        internal const string albl_300 = nameof(albl_300);
+        internal const string albl_400 = nameof(albl_400);
+        internal const string albl_600 = nameof(albl_600);
+        internal const string albl_Chamfer_Arc = nameof(albl_Chamfer_Arc);
+        internal const string albl_Chamfer_ArcPoint = nameof(albl_Chamfer_ArcPoint);
+        internal const string albl_Chamfer_Line = nameof(albl_Chamfer_Line);
+        internal const string albl_Chamfer_LineAndArc = nameof(albl_Chamfer_LineAndArc);
+        internal const string albl_Chamfer_None = nameof(albl_Chamfer_None);
+        internal const string albl_Chamfer_Rounding = nameof(albl_Chamfer_Rounding);
+        internal const string albl_Chamfer_Square = nameof(albl_Chamfer_Square);
+        internal const string albl_Chamfer_SquareParallel = nameof(albl_Chamfer_SquareParallel);
+        internal const string albl_CustomHook = nameof(albl_CustomHook);
+        internal const string albl_ExactNumber = nameof(albl_ExactNumber);
+        internal const string albl_ExactSpacingFlexAtBoth = nameof(albl_ExactSpacingFlexAtBoth);
+        internal const string albl_ExactSpacingFlexAtEnd = nameof(albl_ExactSpacingFlexAtEnd);
+        internal const string albl_ExactSpacingFlexAtMiddle = nameof(albl_ExactSpacingFlexAtMiddle);
+        internal const string albl_ExactSpacingFlexAtStart = nameof(albl_ExactSpacingFlexAtStart);
+        internal const string albl_ExactSpacings = nameof(albl_ExactSpacings);
+        internal const string albl_ExcludeTypeBoth = nameof(albl_ExcludeTypeBoth);
+        internal const string albl_ExcludeTypeFirst = nameof(albl_ExcludeTypeFirst);
+        internal const string albl_ExcludeTypeLast = nameof(albl_ExcludeTypeLast);
+        internal const string albl_ExcludeTypeNone = nameof(albl_ExcludeTypeNone);
+        internal const string albl_Hook135Degrees = nameof(albl_Hook135Degrees);
+        internal const string albl_Hook180Degrees = nameof(albl_Hook180Degrees);
+        internal const string albl_Hook90Degrees = nameof(albl_Hook90Degrees);
+        internal const string albl_NoHook = nameof(albl_NoHook);
+        internal const string albl_TargetSpacing = nameof(albl_TargetSpacing);
+        internal const string albl_Underfined = nameof(albl_Underfined);
+        internal const string albl_aluminium = nameof(albl_aluminium);
+        internal const string albl_anchor_by_number = nameof(albl_anchor_by_number);
+        internal const string albl_anchor_by_number_with_start_end = nameof(albl_anchor_by_number_with_start_end);
+        internal const string albl_anchor_exact_spacing = nameof(albl_anchor_exact_spacing);
+        internal const string albl_anchor_exact_spacing_absolute = nameof(albl_anchor_exact_spacing_absolute);
+        internal const string albl_anchor_target_spacing = nameof(albl_anchor_target_spacing);
+        internal const string albl_back = nameof(albl_back);
+        internal const string albl_bearing = nameof(albl_bearing);
+        internal const string albl_behind = nameof(albl_behind);
+        internal const string albl_below = nameof(albl_below);
+        internal const string albl_bottom = nameof(albl_bottom);
+        internal const string albl_box_inside = nameof(albl_box_inside);
+        internal const string albl_box_none = nameof(albl_box_none);
+        internal const string albl_box_tube_inside = nameof(albl_box_tube_inside);
+        internal const string albl_box_tube_outside = nameof(albl_box_tube_outside);
+        internal const string albl_by_distance = nameof(albl_by_distance);
+        internal const string albl_by_distance_with_rest = nameof(albl_by_distance_with_rest);
+        internal const string albl_by_distances = nameof(albl_by_distances);
+        internal const string albl_by_manual_distances = nameof(albl_by_manual_distances);
+        internal const string albl_by_plates = nameof(albl_by_plates);
+        internal const string albl_by_stanchions = nameof(albl_by_stanchions);
+        internal const string albl_by_start_and_distance = nameof(albl_by_start_and_distance);
+        internal const string albl_by_target_distance = nameof(albl_by_target_distance);
+        internal const string albl_castinplace = nameof(albl_castinplace);
+        internal const string albl_connection_long = nameof(albl_connection_long);
+        internal const string albl_connection_short = nameof(albl_connection_short);
+        internal const string albl_custom = nameof(albl_custom);
+        internal const string albl_cut = nameof(albl_cut);
+        internal const string albl_detail_a = nameof(albl_detail_a);
+        internal const string albl_detail_b = nameof(albl_detail_b);
+        internal const string albl_detail_c = nameof(albl_detail_c);
+        internal const string albl_detail_d = nameof(albl_detail_d);
+        internal const string albl_detail_e = nameof(albl_detail_e);
+        internal const string albl_detail_none = nameof(albl_detail_none);
+        internal const string albl_dont_split_plate = nameof(albl_dont_split_plate);
+        internal const string albl_disabled = nameof(albl_disabled);
+        internal const string albl_door = nameof(albl_door);
+        internal const string albl_end = nameof(albl_end);
+        internal const string albl_end_line = nameof(albl_end_line);
+        internal const string albl_fitting = nameof(albl_fitting);
+        internal const string albl_flag = nameof(albl_flag);
+        internal const string albl_floor_level = nameof(albl_floor_level);
+        internal const string albl_frame_bottom_q = nameof(albl_frame_bottom_q);
+        internal const string albl_frame_left_q = nameof(albl_frame_left_q);
+        internal const string albl_frame_right_q = nameof(albl_frame_right_q);
+        internal const string albl_frame_top_q = nameof(albl_frame_top_q);
+        internal const string albl_free = nameof(albl_free);
+        internal const string albl_front = nameof(albl_front);
+        internal const string albl_ground_floor = nameof(albl_ground_floor);
+        internal const string albl_inside = nameof(albl_inside);
+        internal const string albl_keep = nameof(albl_keep);
+        internal const string albl_left = nameof(albl_left);
+        internal const string albl_long = nameof(albl_long);
+        internal const string albl_main_part = nameof(albl_main_part);
+        internal const string albl_middle = nameof(albl_middle);
+        internal const string albl_middle_line = nameof(albl_middle_line);
+        internal const string albl_nail_line_none = nameof(albl_nail_line_none);
+        internal const string albl_nail_line_single = nameof(albl_nail_line_single);
+        internal const string albl_negative_x = nameof(albl_negative_x);
+        internal const string albl_negative_y = nameof(albl_negative_y);
+        internal const string albl_negative_z = nameof(albl_negative_z);
+        internal const string albl_new_with_defaul = nameof(albl_new_with_defaul);
+        internal const string albl_new_with_loaded = nameof(albl_new_with_loaded);
+        internal const string albl_none = nameof(albl_none);
+        internal const string albl_none_bearing = nameof(albl_none_bearing);
+        internal const string albl_not_define = nameof(albl_not_define);
+        internal const string albl_opening = nameof(albl_opening);
+        internal const string albl_opening_bottom_q = nameof(albl_opening_bottom_q);
+        internal const string albl_opening_left_q = nameof(albl_opening_left_q);
+        internal const string albl_opening_line = nameof(albl_opening_line);
+        internal const string albl_opening_middle = nameof(albl_opening_middle);
+        internal const string albl_opening_right_q = nameof(albl_opening_right_q);
+        internal const string albl_opening_top_q = nameof(albl_opening_top_q);
+        internal const string albl_outside = nameof(albl_outside);
+        internal const string albl_overwrite_selected = nameof(albl_overwrite_selected);
+        internal const string albl_part = nameof(albl_part);
+        internal const string albl_part_and_cut = nameof(albl_part_and_cut);
+        internal const string albl_plastic = nameof(albl_plastic);
+        internal const string albl_plate_object = nameof(albl_plate_object);
+        internal const string albl_positive_x = nameof(albl_positive_x);
+        internal const string albl_positive_y = nameof(albl_positive_y);
+        internal const string albl_positive_z = nameof(albl_positive_z);
+        internal const string albl_precast = nameof(albl_precast);
+        internal const string albl_predefined = nameof(albl_predefined);
+        internal const string albl_profile_free = nameof(albl_profile_free);
+        internal const string albl_profile_object_horizontal = nameof(albl_profile_object_horizontal);
+        internal const string albl_profile_object_vertical = nameof(albl_profile_object_vertical);
+        internal const string albl_remove = nameof(albl_remove);
+        internal const string albl_right = nameof(albl_right);
+        internal const string albl_shelf_object_horizontal = nameof(albl_shelf_object_horizontal);
+        internal const string albl_shelf_object_vertical = nameof(albl_shelf_object_vertical);
+        internal const string albl_short = nameof(albl_short);
+        internal const string albl_split_by_parts = nameof(albl_split_by_parts);
+        internal const string albl_split_plate = nameof(albl_split_plate);
+        internal const string albl_stanchion = nameof(albl_stanchion);
+        internal const string albl_start = nameof(albl_start);
+        internal const string albl_timber = nameof(albl_timber);
+        internal const string albl_top = nameof(albl_top);
+        internal const string albl_trim_line = nameof(albl_trim_line);
+        internal const string albl_tube_double = nameof(albl_tube_double);
+        internal const string albl_tube_left = nameof(albl_tube_left);
+        internal const string albl_tube_middle = nameof(albl_tube_middle);
+        internal const string albl_tube_right = nameof(albl_tube_right);
+        internal const string albl_window = nameof(albl_window);
+        internal const string albl_zone_minus_one = nameof(albl_zone_minus_one);
+        internal const string albl_zone_minus_three = nameof(albl_zone_minus_three);
+        internal const string albl_zone_minus_two = nameof(albl_zone_minus_two);
+        internal const string albl_zone_none = nameof(albl_zone_none);
+        internal const string albl_zone_one = nameof(albl_zone_one);
+        internal const string albl_zone_six = nameof(albl_zone_six);
+        internal const string albl_zone_three = nameof(albl_zone_three);
+        internal const string albl_zone_two = nameof(albl_zone_two);
+        internal const string albl_zone_zero = nameof(albl_zone_zero);
     }
 }

@@ -109,19 +109,10 @@ namespace Brimeto.Auth
             return response;
         }
 
+        /// <summary>AccessDenied means an invalid token (as for the profile); other codes are unknown errors.</summary>
         private static AuthenticationResult GetResult(string errorCode)
         {
-            switch (errorCode)
-            {
-                case "AccessDenied":
-                    return AuthenticationResult.INVALID_TOKEN;
-                case "TokenExpired":
-                    return AuthenticationResult.EXPIRED_TOKEN;
-                case "Timeout":
-                    return AuthenticationResult.TIMEOUT;
-                default:
-                    return AuthenticationResult.UNKNOWN_ERROR;
-            }
+            return errorCode == "AccessDenied" ? AuthenticationResult.INVALID_TOKEN : AuthenticationResult.UNKNOWN_ERROR;
         }
     }
 

@@ -21,7 +21,6 @@ using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using TimberFrame.PluginCode.DirectModification.Features;
-using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.Plugin.ViewModels;
 using Vector3 = Tekla.Common.Geometry.Vector3;

@@ -107,8 +107,7 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                     SessionHandler.SaveMainElectraGroup(Input.Session, ActiveControl.Electra, SelectedMainGroup.Guid);
                     manager.Attach(new ElectraManipulator(Input, SelectedMainGroup));
                     var boxes = SelectedMainGroup.SingleGroups
-                        .SelectMany(s => new[] { s.CenterBox }.Concat(s.BottomBoxes ?? []).Concat(s.RightBoxes ?? []).Concat(s.TopBoxes ?? []).Concat(s.LeftBoxes ?? []))
-                        .Where(s => s != null);
+                        .SelectMany(s => new[] { s.CenterBox }.Concat(s.BottomBoxes).Concat(s.RightBoxes).Concat(s.TopBoxes).Concat(s.LeftBoxes));
                     foreach (var box in boxes)
                     {
                         manager.Attach(new ElectraBoxManipulator(Input, box));

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using Fusion;
-using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
@@ -133,17 +132,17 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     manager.Attach(new CutOperationManipulator(Input, part, cutOperation));
                 }
 
-                foreach (var booleanBeam in part.BooleanBeams ?? [])
+                foreach (var booleanBeam in part.BooleanBeams)
                 {
                     manager.Attach(new BooleanPartManipulator(Input, part, booleanBeam));
                 }
 
-                foreach (var booleanContour in part.BooleanContours ?? [])
+                foreach (var booleanContour in part.BooleanContours)
                 {
                     manager.Attach(new BooleanContourManipulator(Input, booleanContour));
                 }
 
-                foreach (var booleanPolyBeam in part.BooleanPolyBeams ?? [])
+                foreach (var booleanPolyBeam in part.BooleanPolyBeams)
                 {
                     manager.Attach(new BooleanPolyBeamManipulator(Input, booleanPolyBeam));
                 }

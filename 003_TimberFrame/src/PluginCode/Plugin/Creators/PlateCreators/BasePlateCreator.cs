@@ -1,4 +1,3 @@
-
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Policy;
@@ -48,5 +47,5 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators
                     opening.GetPlateOffsets(plate).Select(offset => -offset).ToList()).GetPoints())
                 .ToList();
         }
-}
+    }
 }

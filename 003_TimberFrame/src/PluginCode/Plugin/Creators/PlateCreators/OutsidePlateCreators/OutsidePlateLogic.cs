@@ -46,13 +46,13 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.OutsidePlateCreat
             {
                 // The plate's offsets first, then its outside offsets, as the other outside layers.
                 var plateContourPoints = new OffsetCreator(framePoints, _plate.GetOffsets(_input)).GetPoints();
-                plateContourPoints = new OffsetCreator(plateContourPoints, _plate.OutsideOffsets ?? new List<double>()).GetPoints();
+                plateContourPoints = new OffsetCreator(plateContourPoints, _plate.OutsideOffsets).GetPoints();
 
                 // Layers before this one lie underneath it, so it moves outward (-AxisY) by their
                 // plate thickness or batten width.
                 var offsetMove = _frame.OutsidePlates.Take(index).Sum(s => s.ObjectPlateType == ObjectPlateType.Plate
                     ? s.PlateQ.Thickness
-                    : s.OutsideProfile?.BattenQ.GetWidth() ?? 0);
+                    : s.OutsideProfile.BattenQ.GetWidth());
                 plateContourPoints = plateContourPoints.Translate(offsetMove * -_input.PickerInput.AxisY)
                     .GetReorderedPointsInDirection(_input.PickerInput.StartPointForReordering, _input.PickerInput.AxisX);
                 _plate.Contour = plateContourPoints;

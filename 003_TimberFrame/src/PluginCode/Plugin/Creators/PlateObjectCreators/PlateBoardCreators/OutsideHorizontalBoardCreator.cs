@@ -56,13 +56,13 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
             try
             {
                 var plateContourPoints = new OffsetCreator(_points, _plate.GetOffsets(_input)).GetPoints();
-                plateContourPoints = new OffsetCreator(plateContourPoints, _plate.OutsideOffsets ?? new List<double>()).GetPoints();
+                plateContourPoints = new OffsetCreator(plateContourPoints, _plate.OutsideOffsets).GetPoints();
 
                 // Layers before this one lie underneath it: it moves outward (-AxisY) by their
                 // plate thickness or batten width.
                 var offsetMove = _input.ViewModel.General.Frame.OutsidePlates.Take(_index).Sum(s => s.ObjectPlateType == ObjectPlateType.Plate
                     ? s.PlateQ.Thickness
-                    : s.OutsideProfile?.BattenQ.GetWidth() ?? 0);
+                    : s.OutsideProfile.BattenQ.GetWidth());
                 plateContourPoints = plateContourPoints.Translate(offsetMove * -_input.PickerInput.AxisY)
                     .GetReorderedPointsInDirection(_input.PickerInput.StartPointForReordering, _input.PickerInput.AxisX);
 
@@ -98,7 +98,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
                 var edges = restrictedFace.GetEdgeSegments().Concat(restrictedFace.GetCutEdgeSegments()).ToList();
 
                 var level = _board.StartOffset;
-                foreach (var distance in new[] { 0.0 }.Concat(_board.Distances ?? new List<double>()))
+                foreach (var distance in new[] { 0.0 }.Concat(_board.Distances))
                 {
                     level += distance;
                     if (level > top - _board.EndOffset)
