@@ -116,7 +116,7 @@ namespace TimberFrame.DashboardCode.Controls
         {
             try
             {
-                var checker = new BvxChecker(new ProgressReporter(progress => Progress = progress), BvxNames ?? string.Empty);
+                var checker = new BvxChecker(new ProgressReporter(progress => Progress = progress), BvxNames);
                 BvxLogs = new ObservableCollection<BvxLog>(checker.Create());
             }
             catch (Exception e)
