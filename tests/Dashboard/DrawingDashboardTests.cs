@@ -32,20 +32,7 @@ namespace TimberFrame.Tests.Dashboard
             return drawing;
         }
 
-        private static List<StraightDimensionSet> DimensionSets(Drawing drawing)
-        {
-            var sets = new List<StraightDimensionSet>();
-            var objects = drawing.GetSheet().GetAllObjects();
-            while (objects.MoveNext())
-            {
-                if (objects.Current is StraightDimensionSet set)
-                {
-                    sets.Add(set);
-                }
-            }
-
-            return sets;
-        }
+        private static List<StraightDimensionSet> DimensionSets(Drawing drawing) => Objects(drawing).OfType<StraightDimensionSet>().ToList();
 
         private static (double, double, double)[] Points(StraightDimensionSet set) =>
             set.Points.Select(p => (System.Math.Round(p.X), System.Math.Round(p.Y), System.Math.Round(p.Z))).ToArray();

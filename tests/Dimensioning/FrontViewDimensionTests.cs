@@ -7,6 +7,7 @@ using Tekla.Structures.Model;
 using Tekla.Structures.ObjectDimensioningModel;
 using TimberFrame.DashboardCode.DrawingControls.Models;
 using TimberFrame.Example;
+using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Tests.Plugin;
 using Xunit;
 
@@ -34,7 +35,7 @@ namespace TimberFrame.Tests.Dimensioning
             var studs = wall.StudPositions(2700);
             var faces = studs.Skip(2).Take(studs.Count - 4).Select(x => x - 19);
             Assert.Equal(new[] { 0.0 }.Concat(faces).Concat(new[] { 3000.0 }), points.Select(p => Math.Round(p.X, 1)));
-            var topPlate = wall.Objects.OfType<Beam>().Single(b => Track(b) == "TOP_TRACK");
+            var topPlate = wall.Objects.OfType<Beam>().Single(b => b.GetUserAttributeProperty<string>("TQ_DIM_NAME") == "TOP_TRACK");
             var bottomPlate = (Beam)wall.Objects.OfType<Beam>().First().GetAssembly().GetMainPart();
             Assert.All(points, p => Assert.Equal(topPlate.StartPoint.Z - bottomPlate.StartPoint.Z, p.Y, 3));
         }
@@ -49,13 +50,6 @@ namespace TimberFrame.Tests.Dimensioning
 
             Assert.Null(Program.Dimension(wall.Beams("STIJL")[0].Identifier.ID, rule));
             Assert.Same(workPlane, new Model().GetWorkPlaneHandler().GetCurrentTransformationPlane());
-        }
-
-        private static string Track(Beam beam)
-        {
-            var name = string.Empty;
-            beam.GetUserProperty("TQ_DIM_NAME", ref name);
-            return name;
         }
     }
 }

@@ -10,7 +10,6 @@ using Tekla.Structures.Model;
 using TimberFrame.PluginCode.DirectModification.Manipulators.AnchorManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators;
 using TimberFrame.PluginCode.DirectModification.Pickers;
-using TimberFrame.PluginCode.DirectModification.Pickers.CutOperationPickers;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
 using Xunit;
 
@@ -83,9 +82,7 @@ namespace TimberFrame.Tests.DirectModification
             picker.OnPickPointCompletedEvent += args => picked = args;
 
             picker.StartPicking();
-            wall.Connection.Picker.Hover(new Vector3(100, 70, 19), bottom, stud);
-            var highlighted = wall.Connection.GraphicsDrawer.Graphics.Count(g => g.Kind == "Mesh");
-            wall.Connection.Picker.Pick(new Vector3(100, 70, 19), bottom);
+            var highlighted = wall.HoverAndPick(new Vector3(100, 70, 19), bottom, stud);
 
             Assert.Equal(6, highlighted);
             Assert.Equal(bottom.Identifier.GUID, ((Part)picked.Object.Object).Identifier.GUID);
@@ -103,23 +100,6 @@ namespace TimberFrame.Tests.DirectModification
             Assert.Equal(new Vector3(6000, 0, 338), wall.Stored.General.Frame.EndQ.DummyNegativeEnd);
             var endStud = wall.Beams("STIJL").OrderByDescending(b => b.StartPoint.X).First();
             Assert.Equal(338, Math.Min(endStud.StartPoint.Z, endStud.EndPoint.Z), 0);
-        }
-
-        [Fact]
-        public void ThreePicksGiveTheCutsPoints()
-        {
-            var wall = new SelectedWall();
-            var picker = new CutOperationPicker(wall.Setup);
-            List<Vector3> cut = null;
-            picker.OnPickPointsCompletedEvent += points => cut = points.ToList();
-
-            picker.Create();
-            wall.Connection.Picker.Pick(new Vector3(0, 0, 2000));
-            wall.Connection.Picker.Pick(new Vector3(1000, 0, 2700));
-            wall.Connection.Picker.Pick(new Vector3(0, 100, 2700));
-
-            Assert.Equal(new[] { new Vector3(0, 0, 2000), new Vector3(1000, 0, 2700), new Vector3(0, 100, 2700) }, cut);
-            Assert.Null(wall.Connection.Picker.Current);
         }
     }
 }

@@ -3,21 +3,17 @@ using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.Common.Geometry;
-using TimberFrame.PluginCode.DirectModification.Manipulators.DetailManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraTubeManipulators;
-using TimberFrame.PluginCode.DirectModification.Manipulators.NailLineManipulators;
 using TimberFrame.PluginCode.DirectModification.Pickers.ElectraPickers;
-using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.NailLineCreators.Models;
 using Xunit;
 
 namespace TimberFrame.Tests.DirectModification
 {
     /// <summary>
-    /// Electra, nail lines and details: the manipulators and the picker run from their constructors
-    /// (their callers, the panel's view models, run in tests/Panel).
+    /// Electra: the manipulators and the picker run from their constructors (their callers, the
+    /// panel's view models, run in tests/Panel, as do nail-line selection and the detail handle).
     /// </summary>
     public class ElectraNailLineAndDetailTests
     {
@@ -69,40 +65,10 @@ namespace TimberFrame.Tests.DirectModification
             picker.OnPickPointCompletedEvent += args => picked = args;
 
             picker.StartPicking();
-            wall.Connection.Picker.Hover(new Vector3(19, 70, 1000), stud);
-            var highlighted = wall.Connection.GraphicsDrawer.Graphics.Count(g => g.Kind == "Mesh");
-            wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), stud);
+            var highlighted = wall.HoverAndPick(new Vector3(19, 70, 1000), stud);
 
             Assert.Equal(6, highlighted);
             Assert.Same(stud, picked.Object.Object);
-        }
-
-        [Fact]
-        public void SelectingANailLineSendsItToThePanel()
-        {
-            var wall = new SelectedWall();
-            var nailLine = wall.Setup.ViewModel.General.NailLineOutside;
-            var line = new SingleNailLine { NegativeEnd = new Vector3(0, 0, 100), PositiveEnd = new Vector3(6000, 0, 100) };
-            nailLine.NailLines = new List<SingleNailLine> { line };
-            wall.Attach(new NailLineManipulator(wall.Setup, nailLine));
-            var handle = wall.Handles<SegmentHandle>().Single();
-
-            handle.Select();
-            handle.Select(false);
-
-            Assert.Equal(("BritemexTimberFrame_NailLineSender", (object)line), wall.Panel.Calls.Single());
-        }
-
-        [Fact]
-        public void ADetailGetsAHandleAtItsPlace()
-        {
-            var wall = new SelectedWall();
-            var detail = Detail.GetDefault();
-            detail.Location = new Vector3(1500, 0, 2700);
-            wall.Attach(new DetailManipulator(wall.Setup, detail));
-
-            var handle = wall.Handles<PointHandle>().Single();
-            Assert.Equal((new Vector3(1500, 0, 2700), (object)detail), (handle.Location, handle.Tag));
         }
     }
 }

@@ -116,9 +116,7 @@ namespace TimberFrame.Tests.DirectModification
             picker.OnPickPointCompletedEvent += args => picked = args;
 
             picker.StartPicking();
-            wall.Connection.Picker.Hover(new Vector3(19, 70, 1000), stud);
-            var highlighted = wall.Connection.GraphicsDrawer.Graphics.Count(g => g.Kind == "Mesh");
-            wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), stud);
+            var highlighted = wall.HoverAndPick(new Vector3(19, 70, 1000), stud);
 
             Assert.Equal(6, highlighted);
             Assert.Same(stud, picked.Object.Object);

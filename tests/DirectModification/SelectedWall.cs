@@ -3,6 +3,7 @@ using System.Linq;
 using Fusion;
 using Tekla.BIM.DirectManipulation.Features;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
+using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Base;
@@ -48,22 +49,21 @@ namespace TimberFrame.Tests.DirectModification
         public MainWindowViewModel Stored => Wall.Component.GetMainWindowViewModel<MainWindowViewModel>();
 
         /// <summary>The objects the wall's plug-in made in its last run.</summary>
-        public List<ModelObject> Objects()
-        {
-            var objects = new List<ModelObject>();
-            var children = Wall.Component.GetChildren();
-            while (children.MoveNext())
-            {
-                objects.Add(children.Current);
-            }
-
-            return objects;
-        }
+        public List<ModelObject> Objects() => new Wall(Wall.Component).Objects;
 
         /// <summary>True when none of the given objects is left: the plug-in ran again and made new ones.</summary>
         public bool RanAgain(List<ModelObject> before) => !Objects().Select(o => o.Identifier.ID).Intersect(before.Select(o => o.Identifier.ID)).Any();
 
-        public List<Beam> Beams(string name) => Objects().OfType<Beam>().Where(b => b.Name == name).ToList();
+        public List<Beam> Beams(string name) => new Wall(Wall.Component).Beams(name);
+
+        /// <summary>Hovers over the parts, then picks the first: the meshes the hover highlighted.</summary>
+        public int HoverAndPick(Vector3 point, params object[] parts)
+        {
+            Connection.Picker.Hover(point, parts);
+            var highlighted = Connection.GraphicsDrawer.Graphics.Count(g => g.Kind == "Mesh");
+            Connection.Picker.Pick(point, parts[0]);
+            return highlighted;
+        }
     }
 
     /// <summary>The side panel as the host sees it: records each published method called, with its argument.</summary>

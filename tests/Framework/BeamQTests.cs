@@ -1,6 +1,7 @@
 using Tekla.Common.Geometry;
 using Tekla.Structures;
 using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using Xunit;
 
@@ -29,9 +30,7 @@ namespace TimberFrame.Tests.Framework
             Assert.Equal(Position.RotationEnum.TOP, stored.Position.Rotation);
             Assert.Equal(2700, stored.EndPoint.Z);
             Assert.Equal(beamQ.Guid, stored.Identifier.GUID.ToString());
-            var guid = string.Empty;
-            stored.GetUserProperty("GUID", ref guid);
-            Assert.Equal(beamQ.Guid, guid);
+            Assert.Equal(beamQ.Guid, stored.GetUserAttributeProperty<string>("GUID"));
         }
     }
 }

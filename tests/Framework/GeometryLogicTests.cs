@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using TimberFrame.Framework.BaseLogics.Splitters;
 using Xunit;
 
@@ -16,19 +15,6 @@ namespace TimberFrame.Tests.Framework
         };
 
         [Fact]
-        public void OffsetCreatorMovesEachEdgeByItsOffsetAndTheRestByTheDefault()
-        {
-            var points = new OffsetCreator(Wall, new List<double> { 100, 50 }, 10).GetPoints();
-
-            Assert.Equal(4, points.Count);
-            // bottom edge moved 100 inward, end edge 50, top and start edges by the default 10
-            Assert.Equal(new Vector3(10, 0, 100), points[0].Round(3));
-            Assert.Equal(new Vector3(5950, 0, 100), points[1].Round(3));
-            Assert.Equal(new Vector3(5950, 0, 2690), points[2].Round(3));
-            Assert.Equal(new Vector3(10, 0, 2690), points[3].Round(3));
-        }
-
-        [Fact]
         public void BoundaryPointsOfASlopedOutlineAreItsBoundingRectangle()
         {
             var sloped = new List<Vector3> { new Vector3(0, 0, 0), new Vector3(4000, 0, 0), new Vector3(4000, 0, 3000), new Vector3(0, 0, 2000) };
@@ -38,17 +24,6 @@ namespace TimberFrame.Tests.Framework
             Assert.Equal(4, boundary.Count);
             Assert.Contains(new Vector3(0, 0, 3000), boundary.Select(p => p.Round(3)));
             Assert.Equal(4000 * 3000, new Tekla.BIM.Geometry.Face3(boundary).Area(), 3);
-        }
-
-        [Fact]
-        public void ResizeFromBothSidesCutsTheEndThenTheStart()
-        {
-            var segment = new Segment3(new Vector3(0, 0, 0), new Vector3(100, 0, 0));
-
-            var resized = segment.ResizeFromBothSides(10, 20);
-
-            Assert.Equal(new Vector3(10, 0, 0), resized.NegativeEnd);
-            Assert.Equal(new Vector3(80, 0, 0), resized.PositiveEnd);
         }
 
         [Fact]

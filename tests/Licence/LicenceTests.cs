@@ -63,22 +63,16 @@ namespace TimberFrame.Tests.Licence
         }
 
         [Fact]
-        public void NobodySignedInGivesTheEmptyProfile()
-        {
-            var profile = LicenseLogic.GetProfile();
-
-            Assert.Equal(new[] { "", "", "", "", "" }, new[] { profile.Name, profile.Surname, profile.Company, profile.SupportEmail, profile.Email });
-        }
-
-        [Fact]
         public void ANotFoundLicenceOpensTheTrialWindowWhichRefusesAnInvalidEmailBeforeAskingAndThenShowsTheServersRefusal()
         {
             LicenseTrialWindowViewModel trial = null;
+            (string, string, string) prefilled = default;
             bool closedAfterInvalidEmail = true;
             string[] messagesAfterInvalidEmail = null;
             _host.UI.DialogShown += viewModel =>
             {
                 trial = (LicenseTrialWindowViewModel)viewModel;
+                prefilled = (trial.Customer.Name, trial.Customer.Email, trial.Customer.Company);
                 trial.Customer.Name = "Jan de Vries";
                 trial.Customer.Company = "Houtbouw";
                 trial.Customer.Email = "jan.houtbouw.example";
@@ -92,6 +86,8 @@ namespace TimberFrame.Tests.Licence
             var result = LicenseLogic.CheckLicense(_host);
 
             Assert.Null(result);
+            // Nobody signed in: the customer is filled from the empty profile.
+            Assert.Equal((" ", "", ""), prefilled);
             Assert.False(closedAfterInvalidEmail);
             Assert.EndsWith("Ongeldig emailadres: Vul een geldig email adres in.", messagesAfterInvalidEmail.Single());
             Assert.DoesNotContain(File.ReadAllLines(Logger.FilePath).TakeWhile(line => !line.Contains("Ongeldig")), line => line.Contains("Checking license"));

@@ -95,7 +95,8 @@ namespace TimberFrame.Tests.Panel
             panel.Wall.Connection.Picker.Pick(new Vector3(0, 100, 100));
 
             var cut = panel.Wall.Stored.General.Frame.BottomQ.CutOperations.Single();
-            Assert.Equal((new Vector3(0, 0, 100), new Vector3(500, 0, 0)), (cut.StartPoint, cut.EndPoint));
+            Assert.Equal((new Vector3(0, 0, 100), new Vector3(500, 0, 0), new Vector3(0, 100, 100)), (cut.StartPoint, cut.EndPoint, cut.ThirdPoint));
+            Assert.Null(panel.Wall.Connection.Picker.Current);
 
             profiles.SelectedCutOperation = profiles.BeamQ.CutOperations.Single();
             profiles.RemoveCut();

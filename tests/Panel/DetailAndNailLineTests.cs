@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Tekla.BIM.DirectManipulation.Services.Interaction;
+using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
 using TimberFrame.PanelCode.SubControls.DetailControls;
 using TimberFrame.PanelCode.SubControls.DetailControls.SubSetting;
@@ -9,7 +11,6 @@ using TimberFrame.PluginCode.DirectModification.Manipulators.DetailManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.NailLineManipulators;
 using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.NailLineCreators.Models;
 using Xunit;
 using static TimberFrame.Communicators.Communicator;
 
@@ -45,6 +46,7 @@ namespace TimberFrame.Tests.Panel
             var details = Details(panel);
             var loaded = Detail.GetDefault();
             loaded.OpeningGuid = panel.Wall.Setup.ViewModel.General.Openings[0].Guid;
+            loaded.Location = new Vector3(1500, 0, 2700);
 
             details.SourceChangedCommand(new SubSaveLoadPanelControlEventArgs { Object = new DetailSubSetting { Details = new List<Detail> { loaded } } });
             var feature = new ModifyFeature();
@@ -54,6 +56,9 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal("Activate_BritemexTimberFrame_DetailControl", panel.Wall.Panel.Calls.Last().Method);
             Assert.Equal(loaded.Guid, details.SelectedDetail.Guid);
             Assert.Single(panel.Wall.Manipulators<DetailManipulator>());
+            // The detail's handle at its place.
+            var handle = Assert.Single(panel.Wall.Handles<PointHandle>(), h => h.Tag is Detail);
+            Assert.Equal((new Vector3(1500, 0, 2700), (object)details.SelectedDetail), (handle.Location, handle.Tag));
             Assert.Single(panel.Wall.Beams("DETAILLABEL"));
         }
 
@@ -90,12 +95,16 @@ namespace TimberFrame.Tests.Panel
         [Fact]
         public void ANailLineSentThroughTheHostIsSelected()
         {
-            var panel = new OpenPanel();
+            var panel = new OpenPanel("{\"General\": {\"NailLineOutside\": {\"OverwriteLogic\": true, " +
+                "\"NailLines\": [{\"NegativeEnd\": {\"X\": 0, \"Y\": 0, \"Z\": 100}, \"PositiveEnd\": {\"X\": 6000, \"Y\": 0, \"Z\": 100}}]}}}");
             var nailLines = NailLines(panel);
-            var line = new SingleNailLine();
+            var line = panel.Wall.Setup.ViewModel.General.NailLineOutside.NailLines.Single();
+            var handle = panel.Wall.Handles<SegmentHandle>().Single();
 
-            panel.Host.Invoke<BritemexTimberFrame_NailLineSender>(m => m(line));
+            handle.Select();
+            handle.Select(false);
 
+            Assert.Equal(("BritemexTimberFrame_NailLineSender", (object)line), panel.Wall.Panel.Calls.Last());
             Assert.Same(line, nailLines.SelectedSingleNailLine);
         }
     }

@@ -20,20 +20,6 @@ namespace TimberFrame.Tests.Panel
         private static GeneralControlViewModel General(OpenPanel panel) =>
             panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
 
-        private static double Phase(Part part)
-        {
-            var phase = 0.0;
-            part.GetUserProperty("PHASE", ref phase);
-            return phase;
-        }
-
-        private static string Text(ModelObject modelObject, string name)
-        {
-            var value = "";
-            modelObject.GetUserProperty(name, ref value);
-            return value;
-        }
-
         private static Vector3[] Outline(OpenPanel panel) => panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List()
             .Select(p => new Vector3(System.Math.Round(p.X, 3), System.Math.Round(p.Y, 3), System.Math.Round(p.Z, 3))).ToArray();
 
@@ -52,7 +38,7 @@ namespace TimberFrame.Tests.Panel
             panel.Wall.Setup.UpdatePlugin();
 
             Assert.Equal(7, panel.Wall.Stored.General.SelectedPhase.Phase.PhaseNumber);
-            Assert.All(panel.Wall.Objects().OfType<Part>(), part => Assert.Equal(7, Phase(part)));
+            Assert.All(panel.Wall.Objects().OfType<Part>(), part => Assert.Equal(7, part.GetUserAttributeProperty<double>("PHASE")));
         }
 
         [Fact]
@@ -69,9 +55,7 @@ namespace TimberFrame.Tests.Panel
 
             Assert.Equal(new[] { (10.0, 5.0), (30.0, 5.0) }, panel.Wall.Stored.General.Information.RcValues.Select(v => (v.Percentage, v.Rc)));
             Assert.True(panel.Wall.RanAgain(before));
-            var rc = 0.0;
-            panel.Wall.Beams("REGEL").First().GetAssembly().GetUserProperty("UDA_RC_VALUE", ref rc);
-            Assert.Equal(5, rc, 2);
+            Assert.Equal(5, panel.Wall.Beams("REGEL").First().GetAssembly().GetUserAttributeProperty<double>("UDA_RC_VALUE"), 2);
         }
 
         [Fact]
@@ -89,7 +73,7 @@ namespace TimberFrame.Tests.Panel
             panel.Wall.Setup.UpdatePlugin();
 
             Assert.Contains(panel.Wall.Stored.General.AssemblyProperty.UserDefinedAttributes, a => a.Name == "PANEL_NOTE" && a.Value == "gips");
-            Assert.Equal("gips", Text(panel.Wall.Beams("REGEL").First().GetAssembly(), "PANEL_NOTE"));
+            Assert.Equal("gips", panel.Wall.Beams("REGEL").First().GetAssembly().GetUserAttributeProperty<string>("PANEL_NOTE"));
         }
 
         [Fact]

@@ -62,10 +62,19 @@ namespace TimberFrame.Tests.Panel
             feature.Activate(panel.Wall.Args);
             feature.SuggestRefresh(panel.Wall.Args);
 
+            // The overlay passes its activation on to the main control, which ModifyFeature activates too.
+            Assert.Equal(new[]
+            {
+                "Panels_SetIsTabVisible", "Panels_Show", "Activate_BritemexTimberFrame_OverlayControl", "Activate_BritemexTimberFrame_MainControl",
+                "Activate_BritemexTimberFrame_MainControl", "Activate_BritemexTimberFrame_GeneralControl"
+            }, panel.Wall.Panel.Calls.Select(c => c.Method));
             Assert.Equal(panel.Wall.Wall.Component.Identifier.ID, overlay.Input.Component.Identifier.ID);
             Assert.Same(overlay.Input, general.Input);
             Assert.Null(opening.Input);
             Assert.Single(panel.Wall.Manipulators<FrameManipulator>());
+            // The base points labelled.
+            var labels = panel.Wall.Connection.GraphicsDrawer.Graphics.Where(g => g.Kind == "Text").ToList();
+            Assert.Equal(new[] { "Start (0, 0, 0)", "End (6000, 0, 0)" }, labels.Select(g => $"{g.Text} {g.Points[0]}"));
         }
 
         [Fact]
@@ -80,10 +89,15 @@ namespace TimberFrame.Tests.Panel
 
             feature.SuggestRefresh(panel.Wall.Args);
 
+            Assert.Equal("Activate_BritemexTimberFrame_OpeningControl", panel.Wall.Panel.Calls.Last().Method);
             Assert.Null(general.Input);
             Assert.Equal(1210, opening.SelectedOpening.Width);
             Assert.Single(panel.Wall.Manipulators<OpeningWidthManipulator>());
             Assert.Empty(panel.Wall.Manipulators<FrameManipulator>());
+
+            // Leaving the wall empties the panel.
+            feature.Deactivate();
+            Assert.Equal(11, panel.Wall.Panel.Calls.Count(c => c.Method.StartsWith("Activate_") && c.Argument == null));
         }
     }
 }

@@ -40,22 +40,15 @@ namespace TimberFrame.Tests.Panel
         private static ViewModelSetup SelectedAgain(OpenPanel panel) => new ViewModelSetup(panel.Wall.Wall.Component, panel.Wall.Args);
 
         [Fact]
-        public void ThePlatesSectionSelectsTheFirstOutsidePlateWithItsSplitLineHandles()
-        {
-            var panel = new OpenPanel();
-            var plates = Plates(panel);
-
-            Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.OutsidePlates[0], plates.SelectedOutsidePlate);
-            Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.InsidePlates[0], plates.SelectedInsidePlate);
-            Assert.Single(panel.Wall.Manipulators<PlateManipulator>());
-            Assert.Single(panel.Wall.Manipulators<HorizontalPlateManipulator>());
-        }
-
-        [Fact]
         public void RemovingTheOutsidePlateTakesItsSheetsAwayAndAddingOneBringsThemBack()
         {
             var panel = new OpenPanel();
             var plates = Plates(panel);
+            // The section selects the first plate of each side, with its split line handles.
+            Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.OutsidePlates[0], plates.SelectedOutsidePlate);
+            Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.InsidePlates[0], plates.SelectedInsidePlate);
+            Assert.Single(panel.Wall.Manipulators<PlateManipulator>());
+            Assert.Single(panel.Wall.Manipulators<HorizontalPlateManipulator>());
             Assert.NotEmpty(Sheets(panel, "RWH"));
 
             plates.RemoveOutsidePlate();

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PanelCode.SubControls.ElectraControls;
 using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
@@ -113,12 +114,7 @@ namespace TimberFrame.Tests.Panel
             openings.OpenUdaProperties();
             panel.Wall.Setup.UpdatePlugin();
 
-            Assert.Single(panel.Wall.Objects().OfType<ContourPlate>(), p =>
-            {
-                var value = "";
-                p.GetUserProperty("PANEL_NOTE", ref value);
-                return value == "raam";
-            });
+            Assert.Single(panel.Wall.Objects().OfType<ContourPlate>(), p => p.GetUserAttributeProperty<string>("PANEL_NOTE") == "raam");
         }
     }
 }

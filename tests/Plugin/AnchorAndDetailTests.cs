@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
 using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
     public class AnchorAndDetailTests
     {
-        private static Wall General(string general) => new Wall(Wall.Rectangle(6000, 2700, $"{{\"General\": {general}}}"));
-
         private static Point Start(ModelObject part) => ((Part)part).GetCenterLine(false).Cast<Point>().First();
 
         private static Point Middle(Part part)
@@ -18,15 +18,6 @@ namespace TimberFrame.Tests.Plugin
             var line = part.GetCenterLine(false).Cast<Point>().ToList();
             return new Point((line[0].X + line[1].X) / 2, (line[0].Y + line[1].Y) / 2, (line[0].Z + line[1].Z) / 2);
         }
-
-        private static string Uda(ModelObject modelObject, string name)
-        {
-            var value = "";
-            modelObject.GetUserProperty(name, ref value);
-            return value;
-        }
-
-        private static string Vector(double x, double z) => $"{{\"X\": {x}, \"Y\": 0, \"Z\": {z}}}";
 
         [Fact]
         public void AnchorsAreSpacedByNumberTargetOrExactDistances()
@@ -41,7 +32,7 @@ namespace TimberFrame.Tests.Plugin
             // Bottom: snapped to the outline's corners, 300 in from each end, five anchors.
             Assert.Equal(new[] { 300.0, 1650, 3000, 4350, 5700 }, Row(0));
             Assert.Equal(new[] { 0.0, 1000, 2000, 3000, 4000, 5000, 6000 }, Row(2700));
-            Assert.All(anchors.Where(a => Math.Abs(Start(a).Z - 2700) < 1), a => Assert.Equal("top", Uda(a, "comment")));
+            Assert.All(anchors.Where(a => Math.Abs(Start(a).Z - 2700) < 1), a => Assert.Equal("top", a.GetUserAttributeProperty<string>("comment")));
             // Free: where it was drawn, at the exact distances.
             Assert.Equal(new[] { 500.0, 1000, 1700 }, Row(1000));
         }
@@ -57,18 +48,18 @@ namespace TimberFrame.Tests.Plugin
                 "{\"DetailLineLocation\": 3, \"Distances\": [1000]}]}");
 
             var labels = wall.Beams("DETAILLABEL");
-            Point Label(string number) => Middle(labels.Single(l => Uda(l, "DET_NUMBER") == number));
+            Point Label(string number) => Middle(labels.Single(l => l.GetUserAttributeProperty<string>("DET_NUMBER") == number));
             // On the opening's bottom member, 100 from its middle, and on its left member.
             Assert.Equal(3100, Label("D1").X, 2.0);
             Assert.Equal(1350, Label("D2").Z, 2.0);
             Assert.Equal(2347, Label("D2").X, 2.0);
             // A detail tied to no opening is dropped.
-            Assert.DoesNotContain(labels, l => Uda(l, "DET_NUMBER") == "D3");
+            Assert.DoesNotContain(labels, l => l.GetUserAttributeProperty<string>("DET_NUMBER") == "D3");
             // The bottom line: 1000 and 3000 from its middle.
             Assert.Equal(4000, Label("L1").X, 2.0);
             Assert.Equal(6000, Label("L2").X, 2.0);
             // The start line: its middle, then 1000 up and down, unnumbered.
-            var start = labels.Where(l => Uda(l, "DET_NUMBER") == "").Select(l => Middle(l).Z).OrderBy(z => z).ToList();
+            var start = labels.Where(l => l.GetUserAttributeProperty<string>("DET_NUMBER") == "").Select(l => Middle(l).Z).OrderBy(z => z).ToList();
             Assert.Equal(3, start.Count);
             Assert.All(start.Zip(new[] { 350.0, 1350, 2350 }, (z, expected) => (z, expected)), p => Assert.Equal(p.expected, p.z, 2.0));
             Assert.Equal(7, labels.Count);

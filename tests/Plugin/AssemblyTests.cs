@@ -2,28 +2,21 @@ using System;
 using System.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
 using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
     /// <summary>The wall's assembly and what the plug-in writes on it and on its parts; insulation.</summary>
     public class AssemblyTests
     {
-        private static Wall General(string general) => new Wall(Wall.Rectangle(6000, 2700, $"{{\"General\": {general}}}"));
-
         private static Assembly WallAssembly(Wall wall) => wall.Beams("REGEL").First().GetAssembly();
 
         private static double Number(ModelObject modelObject, string name)
         {
             var value = 0.0;
             Assert.True(modelObject.GetUserProperty(name, ref value), name);
-            return value;
-        }
-
-        private static string Text(ModelObject modelObject, string name)
-        {
-            var value = "";
-            modelObject.GetUserProperty(name, ref value);
             return value;
         }
 
@@ -55,10 +48,10 @@ namespace TimberFrame.Tests.Plugin
             var assembly = WallAssembly(wall);
             Assert.Equal("WAND", assembly.Name);
             Assert.Equal("WA", assembly.AssemblyNumber.Prefix);
-            Assert.Equal("gips", Text(assembly, "INSIDE_TOP"));
+            Assert.Equal("gips", assembly.GetUserAttributeProperty<string>("INSIDE_TOP"));
             Assert.Equal(2, Number(assembly, "LEVEL"));
             Assert.Equal(12.5, Number(assembly, "WEIGHT"));
-            Assert.Equal("", Text(assembly, "OUTSIDE_TOP"));
+            Assert.Equal("", assembly.GetUserAttributeProperty<string>("OUTSIDE_TOP"));
             Assert.All(wall.Objects.OfType<Part>(), part => Assert.Equal(assembly.Identifier.ID, part.GetAssembly().Identifier.ID));
             Assert.All(wall.Objects.OfType<Part>(), part => Assert.Equal(2, Number(part, "PHASE")));
         }

@@ -3,13 +3,12 @@ using System.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
     public class ElectraTests
     {
-        private static Wall General(string general) => new Wall(Wall.Rectangle(6000, 2700, $"{{\"General\": {general}}}"));
-
         private static double[] Heights(Part part) => part.GetCenterLine(false).Cast<Point>().Select(p => Math.Round(p.Z, 1)).ToArray();
 
         [Fact]

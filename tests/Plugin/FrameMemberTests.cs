@@ -4,18 +4,13 @@ using System.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
-    /// <summary>Slots, frame edges, joining pieces, horizontal studs and stud connections.</summary>
+    /// <summary>Slots, frame edges, horizontal studs and stud connections.</summary>
     public class FrameMemberTests
     {
-        private static Wall General(string general, double length = 6000) =>
-            new Wall(Wall.Rectangle(length, 2700, $"{{\"General\": {general}}}"));
-
-        private static List<Point> Line(Part part) =>
-            part.GetCenterLine(false).Cast<Point>().Select(p => new Point(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
-
         private static Beam Bottom(Wall wall) => wall.Beams("REGEL").Single(b => Line(b).All(p => p.Z < 38));
 
         private static Beam Top(Wall wall) => wall.Beams("REGEL").Single(b => Line(b).All(p => p.Z > 2600));
@@ -42,17 +37,6 @@ namespace TimberFrame.Tests.Plugin
             var edges = wall.Beams("REGEL").Where(b => b.Profile.ProfileString == "38*100").ToList();
             Assert.Equal(new[] { 2443.0, 2481 }, edges.Select(b => Line(b)[0].Z).OrderBy(z => z));
             Assert.All(wall.Beams("STIJL"), stud => Assert.Single(On<BooleanPart>(wall, stud)));
-        }
-
-        [Fact]
-        public void LongWallGetsJoiningPiecesAcrossTheLengthMark()
-        {
-            var wall = General("{\"Frame\": {\"MaxLength\": 7700}}", 9000);
-
-            var pieces = wall.Beams("REGEL").Where(b => Line(b).Min(p => p.X) < 7700 && Line(b).Max(p => p.X) > 7700).ToList();
-            Assert.Equal(2, pieces.Count);
-            Assert.Contains(pieces, b => Line(b)[0].Z == 57);
-            Assert.Contains(pieces, b => Line(b)[0].Z == 2643);
         }
 
         [Fact]

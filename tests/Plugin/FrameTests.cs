@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
@@ -29,7 +30,7 @@ namespace TimberFrame.Tests.Plugin
         {
             var wall = new Wall("{\"basePoints\": [[0,0,0],[6000,0,0]], \"outline\": [[0,0,0],[6000,0,0],[6000,0,3500],[0,0,2700]]}");
 
-            var top = Assert.Single(wall.Beams("REGEL").Where(b => Math.Abs(b.EndPoint.Z - b.StartPoint.Z) > 100));
+            var top = Assert.Single(wall.Beams("REGEL"), b => Math.Abs(b.EndPoint.Z - b.StartPoint.Z) > 100);
             Assert.Equal(800, Math.Abs(top.EndPoint.Z - top.StartPoint.Z), 0);
             Assert.True(wall.Objects.OfType<Tekla.Structures.Model.Fitting>().Any());
         }
@@ -43,6 +44,11 @@ namespace TimberFrame.Tests.Plugin
             Assert.Equal(2, bottom.Count);
             Assert.Equal(7700, Math.Max(bottom[0].StartPoint.X, bottom[0].EndPoint.X), 3);
             Assert.Equal(9000, Math.Max(bottom[1].StartPoint.X, bottom[1].EndPoint.X), 3);
+            // Joining pieces across the length mark, above the bottom plate and below the top plate.
+            var pieces = wall.Beams("REGEL").Where(b => Line(b).Min(p => p.X) < 7700 && Line(b).Max(p => p.X) > 7700).ToList();
+            Assert.Equal(2, pieces.Count);
+            Assert.Contains(pieces, b => Line(b)[0].Z == 57);
+            Assert.Contains(pieces, b => Line(b)[0].Z == 2643);
         }
 
         [Fact]

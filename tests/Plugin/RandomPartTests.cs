@@ -3,27 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
 using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
     /// <summary>Loose parts the user places: beams with copies and cuts, contours, poly parts, cutting and split parts.</summary>
     public class RandomPartTests
     {
-        private static Wall General(string general) => new Wall(Wall.Rectangle(6000, 2700, $"{{\"General\": {general}}}"));
-
-        private static List<Point> Line(Part part) =>
-            part.GetCenterLine(false).Cast<Point>().Select(p => new Point(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
-
-        private static string Uda(ModelObject modelObject, string name)
-        {
-            var value = "";
-            modelObject.GetUserProperty(name, ref value);
-            return value;
-        }
-
-        private static string Vector(double x, double z) => $"{{\"X\": {x}, \"Y\": 0, \"Z\": {z}}}";
-
         [Fact]
         public void RandomBeamIsCopiedAndEveryCopyGetsTheCuts()
         {
@@ -36,7 +24,7 @@ namespace TimberFrame.Tests.Plugin
 
             var parts = wall.Beams("RANDOM").OrderBy(b => Line(b)[0].X).ToList();
             Assert.Equal(new[] { 950.0, 1550, 2150 }, parts.Select(b => Line(b)[0].X));
-            Assert.All(parts, b => Assert.Equal(b.Identifier.GUID.ToString(), Uda(b, "RANDOM_GUID")));
+            Assert.All(parts, b => Assert.Equal(b.Identifier.GUID.ToString(), b.GetUserAttributeProperty<string>("RANDOM_GUID")));
             foreach (var (part, shift) in parts.Zip(new[] { 0.0, 600, 1200 }, (p, s) => (p, s)))
             {
                 Assert.Equal(shift, wall.Objects.OfType<Fitting>().Single(f => f.Father.Identifier.ID == part.Identifier.ID).Plane.Origin.X, 3);
@@ -56,7 +44,7 @@ namespace TimberFrame.Tests.Plugin
             Assert.Equal(new[] { 4000.0, 4500, 4500 }, contour.Contour.ContourPoints.Cast<Point>().Select(p => p.X));
             var poly = Assert.Single(wall.Objects.OfType<PolyBeam>(), p => p.Name == "RANDOM");
             Assert.Equal(new[] { 2000.0, 2000, 2400 }, Line(poly).Select(p => p.Z));
-            Assert.All(new Part[] { contour, poly }, p => Assert.Equal("RANDOM", Uda(p, "TQ_PART_TYPE")));
+            Assert.All(new Part[] { contour, poly }, p => Assert.Equal("RANDOM", p.GetUserAttributeProperty<string>("TQ_PART_TYPE")));
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
@@ -15,8 +16,6 @@ namespace TimberFrame.Tests.Plugin
             new Wall(Wall.Rectangle(6000, 2700, $"{{\"General\": {{\"Frame\": {{\"OutsidePlates\": [{layer}]}}{general}}}}}"));
 
         private static Point Round(Point p) => new Point(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1));
-
-        private static List<Point> Line(Part part) => part.GetCenterLine(false).Cast<Point>().Select(Round).ToList();
 
         private static List<Point> Contour(ContourPlate plate) => plate.Contour.ContourPoints.Cast<Point>().Select(Round).ToList();
 

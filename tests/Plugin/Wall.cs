@@ -50,6 +50,17 @@ namespace TimberFrame.Tests.Plugin
         public static string Rectangle(double length, double height, string settings = "{}") =>
             $"{{\"basePoints\": [[0,0,0],[{length},0,0]], \"outline\": [[0,0,0],[{length},0,0],[{length},0,{height}],[0,0,{height}]], \"settings\": {settings}}}";
 
+        /// <summary>A rectangular wall, 2700 high, placed with these general settings.</summary>
+        public static Wall General(string general, double length = 6000) =>
+            new Wall(Rectangle(length, 2700, $"{{\"General\": {general}}}"));
+
+        /// <summary>A point in the wall's plane as settings JSON.</summary>
+        public static string Vector(double x, double z) => $"{{\"X\": {x}, \"Y\": 0, \"Z\": {z}}}";
+
+        /// <summary>The part's centre line, rounded to 0.1.</summary>
+        public static List<Point> Line(Part part) =>
+            part.GetCenterLine(false).Cast<Point>().Select(p => new Point(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
+
         /// <summary>The x of each full-height stud between the start and end studs, left to right.</summary>
         public List<double> StudPositions(double height) => Beams("STIJL")
             .Where(b => Math.Abs(Math.Abs(b.EndPoint.Z - b.StartPoint.Z) - (height - 76)) < 1)
