@@ -33,17 +33,7 @@ namespace TimberFrame.Tests.Plugin
 
         public List<ModelObject> Objects { get; }
 
-        private static List<ModelObject> Children(Component component)
-        {
-            var objects = new List<ModelObject>();
-            var children = component.GetChildren();
-            while (children.MoveNext())
-            {
-                objects.Add(children.Current);
-            }
-
-            return objects;
-        }
+        private static List<ModelObject> Children(Component component) => component.GetChildren().Cast<ModelObject>().ToList();
 
         public List<Beam> Beams(string name) => Objects.OfType<Beam>().Where(b => b.Name == name).ToList();
 
