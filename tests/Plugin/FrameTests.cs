@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.Linq;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model.UI;
 using Xunit;
 using static TimberFrame.Tests.Plugin.Wall;
 
@@ -7,6 +10,19 @@ namespace TimberFrame.Tests.Plugin
 {
     public class FrameTests
     {
+        [Fact]
+        public void ThePlugInAsksForTheTwoBasePointsThenTheOutline()
+        {
+            var basePoints = new ArrayList { new Point(0, 0, 0), new Point(6000, 0, 0) };
+            var outline = new ArrayList { new Point(0, 0, 0), new Point(6000, 0, 0), new Point(6000, 0, 2700), new Point(0, 0, 2700) };
+            Picker.Picks.Enqueue(basePoints);
+            Picker.Picks.Enqueue(outline);
+
+            var input = new TimberFrame.PluginCode.Plugin.TimberFramePlugin().DefineInput();
+
+            Assert.Equal(new object[] { basePoints, outline }, input.Select(i => i.GetInput()));
+        }
+
         [Fact]
         public void RectangularWallGetsPlatesEndStudsAndStudsAtTheDistance()
         {

@@ -1,6 +1,6 @@
 // Stand-in for Tekla.Structures.Model.UI and Tekla.Structures.Model.Operations (the Tekla Structures
-// host's user interface): see README. Selections are set by the caller (the example host or a test);
-// no user picks here, prompts are not shown, macros are looked up in the macro folder and recorded.
+// host's user interface): see README. Selections and picks are set by the caller (the example host or
+// a test); prompts are not shown, macros are looked up in the macro folder and recorded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ namespace Tekla.Structures.Model.UI
         }
     }
 
-    /// <summary>Picks of the user: there is no user here, so every pick is interrupted.</summary>
+    /// <summary>Picks of the user: the caller queues them in <see cref="Picks"/> before they are asked for.</summary>
     public class Picker
     {
         public enum PickPointEnum
@@ -32,7 +32,17 @@ namespace Tekla.Structures.Model.UI
             PICK_POLYGON
         }
 
-        public ArrayList PickPoints(PickPointEnum type, string prompt) => throw new ApplicationException("User interrupt: " + prompt);
+        public static Queue<ArrayList> Picks { get; } = new Queue<ArrayList>();
+
+        public ArrayList PickPoints(PickPointEnum type, string prompt)
+        {
+            if (Picks.Count == 0)
+            {
+                throw new ApplicationException("User interrupt: " + prompt);
+            }
+
+            return Picks.Dequeue();
+        }
     }
 }
 
