@@ -184,21 +184,22 @@ namespace TimberFrame.Example
             return merged;
         }
 
-        private static void FillFromDefaults(JToken given, JToken defaults)
+        private static void FillFromDefaults(JToken given, JToken defaults, Func<object> newItem = null)
         {
             if (given is JObject givenObject)
             {
                 foreach (var property in givenObject.Properties().ToList())
                 {
-                    var template = ItemDefaults.TryGetValue(property.Name, out var item) ? JObject.FromObject(item()) : (defaults as JObject)?[property.Name];
-                    FillFromDefaults(property.Value, template);
+                    ItemDefaults.TryGetValue(property.Name, out var item);
+                    FillFromDefaults(property.Value, (defaults as JObject)?[property.Name], item);
                 }
             }
             else if (given is JArray items)
             {
-                var template = defaults is JArray list ? list.FirstOrDefault() : defaults;
                 for (var i = 0; i < items.Count; i++)
                 {
+                    // Each entry starts from its own default item (its own GUID), as the settings window adds one.
+                    var template = newItem != null ? JObject.FromObject(newItem()) : defaults is JArray list ? list.FirstOrDefault() : defaults;
                     if (items[i] is JObject item && template is JObject)
                     {
                         FillFromDefaults(item, template);

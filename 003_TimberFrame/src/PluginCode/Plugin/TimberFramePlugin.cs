@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Tekla.Structures.Model.UI;
 using Tekla.Structures.Plugins;
 using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 using TimberFrame.PluginCode.Plugin.ViewModels;
 using TimberFrame.PluginCode.PluginSetup;
 using Britemex.Logger.BaseLogger.Extensions;
@@ -37,6 +38,7 @@ namespace TimberFrame.PluginCode.Plugin
                     PickerInput = new PickerInput(input, Component, viewModel)
                 };
                 new PluginCreator(pluginInput).Create();
+                Component.AppendLineToDatabase(viewModel);
                 return true;
             }
             catch (Exception e)

@@ -11,8 +11,8 @@ using Britemex.Logger.BaseLogger.Extensions;
 namespace TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators
 {
     /// <summary>
-    /// Handles for the ends of a frame member; dragging sets the dummy end points, and delete on
-    /// either end sets IsManuallyChanged to false.
+    /// Handles for the ends of a frame member; dragging sets the dummy end points and marks the
+    /// member as changed by hand, and delete on either end sets IsManuallyChanged to false.
     /// </summary>
     public class ProfilePartManipulator : Manipulator
     {
@@ -117,6 +117,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipula
                 // minimum-distance check, so any ended drag stores the handle position and updates
                 // the design.
                 _part.DummyNegativeEnd = _input.MatrixToLocal.Transform(handle.Location);
+                _part.IsManuallyChanged = true;
                 _input.UpdatePlugin();
             }
         }
@@ -126,6 +127,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipula
             if (sender is IPointHandle handle)
             {
                 _part.DummyPositiveEnd = _input.MatrixToLocal.Transform(handle.Location);
+                _part.IsManuallyChanged = true;
                 _input.UpdatePlugin();
             }
         }
