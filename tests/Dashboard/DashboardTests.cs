@@ -96,18 +96,18 @@ namespace TimberFrame.Tests.Dashboard
         }
 
         [Fact]
-        public void TheFrameUpdaterStoresTheChosenMaterialAndClassForEveryFrameMember()
+        public void TheFrameUpdaterGivesEveryFrameMemberTheChosenProfileHeight()
         {
             var dashboards = new Dashboards();
             Select(dashboards.Wall.Component);
             var dashboard = dashboards.Dashboard();
-            dashboard.FrameData.FrameBeamQ.Material = "C18";
-            dashboard.FrameData.FrameBeamQ.Class = 7;
+            dashboard.FrameData.DefaultProfileHeight = 170;
 
             dashboard.UpdateFrames();
 
-            Assert.Equal(("C18", 7), (dashboards.Stored.General.Frame.BottomQ.Material, dashboards.Stored.General.Frame.BottomQ.Class));
+            Assert.Equal(170, dashboards.Stored.General.Frame.BottomQ.Height);
             Assert.True(dashboards.RanAgain());
+            Assert.All(dashboards.Now.Beams("REGEL"), b => Assert.Equal("38*170", b.Profile.ProfileString));
             Assert.Equal(100, dashboard.Progress);
         }
 
@@ -123,7 +123,7 @@ namespace TimberFrame.Tests.Dashboard
             dashboard.UpdateOpenings();
 
             var opening = dashboards.Stored.General.Openings.Single();
-            Assert.Equal(("MERANTI", "MDF"), (opening.AdjustmentFrame.LeftQ.Material, opening.WindowFrame.DaySide.TopQ.Material));
+            Assert.Equal(("MERANTI", "MDF"), (opening.AdjustmentFrame.LeftQ.Material, opening.DaySide.TopQ.Material));
             Assert.True(dashboards.RanAgain());
         }
 

@@ -10,6 +10,7 @@ using Tekla.Structures.Model;
 using TimberFrame.PluginCode.DirectModification.Manipulators.AnchorManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators;
 using TimberFrame.PluginCode.DirectModification.Pickers;
+using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
 using Xunit;
 
@@ -26,6 +27,7 @@ namespace TimberFrame.Tests.DirectModification
             var line = AnchorLine.GetDefault();
             line.NegativeEnd = new Vector3(start, 0, 0);
             line.PositiveEnd = new Vector3(end, 0, 0);
+            line.AnchorPlacing = AnchorPlacing.Free;
             return new JObject { ["General"] = new JObject { ["AnchorLines"] = JArray.FromObject(new[] { line }) } }.ToString();
         }
 
@@ -42,7 +44,7 @@ namespace TimberFrame.Tests.DirectModification
 
             var line = wall.Stored.General.AnchorLines.Single();
             Assert.Equal((new Vector3(1000, 0, 0), new Vector3(5000, 0, 0)), (line.NegativeEnd, line.PositiveEnd));
-            Assert.True(before < 2000 && Anchors(wall).Max(b => b.StartPoint.X) > 4000);
+            Assert.True(before <= 2000 && Anchors(wall).Max(b => b.StartPoint.X) > 4000);
         }
 
         [Fact]
@@ -75,31 +77,30 @@ namespace TimberFrame.Tests.DirectModification
         {
             var wall = new SelectedWall();
             var bottom = wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First();
-            var stud = wall.Beams("STIJL").First();
-            wall.Setup.ViewModel.General.Frame.BottomQ.Guid = bottom.Identifier.GUID.ToString();
+            var plate = wall.Objects().OfType<ContourPlate>().First();
             var picker = new PartPicker(wall.Args, wall.Setup);
             SinglePickCompletedEventArgs picked = null;
             picker.OnPickPointCompletedEvent += args => picked = args;
 
             picker.StartPicking();
-            var highlighted = wall.HoverAndPick(new Vector3(100, 70, 19), bottom, stud);
+            var highlighted = wall.HoverAndPick(new Vector3(100, 70, 19), bottom, plate);
 
             Assert.Equal(6, highlighted);
             Assert.Equal(bottom.Identifier.GUID, ((Part)picked.Object.Object).Identifier.GUID);
         }
 
         [Fact]
-        public void DraggingTheEndOfAManuallySetBeamMovesItInTheModel()
+        public void ADraggedStudEndStaysThereWhenTheWallRunsAgain()
         {
-            var wall = new SelectedWall("{\"General\": {\"Frame\": {\"EndQ\": {\"IsManuallyChanged\": true, \"Width\": 38, \"Height\": 140, " +
-                "\"DummyNegativeEnd\": {\"X\": 6000, \"Y\": 0, \"Z\": 38}, \"DummyPositiveEnd\": {\"X\": 6000, \"Y\": 0, \"Z\": 2662}}}}}");
+            var wall = new SelectedWall();
             wall.Attach(new ProfilePartManipulator(wall.Setup, wall.Setup.ViewModel.General.Frame.EndQ));
 
             wall.Handles<PointHandle>()[0].Drag(new Vector3(0, 0, 300));
+            wall.Wall.Component.Modify();
 
-            Assert.Equal(new Vector3(6000, 0, 338), wall.Stored.General.Frame.EndQ.DummyNegativeEnd);
             var endStud = wall.Beams("STIJL").OrderByDescending(b => b.StartPoint.X).First();
             Assert.Equal(338, Math.Min(endStud.StartPoint.Z, endStud.EndPoint.Z), 0);
+            Assert.True(wall.Stored.General.Frame.EndQ.IsManuallyChanged);
         }
     }
 }

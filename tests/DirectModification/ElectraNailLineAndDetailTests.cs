@@ -42,16 +42,18 @@ namespace TimberFrame.Tests.DirectModification
         [Fact]
         public void DraggingAPointOfATubeStoresItsPointsAsChangedByHand()
         {
-            var wall = new SelectedWall();
-            var tube = ElectraTube.GetDefault();
-            tube.Points = new List<Vector3> { new Vector3(1000, 0, 1200), new Vector3(1000, 0, 2700) };
-            AddElectraGroup(wall).SingleGroups[0].CenterBox.TubeTopMiddle = tube;
+            var wall = new SelectedWall("{\"General\": {\"ElectraGroups\": [{\"Location\": {\"X\": 1000, \"Y\": 0, \"Z\": 0}}]}}");
+            var box = wall.Setup.ViewModel.General.ElectraGroups.Single().SingleGroups[0].CenterBox;
+            // The box keeps the points of its tubes as they are dragged.
+            box.OverwriteTubePoints = true;
+            var tube = box.TubeTopMiddle;
+            var top = tube.Points.Last();
             wall.Attach(new SingleTubeManipulator(wall.Setup, tube));
 
-            wall.Handles<PointHandle>().Single(h => h.Location == new Vector3(1000, 0, 2700)).Drag(new Vector3(200, 0, 0));
+            wall.Handles<PointHandle>().Single(h => h.Location == top).Drag(new Vector3(200, 0, 0));
 
             var stored = wall.Stored.General.ElectraGroups.Single().SingleGroups[0].CenterBox.TubeTopMiddle;
-            Assert.Equal(new[] { new Vector3(1000, 0, 1200), new Vector3(1200, 0, 2700) }, stored.Points);
+            Assert.Equal(tube.Points.Take(tube.Points.Count - 1).Append(top + new Vector3(200, 0, 0)), stored.Points);
             Assert.True(stored.IsManualChanged);
         }
 

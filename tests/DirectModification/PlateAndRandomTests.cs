@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.Common.Geometry;
@@ -23,23 +24,20 @@ namespace TimberFrame.Tests.DirectModification
     /// </summary>
     public class PlateAndRandomTests
     {
-        private static readonly List<Vector3> Rectangle = new List<Vector3>
-        {
-            new Vector3(0, 0, 0), new Vector3(6000, 0, 0), new Vector3(6000, 0, 2700), new Vector3(0, 0, 2700)
-        };
+        /// <summary>A wall whose first plate layer of the side is set as given, placed and selected.</summary>
+        private static SelectedWall WallWithPlate(string layers, object plate) =>
+            new SelectedWall(new JObject { ["General"] = new JObject { ["Frame"] = new JObject { [layers] = new JArray(JObject.FromObject(plate)) } } }.ToString());
 
         [Fact]
         public void DraggingAPlatesSplitLineMovesItAndTheSplitBetweenThePlates()
         {
-            var wall = new SelectedWall();
-            var plate = wall.Setup.ViewModel.General.Frame.OutsidePlates[0];
-            plate.ManualSplitLines = true;
-            plate.PlateSplitOption = PlateSplitOption.SplitPlate;
-            plate.SplitLines = new List<StanchionSegment>
+            var wall = WallWithPlate("OutsidePlates", new
             {
-                new StanchionSegment(new Segment3(new Vector3(2500, 0, 0), new Vector3(2500, 0, 2700))) { StanchionPosition = StanchionPosition.EndLine }
-            };
-            plate.Contour = Rectangle;
+                ManualSplitLines = true,
+                PlateSplitOption = PlateSplitOption.SplitPlate,
+                SplitLines = new[] { new StanchionSegment(new Segment3(new Vector3(2500, 0, 0), new Vector3(2500, 0, 2700))) { StanchionPosition = StanchionPosition.EndLine } }
+            });
+            var plate = wall.Setup.ViewModel.General.Frame.OutsidePlates[0];
             wall.Attach(new PlateManipulator(wall.Setup, plate));
 
             wall.Handles<SegmentHandle>().Single().Drag(new Vector3(500, 0, 0));
@@ -54,10 +52,8 @@ namespace TimberFrame.Tests.DirectModification
         [Fact]
         public void DeletingAHorizontalSplitLineRemovesIt()
         {
-            var wall = new SelectedWall();
+            var wall = WallWithPlate("InsidePlates", new { ManualHorizontalSplitLines = true, HorizontalSplitLines = new[] { new StanchionSegment(new Segment3(new Vector3(0, 0, 1200), new Vector3(6000, 0, 1200))) } });
             var plate = wall.Setup.ViewModel.General.Frame.InsidePlates[0];
-            plate.HorizontalSplitLines = new List<StanchionSegment> { new StanchionSegment(new Segment3(new Vector3(0, 0, 1200), new Vector3(6000, 0, 1200))) };
-            plate.Contour = Rectangle;
             wall.Attach(new HorizontalPlateManipulator(wall.Setup, plate));
             var before = wall.Objects();
 

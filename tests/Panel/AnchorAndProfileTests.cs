@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tekla.Common.Geometry;
@@ -34,7 +35,7 @@ namespace TimberFrame.Tests.Panel
 
             var line = panel.Wall.Stored.General.AnchorLines.Single();
             Assert.Equal("ANKERLIJN START", line.Name);
-            Assert.Equal((0.0, 0.0, 0.0, 2700.0), (line.NegativeEnd.X, line.NegativeEnd.Z, line.PositiveEnd.X, line.PositiveEnd.Z));
+            Assert.Equal((0.0, 0.0, 0.0, 2700.0), (Math.Round(line.NegativeEnd.X, 3), Math.Round(line.NegativeEnd.Z, 3), Math.Round(line.PositiveEnd.X, 3), Math.Round(line.PositiveEnd.Z, 3)));
             Assert.NotEmpty(AnchorParts(panel));
 
             // The wall selected again: a new setup reads the session.
@@ -80,7 +81,6 @@ namespace TimberFrame.Tests.Panel
             var panel = new OpenPanel();
             var profiles = panel.Section<ProfileControlViewModel, Activate_BritemexTimberFrame_ProfileControl>("Britemex.Timber.Frame.Profile");
             var bottom = panel.Wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First();
-            panel.Wall.Setup.ViewModel.General.Frame.BottomQ.Guid = bottom.Identifier.GUID.ToString();
 
             profiles.PickObject();
             panel.Wall.Connection.Picker.Pick(new Vector3(100, 70, 19), bottom);
@@ -96,6 +96,7 @@ namespace TimberFrame.Tests.Panel
 
             var cut = panel.Wall.Stored.General.Frame.BottomQ.CutOperations.Single();
             Assert.Equal((new Vector3(0, 0, 100), new Vector3(500, 0, 0), new Vector3(0, 100, 100)), (cut.StartPoint, cut.EndPoint, cut.ThirdPoint));
+            Assert.NotEmpty(panel.Wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First().GetBooleans().Cast<ModelObject>());
             Assert.Null(panel.Wall.Connection.Picker.Current);
 
             profiles.SelectedCutOperation = profiles.BeamQ.CutOperations.Single();

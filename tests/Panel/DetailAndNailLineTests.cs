@@ -46,7 +46,6 @@ namespace TimberFrame.Tests.Panel
             var details = Details(panel);
             var loaded = Detail.GetDefault();
             loaded.OpeningGuid = panel.Wall.Setup.ViewModel.General.Openings[0].Guid;
-            loaded.Location = new Vector3(1500, 0, 2700);
 
             details.SourceChangedCommand(new SubSaveLoadPanelControlEventArgs { Object = new DetailSubSetting { Details = new List<Detail> { loaded } } });
             var feature = new ModifyFeature();
@@ -56,9 +55,9 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal("Activate_BritemexTimberFrame_DetailControl", panel.Wall.Panel.Calls.Last().Method);
             Assert.Equal(loaded.Guid, details.SelectedDetail.Guid);
             Assert.Single(panel.Wall.Manipulators<DetailManipulator>());
-            // The detail's handle at its place.
+            // The detail's handle where the plug-in placed it.
             var handle = Assert.Single(panel.Wall.Handles<PointHandle>(), h => h.Tag is Detail);
-            Assert.Equal((new Vector3(1500, 0, 2700), (object)details.SelectedDetail), (handle.Location, handle.Tag));
+            Assert.Equal((panel.Wall.Stored.General.Details.Single().Location, (object)details.SelectedDetail), (handle.Location, handle.Tag));
             Assert.Single(panel.Wall.Beams("DETAILLABEL"));
         }
 
@@ -95,11 +94,15 @@ namespace TimberFrame.Tests.Panel
         [Fact]
         public void ANailLineSentThroughTheHostIsSelected()
         {
-            var panel = new OpenPanel("{\"General\": {\"NailLineOutside\": {\"OverwriteLogic\": true, " +
-                "\"NailLines\": [{\"NegativeEnd\": {\"X\": 0, \"Y\": 0, \"Z\": 100}, \"PositiveEnd\": {\"X\": 6000, \"Y\": 0, \"Z\": 100}}]}}}");
+            var panel = new OpenPanel("{\"General\": {\"Frame\": {\"OutsidePlates\": [{\"CreateNailLines\": true}]}, \"NailLineOutside\": {\"OverwriteLogic\": true}}}");
             var nailLines = NailLines(panel);
-            var line = panel.Wall.Setup.ViewModel.General.NailLineOutside.NailLines.Single();
-            var handle = panel.Wall.Handles<SegmentHandle>().Single();
+            // The lines the plug-in laid, each with its handle.
+            var lines = panel.Wall.Setup.ViewModel.General.NailLineOutside.NailLines;
+            var handles = panel.Wall.Handles<SegmentHandle>();
+            Assert.Equal(lines.Count, handles.Count);
+            var line = lines[0];
+            var handle = handles[0];
+            Assert.Equal((line.NegativeEnd, line.PositiveEnd), (handles[0].StartPoint, handles[0].EndPoint));
 
             handle.Select();
             handle.Select(false);

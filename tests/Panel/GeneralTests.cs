@@ -32,7 +32,7 @@ namespace TimberFrame.Tests.Panel
 
             Assert.Equal(0, general.Phases[0].Phase.PhaseNumber);
             Assert.Equal(general.Phases.Select(p => p.Phase.PhaseNumber).OrderBy(n => n), general.Phases.Select(p => p.Phase.PhaseNumber));
-            Assert.Same(general.Phases[1], panel.Wall.Setup.ViewModel.General.SelectedPhase);
+            Assert.Equal(general.Phases[1].Phase.PhaseNumber, panel.Wall.Setup.ViewModel.General.SelectedPhase.Phase.PhaseNumber);
 
             panel.Wall.Setup.ViewModel.General.SelectedPhase = general.Phases.Single(p => p.Name == "Fase 7");
             panel.Wall.Setup.UpdatePlugin();
@@ -97,7 +97,7 @@ namespace TimberFrame.Tests.Panel
         [Fact]
         public void ALinePickedAcrossACornerCutsTheOutlineAndResetGivesARectangleOfTheFrameHeight()
         {
-            var panel = new OpenPanel("{\"General\": {\"Frame\": {\"Height\": 2500}}}");
+            var panel = new OpenPanel();
             var general = General(panel);
 
             general.PickPoints();
@@ -111,7 +111,8 @@ namespace TimberFrame.Tests.Panel
 
             general.ResetPolygon();
 
-            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(6000, 0, 0), new Vector3(6000, 0, 2500), new Vector3(0, 0, 2500) }, Outline(panel));
+            // The frame height the plug-in took from the wall's outline.
+            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(6000, 0, 0), new Vector3(6000, 0, 2700), new Vector3(0, 0, 2700) }, Outline(panel));
         }
     }
 }

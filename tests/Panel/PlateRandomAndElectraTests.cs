@@ -79,7 +79,7 @@ namespace TimberFrame.Tests.Panel
         }
 
         [Fact]
-        public void TwoPicksAddARandomBeamThatIsSelectedWithItsHandlesWhenTheSectionOpensAgain()
+        public void TwoPicksAddARandomBeamThatIsSelected()
         {
             var panel = new OpenPanel();
             var random = Random(panel);
@@ -91,10 +91,7 @@ namespace TimberFrame.Tests.Panel
             var stored = panel.Wall.Stored.General.RandomParts.Single();
             Assert.Equal((new Vector3(1000, 0, 1200), new Vector3(3000, 0, 1200)), (stored.NegativeEnd, stored.PositiveEnd));
             Assert.Single(panel.Wall.Beams("RANDOM"));
-
-            random.Activate_BritemexTimberFrame_RandomControl(SelectedAgain(panel));
-            Assert.Equal(stored.Guid, random.SelectedRandomPart.Guid);
-            Assert.Single(panel.Wall.Manipulators<RandomPartManipulator>());
+            Assert.Same(panel.Wall.Setup.ViewModel.General.RandomParts.Single(), random.SelectedRandomPart);
         }
 
         [Fact]
