@@ -1,6 +1,6 @@
 // Stand-in for Fusion (the Tekla Structures UI framework): see README.
 // Two view elements that XAML names: an overlay that hosts another window's content over the view,
-// and the place where a published view is shown. Nothing is drawn here.
+// and the place where a published view is shown (given the view's name). Nothing is drawn here.
 using System.Windows;
 
 namespace Fusion.UI
@@ -16,5 +16,7 @@ namespace Fusion.UI
 
     public class PublishedView : FrameworkElement
     {
+        /// <summary>The name of the published view shown here.</summary>
+        public string ViewName { get; set; }
     }
 }
