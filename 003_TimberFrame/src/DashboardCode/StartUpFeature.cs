@@ -20,6 +20,9 @@ namespace TimberFrame.DashboardCode
         /// OpenWindow can only find the dashboard while both stay equal.
         /// </summary>
         private const string VIEW_NAME = "BritemexTimberFrameDashboard";
+
+        /// <summary>The detail-drawing window: its command name and the key of its published view.</summary>
+        private const string DETAIL_VIEW_NAME = "Britemex.Timber.Dashboard.Windows.DrawingDetailWindow";
         #endregion
         #region Methods
 
@@ -48,6 +51,17 @@ namespace TimberFrame.DashboardCode
                 // Registration is inside the try, so any failure here is swallowed and the
                 // dashboard command simply does not appear.
                 Host.Invoke<CommandRepository_TryAddCommand, bool>(m => m(openWindowCommand));
+
+                var openDetailCommand = TsCommand.Create(DETAIL_VIEW_NAME,
+                    CommandAvailabilities.Model,
+                    _ => OpenDetailWindow(),
+                    out _);
+                openDetailCommand.FullText = "Britemex Timber Frame Detail Drawings";
+                openDetailCommand.ShortText = "Britemex Timber Frame Detail Drawings";
+                openDetailCommand.BigIcon = "open_32.png";
+                openDetailCommand.SmallIcon = "open_16.png";
+                openDetailCommand.ToolTip = openDetailCommand.FullText;
+                Host.Invoke<CommandRepository_TryAddCommand, bool>(m => m(openDetailCommand));
             }
             catch(Exception)
             {
@@ -77,6 +91,25 @@ namespace TimberFrame.DashboardCode
             }
         }
 
+        private void OpenDetailWindow()
+        {
+            try
+            {
+                if (this._windowDrawingController == null ||
+                 !this._windowDrawingController.IsOpen)
+                {
+                    this._windowDrawingController = Host.UI.ShowWindow(DETAIL_VIEW_NAME, null);
+                }
+                else
+                {
+                    this._windowDrawingController.BringToTop();
+                }
+            }
+            catch(Exception)
+            {
+
+            }
+        }
 
         private Fusion.IWindowController _windowController;
         private Fusion.IWindowController _windowDrawingController;
@@ -94,7 +127,7 @@ namespace TimberFrame.DashboardCode
             return new DashboardControlViewModel();
         }
 
-        [PublishedView("Britemex.Timber.Dashboard.Windows.DrawingDetailWindow", ViewType = typeof(DrawingDetailWindow)
+        [PublishedView(DETAIL_VIEW_NAME, ViewType = typeof(DrawingDetailWindow)
                                , Documentation = ""
                                )]
         [PublishedViewMetadata("FusionMacros.EnableUITracking", true)]

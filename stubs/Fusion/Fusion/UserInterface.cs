@@ -42,9 +42,20 @@ namespace Fusion
             return viewModel.Window.Result;
         }
 
+        /// <summary>Raised when a window is shown (not modal), with its view model.</summary>
+        public event Action<ViewModel> WindowShown;
+
         /// <summary>Shows the published view in a window of its own (not modal): its view model is made from the parameter.</summary>
-        public IWindowController ShowWindow(string viewName, object parameter) =>
-            new WindowController(_host.Show(viewName, parameter) != null);
+        public IWindowController ShowWindow(string viewName, object parameter)
+        {
+            var viewModel = _host.Show(viewName, parameter);
+            if (viewModel != null)
+            {
+                WindowShown?.Invoke(viewModel);
+            }
+
+            return new WindowController(viewModel != null);
+        }
 
         private class WindowController : IWindowController
         {

@@ -13,6 +13,10 @@ namespace Tekla.Structures.Ui.WpfKit.Commands
 
     public class TsCommand
     {
+        private Action<object> _execute;
+
+        public string Name { get; private set; }
+
         public string FullText { get; set; }
 
         public string ShortText { get; set; }
@@ -27,8 +31,11 @@ namespace Tekla.Structures.Ui.WpfKit.Commands
         public static TsCommand Create(string name, CommandAvailabilities availability, Action<object> execute, out TsCommandContext context)
         {
             context = new TsCommandContext();
-            return new TsCommand();
+            return new TsCommand { Name = name, _execute = execute };
         }
+
+        /// <summary>What the host does when the user clicks the command.</summary>
+        public void Execute(object parameter) => _execute(parameter);
     }
 
     /// <summary>What the maker of a command keeps of it.</summary>
