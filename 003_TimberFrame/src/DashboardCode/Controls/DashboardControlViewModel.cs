@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Fusion;
 using Britemex.Logger.BaseLogger.Extensions;
+using Britemex.Logger.Windows.MessageWindows.Models;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
 using TimberFrame.DashboardCode.Controls.Creators.BvxCheckers;
@@ -131,6 +132,7 @@ namespace TimberFrame.DashboardCode.Controls
             try
             {
                 new PhaseEqualizer(PhaseEqualizerData).Create();
+                new Model().CommitChanges();
             }
             catch (Exception e)
             {
@@ -169,7 +171,18 @@ namespace TimberFrame.DashboardCode.Controls
         {
             try
             {
-                var creator = new SubSettingCreator(SelectedWalls().FirstOrDefault());
+                var wall = SelectedWalls().FirstOrDefault();
+                if (wall == null)
+                {
+                    this.LogMessageWindow(new MessageWindowInput()
+                    {
+                        Title = "Geen plugins geselecteerd",
+                        Message = "Selecteer met de component knop de plugin waarvan de instellingen getoond moeten worden. "
+                    });
+                    return;
+                }
+
+                var creator = new SubSettingCreator(wall);
                 creator.Create();
                 SubSettings = creator.GetProperties();
             }
@@ -187,6 +200,7 @@ namespace TimberFrame.DashboardCode.Controls
                 var updater = new FrameUpdater(FrameData, SelectedWalls(), CancellationToken.None);
                 updater.ProgressChanged += OnProgressChanged;
                 updater.Update();
+                new Model().CommitChanges();
             }
             catch (Exception e)
             {
@@ -202,6 +216,7 @@ namespace TimberFrame.DashboardCode.Controls
                 var updater = new OpeningUpdater(OpeningData, SelectedWalls(), CancellationToken.None);
                 updater.ProgressChanged += OnProgressChanged;
                 updater.Update();
+                new Model().CommitChanges();
             }
             catch (Exception e)
             {
@@ -217,6 +232,7 @@ namespace TimberFrame.DashboardCode.Controls
                 var updater = new PlateUpdater(PlateData, SelectedWalls(), CancellationToken.None);
                 updater.ProgressChanged += OnProgressChanged;
                 updater.Update();
+                new Model().CommitChanges();
             }
             catch (Exception e)
             {
@@ -232,6 +248,7 @@ namespace TimberFrame.DashboardCode.Controls
                 var updater = new AnchorLineUpdater(AnchorData, SelectedWalls(), CancellationToken.None);
                 updater.ProgressChanged += OnProgressChanged;
                 updater.Update();
+                new Model().CommitChanges();
             }
             catch (Exception e)
             {
