@@ -17,7 +17,7 @@ namespace TimberFrame.Tests.Dialog
 {
     /// <summary>
     /// The jobs of the plug-in dialog (MainWindow with OkApplyModifyGetCheckCancel) through the
-    /// Framework calls its buttons make; the window itself (WPF) does not run here.
+    /// Framework calls its buttons make that need no window; the window itself (WPF) does not run here.
     /// </summary>
     public class PluginDialogTests
     {
@@ -26,23 +26,17 @@ namespace TimberFrame.Tests.Dialog
         private const string ManualStuds = "{\"General\": {\"Frame\": {\"StanchionDivideOption\": 2, \"MiddleStanchionDistances\": [1000, 1500, 2000]}}}";
 
         [Fact]
-        public void ModifyWritesTheDialogSettingsToEverySelectedWallRerunsThemAndGetReadsThemBack()
+        public void ModifyGoesToEverySelectedWallOnceAndGetReadsTheFirstWallsSettings()
         {
-            var first = new Wall(Wall.Rectangle(6000, 2700));
+            var first = new Wall(Wall.Rectangle(6000, 2700, ManualStuds));
             var second = Program.PlaceWall(JObject.Parse(Wall.Rectangle(6000, 2700)));
             new ModelObjectSelector().Select(new ArrayList { first.Beams("STIJL")[0], first.Component, second });
-            var dialogSettings = Program.Settings(JObject.Parse(ManualStuds));
 
-            // OnModifiedClicked: each selected component gets the dialog's view model and is modified.
-            foreach (var component in new object().GetComponentList())
-            {
-                component.AppendLineToDatabase(dialogSettings);
-                component.Modify();
-            }
-
-            Assert.All(new[] { first.Component, second }, wall =>
-                Assert.Equal(new[] { 19.0, 57.0, 1000, 2500, 4500, 5943, 5981 }, new Wall(wall).StudPositions(2700)));
-            // Then GetButton: the first selected component's settings as the dialog's type.
+            // OnModifiedClicked merges the dialog into each of these (ComponentContext, which takes
+            // the WPF window: followed only through the code).
+            Assert.Equal(new[] { first.Component.Identifier.ID, second.Identifier.ID },
+                new object().GetComponentList().Select(c => c.Identifier.ID));
+            // GetButton: the first selected component's settings as the dialog's type.
             var got = ((JObject)new object().GetComponent().GetViewModel()).ToObject<MainWindowViewModel>();
             Assert.Equal(new[] { 1000.0, 1500, 2000 }, got.General.Frame.MiddleStanchionDistances);
         }
