@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.CompilerServices;
 using Britemex.Logger.Windows.MessageWindows.Models;
 using Fusion;
 
@@ -25,8 +27,26 @@ namespace Britemex.Logger.BaseLogger.Extensions
         public static void LogInfo(this object source, string message, Exception exception = null)
             => Logger.Write("INFO", source, message, exception);
 
-        /// <summary>A message meant for the user: its title and text are logged.</summary>
+        /// <summary>
+        /// A message meant for the user: its title and text are logged, then shown in a message box.
+        /// Where WPF cannot be loaded (Mono) the box is not shown: the log keeps the message and why.
+        /// </summary>
         public static void LogMessageWindow(this object source, MessageWindowInput input)
-            => Logger.Write("MESSAGE", source, $"{input?.Title}: {input?.Message}");
+        {
+            Logger.Write("MESSAGE", source, $"{input?.Title}: {input?.Message}");
+            try
+            {
+                ShowMessageBox(input);
+            }
+            catch (Exception e) when (e is FileNotFoundException || e is FileLoadException || e is TypeLoadException)
+            {
+                Logger.Write("WARNING", source, "The message box could not be shown", e);
+            }
+        }
+
+        /// <summary>Kept apart, so that only calling it needs WPF.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShowMessageBox(MessageWindowInput input)
+            => System.Windows.MessageBox.Show(input?.Message, input?.Title);
     }
 }
