@@ -103,6 +103,7 @@ namespace Brimeto.Auth
         private AuthenticationResponse SetToken(AuthenticationResponse response)
         {
             var token = (AuthManagerAuthenticationToken)response.Token;
+            Directory.CreateDirectory(Path.GetDirectoryName(authManager.Configuration.CachePath));
             File.WriteAllLines(authManager.Configuration.CachePath, new[] { token.BrimetoIdentityToken, token.BrimetoAccessToken });
             Token = token;
             TokenChanged?.Invoke(this, EventArgs.Empty);
