@@ -1048,9 +1048,10 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
 
                     var tekla = _frame.BottomEdgeQ.Insert(start.Flip(), _frame.Zone);
                     if (_frame.BottomSecondEdgeQ == null) _frame.BottomSecondEdgeQ = _frame.BottomEdgeQ.Clone();
-                    var tekla2 = _frame.BottomEdgeQ.Insert(end.Flip(), _frame.Zone);
+                    _frame.BottomSecondEdgeQ.Plane = _frame.BottomEdgeQ.Plane;
+                    var tekla2 = _frame.BottomSecondEdgeQ.Insert(end.Flip(), _frame.Zone);
                     CreateOperation(_frame.BottomEdgeQ, tekla);
-                    CreateOperation(_frame.BottomEdgeQ, tekla2);
+                    CreateOperation(_frame.BottomSecondEdgeQ, tekla2);
                 }
                 else
                 {

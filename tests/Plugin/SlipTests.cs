@@ -1,0 +1,25 @@
+using System;
+using System.Linq;
+using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
+using Xunit;
+using static TimberFrame.Tests.Plugin.Wall;
+
+namespace TimberFrame.Tests.Plugin
+{
+    /// <summary>Split bottom edges, hidden studs beside openings, cuts on copies and the UDAs of loose parts.</summary>
+    public class SlipTests
+    {
+        [Fact]
+        public void BothPiecesOfASplitBottomEdgeLieInTheFrameAndGetTheirSlot()
+        {
+            var wall = new Wall(Rectangle(9000, 2700, "{\"General\": {\"Slot\": {\"Create\": true}, " +
+                "\"Frame\": {\"MaxLength\": 7700, \"BottomEdgeQ\": {\"Create\": true}, \"BottomSecondEdgeQ\": {\"Create\": true}}}}"));
+
+            var pieces = wall.Beams("REGEL").Where(b => b.Profile.ProfileString == "38*110").ToList();
+            Assert.Equal(new[] { 1300.0, 7700 }, pieces.Select(p => Math.Abs(Line(p)[1].X - Line(p)[0].X)).OrderBy(l => l));
+            Assert.All(pieces, p => Assert.Equal(85, Line(p)[0].Y));
+            Assert.All(pieces, p => Assert.Single(wall.Objects.OfType<BooleanPart>(), c => c.Father.Identifier.ID == p.Identifier.ID));
+        }
+    }
+}
