@@ -21,5 +21,17 @@ namespace TimberFrame.Tests.Plugin
             Assert.All(pieces, p => Assert.Equal(85, Line(p)[0].Y));
             Assert.All(pieces, p => Assert.Single(wall.Objects.OfType<BooleanPart>(), c => c.Father.Identifier.ID == p.Identifier.ID));
         }
+
+        [Fact]
+        public void HidingStudOneBesideAnOpeningHidesTheFirstStud()
+        {
+            var wall = General("{\"Frame\": {\"PlateSplitType\": 0, \"HideStanchionsByNumber\": [1]}, " +
+                $"\"Openings\": [{{\"CenterPoint\": {Vector(4500, 1400)}, \"Width\": 1210, \"Height\": 1210, \"TopLevel\": 2100}}]}}");
+
+            var studs = wall.StudPositions(2700);
+            Assert.DoesNotContain(600.0, studs);
+            Assert.Contains(1200.5, studs);
+            Assert.Contains(1801.0, studs);
+        }
     }
 }

@@ -122,9 +122,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators
                 var face = new Face3(geometry.BoundaryContour);
                 for (var segmentIndex = 0; segmentIndex < stanchionSegments.Count; segmentIndex++)
                 {
-                    // Hidden numbers are compared with index minus one, so the stored numbers are
-                    // offset by one from the segment index.
-                    if (frame.HideStanchionsByNumber.Contains(segmentIndex - 1))
+                    // Hidden stud numbers are 1-based, so index 0 is matched against 1.
+                    if (frame.HideStanchionsByNumber.Contains(segmentIndex + 1))
                     {
                         continue;
                     }
