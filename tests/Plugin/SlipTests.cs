@@ -33,5 +33,17 @@ namespace TimberFrame.Tests.Plugin
             Assert.Contains(1200.5, studs);
             Assert.Contains(1801.0, studs);
         }
+
+        [Fact]
+        public void ACutCopiedWithItsPartKeepsItsPlane()
+        {
+            var wall = General("{\"RandomParts\": [{" +
+                $"\"NegativeEnd\": {Vector(1000, 500)}, \"PositiveEnd\": {Vector(2000, 500)}, \"VerticalCopyDirection\": 3, \"VerticalDistances\": [800], " +
+                $"\"CutOperations\": [{{\"StartPoint\": {Vector(1500, 0)}, \"EndPoint\": {Vector(1500, 2700)}, \"ThirdPoint\": {{\"X\": 1500, \"Y\": 100, \"Z\": 2700}}, \"CutType\": 2}}]}}]}}");
+
+            var cuts = wall.Objects.OfType<CutPlane>().ToList();
+            Assert.Equal(new[] { 0.0, 800 }, cuts.Select(c => c.Plane.Origin.Z).OrderBy(z => z));
+            Assert.All(cuts, c => Assert.Equal((0.0, 1.0, 0.0), (Math.Round(c.Plane.AxisY.GetNormal().X, 3), Math.Round(c.Plane.AxisY.GetNormal().Y, 3), Math.Round(c.Plane.AxisY.GetNormal().Z, 3))));
+        }
     }
 }

@@ -404,6 +404,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                     var cloneCut = cutOperation.Clone();
                     cloneCut.StartPoint = cutOperation.StartPoint + moveVector;
                     cloneCut.EndPoint = cutOperation.EndPoint + moveVector;
+                    cloneCut.ThirdPoint = cutOperation.ThirdPoint + moveVector;
                     // The segment passed on is the original's segment and is not shifted.
                     // CreateOperation does not read it.
                     CreateOperation(myBeam, cloneCut, partSegment);
