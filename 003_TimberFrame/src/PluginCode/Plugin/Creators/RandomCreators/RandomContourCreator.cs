@@ -5,6 +5,7 @@ using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
+using TimberFrame.PluginCode.Plugin.Creators.UserDefinedCreators;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
 
@@ -48,6 +49,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                     // its GUID later.
                     contourPart.SetUserProperty("RANDOM_GUID", contourPart.Identifier.GUID.ToString());
                     contourPart.SetUserProperty("TQ_PART_TYPE", "RANDOM");
+                    new UdaRandomCreator(randomPart, contourPart).Create();
                     PartTracker.AddRandomPart(contourPart);
                 }
             }

@@ -9,6 +9,7 @@ using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
+using TimberFrame.PluginCode.Plugin.Creators.UserDefinedCreators;
 using TimberFrame.PluginCode.Plugin.Profiles.Enums;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
@@ -53,6 +54,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                     // Stores the part's own GUID as a user property so the beam can be found again
                     // as a random part.
                     insertedBeam.SetUserProperty("RANDOM_GUID", insertedBeam.Identifier.GUID.ToString());
+                    new UdaRandomCreator(randomPart, insertedBeam).Create();
                     PartTracker.AddRandomPart(insertedBeam);
 
                     // Both lists are reset for each run. The cut and boolean loops below act only
@@ -269,6 +271,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                     moveSegment = moveSegment.Translate(verticalDistance * verticalCopyUnitVector);
                     var insertedBeam = cloneRandom.Insert(moveSegment, randomPart.Zone);
                     insertedBeam.SetUserProperty("RANDOM_GUID", insertedBeam.Identifier.GUID.ToString());
+                    new UdaRandomCreator(cloneRandom, insertedBeam).Create();
                     randomPart.ArrayParts.Add(cloneRandom);
                     randomPart.ArrayedParts.Add(new PartArray
                     {
@@ -291,6 +294,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                         horizontalMoveSegment = horizontalMoveSegment.Translate(horizontalDistance * horizontalCopyUnitVector);
                         var insertedBeam2 = cloneRandom2.Insert(horizontalMoveSegment, randomPart.Zone);
                         insertedBeam2.SetUserProperty("RANDOM_GUID", insertedBeam2.Identifier.GUID.ToString());
+                        new UdaRandomCreator(cloneRandom2, insertedBeam2).Create();
                         randomPart.ArrayParts.Add(cloneRandom2);
                         randomPart.ArrayedParts.Add(new PartArray
                         {
@@ -326,6 +330,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                     segment = segment.Translate(verticalDistance * verticalCopyUnitVector);
                     var insertedBeam = cloneRandom.Insert(segment, randomPart.Zone);
                     insertedBeam.SetUserProperty("RANDOM_GUID", insertedBeam.Identifier.GUID.ToString());
+                    new UdaRandomCreator(cloneRandom, insertedBeam).Create();
                     randomPart.ArrayParts.Add(cloneRandom);
                     randomPart.ArrayedParts.Add(new PartArray
                     {
@@ -360,6 +365,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                     segment = segment.Translate(verticalDistance * verticalCopyUnitVector);
                     var insertedBeam = cloneRandom.Insert(segment, randomPart.Zone);
                     insertedBeam.SetUserProperty("RANDOM_GUID", insertedBeam.Identifier.GUID.ToString());
+                    new UdaRandomCreator(cloneRandom, insertedBeam).Create();
                     randomPart.ArrayParts.Add(cloneRandom);
                     randomPart.ArrayedParts.Add(new PartArray
                     {

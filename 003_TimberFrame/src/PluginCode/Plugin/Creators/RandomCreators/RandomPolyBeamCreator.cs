@@ -5,6 +5,7 @@ using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
+using TimberFrame.PluginCode.Plugin.Creators.UserDefinedCreators;
 using TimberFrame.PluginCode.Plugin.Trackers;
 using TimberFrame.PluginCode.PluginSetup;
 
@@ -50,6 +51,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators
                     // value.
                     polyPart.SetUserProperty("RANDOM_GUID", polyPart.Identifier.GUID.ToString());
                     polyPart.SetUserProperty("TQ_PART_TYPE", "RANDOM");
+                    new UdaRandomCreator(randomPart, polyPart).Create();
                     PartTracker.AddRandomPart(polyPart);
                 }
             }
