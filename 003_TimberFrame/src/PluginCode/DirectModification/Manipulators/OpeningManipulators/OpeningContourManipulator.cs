@@ -121,6 +121,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipula
                 // The centre becomes the centroid of the four local points, so a one-sided resize
                 // moves it by half the change.
                 _opening.CenterPoint = localPoints.GetCentroid();
+                _opening.TopLevel = localPoints.Max(s => s.Z).Round(0);
                 _input.UpdatePlugin();
             }
             catch (Exception error)
