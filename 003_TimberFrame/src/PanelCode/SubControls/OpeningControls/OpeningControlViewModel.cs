@@ -258,9 +258,7 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
                     // A new collection replaces the old one instead of having the opening added to
                     // it, so bindings on Openings are handed the whole sorted list.
                     Input.ViewModel.General.Openings = new ObservableCollection<Opening>(openings);
-                    // After sorting, Last is the opening with the greatest X. That is the new one
-                    // only when it lies furthest along the wall.
-                    SelectedOpening = Input.ViewModel.General.Openings.Last();
+                    SelectedOpening = opening;
                     // Stores the new Guid in the session, which Activate uses to reselect this
                     // opening.
                     SessionHandler.SaveOpening(Input.Session, ActiveControl.Opening, opening.Guid);
@@ -462,7 +460,7 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
                     var openings = new List<Opening>(Input.ViewModel.General.Openings) { opening };
                     openings = openings.OrderBy(s => s.CenterPoint.X).ToList();
                     Input.ViewModel.General.Openings = new ObservableCollection<Opening>(openings);
-                    SelectedOpening = Input.ViewModel.General.Openings.Last();
+                    SelectedOpening = opening;
                     SessionHandler.SaveOpening(Input.Session, ActiveControl.Opening, opening.Guid);
                     Input.UpdatePlugin();
                 };
@@ -517,7 +515,7 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
                     var openings = new List<Opening>(Input.ViewModel.General.Openings) { opening };
                     openings = openings.OrderBy(s => s.CenterPoint.X).ToList();
                     Input.ViewModel.General.Openings = new ObservableCollection<Opening>(openings);
-                    SelectedOpening = Input.ViewModel.General.Openings.Last();
+                    SelectedOpening = opening;
                     SessionHandler.SaveOpening(Input.Session, ActiveControl.Opening, opening.Guid);
                     Input.UpdatePlugin();
                 };
@@ -834,7 +832,7 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
                     var openings = new List<Opening>(Input.ViewModel.General.Openings) { opening };
                     openings = openings.OrderBy(s => s.CenterPoint.X).ToList();
                     Input.ViewModel.General.Openings = new ObservableCollection<Opening>(openings);
-                    SelectedOpening = Input.ViewModel.General.Openings.Last();
+                    SelectedOpening = opening;
                     SessionHandler.SaveOpening(Input.Session, ActiveControl.Opening, opening.Guid);
                     Input.UpdatePlugin();
                 };
