@@ -14,7 +14,7 @@ namespace TimberFrame.Tests.Plugin
         public void BothPiecesOfASplitBottomEdgeLieInTheFrameAndGetTheirSlot()
         {
             var wall = new Wall(Rectangle(9000, 2700, "{\"General\": {\"Slot\": {\"Create\": true}, " +
-                "\"Frame\": {\"MaxLength\": 7700, \"BottomEdgeQ\": {\"Create\": true}, \"BottomSecondEdgeQ\": {\"Create\": true}}}}"));
+                "\"Frame\": {\"MaxLength\": 7700, \"BottomEdgeQ\": {\"Create\": true}}}}"));
 
             var pieces = wall.Beams("REGEL").Where(b => b.Profile.ProfileString == "38*110").ToList();
             Assert.Equal(new[] { 1300.0, 7700 }, pieces.Select(p => Math.Abs(Line(p)[1].X - Line(p)[0].X)).OrderBy(l => l));

@@ -1047,8 +1047,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                     var end = new Segment3(start.PositiveEnd, bottomSegment.NegativeEnd);
 
                     var tekla = _frame.BottomEdgeQ.Insert(start.Flip(), _frame.Zone);
-                    if (_frame.BottomSecondEdgeQ == null) _frame.BottomSecondEdgeQ = _frame.BottomEdgeQ.Clone();
-                    _frame.BottomSecondEdgeQ.Plane = _frame.BottomEdgeQ.Plane;
+                    // The second piece is a copy of the first member's settings.
+                    _frame.BottomSecondEdgeQ = _frame.BottomEdgeQ.Clone();
                     var tekla2 = _frame.BottomSecondEdgeQ.Insert(end.Flip(), _frame.Zone);
                     CreateOperation(_frame.BottomEdgeQ, tekla);
                     CreateOperation(_frame.BottomSecondEdgeQ, tekla2);
