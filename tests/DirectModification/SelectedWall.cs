@@ -19,11 +19,12 @@ namespace TimberFrame.Tests.DirectModification
     /// </summary>
     public class SelectedWall
     {
-        public SelectedWall(string settings = "{}", double length = 6000, double height = 2700)
+        /// <summary>A rectangular wall from the origin, or the wall the example host's input gives.</summary>
+        public SelectedWall(string settings = "{}", double length = 6000, double height = 2700, string wall = null)
         {
             App.Current.Features.Clear();
             new Host().Load(Panel);
-            Wall = new Wall(Wall.Rectangle(length, height, settings));
+            Wall = new Wall(wall ?? Wall.Rectangle(length, height, settings));
             Connection = new FeatureConnection();
             Args = new FeatureActivationEventArgs(Connection, new object[] { Wall.Component });
             Setup = new ViewModelSetup(Wall.Component, Args);

@@ -12,9 +12,9 @@ namespace TimberFrame.Tests.Panel
     /// </summary>
     public class OpenPanel
     {
-        public OpenPanel(string settings = "{}")
+        public OpenPanel(string settings = "{}", string wall = null)
         {
-            Wall = new SelectedWall(settings);
+            Wall = new SelectedWall(settings, wall: wall);
             Host = (Host)Wall.Panel.Host;
             Host.Load(Feature);
         }

@@ -1,7 +1,7 @@
 // Stand-in for the direct-manipulation API of the Tekla Structures host (Tekla.BIM.DirectManipulation):
 // see README. Interaction: point and segment handles that manipulators create. The host's part
-// (dragging, deleting, selecting a handle) is done by the caller through the handle's Drag, Delete
-// and Select, which raise the handle's events.
+// (dragging, deleting, selecting, highlighting a handle) is done by the caller through the handle's
+// Drag, Delete, Select and Highlight, which raise the handle's events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,31 +72,55 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
         YELLOW
     }
 
-    /// <summary>Creates the handles of the manipulators of one connection and keeps them.</summary>
+    /// <summary>
+    /// Creates the handles of the manipulators of one connection and keeps them. A manipulator
+    /// creates its handles through an interactor of its own, which also shows them in the
+    /// connection's and takes them away from there when the manipulator is cleared.
+    /// </summary>
     public class HandleInteractor
     {
         private readonly List<IHandle> _handles = new List<IHandle>();
+        private readonly HandleInteractor _connection;
+
+        public HandleInteractor()
+        {
+        }
+
+        internal HandleInteractor(HandleInteractor connection)
+        {
+            _connection = connection;
+        }
 
         /// <summary>The handles now shown, in the order they were made.</summary>
         public IReadOnlyList<IHandle> Handles => _handles;
 
         public IPointHandle CreatePointHandle(Vector3 point, HandleLocationType locationType = HandleLocationType.Absolute,
-            HandleTargetType targetType = HandleTargetType.Default, HandleCursorType cursorType = HandleCursorType.Default)
-        {
-            var handle = new PointHandle(point);
-            _handles.Add(handle);
-            return handle;
-        }
+            HandleTargetType targetType = HandleTargetType.Default, HandleCursorType cursorType = HandleCursorType.Default) =>
+            Add(new PointHandle(point));
 
         public ISegmentHandle CreateSegmentHandle(Segment3 segment, HandleLocationType locationType = HandleLocationType.Absolute,
-            HandleTargetType targetType = HandleTargetType.Default, bool showEndPoints = false, HandleCursorType cursorType = HandleCursorType.Default)
-        {
-            var handle = new SegmentHandle(segment);
-            _handles.Add(handle);
-            return handle;
-        }
+            HandleTargetType targetType = HandleTargetType.Default, bool showEndPoints = false, HandleCursorType cursorType = HandleCursorType.Default) =>
+            Add(new SegmentHandle(segment));
 
         public void Clear() => _handles.Clear();
+
+        /// <summary>Takes this manipulator's handles away from its connection.</summary>
+        internal void Remove()
+        {
+            foreach (var handle in _handles)
+            {
+                _connection?._handles.Remove(handle);
+            }
+
+            _handles.Clear();
+        }
+
+        private T Add<T>(T handle) where T : IHandle
+        {
+            _handles.Add(handle);
+            _connection?._handles.Add(handle);
+            return handle;
+        }
     }
 
     public interface IHandle
@@ -254,7 +278,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
         public double Length => _vector.Length();
     }
 
-    /// <summary>What both kinds of handle share, and the host's part: drag, delete, select.</summary>
+    /// <summary>What both kinds of handle share, and the host's part: drag, delete, select, highlight.</summary>
     public abstract class Handle : ITranslationHandle, ITranslationHandleEvents
     {
         public object Tag { get; set; }
@@ -314,6 +338,9 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
             Selected = selected;
             SelectedChanged?.Invoke(this, new HandleSelectionEventArgs());
         }
+
+        /// <summary>The user points at the handle: HighlightChanged is raised.</summary>
+        public void Highlight() => HighlightChanged?.Invoke(this, new HandleStateEventArgs<bool>());
     }
 
     public class PointHandle : Handle, IPointHandle

@@ -49,13 +49,17 @@ namespace Tekla.BIM.DirectManipulation.Services.Manipulators
         internal void Attach(ManipulatorManager manager, HandleInteractor handleInteractor, IGraphicsContext graphicsContext)
         {
             ManipulatorManager = manager;
-            HandleInteractor = handleInteractor;
+            HandleInteractor = new HandleInteractor(handleInteractor);
             GraphicsContext = graphicsContext;
             OnInitialize();
             UpdateView();
         }
 
-        internal void Detach() => GraphicsContext.Clear();
+        internal void Detach()
+        {
+            HandleInteractor.Remove();
+            GraphicsContext.Clear();
+        }
     }
 
     /// <summary>The manipulators of one connection.</summary>
@@ -80,7 +84,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Manipulators
             manipulator.Attach(this, _handleInteractor, _graphicsDrawer.OpenContext());
         }
 
-        /// <summary>Detaches every manipulator and clears what they drew; handles stay until the interactor is cleared.</summary>
+        /// <summary>Detaches every manipulator: what they drew and their handles go.</summary>
         public void Clear()
         {
             foreach (var manipulator in _manipulators)

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Tekla.BIM.DirectManipulation.Services.Interaction;
+using Tekla.BIM.DirectManipulation.Services.Manipulators;
+using Tekla.Common.Geometry;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.PanelCode.SubControls.ElectraControls;
+using TimberFrame.PanelCode.SubControls.GeneralControls;
+using TimberFrame.PanelCode.SubControls.PlateControls;
+using TimberFrame.PanelCode.SubControls.RandomControls;
+using TimberFrame.PluginCode.Plugin.Profiles.Enums;
+using Xunit;
+using static TimberFrame.Communicators.Communicator;
+using Point = Tekla.Structures.Geometry3d.Point;
+using Wall = TimberFrame.Tests.Plugin.Wall;
+
+namespace TimberFrame.Tests.Panel
+{
+    /// <summary>
+    /// On a wall placed away from the origin: parts taken from the model, the pickers that the plate,
+    /// random part and electra sections start, and a typed segment of the outline.
+    /// </summary>
+    public class PickerAndModelPartTests
+    {
+        /// <summary>A 6000 × 2700 wall from (2000, 3000, 0) along X, with the panel open on it.</summary>
+        private static OpenPanel Panel() => new OpenPanel(wall:
+            "{\"basePoints\": [[2000,3000,0],[8000,3000,0]], \"outline\": [[2000,3000,0],[8000,3000,0],[8000,3000,2700],[2000,3000,2700]], \"settings\": {}}");
+
+        private static RandomControlViewModel Random(OpenPanel panel) =>
+            panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
+
+        private static ElectraControlViewModel Electra(OpenPanel panel) =>
+            panel.Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
+
+        private static List<Vector3> Contour(Part part) => (part is ContourPlate plate ? plate.Contour : ((PolyBeam)part).Contour).ContourPoints
+            .Cast<Point>().Select(p => new Vector3(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
+
+        [Fact]
+        public void AnOutlineSegmentHighlightedAndTypedTakesTheTypedLength()
+        {
+            var panel = Panel();
+            panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
+            var top = panel.Wall.Handles<SegmentHandle>().Single(h => h.StartPoint.Z == 2700 && h.EndPoint.Z == 2700);
+
+            top.Highlight();
+            panel.Wall.Manipulators<LinearDimensionManipulator>().Single().ChangeMeasure(5000);
+
+            Assert.Equal(new[] { new Vector3(2000, 3000, 0), new Vector3(7000, 3000, 0), new Vector3(7000, 3000, 2700), new Vector3(2000, 3000, 2700) },
+                panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List());
+            Assert.Equal(7000, panel.Wall.Objects().OfType<Beam>().Max(b => Math.Max(b.StartPoint.X, b.EndPoint.X)), 0);
+        }
+    }
+}
