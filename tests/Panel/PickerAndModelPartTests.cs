@@ -39,6 +39,40 @@ namespace TimberFrame.Tests.Panel
             .Cast<Point>().Select(p => new Vector3(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
 
         [Fact]
+        public void ABeamTakenFromTheModelIsMadeAgainWhereItWas()
+        {
+            var panel = Panel();
+            var random = Random(panel);
+            var stud = panel.Wall.Beams("STIJL")[6];
+            var line = Wall.Line(stud);
+
+            random.AddPartFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
+
+            var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal(2, panel.Wall.Beams(stored.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
+        }
+
+        [Fact]
+        public void ATubeTakenFromTheModelIsMadeAgainWhereItWas()
+        {
+            var panel = Panel();
+            var electra = Electra(panel);
+            // A tube the user drew in the model.
+            var tube = new PolyBeam { Name = "E-buis", Profile = new Profile { ProfileString = "D19" }, Material = new Material { MaterialString = "PVS" } };
+            tube.AddContourPoint(new ContourPoint(new Point(3000, 3000, 1000), null));
+            tube.AddContourPoint(new ContourPoint(new Point(7000, 3000, 1000), null));
+            tube.Insert();
+            var contour = Contour(tube);
+
+            electra.AddRandomTubeFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(5000, 3000, 1000), tube);
+
+            Assert.Single(panel.Wall.Stored.General.ElectraRandomTubes);
+            Assert.Equal(contour, Contour(panel.Wall.Objects().OfType<PolyBeam>().Single()));
+        }
+
+        [Fact]
         public void AnOutlineSegmentHighlightedAndTypedTakesTheTypedLength()
         {
             var panel = Panel();

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using Fusion;
+using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
@@ -234,7 +235,10 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
             }
         }
 
-        /// <summary>Takes a picked beam or poly beam of the model as a free tube; other picks add nothing.</summary>
+        /// <summary>
+        /// Takes a picked beam or poly beam of the model as a free tube, read in the wall's
+        /// coordinates (those the plug-in places tubes in); other picks add nothing.
+        /// </summary>
         [CommandHandler]
         public void AddRandomTubeFromModel()
         {
@@ -250,7 +254,12 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                 {
                     if (args.Object?.Object is Part part)
                     {
+                        var workPlane = new Model().GetWorkPlaneHandler();
+                        var current = workPlane.GetCurrentTransformationPlane();
+                        workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+                        part.Select();
                         var tube = new AddElectraPolyBeamFromModel(Input, part).Add();
+                        workPlane.SetCurrentTransformationPlane(current);
                         if (tube != null)
                         {
                             tube.Guid = Guid.NewGuid().ToString();

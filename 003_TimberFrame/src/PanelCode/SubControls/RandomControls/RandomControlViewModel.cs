@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using Fusion;
+using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
@@ -232,16 +233,9 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                 var picker = new RandomPartPicker(Input.EventArgs, Input);
                 picker.OnPickPointCompletedEvent += args =>
                 {
-                    IRandomQ part = args.Object?.Object switch
-                    {
-                        Beam beam => new AddBeamFromModel(Input, beam).Add(),
-                        ContourPlate contourPlate => new AddContourFromModel(Input, contourPlate).Add(),
-                        PolyBeam polyBeam => new AddPolyBeamFromModel(Input, polyBeam).Add(),
-                        _ => null
-                    };
+                    var part = PartFromModel(args.Object?.Object);
                     if (part != null)
                     {
-                        part.Guid = Guid.NewGuid().ToString();
                         AddPart(part);
                         Input.UpdatePlugin();
                     }
@@ -252,6 +246,33 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
             {
                 this.LogError("Error in AddPartFromModel in RandomControlViewModel", ex);
             }
+        }
+
+        /// <summary>
+        /// A beam, contour plate or poly beam of the model with its boolean parts, read in the
+        /// wall's coordinates (those the plug-in places random parts in), with a new Guid; other
+        /// objects give null.
+        /// </summary>
+        private IRandomQ PartFromModel(object modelObject)
+        {
+            var workPlane = new Model().GetWorkPlaneHandler();
+            var current = workPlane.GetCurrentTransformationPlane();
+            workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+            (modelObject as ModelObject)?.Select();
+            IRandomQ part = modelObject switch
+            {
+                Beam beam => new AddBeamFromModel(Input, beam).Add(),
+                ContourPlate contourPlate => new AddContourFromModel(Input, contourPlate).Add(),
+                PolyBeam polyBeam => new AddPolyBeamFromModel(Input, polyBeam).Add(),
+                _ => null
+            };
+            workPlane.SetCurrentTransformationPlane(current);
+            if (part != null)
+            {
+                part.Guid = Guid.NewGuid().ToString();
+            }
+
+            return part;
         }
 
         /// <summary>Adds the part to the list of its kind and selects it.</summary>
