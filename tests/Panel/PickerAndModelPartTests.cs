@@ -73,6 +73,76 @@ namespace TimberFrame.Tests.Panel
         }
 
         [Fact]
+        public void ASplitLinePickedOnAPlateSplitsItThere()
+        {
+            var panel = Panel();
+            var plates = panel.Section<PlateControlViewModel, Activate_BritemexTimberFrame_PlateControl>("Britemex.Timber.Frame.Plate");
+
+            plates.AddOutsideSplitLine();
+            panel.Wall.Connection.Picker.Pick(new Vector3(4500, 2994, 1000));
+
+            var line = panel.Wall.Stored.General.Frame.OutsidePlates[0].SplitLines.Last();
+            Assert.Equal((2500.0, 2500.0), (line.NegativeEnd.X, line.PositiveEnd.X));
+            var sheets = panel.Wall.Objects().OfType<ContourPlate>().Where(p => p.Material.MaterialString == "RWH").Select(Contour).ToList();
+            Assert.Contains(sheets, c => c.Min(p => p.X) < 4500 && Math.Abs(c.Max(p => p.X) - 4500) < 1);
+            Assert.Contains(sheets, c => Math.Abs(c.Min(p => p.X) - 4500) < 1 && c.Max(p => p.X) > 4500);
+        }
+
+        [Fact]
+        public void APointPickedForAStudGivesAStudAcrossTheWallThere()
+        {
+            var panel = Panel();
+            var random = Random(panel);
+
+            random.AddStanchion();
+            panel.Wall.Connection.Picker.Pick(new Vector3(4500, 3000, 1000));
+
+            var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal((PartType.Stanchion, 2500.0, 2500.0), (stored.PartType, stored.NegativeEnd.X, stored.PositiveEnd.X));
+            Assert.Single(panel.Wall.Beams("STIJL"), b => Math.Abs(b.StartPoint.X - 4500) < 1 && Math.Abs(b.EndPoint.Z - b.StartPoint.Z) > 2000);
+        }
+
+        [Fact]
+        public void PartsPickedTogetherAreMadeAgainWhereTheyWere()
+        {
+            var panel = Panel();
+            var random = Random(panel);
+            var stud = panel.Wall.Beams("STIJL")[6];
+            var sheet = panel.Wall.Objects().OfType<ContourPlate>().First();
+            var (line, contour) = (Wall.Line(stud), Contour(sheet));
+
+            random.AddPartsFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
+            panel.Wall.Connection.Picker.Pick(new Vector3(2500, 2994, 1000), sheet);
+            panel.Wall.Connection.Picker.End();
+
+            var stored = panel.Wall.Stored.General;
+            Assert.Equal((1, 1), (stored.RandomParts.Count, stored.RandomContours.Count));
+            Assert.Equal(2, panel.Wall.Beams(stud.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
+            Assert.Equal(2, panel.Wall.Objects().OfType<ContourPlate>().Count(p => Contour(p).SequenceEqual(contour)));
+        }
+
+        [Fact]
+        public void AFreeTubeDrawnPointByPointIsStoredAndMadeThroughThePoints()
+        {
+            var panel = Panel();
+            var electra = Electra(panel);
+            var points = new[] { new Vector3(2500, 3070, 300), new Vector3(2500, 3070, 1000), new Vector3(3500, 3070, 1000) };
+
+            electra.AddRandomTube();
+            foreach (var point in points)
+            {
+                panel.Wall.Connection.Picker.Pick(point);
+            }
+
+            panel.Wall.Connection.Picker.End();
+
+            var tube = panel.Wall.Stored.General.ElectraRandomTubes.Single();
+            Assert.Equal(points.Select(p => p - new Vector3(2000, 3000, 0)), tube.Points);
+            Assert.Equal(points, Contour(panel.Wall.Objects().OfType<PolyBeam>().Single()));
+        }
+
+        [Fact]
         public void AnOutlineSegmentHighlightedAndTypedTakesTheTypedLength()
         {
             var panel = Panel();

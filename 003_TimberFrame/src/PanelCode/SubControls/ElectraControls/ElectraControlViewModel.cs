@@ -263,10 +263,7 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                         if (tube != null)
                         {
                             tube.Guid = Guid.NewGuid().ToString();
-                            Input.ViewModel.General.ElectraRandomTubes.Add(tube);
-                            SelectedRandomTube = tube;
-                            SessionHandler.SaveRandomElectraTube(Input.Session, tube.Guid);
-                            Input.UpdatePlugin();
+                            AddTube(tube);
                         }
                     }
                 };
@@ -276,6 +273,41 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
             {
                 this.LogError("Error in AddRandomTubeFromModel in ElectraControlViewModel", ex);
             }
+        }
+
+        /// <summary>Adds a default free tube through the points picked one by one (three or more, stored in local coordinates).</summary>
+        [CommandHandler]
+        public void AddRandomTube()
+        {
+            try
+            {
+                if (Input == null)
+                {
+                    return;
+                }
+
+                var picker = new MultiPointPicker(Input.EventArgs, Input);
+                picker.OnPickPointsCompletedEvent += points =>
+                {
+                    var tube = ElectraRandomTubeQ.GetDefault();
+                    tube.Points = points;
+                    AddTube(tube);
+                };
+                picker.StartPicking("Kies de punten van een buis");
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddRandomTube in ElectraControlViewModel", ex);
+            }
+        }
+
+        /// <summary>Adds the free tube, selects it and updates the wall.</summary>
+        private void AddTube(ElectraRandomTubeQ tube)
+        {
+            Input.ViewModel.General.ElectraRandomTubes.Add(tube);
+            SelectedRandomTube = tube;
+            SessionHandler.SaveRandomElectraTube(Input.Session, tube.Guid);
+            Input.UpdatePlugin();
         }
 
         [CommandHandler]

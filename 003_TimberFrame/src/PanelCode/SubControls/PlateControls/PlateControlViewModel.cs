@@ -3,13 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using Fusion;
+using Tekla.Common.Geometry;
 using Britemex.Logger.BaseLogger.Extensions;
+using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
 using TimberFrame.PanelCode.SubControls.PlateControls.SubSetting;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.DirectModification.Manipulators.PlateManipulators;
+using TimberFrame.PluginCode.DirectModification.Pickers.SplitLinePickers;
 using TimberFrame.PluginCode.DirectModification.Session;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
+using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Enums;
+using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
 
 namespace TimberFrame.PanelCode.SubControls.PlateControls
 {
@@ -231,6 +236,56 @@ namespace TimberFrame.PanelCode.SubControls.PlateControls
             {
                 this.LogError("Error in AddInsidePlate in PlateControlViewModel", ex);
             }
+        }
+
+        [CommandHandler]
+        public void AddOutsideSplitLine()
+        {
+            try
+            {
+                if (Input != null && SelectedOutsidePlate != null)
+                {
+                    AddSplitLine(SelectedOutsidePlate);
+                }
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddOutsideSplitLine in PlateControlViewModel", ex);
+            }
+        }
+
+        [CommandHandler]
+        public void AddInsideSplitLine()
+        {
+            try
+            {
+                if (Input != null && SelectedInsidePlate != null)
+                {
+                    AddSplitLine(SelectedInsidePlate);
+                }
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddInsideSplitLine in PlateControlViewModel", ex);
+            }
+        }
+
+        /// <summary>
+        /// Each pick on the plate adds a vertical split line across it, where the plate is split
+        /// (an end line, stored in local coordinates); its split lines become manual, so that the
+        /// plug-in keeps them.
+        /// </summary>
+        private void AddSplitLine(Plate plate)
+        {
+            var picker = new SplitLinePicker(Input.EventArgs, plate.Contour.Select(s => Input.MatrixToGlobal.Transform(s)).ToList());
+            picker.OnPickPointsCompletedEvent += pickedPoints =>
+            {
+                var line = new Segment3(Input.MatrixToLocal.Transform(pickedPoints[0]), Input.MatrixToLocal.Transform(pickedPoints[1]));
+                plate.SplitLines.Add(new StanchionSegment(line) { StanchionPosition = StanchionPosition.EndLine });
+                plate.ManualSplitLines = true;
+                Input.UpdatePlugin();
+            };
+            picker.StartPicking("Kies een naad op de plaat");
         }
 
         [CommandHandler]

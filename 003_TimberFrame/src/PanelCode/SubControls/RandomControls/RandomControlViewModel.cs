@@ -23,6 +23,7 @@ using TimberFrame.PluginCode.DirectModification.Pickers.RandomPickers;
 using TimberFrame.PluginCode.DirectModification.Session;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
+using TimberFrame.PluginCode.Plugin.Profiles.Enums;
 
 namespace TimberFrame.PanelCode.SubControls.RandomControls
 {
@@ -248,6 +249,35 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
             }
         }
 
+        /// <summary>Takes the parts picked in the model at once as new random parts, as AddPartFromModel takes one.</summary>
+        [CommandHandler]
+        public void AddPartsFromModel()
+        {
+            try
+            {
+                if (Input == null)
+                {
+                    return;
+                }
+
+                var picker = new MultiRandomPartPicker(Input.EventArgs);
+                picker.OnPickPointCompletedEvent += parts =>
+                {
+                    foreach (var part in parts.Select(PartFromModel).Where(s => s != null))
+                    {
+                        AddPart(part);
+                    }
+
+                    Input.UpdatePlugin();
+                };
+                picker.StartPicking("Kies onderdelen uit het model");
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddPartsFromModel in RandomControlViewModel", ex);
+            }
+        }
+
         /// <summary>
         /// A beam, contour plate or poly beam of the model with its boolean parts, read in the
         /// wall's coordinates (those the plug-in places random parts in), with a new Guid; other
@@ -273,6 +303,35 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
             }
 
             return part;
+        }
+
+        /// <summary>Adds a stud along the vertical line across the wall at a picked point (stored in local coordinates).</summary>
+        [CommandHandler]
+        public void AddStanchion()
+        {
+            try
+            {
+                if (Input == null)
+                {
+                    return;
+                }
+
+                var picker = new StanchionPicker(Input.EventArgs, Input);
+                picker.OnPickPointsCompletedEvent += segments =>
+                {
+                    var part = RandomBeamQ.GetDefault();
+                    part.PartType = PartType.Stanchion;
+                    part.NegativeEnd = Input.MatrixToLocal.Transform(segments[0].NegativeEnd);
+                    part.PositiveEnd = Input.MatrixToLocal.Transform(segments[0].PositiveEnd);
+                    AddPart(part);
+                    Input.UpdatePlugin();
+                };
+                picker.StartPicking("Kies een punt voor een stijl");
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddStanchion in RandomControlViewModel", ex);
+            }
         }
 
         /// <summary>Adds the part to the list of its kind and selects it.</summary>
