@@ -9,6 +9,7 @@ using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PanelCode.SubControls.ElectraControls;
 using TimberFrame.PanelCode.SubControls.GeneralControls;
+using TimberFrame.PanelCode.SubControls.OpeningControls;
 using TimberFrame.PanelCode.SubControls.PlateControls;
 using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PluginCode.Plugin.Profiles.Enums;
@@ -26,8 +27,8 @@ namespace TimberFrame.Tests.Panel
     public class PickerAndModelPartTests
     {
         /// <summary>A 6000 × 2700 wall from (2000, 3000, 0) along X, with the panel open on it.</summary>
-        private static OpenPanel Panel() => new OpenPanel(wall:
-            "{\"basePoints\": [[2000,3000,0],[8000,3000,0]], \"outline\": [[2000,3000,0],[8000,3000,0],[8000,3000,2700],[2000,3000,2700]], \"settings\": {}}");
+        private static OpenPanel Panel(string settings = "{}") => new OpenPanel(wall:
+            $"{{\"basePoints\": [[2000,3000,0],[8000,3000,0]], \"outline\": [[2000,3000,0],[8000,3000,0],[8000,3000,2700],[2000,3000,2700]], \"settings\": {settings}}}");
 
         private static RandomControlViewModel Random(OpenPanel panel) =>
             panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
@@ -155,6 +156,19 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal(new[] { new Vector3(2000, 3000, 0), new Vector3(7000, 3000, 0), new Vector3(7000, 3000, 2700), new Vector3(2000, 3000, 2700) },
                 panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List());
             Assert.Equal(7000, panel.Wall.Objects().OfType<Beam>().Max(b => Math.Max(b.StartPoint.X, b.EndPoint.X)), 0);
+        }
+
+        [Fact]
+        public void AWindowsWidthTypedInTheOpeningSectionKeepsItsCentre()
+        {
+            var panel = Panel(PanelTests.Window);
+            panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
+            var width = panel.Wall.Manipulators<DimensionManipulator>().Single(d => Math.Abs(d.Dimension - 1210) < 1 && d.Segment.Direction.ParallelTo(UnitVector3.UnitX));
+
+            width.ChangeMeasure(1000);
+
+            var opening = panel.Wall.Stored.General.Openings.Single();
+            Assert.Equal((1000.0, 3000.0), (opening.Width, opening.CenterPoint.X));
         }
     }
 }

@@ -412,6 +412,7 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
                 // the edited opening even if an attach throws.
                 SessionHandler.SaveOpening(Input.Session, ActiveControl.Opening, selectedOpening.Guid);
                 Input.EventArgs.Connection.ManipulatorManager.Attach(new OpeningContourManipulator(Input, selectedOpening));
+                Input.EventArgs.Connection.ManipulatorManager.Attach(new WindowManipulator(Input, selectedOpening));
                 Input.EventArgs.Connection.ManipulatorManager.Attach(new OpeningManipulator(Input, selectedOpening));
                 Input.EventArgs.Connection.ManipulatorManager.Attach(new OpeningWidthManipulator(Input, selectedOpening));
             }
