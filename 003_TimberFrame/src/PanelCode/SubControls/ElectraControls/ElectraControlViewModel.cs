@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using Fusion;
+using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
@@ -234,7 +235,10 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
             }
         }
 
-        /// <summary>Takes a picked beam or poly beam of the model as a free tube; other picks add nothing.</summary>
+        /// <summary>
+        /// Takes a picked beam or poly beam of the model as a free tube, read in the wall's
+        /// coordinates (those the plug-in places tubes in); other picks add nothing.
+        /// </summary>
         [CommandHandler]
         public void AddRandomTubeFromModel()
         {
@@ -250,14 +254,16 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                 {
                     if (args.Object?.Object is Part part)
                     {
+                        var workPlane = new Model().GetWorkPlaneHandler();
+                        var current = workPlane.GetCurrentTransformationPlane();
+                        workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+                        part.Select();
                         var tube = new AddElectraPolyBeamFromModel(Input, part).Add();
+                        workPlane.SetCurrentTransformationPlane(current);
                         if (tube != null)
                         {
                             tube.Guid = Guid.NewGuid().ToString();
-                            Input.ViewModel.General.ElectraRandomTubes.Add(tube);
-                            SelectedRandomTube = tube;
-                            SessionHandler.SaveRandomElectraTube(Input.Session, tube.Guid);
-                            Input.UpdatePlugin();
+                            AddTube(tube);
                         }
                     }
                 };
@@ -267,6 +273,41 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
             {
                 this.LogError("Error in AddRandomTubeFromModel in ElectraControlViewModel", ex);
             }
+        }
+
+        /// <summary>Adds a default free tube through the points picked one by one (three or more, stored in local coordinates).</summary>
+        [CommandHandler]
+        public void AddRandomTube()
+        {
+            try
+            {
+                if (Input == null)
+                {
+                    return;
+                }
+
+                var picker = new MultiPointPicker(Input.EventArgs, Input);
+                picker.OnPickPointsCompletedEvent += points =>
+                {
+                    var tube = ElectraRandomTubeQ.GetDefault();
+                    tube.Points = points;
+                    AddTube(tube);
+                };
+                picker.StartPicking("Kies de punten van een buis");
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddRandomTube in ElectraControlViewModel", ex);
+            }
+        }
+
+        /// <summary>Adds the free tube, selects it and updates the wall.</summary>
+        private void AddTube(ElectraRandomTubeQ tube)
+        {
+            Input.ViewModel.General.ElectraRandomTubes.Add(tube);
+            SelectedRandomTube = tube;
+            SessionHandler.SaveRandomElectraTube(Input.Session, tube.Guid);
+            Input.UpdatePlugin();
         }
 
         [CommandHandler]

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using Fusion;
+using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Britemex.Logger.BaseLogger.Extensions;
 using TimberFrame.Framework.BaseExtensions;
@@ -22,6 +23,7 @@ using TimberFrame.PluginCode.DirectModification.Pickers.RandomPickers;
 using TimberFrame.PluginCode.DirectModification.Session;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
+using TimberFrame.PluginCode.Plugin.Profiles.Enums;
 
 namespace TimberFrame.PanelCode.SubControls.RandomControls
 {
@@ -232,16 +234,9 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                 var picker = new RandomPartPicker(Input.EventArgs, Input);
                 picker.OnPickPointCompletedEvent += args =>
                 {
-                    IRandomQ part = args.Object?.Object switch
-                    {
-                        Beam beam => new AddBeamFromModel(Input, beam).Add(),
-                        ContourPlate contourPlate => new AddContourFromModel(Input, contourPlate).Add(),
-                        PolyBeam polyBeam => new AddPolyBeamFromModel(Input, polyBeam).Add(),
-                        _ => null
-                    };
+                    var part = PartFromModel(args.Object?.Object);
                     if (part != null)
                     {
-                        part.Guid = Guid.NewGuid().ToString();
                         AddPart(part);
                         Input.UpdatePlugin();
                     }
@@ -251,6 +246,91 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
             catch (Exception ex)
             {
                 this.LogError("Error in AddPartFromModel in RandomControlViewModel", ex);
+            }
+        }
+
+        /// <summary>Takes the parts picked in the model at once as new random parts, as AddPartFromModel takes one.</summary>
+        [CommandHandler]
+        public void AddPartsFromModel()
+        {
+            try
+            {
+                if (Input == null)
+                {
+                    return;
+                }
+
+                var picker = new MultiRandomPartPicker(Input.EventArgs);
+                picker.OnPickPointCompletedEvent += parts =>
+                {
+                    foreach (var part in parts.Select(PartFromModel).Where(s => s != null))
+                    {
+                        AddPart(part);
+                    }
+
+                    Input.UpdatePlugin();
+                };
+                picker.StartPicking("Kies onderdelen uit het model");
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddPartsFromModel in RandomControlViewModel", ex);
+            }
+        }
+
+        /// <summary>
+        /// A beam, contour plate or poly beam of the model with its boolean parts, read in the
+        /// wall's coordinates (those the plug-in places random parts in), with a new Guid; other
+        /// objects give null.
+        /// </summary>
+        private IRandomQ PartFromModel(object modelObject)
+        {
+            var workPlane = new Model().GetWorkPlaneHandler();
+            var current = workPlane.GetCurrentTransformationPlane();
+            workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+            (modelObject as ModelObject)?.Select();
+            IRandomQ part = modelObject switch
+            {
+                Beam beam => new AddBeamFromModel(Input, beam).Add(),
+                ContourPlate contourPlate => new AddContourFromModel(Input, contourPlate).Add(),
+                PolyBeam polyBeam => new AddPolyBeamFromModel(Input, polyBeam).Add(),
+                _ => null
+            };
+            workPlane.SetCurrentTransformationPlane(current);
+            if (part != null)
+            {
+                part.Guid = Guid.NewGuid().ToString();
+            }
+
+            return part;
+        }
+
+        /// <summary>Adds a stud along the vertical line across the wall at a picked point (stored in local coordinates).</summary>
+        [CommandHandler]
+        public void AddStanchion()
+        {
+            try
+            {
+                if (Input == null)
+                {
+                    return;
+                }
+
+                var picker = new StanchionPicker(Input.EventArgs, Input);
+                picker.OnPickPointsCompletedEvent += segments =>
+                {
+                    var part = RandomBeamQ.GetDefault();
+                    part.PartType = PartType.Stanchion;
+                    part.NegativeEnd = Input.MatrixToLocal.Transform(segments[0].NegativeEnd);
+                    part.PositiveEnd = Input.MatrixToLocal.Transform(segments[0].PositiveEnd);
+                    AddPart(part);
+                    Input.UpdatePlugin();
+                };
+                picker.StartPicking("Kies een punt voor een stijl");
+            }
+            catch (Exception ex)
+            {
+                this.LogError("Error in AddStanchion in RandomControlViewModel", ex);
             }
         }
 

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Tekla.BIM.DirectManipulation.Services.Interaction;
+using Tekla.BIM.DirectManipulation.Services.Manipulators;
+using Tekla.Common.Geometry;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.PanelCode.SubControls.ElectraControls;
+using TimberFrame.PanelCode.SubControls.GeneralControls;
+using TimberFrame.PanelCode.SubControls.OpeningControls;
+using TimberFrame.PanelCode.SubControls.PlateControls;
+using TimberFrame.PanelCode.SubControls.RandomControls;
+using TimberFrame.PluginCode.Plugin.Profiles.Enums;
+using Xunit;
+using static TimberFrame.Communicators.Communicator;
+using Point = Tekla.Structures.Geometry3d.Point;
+using Wall = TimberFrame.Tests.Plugin.Wall;
+
+namespace TimberFrame.Tests.Panel
+{
+    /// <summary>
+    /// On a wall placed away from the origin: parts taken from the model, the pickers that the plate,
+    /// random part and electra sections start, and a typed segment of the outline.
+    /// </summary>
+    public class PickerAndModelPartTests
+    {
+        /// <summary>A 6000 × 2700 wall from (2000, 3000, 0) along X, with the panel open on it.</summary>
+        private static OpenPanel Panel(string settings = "{}") => new OpenPanel(wall:
+            $"{{\"basePoints\": [[2000,3000,0],[8000,3000,0]], \"outline\": [[2000,3000,0],[8000,3000,0],[8000,3000,2700],[2000,3000,2700]], \"settings\": {settings}}}");
+
+        private static RandomControlViewModel Random(OpenPanel panel) =>
+            panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
+
+        private static ElectraControlViewModel Electra(OpenPanel panel) =>
+            panel.Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
+
+        private static List<Vector3> Contour(Part part) => (part is ContourPlate plate ? plate.Contour : ((PolyBeam)part).Contour).ContourPoints
+            .Cast<Point>().Select(p => new Vector3(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
+
+        [Fact]
+        public void ABeamTakenFromTheModelIsMadeAgainWhereItWas()
+        {
+            var panel = Panel();
+            var random = Random(panel);
+            var stud = panel.Wall.Beams("STIJL")[6];
+            var line = Wall.Line(stud);
+
+            random.AddPartFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
+
+            var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal(2, panel.Wall.Beams(stored.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
+        }
+
+        [Fact]
+        public void ATubeTakenFromTheModelIsMadeAgainWhereItWas()
+        {
+            var panel = Panel();
+            var electra = Electra(panel);
+            // A tube the user drew in the model.
+            var tube = new PolyBeam { Name = "E-buis", Profile = new Profile { ProfileString = "D19" }, Material = new Material { MaterialString = "PVS" } };
+            tube.AddContourPoint(new ContourPoint(new Point(3000, 3000, 1000), null));
+            tube.AddContourPoint(new ContourPoint(new Point(7000, 3000, 1000), null));
+            tube.Insert();
+            var contour = Contour(tube);
+
+            electra.AddRandomTubeFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(5000, 3000, 1000), tube);
+
+            Assert.Single(panel.Wall.Stored.General.ElectraRandomTubes);
+            Assert.Equal(contour, Contour(panel.Wall.Objects().OfType<PolyBeam>().Single()));
+        }
+
+        [Fact]
+        public void ASplitLinePickedOnAPlateSplitsItThere()
+        {
+            var panel = Panel();
+            var plates = panel.Section<PlateControlViewModel, Activate_BritemexTimberFrame_PlateControl>("Britemex.Timber.Frame.Plate");
+
+            plates.AddOutsideSplitLine();
+            panel.Wall.Connection.Picker.Pick(new Vector3(4500, 2994, 1000));
+
+            var line = panel.Wall.Stored.General.Frame.OutsidePlates[0].SplitLines.Last();
+            Assert.Equal((2500.0, 2500.0), (line.NegativeEnd.X, line.PositiveEnd.X));
+            var sheets = panel.Wall.Objects().OfType<ContourPlate>().Where(p => p.Material.MaterialString == "RWH").Select(Contour).ToList();
+            Assert.Contains(sheets, c => c.Min(p => p.X) < 4500 && Math.Abs(c.Max(p => p.X) - 4500) < 1);
+            Assert.Contains(sheets, c => Math.Abs(c.Min(p => p.X) - 4500) < 1 && c.Max(p => p.X) > 4500);
+        }
+
+        [Fact]
+        public void APointPickedForAStudGivesAStudAcrossTheWallThere()
+        {
+            var panel = Panel();
+            var random = Random(panel);
+
+            random.AddStanchion();
+            panel.Wall.Connection.Picker.Pick(new Vector3(4500, 3000, 1000));
+
+            var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal((PartType.Stanchion, 2500.0, 2500.0), (stored.PartType, stored.NegativeEnd.X, stored.PositiveEnd.X));
+            Assert.Single(panel.Wall.Beams("STIJL"), b => Math.Abs(b.StartPoint.X - 4500) < 1 && Math.Abs(b.EndPoint.Z - b.StartPoint.Z) > 2000);
+        }
+
+        [Fact]
+        public void PartsPickedTogetherAreMadeAgainWhereTheyWere()
+        {
+            var panel = Panel();
+            var random = Random(panel);
+            var stud = panel.Wall.Beams("STIJL")[6];
+            var sheet = panel.Wall.Objects().OfType<ContourPlate>().First();
+            var (line, contour) = (Wall.Line(stud), Contour(sheet));
+
+            random.AddPartsFromModel();
+            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
+            panel.Wall.Connection.Picker.Pick(new Vector3(2500, 2994, 1000), sheet);
+            panel.Wall.Connection.Picker.End();
+
+            var stored = panel.Wall.Stored.General;
+            Assert.Equal((1, 1), (stored.RandomParts.Count, stored.RandomContours.Count));
+            Assert.Equal(2, panel.Wall.Beams(stud.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
+            Assert.Equal(2, panel.Wall.Objects().OfType<ContourPlate>().Count(p => Contour(p).SequenceEqual(contour)));
+        }
+
+        [Fact]
+        public void AFreeTubeDrawnPointByPointIsStoredAndMadeThroughThePoints()
+        {
+            var panel = Panel();
+            var electra = Electra(panel);
+            var points = new[] { new Vector3(2500, 3070, 300), new Vector3(2500, 3070, 1000), new Vector3(3500, 3070, 1000) };
+
+            electra.AddRandomTube();
+            foreach (var point in points)
+            {
+                panel.Wall.Connection.Picker.Pick(point);
+            }
+
+            panel.Wall.Connection.Picker.End();
+
+            var tube = panel.Wall.Stored.General.ElectraRandomTubes.Single();
+            Assert.Equal(points.Select(p => p - new Vector3(2000, 3000, 0)), tube.Points);
+            Assert.Equal(points, Contour(panel.Wall.Objects().OfType<PolyBeam>().Single()));
+        }
+
+        [Fact]
+        public void AnOutlineSegmentHighlightedAndTypedTakesTheTypedLength()
+        {
+            var panel = Panel();
+            panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
+            var top = panel.Wall.Handles<SegmentHandle>().Single(h => h.StartPoint.Z == 2700 && h.EndPoint.Z == 2700);
+
+            top.Highlight();
+            panel.Wall.Manipulators<LinearDimensionManipulator>().Single().ChangeMeasure(5000);
+
+            Assert.Equal(new[] { new Vector3(2000, 3000, 0), new Vector3(7000, 3000, 0), new Vector3(7000, 3000, 2700), new Vector3(2000, 3000, 2700) },
+                panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List());
+            Assert.Equal(7000, panel.Wall.Objects().OfType<Beam>().Max(b => Math.Max(b.StartPoint.X, b.EndPoint.X)), 0);
+        }
+
+        [Fact]
+        public void AWindowsWidthTypedInTheOpeningSectionKeepsItsCentre()
+        {
+            var panel = Panel(PanelTests.Window);
+            panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
+            var width = panel.Wall.Manipulators<DimensionManipulator>().Single(d => Math.Abs(d.Dimension - 1210) < 1 && d.Segment.Direction.ParallelTo(UnitVector3.UnitX));
+
+            width.ChangeMeasure(1000);
+
+            var opening = panel.Wall.Stored.General.Openings.Single();
+            Assert.Equal((1000.0, 3000.0), (opening.Width, opening.CenterPoint.X));
+        }
+    }
+}
