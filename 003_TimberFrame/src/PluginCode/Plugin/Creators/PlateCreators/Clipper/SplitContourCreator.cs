@@ -217,23 +217,13 @@ public class SplitContourCreator
     }
 
     /// <summary>
-    /// Duplicates are decided by the origin key only. The first segment at each key is kept, so
-    /// segments that share an origin but differ in direction collapse into one.
+    /// Duplicates are segments whose origins lie within 0.01 (the clipper's tolerance). The first
+    /// segment at each origin is kept, so segments that share an origin but differ in direction
+    /// collapse into one; edges less than a unit apart (beside a split line) stay apart.
     /// </summary>
     private List<SegmentCounter> RemoveDuplicates(List<SegmentCounter> contourSegments)
     {
-        Dictionary<string, SegmentCounter> locations = new ();
-        foreach (SegmentCounter segmentCounter in contourSegments)
-        {
-            string key = segmentCounter.Segment.Origin.GetKey();
-            if (!locations.ContainsKey(key))
-            {
-                locations.Add(key, segmentCounter);
-            }
-        }
-
-        List<SegmentCounter> updatedSegments = locations.Select(s => s.Value).ToList();
-        return updatedSegments;
+        return contourSegments.Distinct(new SegmentCounterComparer()).ToList();
     }
 
     /// <summary>
