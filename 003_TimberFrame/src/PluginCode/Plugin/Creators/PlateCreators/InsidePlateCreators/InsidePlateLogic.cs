@@ -90,68 +90,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreato
                  * ******************************/
                 if (_plate.PlateSplitOption == PlateSplitOption.SplitPlate)
                 {
-                    // set segments for split creation
-                    var splitSegments = this.GetSplitSegments(plateContourPoints, _plate);
-                    
-                    // for each opening 
-                    var openingPoints = GetOpeningPoints(_input, _plate, plateContourPoints);
-                    // This adds segments only when the frame uses OpeningBased splitting;
-                    // otherwise the list stays unchanged.
-                    AddOpeningSplitSegments(_plate, openingPoints, splitSegments);
+                    var contours = GetSplitContours(plateContourPoints, new List<List<Vector3>>());
 
-                    // for each DOOR
-                    var openingDoorPoints = GetOpeningDoorPoints(_input, _plate, plateContourPoints);
-                    AddOpeningSplitSegments(_plate, openingDoorPoints, splitSegments);
-
-                    // remove dubbles
-                    splitSegments = splitSegments.Distinct(new Segment3Comparer()).ToList();
-
-                    // check if width is not too wide
-                    splitSegments = this.CheckSegmentsAgainstMaxWidth(splitSegments);
-
-                    // extend all segments
-                    splitSegments = splitSegments.Select(s => s.ResizeFromBothSides(-1500, -1500)).ToList();
-
-                    var horizontalSplitSegments = GetHorizontalSplitLine(_plate, plateContourPoints, openingPoints, splitSegments);
-
-                    // Manual horizontal lines are added at their stored length, while generated
-                    // ones are lengthened by 1500 at each end like the vertical lines.
-                    if (_plate.ManualHorizontalSplitLines)
-                    {
-                        // hulplijnen for towards OOP / button
-                        splitSegments.AddRange(horizontalSplitSegments);
-                    }
-                    else
-                    {
-                        // extend all segments
-                        horizontalSplitSegments = horizontalSplitSegments.Select(s => s.ResizeFromBothSides(-1500, -1500)).ToList();
-                        splitSegments.AddRange(horizontalSplitSegments);
-                    }
-
-
-
-                    // set if plates are flag based or door based
-                    var flagBased = _frame.PlateSplitType == PlateSplitType.FlagBased;
-
-                    // override the flag logic if there are no openings present in model
-                    if (!_input.ViewModel.General.Openings.Any())
-                    {
-                        // With no openings there is nothing for opening-based splitting to follow,
-                        // so flag-based splitting is used.
-                        flagBased = true;
-                    }
-
-                    // actual clipper logic
-                    var horizontalSplitLineOffset = _plate.SplitLineOffset;
-                    // The clipper cuts the contour along all segments. The horizontal offset and
-                    // the plate height control how the pieces between the paired lines are
-                    // dropped.
-                    var splitContourCreator = new SplitContourCreator(plateContourPoints, openingPoints, splitSegments, horizontalSplitLineOffset, flagBased,
-                        _plate.PlateHeight);
-                        var contours = splitContourCreator.GetContours();
-
-                    
-                    
                     /**********************************
                      * CREATE PLATES
                      * *******************************/
@@ -159,30 +99,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreato
                     _plate.Contour = plateContourPoints;
                     var biggestOffset = this.GetBiggestOffset(_plate);
 
-                    foreach (var contourPoints in contours)
+                    foreach (var contourPointsToAdd in contours)
                     {
-                        // orient contour points to the plate direction
-                        var contourPointsToAdd = new List<Vector3>(contourPoints);
-                        // Contours must face -AxisY before offsetting and insertion. Any contour
-                        // with another normal is turned counter-clockwise so that every board is
-                        // built with the same orientation.
-                        if (!new Face3(contourPoints).Normal.Equivalent(-_input.PickerInput.AxisY))
-                        {
-                            contourPointsToAdd = contourPointsToAdd.ToCounterClockWiseDirection();
-                        }
-
-                        // reorder for extensions
-                        contourPointsToAdd = new OffsetCreator(contourPointsToAdd, new List<double>(), 0).GetPoints();
-
-                        // skip plates that are humongous small and appear double in some occasions
-                        if (contourPointsToAdd.Count == 4)
-                        {
-                            // Only four-cornered contours are checked. A rectangle with any side
-                            // of 20 or less is treated as a leftover sliver and is not inserted.
-                            var minSegmentLength = contourPointsToAdd.ToLinkedSegmentList().Min(s => s.Length());
-                            if (minSegmentLength <= 20) continue;
-                        }
-
                         // Each piece is inserted in the plate's zone and registered with the layer
                         // index so numbering can tell the layers apart.
                         var newPlate = _plate.PlateQ.Insert(contourPointsToAdd.Select(s => new PolyPointQ(s)), _plate.Zone);
@@ -235,6 +153,107 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreato
             {
                 this.LogError("Error in Create in InsidePlateLogic", e);
             }
+        }
+
+        /// <summary>
+        /// The plate's contour split into plates, for the inside and the outside layers: at the
+        /// split lines, the openings' sides, in gaps wider than a plate, at the plate height or the
+        /// manual horizontal lines; each piece faces -AxisY, slivers are left out. Doors given in
+        /// doorCuts are cut out of the pieces (the inside contour has them cut out already).
+        /// </summary>
+        public List<List<Vector3>> GetSplitContours(List<Vector3> plateContourPoints, List<List<Vector3>> doorCuts)
+        {
+            var returnContours = new List<List<Vector3>>();
+            // set segments for split creation
+            var splitSegments = this.GetSplitSegments(plateContourPoints, _plate);
+            
+            // for each opening 
+            var openingPoints = GetOpeningPoints(_input, _plate, plateContourPoints);
+            // This adds segments only when the frame uses OpeningBased splitting;
+            // otherwise the list stays unchanged.
+            AddOpeningSplitSegments(_plate, openingPoints, splitSegments);
+
+            // for each DOOR
+            var openingDoorPoints = GetOpeningDoorPoints(_input, _plate, plateContourPoints);
+            AddOpeningSplitSegments(_plate, openingDoorPoints, splitSegments);
+
+            // remove dubbles
+            splitSegments = splitSegments.Distinct(new Segment3Comparer()).ToList();
+
+            // check if width is not too wide
+            splitSegments = this.CheckSegmentsAgainstMaxWidth(splitSegments);
+
+            // extend all segments
+            splitSegments = splitSegments.Select(s => s.ResizeFromBothSides(-1500, -1500)).ToList();
+
+            var horizontalSplitSegments = GetHorizontalSplitLine(_plate, plateContourPoints, openingPoints, splitSegments);
+
+            // Manual horizontal lines are added at their stored length, while generated
+            // ones are lengthened by 1500 at each end like the vertical lines.
+            if (_plate.ManualHorizontalSplitLines)
+            {
+                // hulplijnen for towards OOP / button
+                splitSegments.AddRange(horizontalSplitSegments);
+            }
+            else
+            {
+                // extend all segments
+                horizontalSplitSegments = horizontalSplitSegments.Select(s => s.ResizeFromBothSides(-1500, -1500)).ToList();
+                splitSegments.AddRange(horizontalSplitSegments);
+            }
+
+
+
+            // set if plates are flag based or door based
+            var flagBased = _frame.PlateSplitType == PlateSplitType.FlagBased;
+
+            // override the flag logic if there are no openings present in model
+            if (!_input.ViewModel.General.Openings.Any())
+            {
+                // With no openings there is nothing for opening-based splitting to follow,
+                // so flag-based splitting is used.
+                flagBased = true;
+            }
+
+            // actual clipper logic (the outside layers' doors are among the cuts)
+            var horizontalSplitLineOffset = _plate.SplitLineOffset;
+            // The clipper cuts the contour along all segments. The horizontal offset and
+            // the plate height control how the pieces between the paired lines are
+            // dropped.
+            var splitContourCreator = new SplitContourCreator(plateContourPoints, openingPoints.Concat(doorCuts).ToList(), splitSegments, horizontalSplitLineOffset, flagBased,
+                _plate.PlateHeight);
+            var contours = splitContourCreator.GetContours();
+
+            
+            
+            foreach (var contourPoints in contours)
+            {
+                // orient contour points to the plate direction
+                var contourPointsToAdd = new List<Vector3>(contourPoints);
+                // Contours must face -AxisY before offsetting and insertion. Any contour
+                // with another normal is turned counter-clockwise so that every board is
+                // built with the same orientation.
+                if (!new Face3(contourPoints).Normal.Equivalent(-_input.PickerInput.AxisY))
+                {
+                    contourPointsToAdd = contourPointsToAdd.ToCounterClockWiseDirection();
+                }
+
+                // reorder for extensions
+                contourPointsToAdd = new OffsetCreator(contourPointsToAdd, new List<double>(), 0).GetPoints();
+
+                // skip plates that are humongous small and appear double in some occasions
+                if (contourPointsToAdd.Count == 4)
+                {
+                    // Only four-cornered contours are checked. A rectangle with any side
+                    // of 20 or less is treated as a leftover sliver and is not inserted.
+                    var minSegmentLength = contourPointsToAdd.ToLinkedSegmentList().Min(s => s.Length());
+                    if (minSegmentLength <= 20) continue;
+                }
+
+                returnContours.Add(contourPointsToAdd);
+            }
+
+            return returnContours;
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Clipper;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Enums;
+using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreators;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
@@ -22,7 +23,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.OutsidePlateCreat
 {
     /// <summary>
     /// Places one outside sheathing layer on the outer face of the frame: one plate, or plates split
-    /// at the studs' end lines around the openings.
+    /// as the inside layers are.
     /// </summary>
     public class OutsidePlateLogic : BasePlateCreator
     {
@@ -57,8 +58,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.OutsidePlateCreat
                     .GetReorderedPointsInDirection(_input.PickerInput.StartPointForReordering, _input.PickerInput.AxisX);
                 _plate.Contour = plateContourPoints;
 
-                var openingPoints = GetOpeningPoints(_input, _plate, plateContourPoints);
-                openingPoints.AddRange(GetOpeningDoorPoints(_input, _plate, plateContourPoints));
+                var doorPoints = GetOpeningDoorPoints(_input, _plate, plateContourPoints);
+                var openingPoints = GetOpeningPoints(_input, _plate, plateContourPoints).Concat(doorPoints).ToList();
 
                 if (_plate.PlateSplitOption != PlateSplitOption.SplitPlate)
                 {
@@ -72,31 +73,9 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.OutsidePlateCreat
                     return;
                 }
 
-                // The studs' end lines, on this plate's face, split the plate; each line is doubled
-                // SplitLineOffset apart so neighbouring plates do not touch.
-                var plane = new Face3(plateContourPoints).Plane;
-                var splitSegments = new List<Segment3>();
-                foreach (var splitLine in (_plate.SplitLines ?? new List<StanchionSegment>())
-                             .Where(s => s.StanchionPosition == StanchionPosition.EndLine))
+                // Split as the inside layers are (their code); the doors are cut out of the pieces.
+                foreach (var contour in new InsidePlateLogic(_input, _plate).GetSplitContours(plateContourPoints, doorPoints))
                 {
-                    var segment = splitLine.GetSegment().GetProjectedSegment(plane).ResizeFromBothSides(-1500, -1500);
-                    splitSegments.Add(segment.Translate(0.5 * _plate.SplitLineOffset * -_input.PickerInput.AxisX));
-                    splitSegments.Add(segment.Translate(0.5 * _plate.SplitLineOffset * _input.PickerInput.AxisX));
-                }
-
-                var flagBased = _frame.PlateSplitType == PlateSplitType.FlagBased || !_input.ViewModel.General.Openings.Any();
-                var contours = new SplitContourCreator(plateContourPoints, openingPoints, splitSegments, _plate.SplitLineOffset,
-                    flagBased, _plate.PlateHeight).GetContours();
-
-                foreach (var contourPoints in contours)
-                {
-                    var contour = new OffsetCreator(contourPoints, new List<double>()).GetPoints();
-                    // Slivers left between the doubled split lines are not plates.
-                    if (contour.Count < 3 || contour.ToLinkedSegmentList().Min(s => s.Length()) <= 20)
-                    {
-                        continue;
-                    }
-
                     var plate = _plate.PlateQ.Insert(contour.Select(s => new PolyPointQ(s)), _plate.Zone);
                     PartTracker.AddOutsidePlateWithIndex(plate, index);
                 }

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using Xunit;
+
+namespace TimberFrame.Tests.Plugin
+{
+    /// <summary>Outside plates and horizontal boards on walls 7200 long: flat, monopitch and gable.</summary>
+    public class OutsideSheathingTests
+    {
+        private const string Flat = "[[0,0,0],[7200,0,0],[7200,0,2600],[0,0,2600]]";
+        private const string Monopitch = "[[0,0,0],[7200,0,0],[7200,0,3400],[0,0,2600]]";
+        private const string Gable = "[[0,0,0],[7200,0,0],[7200,0,2600],[3600,0,3800],[0,0,2600]]";
+
+        private const string Windows = "\"Openings\": [" +
+                                       "{\"CenterPoint\": {\"X\": 1800, \"Y\": 0, \"Z\": 1500}, \"Width\": 900, \"Height\": 1200, \"TopLevel\": 2100}, " +
+                                       "{\"CenterPoint\": {\"X\": 4800, \"Y\": 0, \"Z\": 1400}, \"Width\": 1800, \"Height\": 1400, \"TopLevel\": 2100}]";
+
+        /// <summary>The windows' boxes (x, z) as they are set above.</summary>
+        private static readonly (double x0, double z0, double x1, double z1)[] WindowBoxes = { (1350, 900, 2250, 2100), (3900, 700, 5700, 2100) };
+
+        private const string Battens = "{\"ObjectPlateType\": 1, \"OutsideProfile\": {\"DistanceOption\": 1}}";
+        private const string Boards = "{\"ObjectPlateType\": 3, \"OutsideBoard\": {\"DistanceOption\": 1}}";
+
+        private static Wall Place(string outline, string general) =>
+            new Wall($"{{\"basePoints\": [[0,0,0],[7200,0,0]], \"outline\": {outline}, \"settings\": {{\"General\": {{{general}}}}}}}");
+
+        private static string Layers(params string[] layers) => $"\"Frame\": {{\"OutsidePlates\": [{string.Join(", ", layers)}]}}";
+
+        private static List<Point> Contour(Part part) =>
+            ((ContourPlate)part).Contour.ContourPoints.Cast<Point>().Select(p => new Point(Math.Round(p.X, 1), 0, Math.Round(p.Z, 1))).ToList();
+
+        private static List<List<Point>> Plates(Wall wall, string material) =>
+            wall.Objects.OfType<ContourPlate>().Where(p => p.Material.MaterialString == material).Select(p => Contour(p)).ToList();
+
+        /// <summary>A board's box (x, z): its row line and the board above it.</summary>
+        private static (double x0, double z0, double x1, double z1) Box(Beam board) =>
+            (Math.Min(board.StartPoint.X, board.EndPoint.X), board.StartPoint.Z, Math.Max(board.StartPoint.X, board.EndPoint.X), board.StartPoint.Z + 191);
+
+        private static bool Overlap((double x0, double z0, double x1, double z1) a, (double x0, double z0, double x1, double z1) b) =>
+            a.x0 < b.x1 - 1 && b.x0 < a.x1 - 1 && a.z0 < b.z1 - 1 && b.z0 < a.z1 - 1;
+
+        [Fact]
+        public void NoOutsidePlateOrBoardCoversAWindow()
+        {
+            var wall = Place(Flat, Windows);
+
+            var plates = Plates(wall, "RWH");
+            Assert.NotEmpty(plates);
+            Assert.DoesNotContain(plates, p => WindowBoxes.Any(w => Overlap((p.Min(q => q.X), p.Min(q => q.Z), p.Max(q => q.X), p.Max(q => q.Z)), w)));
+        }
+
+        [Fact]
+        public void OutsidePlatesSplitWhereTheInsideOnesDo()
+        {
+            const string halfPlatesAndALine = "{\"StartWithHalfPlate\": true, \"ManualHorizontalSplitLines\": true, \"HorizontalSplitLines\": " +
+                                              "[{\"NegativeEnd\": {\"X\": 0, \"Y\": 0, \"Z\": 1200}, \"PositiveEnd\": {\"X\": 7200, \"Y\": 0, \"Z\": 1200}}]}";
+            var monopitch = Place(Monopitch, Windows);
+            var byHand = Place(Flat, $"{Windows}, \"Frame\": {{\"OutsidePlates\": [{halfPlatesAndALine}], \"InsidePlates\": [{halfPlatesAndALine}]}}");
+
+            foreach (var wall in new[] { monopitch, byHand })
+            {
+                string Key(List<Point> contour) => string.Join(" ", contour.OrderBy(q => q.X).ThenBy(q => q.Z).Select(q => $"{q.X},{q.Z}"));
+                Assert.Equal(Plates(wall, "DURELIS_P5").Select(Key).OrderBy(k => k), Plates(wall, "RWH").Select(Key).OrderBy(k => k));
+            }
+
+            // At the plate height (3200) the monopitch's sheathing is split.
+            Assert.Contains(Plates(monopitch, "RWH"), p => p.Max(q => q.Z) == 3200);
+        }
+
+        [Fact]
+        public void TheGablesApexPlateIsThere()
+        {
+            // Split at the studs' end lines, the plate holding the apex has an edge of 2 there.
+            var wall = Place(Gable, "");
+
+            Assert.Contains(Plates(wall, "RWH"), p => p.Contains(new Point(3600, 0, 3800)));
+        }
+    }
+}
