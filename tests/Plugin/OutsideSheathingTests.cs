@@ -45,11 +45,16 @@ namespace TimberFrame.Tests.Plugin
         [Fact]
         public void NoOutsidePlateOrBoardCoversAWindow()
         {
-            var wall = Place(Flat, Windows);
+            var wall = Place(Flat, $"{Windows}, {Layers("{}", Battens, Boards)}");
 
             var plates = Plates(wall, "RWH");
             Assert.NotEmpty(plates);
             Assert.DoesNotContain(plates, p => WindowBoxes.Any(w => Overlap((p.Min(q => q.X), p.Min(q => q.Z), p.Max(q => q.X), p.Max(q => q.Z)), w)));
+            // A board that reaches into a window is cut round it.
+            var cuts = wall.Objects.OfType<BooleanPart>().ToList();
+            Assert.All(wall.Beams("PLANK").Where(b => WindowBoxes.Any(w => Overlap(Box(b), w))), b =>
+                Assert.Contains(cuts, c => c.Father.Identifier.ID == b.Identifier.ID && WindowBoxes.Any(w =>
+                    Contour(c.OperativePart).Min(q => q.X) <= w.x0 && Contour(c.OperativePart).Max(q => q.X) >= w.x1 && Overlap(Box(b), w))));
         }
 
         [Fact]
@@ -77,6 +82,45 @@ namespace TimberFrame.Tests.Plugin
             var wall = Place(Gable, "");
 
             Assert.Contains(Plates(wall, "RWH"), p => p.Contains(new Point(3600, 0, 3800)));
+        }
+
+        [Fact]
+        public void HorizontalBoardsStayWithinTheOutlineAndEndAtTheSlope()
+        {
+            const string boards = "{\"ObjectPlateType\": 3, \"OutsideBoard\": {\"DistanceOption\": 1, \"StartOffset\": 120, \"EndOffset\": 0}}";
+            var walls = new[] { (Place(Flat, Layers(boards)), (Func<double, double>)(x => 2600)), (Place(Monopitch, Layers(boards)), x => 2600 + x / 9) };
+
+            foreach (var (wall, height) in walls)
+            {
+                var fittings = wall.Objects.OfType<Fitting>().ToList();
+                foreach (var board in wall.Beams("PLANK"))
+                {
+                    var (x0, z0, x1, z1) = Box(board);
+                    Assert.True(x0 > -0.5 && x1 < 7200.5);
+                    // Where the board's top stands above the outline, it is fitted to the slope.
+                    foreach (var end in new[] { x0, x1 }.Where(x => z1 > height(x) + 0.5))
+                    {
+                        Assert.Contains(fittings, f => f.Father.Identifier.ID == board.Identifier.ID &&
+                                                       Math.Abs(f.Plane.Origin.Z - height(f.Plane.Origin.X)) < 1 &&
+                                                       Math.Abs(f.Plane.AxisX.Z / f.Plane.AxisX.X - 1.0 / 9) < 0.001);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void BoardJointsFallOnBattensWithBackingBattens()
+        {
+            var wall = Place(Flat, $"{Windows}, {Layers(Battens, Boards)}");
+
+            var boards = wall.Beams("PLANK");
+            var battens = wall.Beams("PANLAT");
+            var joints = boards.SelectMany(a => boards.Where(b => Box(b).z0 == Box(a).z0 && Math.Abs(Box(b).x0 - Box(a).x1) < 0.5)
+                .Select(b => (x: Box(b).x0, z0: Box(b).z0, z1: Box(b).z1))).ToList();
+            Assert.NotEmpty(joints);
+            // Behind the board, where it is not cut round a window.
+            Assert.All(joints, j => Assert.Contains(battens, t => Math.Abs(t.StartPoint.X - j.x) < 22.5 && Math.Abs(t.EndPoint.X - j.x) < 22.5 &&
+                                                                   Math.Max(Math.Min(t.StartPoint.Z, t.EndPoint.Z), j.z0) < Math.Min(Math.Max(t.StartPoint.Z, t.EndPoint.Z), j.z1)));
         }
     }
 }

@@ -4,145 +4,190 @@ using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using TimberFrame.Framework.BaseObjects.Parts;
-using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.Enums;
-using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfileCreators;
+using TimberFrame.PluginCode.Plugin.Statics;
 using TimberFrame.PluginCode.PluginSetup;
 using Britemex.Logger.BaseLogger.Extensions;
 
 namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardCreators
 {
     /// <summary>
-    /// Lays horizontal boards on an outside layer: rows stacked from the bottom edge up by the
-    /// board's distances, each row cut at the plate's edges and around the openings, and split into
-    /// pieces of at most MaxProfileLength.
+    /// Lays horizontal boards on an outside layer, as its sibling lays the vertical ones (its
+    /// outline, openings and fittings): rows stacked from the bottom edge up by the board's
+    /// distances, each board fitted where it meets a sloped edge, stopped at the sides of an
+    /// opening both its edges pass and cut round one it only reaches, and jointed on backing battens.
     /// </summary>
-    public class OutsideHorizontalBoardCreator : OutsideProfileCreator
+    public class OutsideHorizontalBoardCreator : OutsideVerticalBoardCreator
     {
-        private readonly PluginInput _input;
-        private readonly Plate _plate;
-        private readonly List<Vector3> _points;
-        private readonly int _index;
-        private readonly OutsideBoard _board;
-
         public OutsideHorizontalBoardCreator(PluginInput input, Plate plate, List<Vector3> points, int index)
+            : base(input, plate, points, index, input.PickerInput.AxisZ)
         {
-            _input = input;
-            _plate = plate;
-            _points = points;
-            _index = index;
-
-            if (_plate.OutsideBoard == null)
-            {
-                _plate.OutsideBoard = OutsideBoard.GetDefault();
-            }
-
-            _board = _plate.OutsideBoard;
             // The board body sits above its row line, so the rows are stacked up from the bottom.
             _board.BoardQ.Depth = Depth.Front;
-
-            if (plate.MaxProfileLength < 1)
-            {
-                plate.MaxProfileLength = 2700;
-            }
-        }
-
-        public void Create()
-        {
-            try
-            {
-                var plateContourPoints = new OffsetCreator(_points, _plate.GetOffsets(_input)).GetPoints();
-                plateContourPoints = new OffsetCreator(plateContourPoints, _plate.OutsideOffsets).GetPoints();
-
-                // Layers before this one lie underneath it: it moves outward (-AxisY) by their
-                // plate thickness or batten width.
-                var offsetMove = _input.ViewModel.General.Frame.OutsidePlates.Take(_index).Sum(s => s.ObjectPlateType == ObjectPlateType.Plate
-                    ? s.PlateQ.Thickness
-                    : s.OutsideProfile.BattenQ.GetWidth());
-                plateContourPoints = plateContourPoints.Translate(offsetMove * -_input.PickerInput.AxisY)
-                    .GetReorderedPointsInDirection(_input.PickerInput.StartPointForReordering, _input.PickerInput.AxisX);
-
-                var plateFace = new Face3(plateContourPoints);
-                var openings = _input.ViewModel.General.Openings
-                    .Select(opening => new Face3(new OffsetCreator(opening.Contour.Select(plateFace.Plane.ClosestPointTo).ToList(),
-                        opening.GetPlateOffsets(_plate).Select(s => -s).ToList()).GetPoints()))
-                    .ToList();
-                var restrictedFace = new Face3(plateContourPoints, openings);
-
-                if (_board.DistanceOption == DistanceBoardOption.ByDistanceWithRest)
-                {
-                    ByDistanceWithRest(restrictedFace);
-                }
-            }
-            catch (Exception e)
-            {
-                this.LogError("Error in Create in OutsideHorizontalBoardCreator", e);
-            }
         }
 
         /// <summary>
-        /// Rows start StartOffset above the lowest point and follow the distances while they stay
-        /// EndOffset below the highest point.
+        /// Rows start StartOffset above the lowest point and follow the distances while the whole
+        /// board stays EndOffset below the highest point.
         /// </summary>
-        private void ByDistanceWithRest(Face3 restrictedFace)
+        protected override void ByDistanceWithRest(UnitVector3 otherDirection, UnitVector3 moveDirection, Face3 restrictedFace)
         {
             try
             {
-                var axisZ = _input.PickerInput.AxisZ;
-                var bottom = restrictedFace.Points.OrderBy(p => axisZ.Dot(p)).First();
-                var top = restrictedFace.Points.Max(p => axisZ.Dot(p - bottom));
-                var edges = restrictedFace.GetEdgeSegments().Concat(restrictedFace.GetCutEdgeSegments()).ToList();
+                var bottom = restrictedFace.Points.OrderBy(p => moveDirection.Dot(p)).First();
+                var top = restrictedFace.Points.Max(p => moveDirection.Dot(p - bottom));
 
                 var level = _board.StartOffset;
+                var row = 0;
                 foreach (var distance in new[] { 0.0 }.Concat(_board.Distances))
                 {
                     level += distance;
-                    if (level > top - _board.EndOffset)
+                    if (level + _board.BoardQ.Height > top - _board.EndOffset)
                     {
                         break;
                     }
 
-                    var row = new Segment3(bottom + level * axisZ, _input.PickerInput.AxisX, 100000);
-                    var points = row.IntersectionPointsWith(edges)
-                        .OrderBy(p => _input.PickerInput.AxisX.Dot(p))
-                        .ToList();
-                    foreach (var piece in points.ToLinkedSegmentList(false))
+                    var line = new Segment3(bottom + level * moveDirection, _input.PickerInput.AxisX, 100000);
+                    var topPieces = Pieces(restrictedFace, line.Translate(_board.BoardQ.Height * moveDirection));
+                    foreach (var piece in Pieces(restrictedFace, line))
                     {
-                        // Only pieces on the plate and outside every opening become boards.
-                        if (restrictedFace.Contains(piece.Origin) && !OpeningContains(restrictedFace, piece.Origin))
-                        {
-                            CreateBoards(piece);
-                        }
+                        // Along a sloped edge the board's top edge ends elsewhere than its row line:
+                        // the board reaches the farther end and is fitted to the edge at the nearer.
+                        var (x0, x1) = (X(piece.NegativeEnd), X(piece.PositiveEnd));
+                        var topPiece = topPieces.FirstOrDefault(t => X(t.NegativeEnd) < x1 && X(t.PositiveEnd) > x0);
+                        var (t0, t1) = topPiece.Length() > 0 ? (X(topPiece.NegativeEnd), X(topPiece.PositiveEnd)) : (x0, x1);
+                        var board = new Segment3(piece.NegativeEnd + (Math.Min(t0, x0) - x0) * _input.PickerInput.AxisX,
+                            piece.PositiveEnd + (Math.Max(t1, x1) - x1) * _input.PickerInput.AxisX);
+                        Vector3? startFit = Math.Abs(t0 - x0) < 0.5 ? null : t0 > x0 ? topPiece.NegativeEnd : piece.NegativeEnd;
+                        Vector3? endFit = Math.Abs(t1 - x1) < 0.5 ? null : t1 < x1 ? topPiece.PositiveEnd : piece.PositiveEnd;
+
+                        CreateBoards(restrictedFace, board, startFit, endFit, row);
                     }
+
+                    row++;
                 }
             }
             catch (Exception e)
             {
                 this.LogError("Error in ByDistanceWithRest in OutsideHorizontalBoardCreator", e);
             }
-
-            bool OpeningContains(Face3 face, Vector3 point) => face.Cuts.Any(cut => cut.Contains(point));
         }
 
-        /// <summary>Inserts the piece as boards of at most MaxProfileLength.</summary>
-        private void CreateBoards(Segment3 piece)
+        /// <summary>
+        /// An opening that both the board's edges pass stops it at its sides; one that only one
+        /// edge meets is cut out of it (the sibling's CreateBoardInOpening). Boards longer than
+        /// MaxProfileLength are jointed at a joint line.
+        /// </summary>
+        private void CreateBoards(Face3 restrictedFace, Segment3 board, Vector3? startFit, Vector3? endFit, int row)
         {
-            if (piece.Length() < 10)
-            {
-                return;
-            }
+            var passed = restrictedFace.Cuts.Where(cut => Meets(board, cut) && Meets(TopEdge(board), cut)).ToList();
+            var points = new List<Vector3> { board.NegativeEnd, board.PositiveEnd };
+            points.AddRange(passed.SelectMany(cut => board.IntersectionPointsWith(cut.GetEdgeSegments())));
+            var pieces = points.SortPoints(board.NegativeEnd).ToLinkedSegmentList(false)
+                .Where(s => s.Length() >= 10 && !passed.Any(cut => cut.Contains(s.Origin)))
+                .ToList();
 
-            var count = (int)Math.Ceiling(piece.Length().Round() / _plate.MaxProfileLength);
-            var length = piece.Length() / count;
-            for (var i = 0; i < count; i++)
+            var (start, end) = WallEnds(restrictedFace);
+            foreach (var piece in pieces)
             {
-                var start = piece.NegativeEnd + i * length * piece.Direction;
-                _board.BoardQ.Insert(new Segment3(start, start + length * piece.Direction), _plate.Zone);
+                var parts = new List<Segment3> { piece };
+                if (piece.Length().Round() > _plate.MaxProfileLength)
+                {
+                    // Staggered as the sibling's columns: odd rows at the joint line from the wall's
+                    // start, even rows at the one from its end (else MaxProfileLength along).
+                    var jointX = row % 2 != 0 ? start + _plate.MaxProfileLength : end - _plate.MaxProfileLength;
+                    var joint = jointX > X(piece.NegativeEnd) && jointX < X(piece.PositiveEnd)
+                        ? piece.NegativeEnd + (jointX - X(piece.NegativeEnd)) * _input.PickerInput.AxisX
+                        : piece.NegativeEnd + _plate.MaxProfileLength * piece.Direction;
+                    parts = new List<Segment3> { new Segment3(piece.NegativeEnd, joint), new Segment3(joint, piece.PositiveEnd) };
+                }
+
+                foreach (var part in parts)
+                {
+                    var beam = _board.BoardQ.Insert(part, _plate.Zone);
+                    if (startFit.HasValue && part.NegativeEnd.DistanceTo(board.NegativeEnd) < 0.01)
+                    {
+                        CreateFitting(restrictedFace, new Segment3(startFit.Value + 100 * _input.PickerInput.AxisX, startFit.Value), beam);
+                    }
+
+                    if (endFit.HasValue && part.PositiveEnd.DistanceTo(board.PositiveEnd) < 0.01)
+                    {
+                        CreateFitting(restrictedFace, new Segment3(endFit.Value - 100 * _input.PickerInput.AxisX, endFit.Value), beam);
+                    }
+
+                    foreach (var cut in restrictedFace.Cuts.Except(passed).Where(cut => Meets(part, cut) || Meets(TopEdge(part), cut)))
+                    {
+                        CutHelper.CutWithPoints(beam, cut.Points.ToList(), 200, Depth.Middle);
+                    }
+                }
             }
         }
+
+        /// <summary>
+        /// Backs the joints as the sibling does: a batten of the layer below (its section, centred)
+        /// along each joint line, unless one of that layer's battens (StartOffset, then the
+        /// distances, from the wall's start) lies within a batten height of the line.
+        /// </summary>
+        protected override void CreateExtraBattenProfiles(List<Vector3> plateContourPoints, Face3 restrictedFace)
+        {
+            try
+            {
+                var index = _input.ViewModel.General.Frame.OutsidePlates.IndexOf(_plate);
+                if (index < 1)
+                {
+                    return;
+                }
+
+                var plateBelow = _input.ViewModel.General.Frame.OutsidePlates[index - 1];
+                var batten = plateBelow.OutsideProfile.BattenQ.Clone();
+                batten.Depth = Depth.Middle;
+
+                var positions = new List<double> { plateBelow.OutsideProfile.StartOffset };
+                plateBelow.OutsideProfile.Distances.ForEach(d => positions.Add(positions.Last() + d));
+
+                var (start, end) = WallEnds(restrictedFace);
+                var bottom = restrictedFace.Points.OrderBy(p => _moveDirection.Dot(p)).First();
+                var height = restrictedFace.Points.Max(p => _moveDirection.Dot(p - bottom));
+                var edges = restrictedFace.GetEdgeSegments().Concat(restrictedFace.GetCutEdgeSegments()).ToList();
+                foreach (var x in new[] { start + _plate.MaxProfileLength, end - _plate.MaxProfileLength }.Where(x => x > start && x < end))
+                {
+                    if (positions.Any(p => Math.Abs(start + p - x) < batten.GetHeight()))
+                    {
+                        continue;
+                    }
+
+                    var foot = bottom + (x - X(bottom)) * _input.PickerInput.AxisX;
+                    var line = new Segment3(foot, foot + height * _moveDirection).ResizeFromBothSides(-500, -500);
+                    var points = line.IntersectionPointsWith(edges).ToList().SortPoints(line.NegativeEnd);
+                    foreach (var item in points.ToLinkedSegmentList(false).Where(s => restrictedFace.DistanceTo(s.Origin) < 1))
+                    {
+                        var seg = item.Translate(batten.GetWidth() * _input.PickerInput.AxisY);
+                        var beam = batten.Insert(seg, _plate.Zone);
+                        CreateFitting(restrictedFace, seg, beam, true);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                this.LogError("Error in CreateExtraBattenProfiles in OutsideHorizontalBoardCreator", e);
+            }
+        }
+
+        /// <summary>The wall's start and end along AxisX; the joint lines lie MaxProfileLength inside them.</summary>
+        private (double start, double end) WallEnds(Face3 restrictedFace) => (restrictedFace.Points.Min(X), restrictedFace.Points.Max(X));
+
+        /// <summary>The parts of the line on the outline (openings included), along AxisX.</summary>
+        private List<Segment3> Pieces(Face3 restrictedFace, Segment3 line) =>
+            line.IntersectionPointsWith(restrictedFace.GetEdgeSegments()).ToList().SortPoints(line.NegativeEnd)
+                .ToLinkedSegmentList(false)
+                .Where(s => new Face3(restrictedFace.Points).Contains(s.Origin))
+                .ToList();
+
+        private Segment3 TopEdge(Segment3 board) => board.Translate(_board.BoardQ.Height * _moveDirection);
+
+        private static bool Meets(Segment3 edge, Face3 cut) => edge.IntersectionPointsWith(cut.GetEdgeSegments()).Any();
+
+        private double X(Vector3 point) => _input.PickerInput.AxisX.Dot(point);
     }
 }

@@ -22,15 +22,32 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
 {
     public class OutsideVerticalBoardCreator : OutsideProfileCreator
     {
-        private readonly PluginInput _input;
-        private readonly Plate _plate;
+        protected readonly PluginInput _input;
+        protected readonly Plate _plate;
         private readonly List<Vector3> _points;
         private readonly int _index;
-        private readonly UnitVector3 _moveDirection;
+        protected readonly UnitVector3 _moveDirection;
 
-        private readonly OutsideBoard _board;
+        protected readonly OutsideBoard _board;
 
         public OutsideVerticalBoardCreator(PluginInput input, Plate plate, List<Vector3> points, int index)
+            : this(input, plate, points, index, input.PickerInput.AxisX)
+        {
+            if (_board.BoardQ.Depth != Depth.Behind)
+            {
+                this.LogWarning("To make a good calculation the depht must be set to Behind. This is adjusted in the code in OutsideHorizontalBoardCreator");
+            }
+
+            // Depth is always forced to Behind, whatever was configured, so the board body sits
+            // behind its reference line; the warning above only reports that an override happened.
+            _board.BoardQ.Depth = Depth.Behind;
+        }
+
+        /// <summary>
+        /// Boards stacked along moveDirection from their reference line (the horizontal boards:
+        /// rows stacked up), keeping their depth.
+        /// </summary>
+        protected OutsideVerticalBoardCreator(PluginInput input, Plate plate, List<Vector3> points, int index, UnitVector3 moveDirection)
         {
             _input = input;
             _plate = plate;
@@ -42,18 +59,9 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
                 _plate.OutsideBoard = OutsideBoard.GetDefault();
             }
 
-            _moveDirection = _input.PickerInput.AxisX;
+            _moveDirection = moveDirection;
             _board = _plate.OutsideBoard;
-            
-            if (_board.BoardQ.Depth != Depth.Behind)
-            {
-                this.LogWarning("To make a good calculation the depht must be set to Behind. This is adjusted in the code in OutsideHorizontalBoardCreator");
-            }
 
-            // Depth is always forced to Behind, whatever was configured, so the board body sits
-            // behind its reference line; the warning above only reports that an override happened.
-            _board.BoardQ.Depth = Depth.Behind;
-            
             // A MaxProfileLength below 1 (zero or unset) would split every board into zero-length
             // pieces, so it falls back to 2700; a value of 1 or more is kept as given.
             if (plate.MaxProfileLength < 1)
@@ -161,7 +169,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
         /// Adds battens at the heights where boards are split (MaxProfileLength above the bottom
         /// edge and below the top edge), so the joint between two board pieces has backing.
         /// </summary>
-        private void CreateExtraBattenProfiles(List<Vector3> plateContourPoints, Face3 restrictedFace)
+        protected virtual void CreateExtraBattenProfiles(List<Vector3> plateContourPoints, Face3 restrictedFace)
         {
             try
             {
@@ -312,7 +320,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
 
 
 
-        private void ByDistanceWithRest(UnitVector3 otherDirection, UnitVector3 moveDirection, Face3 restrictedFace)
+        protected virtual void ByDistanceWithRest(UnitVector3 otherDirection, UnitVector3 moveDirection, Face3 restrictedFace)
         {
             try
             {
@@ -624,7 +632,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
             }
         }
 
-        private void CreateFitting(Face3 contourFace, Segment3 segment3, Beam teklaBoard, bool moveSkewSegment = false)
+        protected void CreateFitting(Face3 contourFace, Segment3 segment3, Beam teklaBoard, bool moveSkewSegment = false)
         {
             try
             {
