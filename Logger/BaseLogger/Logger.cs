@@ -14,15 +14,15 @@ namespace Britemex.Logger.BaseLogger
         private static readonly object Lock = new object();
 
         /// <summary>Name of the plug-in or feature that writes; it names the log file.</summary>
-        public static string Name { get; set; } = "Britemex";
+        internal static string Name { get; set; } = "Britemex";
 
         /// <summary>Folder of the log files; BRITEMEX_LOG_DIR overrides the temporary folder.</summary>
-        public static string Folder =>
+        internal static string Folder =>
             Environment.GetEnvironmentVariable("BRITEMEX_LOG_DIR") ?? Path.Combine(Path.GetTempPath(), "Britemex");
 
         public static string FilePath => Path.Combine(Folder, Name + ".log");
 
-        public static void Write(string level, object source, string message, Exception exception = null)
+        internal static void Write(string level, object source, string message, Exception exception = null)
         {
             var line = string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff}\t{1}\t{2}\t{3}{4}",
                 DateTime.Now, level, source?.GetType().FullName ?? "-", message,
@@ -36,12 +36,9 @@ namespace Britemex.Logger.BaseLogger
                     File.AppendAllText(FilePath, line + Environment.NewLine);
                 }
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 // The trace keeps the line when the file cannot be written.
-            }
-            catch (UnauthorizedAccessException)
-            {
             }
         }
     }

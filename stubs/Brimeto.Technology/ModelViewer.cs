@@ -30,7 +30,7 @@ namespace Brimeto.Technology.ModelViewerCore.Data
     /// <summary>An object of a reference file, with what its shower attached to it.</summary>
     public class ReferenceObject
     {
-        public object CustomData { get; set; }
+        public object CustomData { get; }
     }
 
     public class GuidIdentifier
@@ -76,9 +76,9 @@ namespace Brimeto.Technology.ModelViewerCore.GeometricModel
 
     public class BoundingBox
     {
-        public double ExtentX { get; set; }
+        public double ExtentX { get; }
 
-        public Vector3 Center { get; set; }
+        public Vector3 Center { get; }
     }
 
     public class Camera
@@ -174,9 +174,9 @@ namespace Brimeto.Technology.ModelViewerCore.Workspace.Graphics
     /// <summary>The objects whose look changes: those visible, highlighted and selected.</summary>
     public class VisualStateChangingEventArgs<T> : EventArgs
     {
-        public IEnumerable<T> VisibleHighlightedSelected { get; set; } = new List<T>();
+        public IEnumerable<T> VisibleHighlightedSelected { get; } = new List<T>();
 
-        public IEnumerable<T> VisibleSelected { get; set; } = new List<T>();
+        public IEnumerable<T> VisibleSelected { get; } = new List<T>();
     }
 }
 
@@ -185,7 +185,7 @@ namespace Brimeto.Technology.ModelViewerCore.Workspace.Graphics.Manipulation.Nav
     /// <summary>Moves the camera and takes the mouse from an input provider.</summary>
     public class WorkspaceManipulator
     {
-        public BoundingBox WorldBoundingBox { get; set; } = new BoundingBox();
+        public BoundingBox WorldBoundingBox { get; } = new BoundingBox();
 
         public void AttachInputProvider(Window window) => throw new NotSupportedException("The viewer is not served here.");
 

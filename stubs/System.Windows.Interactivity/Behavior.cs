@@ -1,6 +1,4 @@
 // Small replacement of System.Windows.Interactivity (not served): see README.
-using System.Windows;
-
 namespace System.Windows.Interactivity
 {
     /// <summary>A piece of behaviour that can be attached to an element of type <typeparamref name="T"/>.</summary>

@@ -26,7 +26,7 @@ namespace Tekla.Structures.Dialog.UIControls
             SelectedProfile = selectedProfile;
         }
 
-        public string SelectedProfile { get; set; }
+        public string SelectedProfile { get; }
     }
 
     public class MaterialSelectionForm : Form
@@ -36,7 +36,7 @@ namespace Tekla.Structures.Dialog.UIControls
             SelectedMaterial = selectedMaterial;
         }
 
-        public string SelectedMaterial { get; set; }
+        public string SelectedMaterial { get; }
     }
 
     public class ShapeSelectionForm : Form
@@ -46,6 +46,6 @@ namespace Tekla.Structures.Dialog.UIControls
             SelectedShape = selectedShape;
         }
 
-        public string SelectedShape { get; set; }
+        public string SelectedShape { get; }
     }
 }

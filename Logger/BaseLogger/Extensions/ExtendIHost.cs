@@ -33,7 +33,7 @@ namespace Britemex.Logger.BaseLogger.Extensions
         /// </summary>
         public static void LogMessageWindow(this object source, MessageWindowInput input)
         {
-            Logger.Write("MESSAGE", source, $"{input?.Title}: {input?.Message}");
+            Logger.Write("MESSAGE", source, $"{input.Title}: {input.Message}");
             try
             {
                 ShowMessageBox(input);
@@ -47,6 +47,6 @@ namespace Britemex.Logger.BaseLogger.Extensions
         /// <summary>Kept apart, so that only calling it needs WPF.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ShowMessageBox(MessageWindowInput input)
-            => System.Windows.MessageBox.Show(input?.Message, input?.Title);
+            => System.Windows.MessageBox.Show(input.Message, input.Title);
     }
 }

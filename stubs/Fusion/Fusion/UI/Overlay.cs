@@ -11,7 +11,7 @@ namespace Fusion.UI
         public object Child { get; set; }
 
         /// <summary>The window that holds the overlay's content (none here).</summary>
-        public Window Window { get; set; }
+        public Window Window { get; }
     }
 
     public class PublishedView : FrameworkElement
