@@ -7,7 +7,6 @@ using Fusion;
 using Britemex.Logger.BaseLogger.Extensions;
 using Britemex.Logger.Windows.MessageWindows.Models;
 using Tekla.Structures.Model;
-using Tekla.Structures.Model.UI;
 using TimberFrame.DashboardCode.Controls.Creators.BvxCheckers;
 using TimberFrame.DashboardCode.Controls.Creators.BvxCheckers.Models;
 using TimberFrame.DashboardCode.Controls.Creators.ConstructionObjectRemovers;
@@ -21,6 +20,7 @@ using TimberFrame.DashboardCode.SubSettingCreators;
 using TimberFrame.DashboardCode.SubSettingCreators.Models;
 using TimberFrame.DashboardCode.TokenCreators;
 using TimberFrame.DashboardCode.Updaters;
+using TimberFrame.Framework.BaseExtensions.FrameworkExtensions;
 
 namespace TimberFrame.DashboardCode.Controls
 {
@@ -295,19 +295,7 @@ namespace TimberFrame.DashboardCode.Controls
         }
 
         /// <summary>The selected walls (timber frame components), in selection order.</summary>
-        private static List<Component> SelectedWalls()
-        {
-            var walls = new List<Component>();
-            var selected = new ModelObjectSelector().GetSelectedObjects();
-            while (selected.MoveNext())
-            {
-                if (selected.Current is Component component && component.Name == "Britemex_Timber_Frame")
-                {
-                    walls.Add(component);
-                }
-            }
-
-            return walls;
-        }
+        private List<Component> SelectedWalls() =>
+            this.GetComponentList().OfType<Component>().Where(component => component.Name == "Britemex_Timber_Frame").ToList();
     }
 }

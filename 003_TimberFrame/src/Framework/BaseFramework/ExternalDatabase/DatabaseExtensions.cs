@@ -4,6 +4,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseFramework.Singletons;
 
 namespace TimberFrame.Framework.BaseFramework.ExternalDatabase
 {
@@ -21,10 +22,10 @@ namespace TimberFrame.Framework.BaseFramework.ExternalDatabase
             return ReadLast(GetFilePath(component.Name, component.Identifier.GUID));
         }
 
-        /// <summary>The settings last applied in the plug-in's dialog, or null.</summary>
+        /// <summary>The settings last applied in the plug-in's dialog (as StaticViewModel keeps them), or null.</summary>
         public static object GetViewModelFromAppliedData(this string pluginName)
         {
-            return ReadLast(GetFilePath(pluginName, Guid.Empty));
+            return StaticViewModel.GetInstance(pluginName);
         }
 
         /// <summary>Adds the view model as a new undo step of the component.</summary>

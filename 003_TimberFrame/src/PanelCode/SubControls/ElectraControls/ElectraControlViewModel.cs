@@ -254,12 +254,12 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                 {
                     if (args.Object?.Object is Part part)
                     {
-                        var workPlane = new Model().GetWorkPlaneHandler();
-                        var current = workPlane.GetCurrentTransformationPlane();
-                        workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+                        var model = new Model();
+                        var current = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+                        model.SetWorkPlane(Input.CoordinateSystem.ToCoordinateSystem());
                         part.Select();
                         var tube = new AddElectraPolyBeamFromModel(Input, part).Add();
-                        workPlane.SetCurrentTransformationPlane(current);
+                        model.GetWorkPlaneHandler().SetCurrentTransformationPlane(current);
                         if (tube != null)
                         {
                             tube.Guid = Guid.NewGuid().ToString();

@@ -285,9 +285,9 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
         /// </summary>
         private IRandomQ PartFromModel(object modelObject)
         {
-            var workPlane = new Model().GetWorkPlaneHandler();
-            var current = workPlane.GetCurrentTransformationPlane();
-            workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+            var model = new Model();
+            var current = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+            model.SetWorkPlane(Input.CoordinateSystem.ToCoordinateSystem());
             (modelObject as ModelObject)?.Select();
             IRandomQ part = modelObject switch
             {
@@ -296,7 +296,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                 PolyBeam polyBeam => new AddPolyBeamFromModel(Input, polyBeam).Add(),
                 _ => null
             };
-            workPlane.SetCurrentTransformationPlane(current);
+            model.GetWorkPlaneHandler().SetCurrentTransformationPlane(current);
             if (part != null)
             {
                 part.Guid = Guid.NewGuid().ToString();

@@ -47,9 +47,8 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipula
                         var end = args.EndPoint;
                         // The new centre is the drag start projected onto the plane through the
                         // old centre normal to AxisZ, so it stays at the original height.
-                        var plane = heightPlane;
                         var line = new Segment3((Vector3)start, (Vector3)end);
-                        var point = plane.ClosestPointTo(line.Origin);
+                        var point = heightPlane.ClosestPointTo(line.Origin);
                         _opening.CenterPoint = _input.MatrixToLocal.Transform(point);
                         // Width is the dimension length rounded to whole units; e.g. 912.4 becomes
                         // 912.
