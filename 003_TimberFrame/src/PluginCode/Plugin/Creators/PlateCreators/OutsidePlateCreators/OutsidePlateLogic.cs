@@ -5,17 +5,12 @@ using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseLogics.OffsetLogics;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.PluginSetup;
-using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.FrameCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Clipper;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreators;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Enums;
-using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Statics;
 using TimberFrame.PluginCode.Plugin.Trackers;
-using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
 using Britemex.Logger.BaseLogger.Extensions;
 
