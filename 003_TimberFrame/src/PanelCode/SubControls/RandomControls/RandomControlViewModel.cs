@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -334,22 +335,19 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
             }
         }
 
+        /// <summary>The wall's list of the part's kind.</summary>
+        private IList ListOf(IRandomQ part) => part switch
+        {
+            RandomBeamQ => Input.ViewModel.General.RandomParts,
+            RandomContourQ => Input.ViewModel.General.RandomContours,
+            RandomPolyBeamQ => Input.ViewModel.General.RandomPolyParts,
+            _ => null
+        };
+
         /// <summary>Adds the part to the list of its kind and selects it.</summary>
         private void AddPart(IRandomQ part)
         {
-            switch (part)
-            {
-                case RandomBeamQ beam:
-                    Input.ViewModel.General.RandomParts.Add(beam);
-                    break;
-                case RandomContourQ contour:
-                    Input.ViewModel.General.RandomContours.Add(contour);
-                    break;
-                case RandomPolyBeamQ polyBeam:
-                    Input.ViewModel.General.RandomPolyParts.Add(polyBeam);
-                    break;
-            }
-
+            ListOf(part)?.Add(part);
             SelectedRandomPart = part;
             SessionHandler.SaveRandomPart(Input.Session, part.Guid);
         }
@@ -364,19 +362,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     return;
                 }
 
-                switch (SelectedRandomPart)
-                {
-                    case RandomBeamQ beam:
-                        Input.ViewModel.General.RandomParts.Remove(beam);
-                        break;
-                    case RandomContourQ contour:
-                        Input.ViewModel.General.RandomContours.Remove(contour);
-                        break;
-                    case RandomPolyBeamQ polyBeam:
-                        Input.ViewModel.General.RandomPolyParts.Remove(polyBeam);
-                        break;
-                }
-
+                ListOf(SelectedRandomPart)?.Remove(SelectedRandomPart);
                 SelectedRandomPart = AllParts.LastOrDefault();
                 Input.UpdatePlugin();
             }
