@@ -58,9 +58,7 @@ namespace TimberFrame.Framework.BaseFramework.ExternalDatabase
 
         private static string GetFilePath(string pluginName, Guid componentGuid)
         {
-            var folder = Path.Combine(new Model().GetInfo().ModelPath, "BritemexDatabase", pluginName);
-            Directory.CreateDirectory(folder);
-            return Path.Combine(folder, $"{componentGuid}.britemex");
+            return Path.Combine(StaticViewModel.GetDatabaseFilePath(pluginName), $"{componentGuid}.britemex");
         }
     }
 }

@@ -88,7 +88,7 @@ namespace TimberFrame.Framework.BaseFramework.Singletons
         /// The folder is model path, then BritemexDatabase, then pluginName. It is created when
         /// absent.
         /// </summary>
-        private static string GetDatabaseFilePath(string pluginName)
+        internal static string GetDatabaseFilePath(string pluginName)
         {
             Model model = new Model();
 
