@@ -343,11 +343,7 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                     new CopyWindowInput() { Input = Input, RandomQ = SelectedRandomTube });
                 if (result is CopyWindowOutput output && output.ElectraBeams.Any())
                 {
-                    foreach (var tube in output.ElectraBeams)
-                    {
-                        Input.ViewModel.General.ElectraRandomTubes.Add(tube);
-                    }
-
+                    Input.ViewModel.General.ElectraRandomTubes.AddRange(output.ElectraBeams);
                     Input.UpdatePlugin();
                 }
             }

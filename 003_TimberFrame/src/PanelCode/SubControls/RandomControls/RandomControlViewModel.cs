@@ -387,11 +387,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     new CopyWindowInput() { Input = Input, RandomQ = SelectedRandomPart });
                 if (result is CopyWindowOutput output && output.RandomBeams.Any())
                 {
-                    foreach (var beam in output.RandomBeams)
-                    {
-                        Input.ViewModel.General.RandomParts.Add(beam);
-                    }
-
+                    Input.ViewModel.General.RandomParts.AddRange(output.RandomBeams);
                     Input.UpdatePlugin();
                 }
             }
