@@ -254,12 +254,12 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                 {
                     if (args.Object?.Object is Part part)
                     {
-                        var workPlane = new Model().GetWorkPlaneHandler();
-                        var current = workPlane.GetCurrentTransformationPlane();
-                        workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+                        var model = new Model();
+                        var current = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+                        model.SetWorkPlane(Input.CoordinateSystem.ToCoordinateSystem());
                         part.Select();
                         var tube = new AddElectraPolyBeamFromModel(Input, part).Add();
-                        workPlane.SetCurrentTransformationPlane(current);
+                        model.GetWorkPlaneHandler().SetCurrentTransformationPlane(current);
                         if (tube != null)
                         {
                             tube.Guid = Guid.NewGuid().ToString();
@@ -343,11 +343,7 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                     new CopyWindowInput() { Input = Input, RandomQ = SelectedRandomTube });
                 if (result is CopyWindowOutput output && output.ElectraBeams.Any())
                 {
-                    foreach (var tube in output.ElectraBeams)
-                    {
-                        Input.ViewModel.General.ElectraRandomTubes.Add(tube);
-                    }
-
+                    Input.ViewModel.General.ElectraRandomTubes.AddRange(output.ElectraBeams);
                     Input.UpdatePlugin();
                 }
             }

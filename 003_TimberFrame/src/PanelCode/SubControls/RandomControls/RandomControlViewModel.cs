@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -285,9 +286,9 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
         /// </summary>
         private IRandomQ PartFromModel(object modelObject)
         {
-            var workPlane = new Model().GetWorkPlaneHandler();
-            var current = workPlane.GetCurrentTransformationPlane();
-            workPlane.SetCurrentTransformationPlane(new TransformationPlane(Input.CoordinateSystem.ToCoordinateSystem()));
+            var model = new Model();
+            var current = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+            model.SetWorkPlane(Input.CoordinateSystem.ToCoordinateSystem());
             (modelObject as ModelObject)?.Select();
             IRandomQ part = modelObject switch
             {
@@ -296,7 +297,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                 PolyBeam polyBeam => new AddPolyBeamFromModel(Input, polyBeam).Add(),
                 _ => null
             };
-            workPlane.SetCurrentTransformationPlane(current);
+            model.GetWorkPlaneHandler().SetCurrentTransformationPlane(current);
             if (part != null)
             {
                 part.Guid = Guid.NewGuid().ToString();
@@ -334,22 +335,19 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
             }
         }
 
+        /// <summary>The wall's list of the part's kind.</summary>
+        private IList ListOf(IRandomQ part) => part switch
+        {
+            RandomBeamQ => Input.ViewModel.General.RandomParts,
+            RandomContourQ => Input.ViewModel.General.RandomContours,
+            RandomPolyBeamQ => Input.ViewModel.General.RandomPolyParts,
+            _ => null
+        };
+
         /// <summary>Adds the part to the list of its kind and selects it.</summary>
         private void AddPart(IRandomQ part)
         {
-            switch (part)
-            {
-                case RandomBeamQ beam:
-                    Input.ViewModel.General.RandomParts.Add(beam);
-                    break;
-                case RandomContourQ contour:
-                    Input.ViewModel.General.RandomContours.Add(contour);
-                    break;
-                case RandomPolyBeamQ polyBeam:
-                    Input.ViewModel.General.RandomPolyParts.Add(polyBeam);
-                    break;
-            }
-
+            ListOf(part)?.Add(part);
             SelectedRandomPart = part;
             SessionHandler.SaveRandomPart(Input.Session, part.Guid);
         }
@@ -364,19 +362,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     return;
                 }
 
-                switch (SelectedRandomPart)
-                {
-                    case RandomBeamQ beam:
-                        Input.ViewModel.General.RandomParts.Remove(beam);
-                        break;
-                    case RandomContourQ contour:
-                        Input.ViewModel.General.RandomContours.Remove(contour);
-                        break;
-                    case RandomPolyBeamQ polyBeam:
-                        Input.ViewModel.General.RandomPolyParts.Remove(polyBeam);
-                        break;
-                }
-
+                ListOf(SelectedRandomPart)?.Remove(SelectedRandomPart);
                 SelectedRandomPart = AllParts.LastOrDefault();
                 Input.UpdatePlugin();
             }
@@ -401,11 +387,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     new CopyWindowInput() { Input = Input, RandomQ = SelectedRandomPart });
                 if (result is CopyWindowOutput output && output.RandomBeams.Any())
                 {
-                    foreach (var beam in output.RandomBeams)
-                    {
-                        Input.ViewModel.General.RandomParts.Add(beam);
-                    }
-
+                    Input.ViewModel.General.RandomParts.AddRange(output.RandomBeams);
                     Input.UpdatePlugin();
                 }
             }
