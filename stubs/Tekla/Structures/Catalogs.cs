@@ -1,6 +1,5 @@
 // Stand-in for Tekla.Structures.Catalogs (the catalogs of the Tekla Structures host): see README.
 // Plain in-memory catalogs with a small default content.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Tekla.Structures.Catalogs
@@ -80,61 +79,42 @@ namespace Tekla.Structures.Catalogs
     {
     }
 
-    public class CatalogEnumerator<T> : IEnumerator
-    {
-        private readonly List<T> _items;
-        private int _index = -1;
-
-        internal CatalogEnumerator(List<T> items)
-        {
-            _items = items;
-        }
-
-        public T Current => _index >= 0 && _index < _items.Count ? _items[_index] : default;
-
-        object IEnumerator.Current => Current;
-
-        public bool MoveNext() => ++_index < _items.Count;
-
-        public void Reset() => _index = -1;
-    }
-
-    public class MaterialItemEnumerator : CatalogEnumerator<MaterialItem>
+    public class MaterialItemEnumerator : Enumerator<MaterialItem>
     {
         internal MaterialItemEnumerator() : base(CatalogHandler.Materials)
         {
         }
     }
 
-    public class RebarItemEnumerator : CatalogEnumerator<RebarItem>
+    public class RebarItemEnumerator : Enumerator<RebarItem>
     {
         internal RebarItemEnumerator() : base(CatalogHandler.Rebars)
         {
         }
     }
 
-    public class ComponentItemEnumerator : CatalogEnumerator<ComponentItem>
+    public class ComponentItemEnumerator : Enumerator<ComponentItem>
     {
         internal ComponentItemEnumerator() : base(CatalogHandler.Components)
         {
         }
     }
 
-    public class BoltItemEnumerator : CatalogEnumerator<BoltItem>
+    public class BoltItemEnumerator : Enumerator<BoltItem>
     {
         internal BoltItemEnumerator() : base(CatalogHandler.Bolts)
         {
         }
     }
 
-    public class ShapeItemEnumerator : CatalogEnumerator<ShapeItem>
+    public class ShapeItemEnumerator : Enumerator<ShapeItem>
     {
         internal ShapeItemEnumerator() : base(CatalogHandler.Shapes)
         {
         }
     }
 
-    public class ProfileItemEnumerator : CatalogEnumerator<ProfileItem>
+    public class ProfileItemEnumerator : Enumerator<ProfileItem>
     {
         internal ProfileItemEnumerator() : base(CatalogHandler.Profiles)
         {

@@ -156,8 +156,6 @@ namespace Tekla.Common.Geometry
 
         /// <summary>The infinite line the segment lies on.</summary>
         public Line3 AsLine3() => new Line3(NegativeEnd, Direction);
-
-        public override string ToString() => $"{NegativeEnd} - {PositiveEnd}";
     }
 
     /// <summary>An infinite line through Origin along Direction.</summary>

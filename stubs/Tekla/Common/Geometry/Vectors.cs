@@ -177,8 +177,6 @@ namespace Tekla.Common.Geometry
         public override bool Equals(object obj) => obj is UnitVector3 other && Equals(other);
 
         public override int GetHashCode() => (X, Y, Z).GetHashCode();
-
-        public override string ToString() => ((Vector3)this).ToString();
     }
 
     /// <summary>An angle, kept in radians.</summary>

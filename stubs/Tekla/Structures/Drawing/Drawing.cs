@@ -82,21 +82,6 @@ namespace Tekla.Structures.Drawing
         }
     }
 
-    public class Enumerator<T>
-    {
-        private readonly List<T> _items;
-        private int _index = -1;
-
-        internal Enumerator(IEnumerable<T> items)
-        {
-            _items = items.ToList();
-        }
-
-        public T Current => _items[_index];
-
-        public bool MoveNext() => ++_index < _items.Count;
-    }
-
     public class DrawingEnumerator : Enumerator<Drawing>
     {
         internal DrawingEnumerator(IEnumerable<Drawing> drawings) : base(drawings)

@@ -90,8 +90,6 @@ namespace Tekla.Structures.Geometry3d
             return copy;
         }
 
-        public double Dot(Vector other) => X * other.X + Y * other.Y + Z * other.Z;
-
         public Vector Cross(Vector other) =>
             new Vector(Y * other.Z - Z * other.Y, Z * other.X - X * other.Z, X * other.Y - Y * other.X);
 

@@ -39,8 +39,24 @@ namespace Tekla.Structures
         public Guid GUID { get; set; } = Guid.Empty;
 
         public bool IsValid() => ID > 0;
+    }
 
-        public override string ToString() => ID.ToString();
+    /// <summary>Base of the host's enumerators (model objects, drawings, solids, catalogs): a list read one item at a time.</summary>
+    public class Enumerator<T>
+    {
+        private readonly List<T> _items;
+        private int _index = -1;
+
+        internal Enumerator(IEnumerable<T> items)
+        {
+            _items = items.ToList();
+        }
+
+        public T Current => _index >= 0 && _index < _items.Count ? _items[_index] : default;
+
+        public bool MoveNext() => ++_index < _items.Count;
+
+        public void Reset() => _index = -1;
     }
 }
 
@@ -135,26 +151,16 @@ namespace Tekla.Structures.Model
             new ModelObjectEnumerator(ModelStore.All.Where(o => types.Any(t => t.IsInstanceOfType(o))).Select(o => ModelStore.Read(o.Identifier.ID)));
     }
 
-    public class ModelObjectEnumerator : IEnumerator, IEnumerable
+    public class ModelObjectEnumerator : Enumerator<ModelObject>, IEnumerator, IEnumerable
     {
-        private readonly List<ModelObject> _items;
-        private int _index = -1;
-
-        public ModelObjectEnumerator(IEnumerable<ModelObject> items)
+        public ModelObjectEnumerator(IEnumerable<ModelObject> items) : base(items)
         {
-            _items = items.ToList();
         }
 
         /// <summary>Whether objects are read all at once (they always are here).</summary>
         public static bool AutoFetch { get; set; }
 
-        public ModelObject Current => _index >= 0 && _index < _items.Count ? _items[_index] : null;
-
         object IEnumerator.Current => Current;
-
-        public bool MoveNext() => ++_index < _items.Count;
-
-        public void Reset() => _index = -1;
 
         public IEnumerator GetEnumerator() => this;
     }

@@ -325,25 +325,6 @@ namespace Tekla.Structures.Solid
         public VertexEnumerator GetVertexEnumerator() => new VertexEnumerator(_vertices);
     }
 
-    public class Enumerator<T> : IEnumerator
-    {
-        private readonly List<T> _items;
-        private int _index = -1;
-
-        internal Enumerator(List<T> items)
-        {
-            _items = items;
-        }
-
-        public T Current => _items[_index];
-
-        object IEnumerator.Current => Current;
-
-        public bool MoveNext() => ++_index < _items.Count;
-
-        public void Reset() => _index = -1;
-    }
-
     public class FaceEnumerator : Enumerator<Face>
     {
         internal FaceEnumerator(List<Face> faces) : base(faces)
