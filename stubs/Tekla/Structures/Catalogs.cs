@@ -32,12 +32,7 @@ namespace Tekla.Structures.Catalogs
                 return false;
             }
 
-            Grade = item.Grade;
-            Size = item.Size;
-            Usage = item.Usage;
-            NominalDiameter = item.NominalDiameter;
-            ActualDiameter = item.ActualDiameter;
-            BendRadius = item.BendRadius;
+            Model.ModelStore.CopyFields(item, this);
             return true;
         }
     }

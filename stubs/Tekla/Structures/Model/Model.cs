@@ -90,6 +90,10 @@ namespace Tekla.Structures.Model
             return copy;
         }
 
+        /// <summary>The stored objects that match, in the order of their identifiers, each read as <see cref="Read"/> reads it.</summary>
+        internal static ModelObjectEnumerator ReadAll(Func<ModelObject, bool> match) =>
+            new ModelObjectEnumerator(All.Where(match).Select(o => Read(o.Identifier.ID)));
+
         internal static void Write(ModelObject local)
         {
             var copy = local.Clone();
@@ -147,8 +151,7 @@ namespace Tekla.Structures.Model
         public ModelObjectEnumerator GetAllObjectsWithType(ModelObject.ModelObjectEnum type) => GetAllObjectsWithType(new[] { typeof(Assembly) });
 
         /// <summary>The objects of the given types (or types derived from them).</summary>
-        public ModelObjectEnumerator GetAllObjectsWithType(Type[] types) =>
-            new ModelObjectEnumerator(ModelStore.All.Where(o => types.Any(t => t.IsInstanceOfType(o))).Select(o => ModelStore.Read(o.Identifier.ID)));
+        public ModelObjectEnumerator GetAllObjectsWithType(Type[] types) => ModelStore.ReadAll(o => types.Any(t => t.IsInstanceOfType(o)));
     }
 
     public class ModelObjectEnumerator : Enumerator<ModelObject>, IEnumerator, IEnumerable
@@ -313,8 +316,7 @@ namespace Tekla.Structures.Model
         /// <summary>The component that created this object, or null.</summary>
         public ModelObject GetFatherComponent() => FatherId > 0 ? ModelStore.Read(FatherId) : null;
 
-        public ModelObjectEnumerator GetChildren() =>
-            new ModelObjectEnumerator(ModelStore.All.Where(o => o.FatherId == Identifier.ID && Identifier.ID > 0).Select(o => ModelStore.Read(o.Identifier.ID)));
+        public ModelObjectEnumerator GetChildren() => ModelStore.ReadAll(o => o.FatherId == Identifier.ID && Identifier.ID > 0);
 
         public virtual CoordinateSystem GetCoordinateSystem() => new CoordinateSystem();
 

@@ -200,8 +200,7 @@ namespace Tekla.Structures.Model
         }
 
         /// <summary>The booleans, cut planes and fittings whose father is this part.</summary>
-        public ModelObjectEnumerator GetBooleans() =>
-            new ModelObjectEnumerator(ModelStore.All.OfType<Boolean>().Where(b => b.FatherIdentifier == Identifier.ID).Select(b => ModelStore.Read(b.Identifier.ID)));
+        public ModelObjectEnumerator GetBooleans() => ModelStore.ReadAll(o => o is Boolean b && b.FatherIdentifier == Identifier.ID);
 
         public Solid GetSolid() => GetSolid(Solid.SolidCreationTypeEnum.NORMAL);
 
