@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
@@ -42,8 +41,7 @@ namespace Tekla.Structures.Geometry3d
 
         public override int GetHashCode() => (X, Y, Z).GetHashCode();
 
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:0.###}, {1:0.###}, {2:0.###})", X, Y, Z);
+        public override string ToString() => this.ToVector3().ToString();
     }
 
     public class Vector : Point

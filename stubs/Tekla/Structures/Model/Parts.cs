@@ -337,13 +337,8 @@ namespace Tekla.Structures.Model
 
         public Offset EndPointOffset { get; set; } = new Offset();
 
-        private string _label;
-
-        public bool SetLabel(string label)
-        {
-            _label = label;
-            return true;
-        }
+        /// <summary>The label is not kept: nothing reads it back.</summary>
+        public bool SetLabel(string label) => true;
 
         /// <summary>
         /// Origin at the start point, X along the beam, Y along the profile's height: the section's
