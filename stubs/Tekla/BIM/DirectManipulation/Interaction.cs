@@ -4,7 +4,6 @@
 // Drag, Delete, Select and Highlight, which raise the handle's events.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Controls;
 using Tekla.BIM.DirectManipulation.Services.Toleration;
 using Tekla.BIM.Geometry;
@@ -325,7 +324,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Interaction
         public bool Delete()
         {
             var deleted = false;
-            foreach (var handler in DeleteRequested?.GetInvocationList().Cast<Func<IHandle, HandleEventArgs, bool>>() ?? Enumerable.Empty<Func<IHandle, HandleEventArgs, bool>>())
+            foreach (Func<IHandle, HandleEventArgs, bool> handler in DeleteRequested?.GetInvocationList() ?? Array.Empty<Delegate>())
             {
                 deleted |= handler(this, new HandleEventArgs());
             }
