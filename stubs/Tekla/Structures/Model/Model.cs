@@ -39,8 +39,24 @@ namespace Tekla.Structures
         public Guid GUID { get; set; } = Guid.Empty;
 
         public bool IsValid() => ID > 0;
+    }
 
-        public override string ToString() => ID.ToString();
+    /// <summary>Base of the host's enumerators (model objects, drawings, solids, catalogs): a list read one item at a time.</summary>
+    public class Enumerator<T>
+    {
+        private readonly List<T> _items;
+        private int _index = -1;
+
+        internal Enumerator(IEnumerable<T> items)
+        {
+            _items = items.ToList();
+        }
+
+        public T Current => _index >= 0 && _index < _items.Count ? _items[_index] : default;
+
+        public bool MoveNext() => ++_index < _items.Count;
+
+        public void Reset() => _index = -1;
     }
 }
 
@@ -73,6 +89,10 @@ namespace Tekla.Structures.Model
             copy.Transform(ToLocal);
             return copy;
         }
+
+        /// <summary>The stored objects that match, in the order of their identifiers, each read as <see cref="Read"/> reads it.</summary>
+        internal static ModelObjectEnumerator ReadAll(Func<ModelObject, bool> match) =>
+            new ModelObjectEnumerator(All.Where(match).Select(o => Read(o.Identifier.ID)));
 
         internal static void Write(ModelObject local)
         {
@@ -131,30 +151,19 @@ namespace Tekla.Structures.Model
         public ModelObjectEnumerator GetAllObjectsWithType(ModelObject.ModelObjectEnum type) => GetAllObjectsWithType(new[] { typeof(Assembly) });
 
         /// <summary>The objects of the given types (or types derived from them).</summary>
-        public ModelObjectEnumerator GetAllObjectsWithType(Type[] types) =>
-            new ModelObjectEnumerator(ModelStore.All.Where(o => types.Any(t => t.IsInstanceOfType(o))).Select(o => ModelStore.Read(o.Identifier.ID)));
+        public ModelObjectEnumerator GetAllObjectsWithType(Type[] types) => ModelStore.ReadAll(o => types.Any(t => t.IsInstanceOfType(o)));
     }
 
-    public class ModelObjectEnumerator : IEnumerator, IEnumerable
+    public class ModelObjectEnumerator : Enumerator<ModelObject>, IEnumerator, IEnumerable
     {
-        private readonly List<ModelObject> _items;
-        private int _index = -1;
-
-        public ModelObjectEnumerator(IEnumerable<ModelObject> items)
+        public ModelObjectEnumerator(IEnumerable<ModelObject> items) : base(items)
         {
-            _items = items.ToList();
         }
 
         /// <summary>Whether objects are read all at once (they always are here).</summary>
         public static bool AutoFetch { get; set; }
 
-        public ModelObject Current => _index >= 0 && _index < _items.Count ? _items[_index] : null;
-
         object IEnumerator.Current => Current;
-
-        public bool MoveNext() => ++_index < _items.Count;
-
-        public void Reset() => _index = -1;
 
         public IEnumerator GetEnumerator() => this;
     }
@@ -307,8 +316,7 @@ namespace Tekla.Structures.Model
         /// <summary>The component that created this object, or null.</summary>
         public ModelObject GetFatherComponent() => FatherId > 0 ? ModelStore.Read(FatherId) : null;
 
-        public ModelObjectEnumerator GetChildren() =>
-            new ModelObjectEnumerator(ModelStore.All.Where(o => o.FatherId == Identifier.ID && Identifier.ID > 0).Select(o => ModelStore.Read(o.Identifier.ID)));
+        public ModelObjectEnumerator GetChildren() => ModelStore.ReadAll(o => o.FatherId == Identifier.ID && Identifier.ID > 0);
 
         public virtual CoordinateSystem GetCoordinateSystem() => new CoordinateSystem();
 

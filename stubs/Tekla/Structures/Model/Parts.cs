@@ -200,8 +200,7 @@ namespace Tekla.Structures.Model
         }
 
         /// <summary>The booleans, cut planes and fittings whose father is this part.</summary>
-        public ModelObjectEnumerator GetBooleans() =>
-            new ModelObjectEnumerator(ModelStore.All.OfType<Boolean>().Where(b => b.FatherIdentifier == Identifier.ID).Select(b => ModelStore.Read(b.Identifier.ID)));
+        public ModelObjectEnumerator GetBooleans() => ModelStore.ReadAll(o => o is Boolean b && b.FatherIdentifier == Identifier.ID);
 
         public Solid GetSolid() => GetSolid(Solid.SolidCreationTypeEnum.NORMAL);
 
@@ -338,13 +337,8 @@ namespace Tekla.Structures.Model
 
         public Offset EndPointOffset { get; set; } = new Offset();
 
-        private string _label;
-
-        public bool SetLabel(string label)
-        {
-            _label = label;
-            return true;
-        }
+        /// <summary>The label is not kept: nothing reads it back.</summary>
+        public bool SetLabel(string label) => true;
 
         /// <summary>
         /// Origin at the start point, X along the beam, Y along the profile's height: the section's
