@@ -4,12 +4,10 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
-using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.PluginCode.DirectModification.Manipulators.AnchorManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators;
-using TimberFrame.PluginCode.DirectModification.Pickers;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
 using Xunit;
@@ -17,8 +15,8 @@ using Xunit;
 namespace TimberFrame.Tests.DirectModification
 {
     /// <summary>
-    /// Anchor lines and frame beams. The callers are the anchor and profile controls' view models (the
-    /// side panel), so the manipulators and pickers run from their constructors.
+    /// Anchor lines and frame beams: the manipulators run from their constructors (their callers, the
+    /// anchor and profile controls' view models, run in tests/Panel, as does the beam picker).
     /// </summary>
     public class AnchorAndProfileTests
     {
@@ -70,23 +68,6 @@ namespace TimberFrame.Tests.DirectModification
 
             Assert.Empty(wall.Stored.General.AnchorLines);
             Assert.Empty(Anchors(wall));
-        }
-
-        [Fact]
-        public void TheBeamPickerHighlightsOnlyFrameBeamsAndHandsOverThePickedOne()
-        {
-            var wall = new SelectedWall();
-            var bottom = wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First();
-            var plate = wall.Objects().OfType<ContourPlate>().First();
-            var picker = new PartPicker(wall.Args, wall.Setup);
-            SinglePickCompletedEventArgs picked = null;
-            picker.OnPickPointCompletedEvent += args => picked = args;
-
-            picker.StartPicking();
-            var highlighted = wall.HoverAndPick(new Vector3(100, 70, 19), bottom, plate);
-
-            Assert.Equal(6, highlighted);
-            Assert.Equal(bottom.Identifier.GUID, ((Part)picked.Object.Object).Identifier.GUID);
         }
 
         [Fact]

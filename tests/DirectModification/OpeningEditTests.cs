@@ -13,34 +13,20 @@ using Xunit;
 namespace TimberFrame.Tests.DirectModification
 {
     /// <summary>
-    /// Openings by picks and by handles. Their caller is the opening control's view model (the side
-    /// panel; WindowManipulator has none yet), so they run from their constructors.
+    /// Openings by the level picker and by handles, run from their constructors (their caller, the
+    /// opening control's view model, runs in tests/Panel with the picked window and its typed size).
     /// </summary>
     public class OpeningEditTests
     {
         private const string Window =
             "{\"General\": {\"Openings\": [{\"CenterPoint\": {\"X\": 3000, \"Y\": 0, \"Z\": 1400}, \"Width\": 1210, \"Height\": 1210, \"TopLevel\": 2005}]}}";
 
-        private static (double Left, double Right, double Bottom, double Top) Frame(SelectedWall wall)
+        /// <summary>The extents of the opening's frame (STELKOZIJN) in X and Z.</summary>
+        internal static (double Left, double Right, double Bottom, double Top) Frame(SelectedWall wall)
         {
             var frame = wall.Beams("STELKOZIJN");
             return (frame.Min(b => Math.Min(b.StartPoint.X, b.EndPoint.X)), frame.Max(b => Math.Max(b.StartPoint.X, b.EndPoint.X)),
                 frame.Min(b => Math.Min(b.StartPoint.Z, b.EndPoint.Z)), frame.Max(b => Math.Max(b.StartPoint.Z, b.EndPoint.Z)));
-        }
-
-        [Fact]
-        public void TwoDiagonalPicksGiveTheOpeningsCornersInTheWallPlane()
-        {
-            var wall = new SelectedWall();
-            var picker = new DiagonalPointPicker(wall.Args, wall.Setup, new Plane3(wall.Setup.AxisY, new Vector3(0, -30, 0)));
-            List<Vector3> corners = null;
-            picker.OnPickPointsCompletedEvent += points => corners = points.ToList();
-
-            picker.StartPicking("Start picking");
-            wall.Connection.Picker.Pick(new Vector3(1000, 0, 800));
-            wall.Connection.Picker.Pick(new Vector3(2200, 12, 2000));
-
-            Assert.Equal(new[] { new Vector3(1000, -30, 800), new Vector3(2200, -30, 800), new Vector3(2200, -30, 2000), new Vector3(1000, -30, 2000) }, corners);
         }
 
         [Fact]
@@ -91,7 +77,7 @@ namespace TimberFrame.Tests.DirectModification
         }
 
         [Fact]
-        public void DraggingAnEdgeOfTheContourWidensTheOpeningOnThatSide()
+        public void DraggingAnEdgeOfTheContourMovesTheOpeningOnThatSideOnly()
         {
             var wall = new SelectedWall(Window);
             wall.Attach(new OpeningContourManipulator(wall.Setup, wall.Setup.ViewModel.General.Openings[0]));
@@ -103,6 +89,15 @@ namespace TimberFrame.Tests.DirectModification
             Assert.Equal((1410.0, 1210.0, 3100.0), (opening.Width, opening.Height, opening.CenterPoint.X));
             var frame = Frame(wall);
             Assert.Equal((0, 200), (Math.Round(frame.Left - before.Left), Math.Round(frame.Right - before.Right)));
+
+            // Handles anew, as after each edit: the top edge dragged up raises the top and keeps the bottom.
+            wall.Connection.ManipulatorManager.Clear();
+            wall.Attach(new OpeningContourManipulator(wall.Setup, wall.Setup.ViewModel.General.Openings[0]));
+            wall.Handles<SegmentHandle>().Single(h => Math.Abs(h.Location.Z - 2005) < 1).Drag(new Vector3(0, 0, 100));
+
+            opening = wall.Stored.General.Openings.Single();
+            Assert.Equal((1310.0, 2105.0), (opening.Height, opening.TopLevel));
+            Assert.Equal((0, 100), (Math.Round(Frame(wall).Bottom - frame.Bottom, 3), Math.Round(Frame(wall).Top - frame.Top, 3)));
         }
 
         [Fact]
@@ -117,24 +112,6 @@ namespace TimberFrame.Tests.DirectModification
             var opening = wall.Stored.General.Openings.Single();
             Assert.Equal((1000.0, new Vector3(2895, 0, 1400)), (opening.Width, opening.CenterPoint));
             Assert.Equal((0, -210), (Math.Round(Frame(wall).Top - before.Top), Math.Round(Frame(wall).Right - before.Right)));
-        }
-
-        [Fact]
-        public void TypingAWindowsWidthAndHeightResizesIt()
-        {
-            var wall = new SelectedWall(Window.Replace("\"TopLevel\": 2005", "\"TopLevel\": 2005, \"Contour\": [{\"X\": 2395, \"Y\": 0, \"Z\": 795}, {\"X\": 3605, \"Y\": 0, \"Z\": 795}, {\"X\": 3605, \"Y\": 0, \"Z\": 2005}, {\"X\": 2395, \"Y\": 0, \"Z\": 2005}]"));
-            wall.Attach(new WindowManipulator(wall.Setup, wall.Setup.ViewModel.General.Openings[0]));
-            var before = Frame(wall);
-            var dimensions = wall.Manipulators<DimensionManipulator>().Where(d => Math.Abs(d.Dimension - 1210) < 1).ToList();
-
-            dimensions.Single(d => d.Segment.Direction.ParallelTo(UnitVector3.UnitX)).ChangeMeasure(1000);
-            dimensions.Single(d => d.Segment.Direction.ParallelTo(UnitVector3.UnitZ)).ChangeMeasure(1100);
-
-            var opening = wall.Stored.General.Openings.Single();
-            Assert.Equal((1000.0, 1100.0), (opening.Width, opening.Height));
-            var frame = Frame(wall);
-            Assert.Equal((105, -105, 110, 0), (Math.Round(frame.Left - before.Left), Math.Round(frame.Right - before.Right),
-                Math.Round(frame.Bottom - before.Bottom), Math.Round(frame.Top - before.Top)));
         }
     }
 }

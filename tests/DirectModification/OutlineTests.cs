@@ -1,23 +1,17 @@
-using System.Collections.Generic;
 using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.Common.Geometry;
-using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Manipulators.FrameManipulators;
-using TimberFrame.PluginCode.DirectModification.Pickers;
 using Xunit;
 
 namespace TimberFrame.Tests.DirectModification
 {
     /// <summary>
-    /// The wall's outline: the handles of FrameManipulator and the two-point cut line. Their caller
-    /// is the general control's view model (the side panel), so they run from their constructors.
+    /// The wall's outline: the handles of FrameManipulator, run from its constructor (its caller, the
+    /// general control's view model, runs in tests/Panel with the cut line and a typed segment).
     /// </summary>
     public class OutlineTests
     {
-        private static List<string> Outline(SelectedWall wall) =>
-            wall.Wall.Component.GetInput()[1].GetPolygon().Select(p => p.ToString()).ToList();
-
         private static double Top(SelectedWall wall) =>
             wall.Objects().OfType<Tekla.Structures.Model.Beam>().Max(b => System.Math.Max(b.StartPoint.Z, b.EndPoint.Z));
 
@@ -30,7 +24,7 @@ namespace TimberFrame.Tests.DirectModification
             var corner = wall.Handles<PointHandle>().Single(h => h.Location == new Vector3(6000, 0, 2700));
             corner.Drag(new Vector3(0, 0, 300));
 
-            Assert.Equal(new[] { "(0, 0, 0)", "(6000, 0, 0)", "(6000, 0, 3000)", "(0, 0, 2700)" }, Outline(wall));
+            Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(6000, 0, 0), new Vector3(6000, 0, 3000), new Vector3(0, 0, 2700) }, wall.Outline());
             Assert.Equal(3000, Top(wall), 0);
         }
 
@@ -42,26 +36,8 @@ namespace TimberFrame.Tests.DirectModification
 
             Assert.True(wall.Handles<PointHandle>().Single(h => h.Location == new Vector3(6000, 0, 2500)).Delete());
 
-            Assert.Equal(3, Outline(wall).Count);
+            Assert.Equal(3, wall.Outline().Count);
             Assert.Equal(2500, wall.Stored.General.Frame.Height);
-        }
-
-        [Fact]
-        public void TwoPicksGiveTheCutLineSnappedToTheNearestFaceCorners()
-        {
-            var wall = new SelectedWall();
-            var picker = new TwoPointPicker(wall.Args, wall.Setup);
-            List<Vector3> line = null;
-            picker.OnPickPointsCompletedEvent += points => line = points;
-            picker.SetSnapPoints(new List<List<Vector3>> { wall.Setup.GlobalPolygonPoints });
-
-            picker.StartPicking("Start picking");
-            wall.Connection.Picker.Hover(new Vector3(20, 0, 2690));
-            wall.Connection.Picker.Pick(new Vector3(20, 0, 2690));
-            wall.Connection.Picker.Pick(new Vector3(5990, 0, 10));
-
-            Assert.Equal(new[] { new Vector3(0, 0, 2700), new Vector3(6000, 0, 0) }, line);
-            Assert.Null(wall.Connection.Picker.Current);
         }
     }
 }

@@ -1,32 +1,32 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
-using Tekla.BIM.DirectManipulation.Services.Picking;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.PluginCode.DirectModification.Manipulators.PlateManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.RandomManipulators;
-using TimberFrame.PluginCode.DirectModification.Pickers.RandomPickers;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Enums;
-using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Models;
-using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByPlateCreators.Models;
+using TimberFrame.Tests.Plugin;
 using Xunit;
 
 namespace TimberFrame.Tests.DirectModification
 {
     /// <summary>
-    /// Plate split lines and random parts: the manipulators and pickers run from their constructors,
-    /// with the plate or part set here (their callers, the panel's view models, run in tests/Panel).
+    /// Plate split lines and random parts: the manipulators run from their constructors, on the plate
+    /// or part the wall was placed with (their callers, the panel's view models, run in tests/Panel).
     /// </summary>
     public class PlateAndRandomTests
     {
         /// <summary>A wall whose first plate layer of the side is set as given, placed and selected.</summary>
         private static SelectedWall WallWithPlate(string layers, object plate) =>
             new SelectedWall(new JObject { ["General"] = new JObject { ["Frame"] = new JObject { [layers] = new JArray(JObject.FromObject(plate)) } } }.ToString());
+
+        /// <summary>Settings with a random beam from (1000, 1000) to (2000, 1000), with more of its settings.</summary>
+        private static string RandomPart(string more = "") =>
+            $"{{\"General\": {{\"RandomParts\": [{{\"NegativeEnd\": {Wall.Vector(1000, 1000)}, \"PositiveEnd\": {Wall.Vector(2000, 1000)}{more}}}]}}}}";
 
         [Fact]
         public void DraggingAPlatesSplitLineMovesItAndTheSplitBetweenThePlates()
@@ -66,12 +66,8 @@ namespace TimberFrame.Tests.DirectModification
         [Fact]
         public void DraggingARandomPartMovesItInTheModel()
         {
-            var wall = new SelectedWall();
-            var part = RandomBeamQ.GetDefault();
-            part.NegativeEnd = new Vector3(1000, 0, 1000);
-            part.PositiveEnd = new Vector3(2000, 0, 1000);
-            wall.Setup.ViewModel.General.RandomParts.Add(part);
-            wall.Attach(new RandomPartManipulator(wall.Setup, part));
+            var wall = new SelectedWall(RandomPart());
+            wall.Attach(new RandomPartManipulator(wall.Setup, wall.Setup.ViewModel.General.RandomParts.Single()));
 
             wall.Handles<SegmentHandle>().Single().Drag(new Vector3(0, 0, 500));
 
@@ -83,58 +79,16 @@ namespace TimberFrame.Tests.DirectModification
         [Fact]
         public void DraggingACutsEndMovesTheCutOfItsPart()
         {
-            var wall = new SelectedWall();
-            var part = RandomBeamQ.GetDefault();
-            part.NegativeEnd = new Vector3(1000, 0, 1000);
-            part.PositiveEnd = new Vector3(2000, 0, 1000);
-            var cut = CutOperation.GetDefault();
-            cut.StartPoint = new Vector3(1800, 0, 900);
-            cut.EndPoint = new Vector3(1800, 0, 1100);
-            cut.ThirdPoint = new Vector3(1800, 100, 900);
-            part.CutOperations.Add(cut);
-            wall.Setup.ViewModel.General.RandomParts.Add(part);
-            wall.Attach(new CutOperationManipulator(wall.Setup, part, cut));
+            var wall = new SelectedWall(RandomPart($", \"CutOperations\": [{{\"StartPoint\": {Wall.Vector(1800, 900)}, \"EndPoint\": {Wall.Vector(1800, 1100)}, " +
+                                                   "\"ThirdPoint\": {\"X\": 1800, \"Y\": 100, \"Z\": 900}}]"));
+            var part = wall.Setup.ViewModel.General.RandomParts.Single();
+            wall.Attach(new CutOperationManipulator(wall.Setup, part, part.CutOperations.Single()));
             var before = wall.Objects();
 
             wall.Handles<PointHandle>()[1].Drag(new Vector3(-100, 0, 0));
 
             Assert.Equal(new Vector3(1700, 0, 1100), wall.Stored.General.RandomParts.Single().CutOperations.Single().EndPoint);
             Assert.True(wall.RanAgain(before));
-        }
-
-        [Fact]
-        public void TheRandomPartPickerHighlightsThePartUnderTheCursorAndHandsOverThePickedOne()
-        {
-            var wall = new SelectedWall();
-            var stud = wall.Beams("STIJL").First();
-            var picker = new RandomPartPicker(wall.Args, wall.Setup);
-            SinglePickCompletedEventArgs picked = null;
-            picker.OnPickPointCompletedEvent += args => picked = args;
-
-            picker.StartPicking();
-            var highlighted = wall.HoverAndPick(new Vector3(19, 70, 1000), stud);
-
-            Assert.Equal(6, highlighted);
-            Assert.Same(stud, picked.Object.Object);
-        }
-
-        [Fact]
-        public void SeveralPicksGiveEachPartOnceWhenThePickEnds()
-        {
-            var wall = new SelectedWall();
-            var studs = wall.Beams("STIJL").Take(2).ToList();
-            var picker = new MultiRandomPartPicker(wall.Args);
-            List<Part> picked = null;
-            picker.OnPickPointCompletedEvent += parts => picked = parts;
-
-            picker.StartPicking("Pick");
-            wall.Connection.Picker.Pick(Vector3.Zero, studs[0]);
-            wall.Connection.Picker.Pick(Vector3.Zero, studs[1]);
-            wall.Connection.Picker.Pick(Vector3.Zero, studs[0]);
-            wall.Connection.Picker.End();
-
-            Assert.Equal(studs, picked);
-            Assert.Null(wall.Connection.Picker.Current);
         }
     }
 }

@@ -4,6 +4,7 @@ using Fusion;
 using Tekla.BIM.DirectManipulation.Features;
 using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.Common.Geometry;
+using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.DirectModification.Base;
@@ -48,6 +49,9 @@ namespace TimberFrame.Tests.DirectModification
 
         /// <summary>The settings stored for the wall now, those its plug-in runs with.</summary>
         public MainWindowViewModel Stored => Wall.Component.GetMainWindowViewModel<MainWindowViewModel>();
+
+        /// <summary>The wall's outline as its component's input holds it now.</summary>
+        public List<Vector3> Outline() => Wall.Component.GetInput()[1].GetPolygon().ToVector3List();
 
         /// <summary>The objects the wall's plug-in made in its last run.</summary>
         public List<ModelObject> Objects() => new Wall(Wall.Component).Objects;

@@ -68,7 +68,7 @@ namespace TimberFrame.Tests.Licence
             LicenseTrialWindowViewModel trial = null;
             (string, string, string) prefilled = default;
             bool closedAfterInvalidEmail = true;
-            string[] messagesAfterInvalidEmail = null;
+            string[] logAfterInvalidEmail = null;
             _host.UI.DialogShown += viewModel =>
             {
                 trial = (LicenseTrialWindowViewModel)viewModel;
@@ -78,7 +78,7 @@ namespace TimberFrame.Tests.Licence
                 trial.Customer.Email = "jan.houtbouw.example";
                 trial.Activate(null);
                 closedAfterInvalidEmail = trial.Window.IsClosed;
-                messagesAfterInvalidEmail = Messages();
+                logAfterInvalidEmail = File.ReadAllLines(Logger.FilePath);
                 trial.Customer.Email = "jan@houtbouw.example";
                 trial.Activate(null);
             };
@@ -89,7 +89,12 @@ namespace TimberFrame.Tests.Licence
             // Nobody signed in: the customer is filled from the empty profile.
             Assert.Equal((" ", "", ""), prefilled);
             Assert.False(closedAfterInvalidEmail);
-            Assert.EndsWith("Ongeldig emailadres: Vul een geldig email adres in.", messagesAfterInvalidEmail.Single());
+            var refusal = logAfterInvalidEmail.SkipWhile(line => !line.Contains("\tMESSAGE\t")).ToArray();
+            Assert.EndsWith("Ongeldig emailadres: Vul een geldig email adres in.", refusal.Single(line => line.Contains("\tMESSAGE\t")));
+            // Logged, then handed to WPF's message box, which Mono lacks: a warning says why, and no error reached Activate.
+            Assert.Contains("\tWARNING\t", refusal[1]);
+            Assert.Contains("PresentationFramework", refusal[1]);
+            Assert.DoesNotContain(refusal, line => line.Contains("\tERROR\t"));
             Assert.DoesNotContain(File.ReadAllLines(Logger.FilePath).TakeWhile(line => !line.Contains("Ongeldig")), line => line.Contains("Checking license"));
             Assert.Contains("Create license failed: No licence can be created.", Messages().Last());
             Assert.True(trial.Window.IsClosed);

@@ -81,9 +81,11 @@ namespace TimberFrame.Tests.Panel
             var panel = new OpenPanel();
             var profiles = panel.Section<ProfileControlViewModel, Activate_BritemexTimberFrame_ProfileControl>("Britemex.Timber.Frame.Profile");
             var bottom = panel.Wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First();
+            var plate = panel.Wall.Objects().OfType<ContourPlate>().First();
 
             profiles.PickObject();
-            panel.Wall.Connection.Picker.Pick(new Vector3(100, 70, 19), bottom);
+            // Over the bottom plate and a sheet only the frame beam is highlighted (its six faces), then picked.
+            Assert.Equal(6, panel.Wall.HoverAndPick(new Vector3(100, 70, 19), bottom, plate));
 
             Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.BottomQ, profiles.BeamQ);
             Assert.Single(panel.Wall.Manipulators<ProfilePartManipulator>());

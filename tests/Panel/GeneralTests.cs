@@ -20,7 +20,7 @@ namespace TimberFrame.Tests.Panel
         private static GeneralControlViewModel General(OpenPanel panel) =>
             panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
 
-        private static Vector3[] Outline(OpenPanel panel) => panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List()
+        private static Vector3[] Outline(OpenPanel panel) => panel.Wall.Outline()
             .Select(p => new Vector3(System.Math.Round(p.X, 3), System.Math.Round(p.Y, 3), System.Math.Round(p.Z, 3))).ToArray();
 
         [Fact]
@@ -104,6 +104,7 @@ namespace TimberFrame.Tests.Panel
             panel.Wall.Connection.Picker.Pick(new Vector3(4000, 0, 2700));
             panel.Wall.Connection.Picker.Pick(new Vector3(6000, 0, 1500));
 
+            Assert.Null(panel.Wall.Connection.Picker.Current);
             var cut = Outline(panel);
             Assert.Equal(5, cut.Length);
             Assert.Contains(new Vector3(4000, 0, 2700), cut);

@@ -17,7 +17,7 @@ namespace TimberFrame.Tests.Panel
             panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
 
         [Fact]
-        public void TwoPickedCornersAddAnOpeningOfTheirSizeAndTheWallGetsItsFrame()
+        public void TwoPickedCornersAddAnOpeningOfTheirSizeThatIsSelectedAndTheWallGetsItsFrame()
         {
             var panel = new OpenPanel(PanelTests.Window);
             var openings = Openings(panel);
@@ -33,6 +33,8 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal((1200.0, 1200.0, 2000.0), (stored[0].Width, stored[0].Height, stored[0].TopLevel));
             Assert.True(panel.Wall.RanAgain(before));
             Assert.Equal(2 * frame, panel.Wall.Beams("STELKOZIJN").Count);
+            // Added left of the other, it is the selected one.
+            Assert.Equal((1600.0, stored[0].Guid), (openings.SelectedOpening.CenterPoint.X, openings.SelectedOpening.Guid));
         }
 
         [Fact]

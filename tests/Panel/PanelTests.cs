@@ -10,9 +10,9 @@ using TimberFrame.PanelCode.SubControls.OpeningControls;
 using TimberFrame.PluginCode.DirectModification.Features;
 using TimberFrame.PluginCode.DirectModification.Manipulators.FrameManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipulators;
-using TimberFrame.PluginCode.DirectModification.Session;
 using TimberFrame.Tests.DirectModification;
 using Xunit;
+using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
@@ -82,8 +82,8 @@ namespace TimberFrame.Tests.Panel
         {
             var panel = new OpenPanel(Window);
             var general = (GeneralControlViewModel)panel.Host.Show("Britemex.Timber.Frame.GeneralControl");
-            var opening = (OpeningControlViewModel)panel.Host.Show("Britemex.Timber.Frame.Opening");
-            SessionHandler.SaveSession(panel.Wall.Setup.Session, ActiveControl.Opening);
+            // The opening section used on the wall: it keeps its section and opening in the wall's session.
+            var opening = panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
             var feature = new ModifyFeature();
             feature.Activate(panel.Wall.Args);
 

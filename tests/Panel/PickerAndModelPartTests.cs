@@ -13,6 +13,7 @@ using TimberFrame.PanelCode.SubControls.OpeningControls;
 using TimberFrame.PanelCode.SubControls.PlateControls;
 using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PluginCode.Plugin.Profiles.Enums;
+using TimberFrame.Tests.DirectModification;
 using Xunit;
 using static TimberFrame.Communicators.Communicator;
 using Point = Tekla.Structures.Geometry3d.Point;
@@ -40,18 +41,25 @@ namespace TimberFrame.Tests.Panel
             .Cast<Point>().Select(p => new Vector3(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
 
         [Fact]
-        public void ABeamTakenFromTheModelIsMadeAgainWhereItWas()
+        public void ABeamTakenFromTheModelIsMadeAgainWhereItWasAndRemovingItTakesItAway()
         {
             var panel = Panel();
             var random = Random(panel);
-            var stud = panel.Wall.Beams("STIJL")[6];
+            var studs = panel.Wall.Beams("STIJL");
+            var stud = studs[6];
             var line = Wall.Line(stud);
 
             random.AddPartFromModel();
-            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
+            // The part under the cursor is highlighted (its six faces), then picked.
+            Assert.Equal(6, panel.Wall.HoverAndPick(new Vector3(3200, 3070, 1000), stud));
 
             var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal((stud.StartPoint.Z, stud.EndPoint.Z, stud.Profile.ProfileString), (stored.NegativeEnd.Z, stored.PositiveEnd.Z, stored.Profile));
+            Assert.Equal(studs.Count + 1, panel.Wall.Beams(stored.Name).Count);
             Assert.Equal(2, panel.Wall.Beams(stored.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
+
+            random.RemoveRandomPart();
+            Assert.Empty(panel.Wall.Stored.General.RandomParts);
         }
 
         [Fact]
@@ -115,8 +123,11 @@ namespace TimberFrame.Tests.Panel
             random.AddPartsFromModel();
             panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
             panel.Wall.Connection.Picker.Pick(new Vector3(2500, 2994, 1000), sheet);
+            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
             panel.Wall.Connection.Picker.End();
 
+            // Each part once, however often it was picked; the pick ends.
+            Assert.Null(panel.Wall.Connection.Picker.Current);
             var stored = panel.Wall.Stored.General;
             Assert.Equal((1, 1), (stored.RandomParts.Count, stored.RandomContours.Count));
             Assert.Equal(2, panel.Wall.Beams(stud.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
@@ -154,21 +165,26 @@ namespace TimberFrame.Tests.Panel
             panel.Wall.Manipulators<LinearDimensionManipulator>().Single().ChangeMeasure(5000);
 
             Assert.Equal(new[] { new Vector3(2000, 3000, 0), new Vector3(7000, 3000, 0), new Vector3(7000, 3000, 2700), new Vector3(2000, 3000, 2700) },
-                panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List());
+                panel.Wall.Outline());
             Assert.Equal(7000, panel.Wall.Objects().OfType<Beam>().Max(b => Math.Max(b.StartPoint.X, b.EndPoint.X)), 0);
         }
 
         [Fact]
-        public void AWindowsWidthTypedInTheOpeningSectionKeepsItsCentre()
+        public void AWindowsWidthAndHeightTypedInTheOpeningSectionResizeItAboutItsCentreBelowItsTop()
         {
             var panel = Panel(PanelTests.Window);
             panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
-            var width = panel.Wall.Manipulators<DimensionManipulator>().Single(d => Math.Abs(d.Dimension - 1210) < 1 && d.Segment.Direction.ParallelTo(UnitVector3.UnitX));
+            var before = OpeningEditTests.Frame(panel.Wall);
+            var dimensions = panel.Wall.Manipulators<DimensionManipulator>().Where(d => Math.Abs(d.Dimension - 1210) < 1).ToList();
 
-            width.ChangeMeasure(1000);
+            dimensions.Single(d => d.Segment.Direction.ParallelTo(UnitVector3.UnitX)).ChangeMeasure(1000);
+            dimensions.Single(d => d.Segment.Direction.ParallelTo(UnitVector3.UnitZ)).ChangeMeasure(1100);
 
             var opening = panel.Wall.Stored.General.Openings.Single();
-            Assert.Equal((1000.0, 3000.0), (opening.Width, opening.CenterPoint.X));
+            Assert.Equal((1000.0, 1100.0, 3000.0), (opening.Width, opening.Height, opening.CenterPoint.X));
+            var frame = OpeningEditTests.Frame(panel.Wall);
+            Assert.Equal((105, -105, 110, 0), (Math.Round(frame.Left - before.Left), Math.Round(frame.Right - before.Right),
+                Math.Round(frame.Bottom - before.Bottom), Math.Round(frame.Top - before.Top)));
         }
     }
 }

@@ -95,25 +95,6 @@ namespace TimberFrame.Tests.Panel
         }
 
         [Fact]
-        public void APickedBeamOfTheModelBecomesARandomPartAndRemovingItTakesItAway()
-        {
-            var panel = new OpenPanel();
-            var random = Random(panel);
-            var stud = panel.Wall.Beams("STIJL").First();
-            var studs = panel.Wall.Beams("STIJL").Count;
-
-            random.AddPartFromModel();
-            panel.Wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), stud);
-
-            var stored = panel.Wall.Stored.General.RandomParts.Single();
-            Assert.Equal((stud.StartPoint.Z, stud.EndPoint.Z, stud.Profile.ProfileString), (stored.NegativeEnd.Z, stored.PositiveEnd.Z, stored.Profile));
-            Assert.Equal(studs + 1, panel.Wall.Beams(stored.Name).Count);
-
-            random.RemoveRandomPart();
-            Assert.Empty(panel.Wall.Stored.General.RandomParts);
-        }
-
-        [Fact]
         public void LoadedRandomPartsAreAddedWithNewGuids()
         {
             var panel = new OpenPanel();
@@ -162,7 +143,8 @@ namespace TimberFrame.Tests.Panel
             var stud = panel.Wall.Beams("STIJL").First();
 
             electra.AddRandomTubeFromModel();
-            panel.Wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), stud);
+            // The beam under the cursor is highlighted (its six faces), then picked.
+            Assert.Equal(6, panel.Wall.HoverAndPick(new Vector3(19, 70, 1000), stud));
 
             var tube = panel.Wall.Stored.General.ElectraRandomTubes.Single();
             Assert.Equal(3, tube.Points.Count);
