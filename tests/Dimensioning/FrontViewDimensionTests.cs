@@ -1,13 +1,12 @@
 using System;
-using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using Tekla.Structures.ObjectDimensioningModel;
 using TimberFrame.DashboardCode.DrawingControls.Models;
 using TimberFrame.Example;
 using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Tests.Dashboard;
 using TimberFrame.Tests.Plugin;
 using Xunit;
 
@@ -19,10 +18,13 @@ namespace TimberFrame.Tests.Dimensioning
         [Fact]
         public void StudsAreDimensionedAlongTheTopPlateWhenTheDashboardSettingsSayTop()
         {
-            var wall = new Wall(Wall.Rectangle(3000, 2700));
-            var attributes = Directory.CreateDirectory(Path.Combine(new Model().GetInfo().ModelPath, "attributes")).FullName;
-            File.WriteAllText(Path.Combine(attributes, "britemex_assembly_dimension.json"),
-                JsonConvert.SerializeObject(new AssemblyDimensionSetting { StanchionDimLineName = "studs", StanchionSide = StanchionSide.Top }));
+            var dashboards = new Dashboards();
+            var wall = dashboards.Wall;
+            // The drawing dashboard saves the setting the plug-in reads.
+            var drawingDashboard = dashboards.DrawingDashboard();
+            drawingDashboard.AssemblyDimensionSetting.StanchionDimLineName = "studs";
+            drawingDashboard.AssemblyDimensionSetting.StanchionSide = StanchionSide.Top;
+            drawingDashboard.SaveAssemblyDimensionSetting();
 
             var model = Program.DimensionFrontView(wall.Component);
 
@@ -34,7 +36,7 @@ namespace TimberFrame.Tests.Dimensioning
             // From the wall's start over the left face of each stud between the end studs to its end.
             var studs = wall.StudPositions(2700);
             var faces = studs.Skip(2).Take(studs.Count - 4).Select(x => x - 19);
-            Assert.Equal(new[] { 0.0 }.Concat(faces).Concat(new[] { 3000.0 }), points.Select(p => Math.Round(p.X, 1)));
+            Assert.Equal(new[] { 0.0 }.Concat(faces).Concat(new[] { 6000.0 }), points.Select(p => Math.Round(p.X, 1)));
             var topPlate = wall.Objects.OfType<Beam>().Single(b => b.GetUserAttributeProperty<string>("TQ_DIM_NAME") == "TOP_TRACK");
             var bottomPlate = (Beam)wall.Objects.OfType<Beam>().First().GetAssembly().GetMainPart();
             Assert.All(points, p => Assert.Equal(topPlate.StartPoint.Z - bottomPlate.StartPoint.Z, p.Y, 3));

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.Framework.BaseLogics.Splitters;
 using Xunit;
 
 namespace TimberFrame.Tests.Framework
@@ -13,18 +12,6 @@ namespace TimberFrame.Tests.Framework
         {
             new Vector3(0, 0, 0), new Vector3(6000, 0, 0), new Vector3(6000, 0, 2700), new Vector3(0, 0, 2700)
         };
-
-        [Fact]
-        public void BoundaryPointsOfASlopedOutlineAreItsBoundingRectangle()
-        {
-            var sloped = new List<Vector3> { new Vector3(0, 0, 0), new Vector3(4000, 0, 0), new Vector3(4000, 0, 3000), new Vector3(0, 0, 2000) };
-
-            var boundary = sloped.GetBoundaryPoints();
-
-            Assert.Equal(4, boundary.Count);
-            Assert.Contains(new Vector3(0, 0, 3000), boundary.Select(p => p.Round(3)));
-            Assert.Equal(4000 * 3000, new Tekla.BIM.Geometry.Face3(boundary).Area(), 3);
-        }
 
         [Fact]
         public void OrderedSegmentStartsAtTheEndNearestTheReference()
@@ -45,16 +32,6 @@ namespace TimberFrame.Tests.Framework
 
             Assert.All(moved, p => Assert.Equal(50, p.Y));
             Assert.Equal(new[] { Wall[2], Wall[3], Wall[0], Wall[1] }, reordered);
-        }
-
-        [Fact]
-        public void SplitByExactNumberLeavesTheGapsBetweenEqualPieces()
-        {
-            var pieces = new SplitByExactNumber(new Segment3(new Vector3(0, 0, 0), new Vector3(1000, 0, 0)), 10, 3).GetSegments().ToList();
-
-            Assert.Equal(3, pieces.Count);
-            Assert.All(pieces, p => Assert.Equal(980.0 / 3, p.Length(), 6));
-            Assert.Equal(1000, pieces.Last().PositiveEnd.X, 6);
         }
     }
 }

@@ -43,18 +43,30 @@ namespace TimberFrame.Tests.Plugin
             a.x0 < b.x1 - 1 && b.x0 < a.x1 - 1 && a.z0 < b.z1 - 1 && b.z0 < a.z1 - 1;
 
         [Fact]
-        public void NoOutsidePlateOrBoardCoversAWindow()
+        public void BoardsInRowsAreCutRoundTheWindowsAndJointedOnBattensAndNoPlateCoversAWindow()
         {
             var wall = Place(Flat, $"{Windows}, {Layers("{}", Battens, Boards)}");
 
             var plates = Plates(wall, "RWH");
             Assert.NotEmpty(plates);
             Assert.DoesNotContain(plates, p => WindowBoxes.Any(w => Overlap((p.Min(q => q.X), p.Min(q => q.Z), p.Max(q => q.X), p.Max(q => q.Z)), w)));
+            // The boards lie in rows at their distance.
+            var boards = wall.Beams("PLANK");
+            Assert.All(boards, b => Assert.Equal(b.StartPoint.Z, b.EndPoint.Z, 3));
+            var levels = boards.Select(b => Math.Round(b.StartPoint.Z, 1)).Distinct().OrderBy(z => z).ToList();
+            Assert.Equal(new[] { 600.0, 600, 600 }, levels.Zip(levels.Skip(1), (a, b) => b - a));
             // A board that reaches into a window is cut round it.
             var cuts = wall.Objects.OfType<BooleanPart>().ToList();
-            Assert.All(wall.Beams("PLANK").Where(b => WindowBoxes.Any(w => Overlap(Box(b), w))), b =>
+            Assert.All(boards.Where(b => WindowBoxes.Any(w => Overlap(Box(b), w))), b =>
                 Assert.Contains(cuts, c => c.Father.Identifier.ID == b.Identifier.ID && WindowBoxes.Any(w =>
                     Contour(c.OperativePart).Min(q => q.X) <= w.x0 && Contour(c.OperativePart).Max(q => q.X) >= w.x1 && Overlap(Box(b), w))));
+            // Joints fall on backing battens behind the board, where it is not cut round a window.
+            var battens = wall.Beams("PANLAT");
+            var joints = boards.SelectMany(a => boards.Where(b => Box(b).z0 == Box(a).z0 && Math.Abs(Box(b).x0 - Box(a).x1) < 0.5)
+                .Select(b => (x: Box(b).x0, z0: Box(b).z0, z1: Box(b).z1))).ToList();
+            Assert.NotEmpty(joints);
+            Assert.All(joints, j => Assert.Contains(battens, t => Math.Abs(t.StartPoint.X - j.x) < 22.5 && Math.Abs(t.EndPoint.X - j.x) < 22.5 &&
+                                                                   Math.Max(Math.Min(t.StartPoint.Z, t.EndPoint.Z), j.z0) < Math.Min(Math.Max(t.StartPoint.Z, t.EndPoint.Z), j.z1)));
         }
 
         [Fact]
@@ -106,21 +118,6 @@ namespace TimberFrame.Tests.Plugin
                     }
                 }
             }
-        }
-
-        [Fact]
-        public void BoardJointsFallOnBattensWithBackingBattens()
-        {
-            var wall = Place(Flat, $"{Windows}, {Layers(Battens, Boards)}");
-
-            var boards = wall.Beams("PLANK");
-            var battens = wall.Beams("PANLAT");
-            var joints = boards.SelectMany(a => boards.Where(b => Box(b).z0 == Box(a).z0 && Math.Abs(Box(b).x0 - Box(a).x1) < 0.5)
-                .Select(b => (x: Box(b).x0, z0: Box(b).z0, z1: Box(b).z1))).ToList();
-            Assert.NotEmpty(joints);
-            // Behind the board, where it is not cut round a window.
-            Assert.All(joints, j => Assert.Contains(battens, t => Math.Abs(t.StartPoint.X - j.x) < 22.5 && Math.Abs(t.EndPoint.X - j.x) < 22.5 &&
-                                                                   Math.Max(Math.Min(t.StartPoint.Z, t.EndPoint.Z), j.z0) < Math.Min(Math.Max(t.StartPoint.Z, t.EndPoint.Z), j.z1)));
         }
     }
 }

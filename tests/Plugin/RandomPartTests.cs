@@ -12,6 +12,8 @@ namespace TimberFrame.Tests.Plugin
     /// <summary>Loose parts the user places: beams with copies and cuts, contours, poly parts, cutting and split parts.</summary>
     public class RandomPartTests
     {
+        private const string Uda = "\"UserDefinedAttributes\": [{\"Name\": \"COMMENT\", \"Type\": 0, \"Value\": \"loose\"}]";
+
         [Fact]
         public void RandomBeamIsCopiedAndEveryCopyGetsTheCuts()
         {
@@ -34,17 +36,32 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
-        public void RandomContourAndPolyPartArePlacedOnTheirPoints()
+        public void ACopyOfALooseBeamKeepsTheCutsPlaneAndTheAttributes()
+        {
+            var wall = General("{\"RandomParts\": [{" +
+                $"\"NegativeEnd\": {Vector(1000, 500)}, \"PositiveEnd\": {Vector(2000, 500)}, \"VerticalCopyDirection\": 3, \"VerticalDistances\": [800], {Uda}, " +
+                $"\"CutOperations\": [{{\"StartPoint\": {Vector(1500, 0)}, \"EndPoint\": {Vector(1500, 2700)}, \"ThirdPoint\": {{\"X\": 1500, \"Y\": 100, \"Z\": 2700}}, \"CutType\": 2}}]}}]}}");
+
+            var cuts = wall.Objects.OfType<CutPlane>().ToList();
+            Assert.Equal(new[] { 0.0, 800 }, cuts.Select(c => c.Plane.Origin.Z).OrderBy(z => z));
+            Assert.All(cuts, c => Assert.Equal((0.0, 1.0, 0.0), (Math.Round(c.Plane.AxisY.GetNormal().X, 3), Math.Round(c.Plane.AxisY.GetNormal().Y, 3), Math.Round(c.Plane.AxisY.GetNormal().Z, 3))));
+            var parts = wall.Beams("RANDOM");
+            Assert.Equal(2, parts.Count);
+            Assert.All(parts, p => Assert.Equal("loose", p.GetUserAttributeProperty<string>("COMMENT")));
+        }
+
+        [Fact]
+        public void RandomContourAndPolyPartArePlacedOnTheirPointsWithTheirAttributes()
         {
             var wall = General("{" +
-                $"\"RandomContours\": [{{\"Points\": [{Vector(4000, 500)}, {Vector(4500, 500)}, {Vector(4500, 1000)}]}}], " +
-                $"\"RandomPolyParts\": [{{\"Profile\": \"50*50\", \"Points\": [{Vector(500, 2000)}, {Vector(1500, 2000)}, {Vector(1500, 2400)}]}}]}}");
+                $"\"RandomContours\": [{{\"Points\": [{Vector(4000, 500)}, {Vector(4500, 500)}, {Vector(4500, 1000)}], {Uda}}}], " +
+                $"\"RandomPolyParts\": [{{\"Profile\": \"50*50\", \"Points\": [{Vector(500, 2000)}, {Vector(1500, 2000)}, {Vector(1500, 2400)}], {Uda}}}]}}");
 
             var contour = Assert.Single(wall.Objects.OfType<ContourPlate>(), p => p.Name == "RANDOM");
             Assert.Equal(new[] { 4000.0, 4500, 4500 }, contour.Contour.ContourPoints.Cast<Point>().Select(p => p.X));
             var poly = Assert.Single(wall.Objects.OfType<PolyBeam>(), p => p.Name == "RANDOM");
             Assert.Equal(new[] { 2000.0, 2000, 2400 }, Line(poly).Select(p => p.Z));
-            Assert.All(new Part[] { contour, poly }, p => Assert.Equal("RANDOM", p.GetUserAttributeProperty<string>("TQ_PART_TYPE")));
+            Assert.All(new Part[] { contour, poly }, p => Assert.Equal(("RANDOM", "loose"), (p.GetUserAttributeProperty<string>("TQ_PART_TYPE"), p.GetUserAttributeProperty<string>("COMMENT"))));
         }
 
         [Fact]

@@ -47,18 +47,11 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
-        public void BoardsAreLaidInRowsOrColumnsAroundTheWindow()
+        public void VerticalBoardsAreLaidInColumnsStoppedAtTheWindow()
         {
-            var horizontal = OutsideLayer("{\"ObjectPlateType\": 3, \"OutsideBoard\": {\"DistanceOption\": 1}}", "," + Window);
+            // Horizontal boards: OutsideSheathingTests.
             var vertical = OutsideLayer("{\"ObjectPlateType\": 4, \"OutsideBoard\": {\"DistanceOption\": 1}}", "," + Window);
 
-            var rows = horizontal.Beams("PLANK");
-            Assert.All(rows, b => Assert.Equal(Line(b)[0].Z, Line(b)[1].Z, 3));
-            var levels = rows.Select(b => Line(b)[0].Z).Distinct().OrderBy(z => z).ToList();
-            Assert.Equal(new[] { 600.0, 600, 600 }, levels.Zip(levels.Skip(1), (a, b) => b - a));
-            // A row reaching into the window is cut round it.
-            Assert.All(rows.Where(b => Line(b)[0].Z > 861 && Line(b)[0].Z < 2129 && Line(b).Min(p => p.X) < 3000 && Line(b).Max(p => p.X) > 3000),
-                b => Assert.Contains(horizontal.Objects.OfType<BooleanPart>(), c => c.Father.Identifier.ID == b.Identifier.ID));
             var columns = vertical.Beams("PLANK");
             Assert.All(columns, b => Assert.Equal(Line(b)[0].X, Line(b)[1].X, 3));
             Assert.Contains(columns, b => Math.Abs(Line(b)[0].X - 2695.5) < 1 && Line(b).Max(p => p.Z) < 862);
