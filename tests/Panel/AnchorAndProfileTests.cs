@@ -4,31 +4,25 @@ using System.Linq;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
-using TimberFrame.PanelCode.SubControls.AnchorControls;
 using TimberFrame.PanelCode.SubControls.AnchorControls.SubSetting;
-using TimberFrame.PanelCode.SubControls.ProfilesControls;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.DirectModification.Manipulators.AnchorManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
     /// <summary>The anchor and profile sections.</summary>
     public class AnchorAndProfileTests
     {
-        private static AnchorControlViewModel Anchors(OpenPanel panel) =>
-            panel.Section<AnchorControlViewModel, Activate_BritemexTimberFrame_AnchorControl>("Britemex.Timber.Frame.AnchorLine");
-
         private static List<Brep> AnchorParts(OpenPanel panel) => panel.Wall.Objects().OfType<Brep>().Where(b => b.Name == "ANKER").ToList();
 
         [Fact]
         public void AStartAnchorLineRunsUpTheWallsStartAndIsSelectedAgainWhenTheSectionOpens()
         {
             var panel = new OpenPanel("{\"General\": {\"Frame\": {\"Height\": 2700}}}");
-            var anchors = Anchors(panel);
+            var anchors = panel.Anchors();
             Assert.Empty(AnchorParts(panel));
 
             anchors.AddAnchorLineStart();
@@ -38,8 +32,7 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal((0.0, 0.0, 0.0, 2700.0), (Math.Round(line.NegativeEnd.X, 3), Math.Round(line.NegativeEnd.Z, 3), Math.Round(line.PositiveEnd.X, 3), Math.Round(line.PositiveEnd.Z, 3)));
             Assert.NotEmpty(AnchorParts(panel));
 
-            // The wall selected again: a new setup reads the session.
-            anchors.Activate_BritemexTimberFrame_AnchorControl(new ViewModelSetup(panel.Wall.Wall.Component, panel.Wall.Args));
+            anchors.Activate_BritemexTimberFrame_AnchorControl(panel.SelectedAgain());
             Assert.Equal(line.Guid, anchors.SelectedAnchorLine.Guid);
         }
 
@@ -47,7 +40,7 @@ namespace TimberFrame.Tests.Panel
         public void RemovingTheSelectedAnchorLineTakesItsAnchorsAway()
         {
             var panel = new OpenPanel();
-            var anchors = Anchors(panel);
+            var anchors = panel.Anchors();
             anchors.AddAnchorLineBottom();
             Assert.NotEmpty(AnchorParts(panel));
 
@@ -61,7 +54,7 @@ namespace TimberFrame.Tests.Panel
         public void LoadedAnchorLinesAreAddedWithNewGuids()
         {
             var panel = new OpenPanel();
-            var anchors = Anchors(panel);
+            var anchors = panel.Anchors();
             var loaded = AnchorLine.GetDefault();
             loaded.NegativeEnd = new Vector3(0, 0, 0);
             loaded.PositiveEnd = new Vector3(6000, 0, 0);
@@ -79,7 +72,7 @@ namespace TimberFrame.Tests.Panel
         public void APickedFrameBeamIsShownWithItsHandlesAndThreePicksCutIt()
         {
             var panel = new OpenPanel();
-            var profiles = panel.Section<ProfileControlViewModel, Activate_BritemexTimberFrame_ProfileControl>("Britemex.Timber.Frame.Profile");
+            var profiles = panel.Profiles();
             var bottom = panel.Wall.Beams("REGEL").OrderBy(b => b.StartPoint.Z).First();
             var plate = panel.Wall.Objects().OfType<ContourPlate>().First();
 

@@ -3,33 +3,24 @@ using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
-using TimberFrame.PanelCode.SubControls.DetailControls;
 using TimberFrame.PanelCode.SubControls.DetailControls.SubSetting;
-using TimberFrame.PanelCode.SubControls.NailLineControls;
 using TimberFrame.PluginCode.DirectModification.Features;
 using TimberFrame.PluginCode.DirectModification.Manipulators.DetailManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.NailLineManipulators;
 using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.DetailCreators.Models;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
     /// <summary>The detail and nail line sections.</summary>
     public class DetailAndNailLineTests
     {
-        private static DetailControlViewModel Details(OpenPanel panel) =>
-            panel.Section<DetailControlViewModel, Activate_BritemexTimberFrame_DetailControl>("Britemex.Timber.Frame.Detail");
-
-        private static NailLineControlViewModel NailLines(OpenPanel panel) =>
-            panel.Section<NailLineControlViewModel, Activate_BritemexTimberFrame_NailLineControl>("Britemex.Timber.Frame.NailLineOutside");
-
         [Fact]
         public void EachOpeningGetsADetailOnEverySide()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var details = Details(panel);
+            var details = panel.Details();
 
             details.AddDetailInOpening();
 
@@ -43,7 +34,7 @@ namespace TimberFrame.Tests.Panel
         public void LoadedDetailsAreSelectedAndTheDetailSectionOpensAgainOnThem()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var details = Details(panel);
+            var details = panel.Details();
             var loaded = Detail.GetDefault();
             loaded.OpeningGuid = panel.Wall.Setup.ViewModel.General.Openings[0].Guid;
 
@@ -65,7 +56,7 @@ namespace TimberFrame.Tests.Panel
         public void ADetailLineIsAddedAndRemoved()
         {
             var panel = new OpenPanel();
-            var details = Details(panel);
+            var details = panel.Details();
 
             details.AddDetailLine();
             Assert.Single(panel.Wall.Stored.General.DetailLines);
@@ -78,7 +69,7 @@ namespace TimberFrame.Tests.Panel
         public void ASkinWhoseNailLinesAreSetByHandGetsHandlesUntilItIsSwitchedOff()
         {
             var panel = new OpenPanel("{\"General\": {\"NailLineOutside\": {\"OverwriteLogic\": true}}}");
-            var nailLines = NailLines(panel);
+            var nailLines = panel.NailLines();
             Assert.Single(panel.Wall.Manipulators<NailLineManipulator>());
 
             panel.Wall.Setup.ViewModel.General.NailLineInside.OverwriteLogic = true;
@@ -95,7 +86,7 @@ namespace TimberFrame.Tests.Panel
         public void ANailLineSentThroughTheHostIsSelected()
         {
             var panel = new OpenPanel("{\"General\": {\"Frame\": {\"OutsidePlates\": [{\"CreateNailLines\": true}]}, \"NailLineOutside\": {\"OverwriteLogic\": true}}}");
-            var nailLines = NailLines(panel);
+            var nailLines = panel.NailLines();
             // The lines the plug-in laid, each with its handle.
             var lines = panel.Wall.Setup.ViewModel.General.NailLineOutside.NailLines;
             var handles = panel.Wall.Handles<SegmentHandle>();

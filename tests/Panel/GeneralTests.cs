@@ -5,21 +5,16 @@ using Tekla.Structures.Model;
 using Tekla.Structures.Geometry3d;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
-using TimberFrame.PanelCode.SubControls.GeneralControls;
 using TimberFrame.PanelCode.SubControls.GeneralControls.SubSettings;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
 using TimberFrame.PluginCode.Plugin.Creators.InformationCreators.Models;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
     /// <summary>The general section: phases, Rc values, the wall's UDA window, cutting and resetting the outline.</summary>
     public class GeneralTests
     {
-        private static GeneralControlViewModel General(OpenPanel panel) =>
-            panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
-
         private static Vector3[] Outline(OpenPanel panel) => panel.Wall.Outline()
             .Select(p => new Vector3(System.Math.Round(p.X, 3), System.Math.Round(p.Y, 3), System.Math.Round(p.Z, 3))).ToArray();
 
@@ -28,7 +23,7 @@ namespace TimberFrame.Tests.Panel
         {
             new Phase(7, "Fase 7", "", 0).Insert();
             var panel = new OpenPanel();
-            var general = General(panel);
+            var general = panel.General();
 
             Assert.Equal(0, general.Phases[0].Phase.PhaseNumber);
             Assert.Equal(general.Phases.Select(p => p.Phase.PhaseNumber).OrderBy(n => n), general.Phases.Select(p => p.Phase.PhaseNumber));
@@ -45,7 +40,7 @@ namespace TimberFrame.Tests.Panel
         public void SavedRcValuesAreTheWallsAndLoadedOnesReplaceThem()
         {
             var panel = new OpenPanel();
-            var general = General(panel);
+            var general = panel.General();
             general.RcValuesSaveCommand();
             Assert.Same(panel.Wall.Setup.ViewModel.General.Information.RcValues, general.InformationSubSetting.RcValues);
             var before = panel.Wall.Objects();
@@ -62,7 +57,7 @@ namespace TimberFrame.Tests.Panel
         public void AnAttributeAddedInTheUdaWindowGoesOnTheAssemblyWhenTheWallIsUpdated()
         {
             var panel = new OpenPanel();
-            var general = General(panel);
+            var general = panel.General();
             panel.OnDialog(window =>
             {
                 window.Value<ObservableCollection<UserDefinedAttribute>>("Attributes").Add(new UserDefinedAttribute { Name = "PANEL_NOTE", Value = "gips" });
@@ -80,7 +75,7 @@ namespace TimberFrame.Tests.Panel
         public void CancellingTheUdaWindowKeepsTheAttributes()
         {
             var panel = new OpenPanel();
-            var general = General(panel);
+            var general = panel.General();
             var attributes = panel.Wall.Setup.ViewModel.General.AssemblyProperty.UserDefinedAttributes;
             panel.OnDialog(window =>
             {
@@ -98,7 +93,7 @@ namespace TimberFrame.Tests.Panel
         public void ALinePickedAcrossACornerCutsTheOutlineAndResetGivesARectangleOfTheFrameHeight()
         {
             var panel = new OpenPanel();
-            var general = General(panel);
+            var general = panel.General();
 
             general.PickPoints();
             panel.Wall.Connection.Picker.Pick(new Vector3(4000, 0, 2700));

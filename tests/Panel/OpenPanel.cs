@@ -2,7 +2,18 @@ using System;
 using System.Linq;
 using Fusion;
 using TimberFrame.PanelCode;
+using TimberFrame.PanelCode.SubControls.AnchorControls;
+using TimberFrame.PanelCode.SubControls.DetailControls;
+using TimberFrame.PanelCode.SubControls.ElectraControls;
+using TimberFrame.PanelCode.SubControls.GeneralControls;
+using TimberFrame.PanelCode.SubControls.NailLineControls;
+using TimberFrame.PanelCode.SubControls.OpeningControls;
+using TimberFrame.PanelCode.SubControls.PlateControls;
+using TimberFrame.PanelCode.SubControls.ProfilesControls;
+using TimberFrame.PanelCode.SubControls.RandomControls;
+using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.Tests.DirectModification;
+using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
@@ -25,13 +36,34 @@ namespace TimberFrame.Tests.Panel
 
         public StartUpFeature Feature { get; } = new StartUpFeature();
 
-        /// <summary>Shows a section's view and activates the section for the wall.</summary>
-        public T Section<T, TActivate>(string viewName) where T : WindowViewModel where TActivate : Delegate
+        /// <summary>Shows a section's view and activates the section for the wall, as the main control does (one method a section below).</summary>
+        private T Section<T, TActivate>(string viewName) where T : WindowViewModel where TActivate : Delegate
         {
             var viewModel = (T)Host.Show(viewName);
             Host.Invoke<TActivate>(m => m.DynamicInvoke(Wall.Setup));
             return viewModel;
         }
+
+        public GeneralControlViewModel General() => Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
+
+        public OpeningControlViewModel Openings() => Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
+
+        public PlateControlViewModel Plates() => Section<PlateControlViewModel, Activate_BritemexTimberFrame_PlateControl>("Britemex.Timber.Frame.Plate");
+
+        public ProfileControlViewModel Profiles() => Section<ProfileControlViewModel, Activate_BritemexTimberFrame_ProfileControl>("Britemex.Timber.Frame.Profile");
+
+        public AnchorControlViewModel Anchors() => Section<AnchorControlViewModel, Activate_BritemexTimberFrame_AnchorControl>("Britemex.Timber.Frame.AnchorLine");
+
+        public RandomControlViewModel Random() => Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
+
+        public DetailControlViewModel Details() => Section<DetailControlViewModel, Activate_BritemexTimberFrame_DetailControl>("Britemex.Timber.Frame.Detail");
+
+        public NailLineControlViewModel NailLines() => Section<NailLineControlViewModel, Activate_BritemexTimberFrame_NailLineControl>("Britemex.Timber.Frame.NailLineOutside");
+
+        public ElectraControlViewModel Electra() => Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
+
+        /// <summary>The wall selected again: a new setup, which reads the wall's session.</summary>
+        public ViewModelSetup SelectedAgain() => new ViewModelSetup(Wall.Wall.Component, Wall.Args);
 
         /// <summary>What the user does in the next dialog shown.</summary>
         public void OnDialog(Action<WindowViewModel> user)

@@ -2,25 +2,20 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
-using TimberFrame.PanelCode.SubControls.OpeningControls;
 using TimberFrame.PanelCode.SubControls.OpeningControls.SubSetting;
 using TimberFrame.PluginCode.Plugin.Creators.OpeningCreators.Models;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
     /// <summary>The openings section: add by picking, copy, remove, load through the opening load window.</summary>
     public class OpeningTests
     {
-        private static OpeningControlViewModel Openings(OpenPanel panel) =>
-            panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
-
         [Fact]
         public void TwoPickedCornersAddAnOpeningOfTheirSizeThatIsSelectedAndTheWallGetsItsFrame()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var openings = Openings(panel);
+            var openings = panel.Openings();
             var before = panel.Wall.Objects();
             var frame = panel.Wall.Beams("STELKOZIJN").Count;
 
@@ -41,7 +36,7 @@ namespace TimberFrame.Tests.Panel
         public void ACopyKeepsTheSelectedOpeningsSettingsAtThePickedSize()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var openings = Openings(panel);
+            var openings = panel.Openings();
             openings.SelectedOpening.NumberOfFullLeftProfiles = 2;
 
             openings.CopyOpening();
@@ -58,7 +53,7 @@ namespace TimberFrame.Tests.Panel
         public void RemovingTheOpeningTakesItsFrameOutOfTheWall()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var openings = Openings(panel);
+            var openings = panel.Openings();
             Assert.NotEmpty(panel.Wall.Beams("STELKOZIJN"));
 
             openings.RemoveOpening();
@@ -72,7 +67,7 @@ namespace TimberFrame.Tests.Panel
         public void ALoadedOpeningOverwritesTheSelectedOneButKeepsItsPlaceAndSize()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var openings = Openings(panel);
+            var openings = panel.Openings();
             var guid = openings.SelectedOpening.Guid;
             var loaded = Opening.GetDefault();
             loaded.NumberOfFullLeftProfiles = 2;
@@ -96,7 +91,7 @@ namespace TimberFrame.Tests.Panel
         public void CancellingTheOpeningLoadWindowChangesNothing()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var openings = Openings(panel);
+            var openings = panel.Openings();
             var before = panel.Wall.Objects();
             panel.OnDialog(window => window.Command("Cancel"));
 

@@ -12,7 +12,6 @@ using TimberFrame.PluginCode.DirectModification.Manipulators.FrameManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.OpeningManipulators;
 using TimberFrame.Tests.DirectModification;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
@@ -83,7 +82,7 @@ namespace TimberFrame.Tests.Panel
             var panel = new OpenPanel(Window);
             var general = (GeneralControlViewModel)panel.Host.Show("Britemex.Timber.Frame.GeneralControl");
             // The opening section used on the wall: it keeps its section and opening in the wall's session.
-            var opening = panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
+            var opening = panel.Openings();
             var feature = new ModifyFeature();
             feature.Activate(panel.Wall.Args);
 

@@ -7,15 +7,9 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.PanelCode.SubControls.ElectraControls;
-using TimberFrame.PanelCode.SubControls.GeneralControls;
-using TimberFrame.PanelCode.SubControls.OpeningControls;
-using TimberFrame.PanelCode.SubControls.PlateControls;
-using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PluginCode.Plugin.Profiles.Enums;
 using TimberFrame.Tests.DirectModification;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Wall = TimberFrame.Tests.Plugin.Wall;
 
@@ -31,12 +25,6 @@ namespace TimberFrame.Tests.Panel
         private static OpenPanel Panel(string settings = "{}") => new OpenPanel(wall:
             $"{{\"basePoints\": [[2000,3000,0],[8000,3000,0]], \"outline\": [[2000,3000,0],[8000,3000,0],[8000,3000,2700],[2000,3000,2700]], \"settings\": {settings}}}");
 
-        private static RandomControlViewModel Random(OpenPanel panel) =>
-            panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
-
-        private static ElectraControlViewModel Electra(OpenPanel panel) =>
-            panel.Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
-
         private static List<Vector3> Contour(Part part) => (part is ContourPlate plate ? plate.Contour : ((PolyBeam)part).Contour).ContourPoints
             .Cast<Point>().Select(p => new Vector3(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
 
@@ -44,7 +32,7 @@ namespace TimberFrame.Tests.Panel
         public void ABeamTakenFromTheModelIsMadeAgainWhereItWasAndRemovingItTakesItAway()
         {
             var panel = Panel();
-            var random = Random(panel);
+            var random = panel.Random();
             var studs = panel.Wall.Beams("STIJL");
             var stud = studs[6];
             var line = Wall.Line(stud);
@@ -66,7 +54,7 @@ namespace TimberFrame.Tests.Panel
         public void ATubeTakenFromTheModelIsMadeAgainWhereItWas()
         {
             var panel = Panel();
-            var electra = Electra(panel);
+            var electra = panel.Electra();
             // A tube the user drew in the model.
             var tube = new PolyBeam { Name = "E-buis", Profile = new Profile { ProfileString = "D19" }, Material = new Material { MaterialString = "PVS" } };
             tube.AddContourPoint(new ContourPoint(new Point(3000, 3000, 1000), null));
@@ -85,7 +73,7 @@ namespace TimberFrame.Tests.Panel
         public void ASplitLinePickedOnAPlateSplitsItThere()
         {
             var panel = Panel();
-            var plates = panel.Section<PlateControlViewModel, Activate_BritemexTimberFrame_PlateControl>("Britemex.Timber.Frame.Plate");
+            var plates = panel.Plates();
 
             plates.AddOutsideSplitLine();
             panel.Wall.Connection.Picker.Pick(new Vector3(4500, 2994, 1000));
@@ -101,7 +89,7 @@ namespace TimberFrame.Tests.Panel
         public void APointPickedForAStudGivesAStudAcrossTheWallThere()
         {
             var panel = Panel();
-            var random = Random(panel);
+            var random = panel.Random();
 
             random.AddStanchion();
             panel.Wall.Connection.Picker.Pick(new Vector3(4500, 3000, 1000));
@@ -115,7 +103,7 @@ namespace TimberFrame.Tests.Panel
         public void PartsPickedTogetherAreMadeAgainWhereTheyWere()
         {
             var panel = Panel();
-            var random = Random(panel);
+            var random = panel.Random();
             var stud = panel.Wall.Beams("STIJL")[6];
             var sheet = panel.Wall.Objects().OfType<ContourPlate>().First();
             var (line, contour) = (Wall.Line(stud), Contour(sheet));
@@ -138,7 +126,7 @@ namespace TimberFrame.Tests.Panel
         public void AFreeTubeDrawnPointByPointIsStoredAndMadeThroughThePoints()
         {
             var panel = Panel();
-            var electra = Electra(panel);
+            var electra = panel.Electra();
             var points = new[] { new Vector3(2500, 3070, 300), new Vector3(2500, 3070, 1000), new Vector3(3500, 3070, 1000) };
 
             electra.AddRandomTube();
@@ -158,7 +146,7 @@ namespace TimberFrame.Tests.Panel
         public void AnOutlineSegmentHighlightedAndTypedTakesTheTypedLength()
         {
             var panel = Panel();
-            panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
+            panel.General();
             var top = panel.Wall.Handles<SegmentHandle>().Single(h => h.StartPoint.Z == 2700 && h.EndPoint.Z == 2700);
 
             top.Highlight();
@@ -173,7 +161,7 @@ namespace TimberFrame.Tests.Panel
         public void AWindowsWidthAndHeightTypedInTheOpeningSectionResizeItAboutItsCentreBelowItsTop()
         {
             var panel = Panel(PanelTests.Window);
-            panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
+            panel.Openings();
             var before = OpeningEditTests.Frame(panel.Wall);
             var dimensions = panel.Wall.Manipulators<DimensionManipulator>().Where(d => Math.Abs(d.Dimension - 1210) < 1).ToList();
 

@@ -5,10 +5,7 @@ using System.Linq;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
-using TimberFrame.PanelCode.SubControls.ElectraControls;
-using TimberFrame.PanelCode.SubControls.PlateControls;
 using TimberFrame.PanelCode.SubControls.PlateControls.SubSetting;
-using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PanelCode.SubControls.RandomControls.SubSetting;
 using TimberFrame.PluginCode.DirectModification.Base;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraManipulators;
@@ -18,32 +15,20 @@ using TimberFrame.PluginCode.DirectModification.Manipulators.RandomManipulators;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
     /// <summary>The plate, random part and electra sections.</summary>
     public class PlateRandomAndElectraTests
     {
-        private static PlateControlViewModel Plates(OpenPanel panel) =>
-            panel.Section<PlateControlViewModel, Activate_BritemexTimberFrame_PlateControl>("Britemex.Timber.Frame.Plate");
-
-        private static RandomControlViewModel Random(OpenPanel panel) =>
-            panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
-
-        private static ElectraControlViewModel Electra(OpenPanel panel) =>
-            panel.Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
-
         private static List<ContourPlate> Sheets(OpenPanel panel, string material) =>
             panel.Wall.Objects().OfType<ContourPlate>().Where(p => p.Material.MaterialString == material).ToList();
-
-        private static ViewModelSetup SelectedAgain(OpenPanel panel) => new ViewModelSetup(panel.Wall.Wall.Component, panel.Wall.Args);
 
         [Fact]
         public void RemovingTheOutsidePlateTakesItsSheetsAwayAndAddingOneBringsThemBack()
         {
             var panel = new OpenPanel();
-            var plates = Plates(panel);
+            var plates = panel.Plates();
             // The section selects the first plate of each side, with its split line handles.
             Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.OutsidePlates[0], plates.SelectedOutsidePlate);
             Assert.Same(panel.Wall.Setup.ViewModel.General.Frame.InsidePlates[0], plates.SelectedInsidePlate);
@@ -58,7 +43,7 @@ namespace TimberFrame.Tests.Panel
             plates.AddOutsidePlate();
             Assert.Single(panel.Wall.Stored.General.Frame.OutsidePlates);
             Assert.NotEmpty(Sheets(panel, "RWH"));
-            plates.Activate_BritemexTimberFrame_PlateControl(SelectedAgain(panel));
+            plates.Activate_BritemexTimberFrame_PlateControl(panel.SelectedAgain());
             Assert.Equal(panel.Wall.Stored.General.Frame.OutsidePlates[0].Guid, plates.SelectedOutsidePlate.Guid);
         }
 
@@ -66,7 +51,7 @@ namespace TimberFrame.Tests.Panel
         public void LoadedInsidePlatesAreAddedWithNewGuids()
         {
             var panel = new OpenPanel();
-            var plates = Plates(panel);
+            var plates = panel.Plates();
             var loaded = Plate.GetDefaultInside();
             var guid = loaded.Guid;
 
@@ -82,7 +67,7 @@ namespace TimberFrame.Tests.Panel
         public void TwoPicksAddARandomBeamThatIsSelected()
         {
             var panel = new OpenPanel();
-            var random = Random(panel);
+            var random = panel.Random();
 
             random.AddRandomPart();
             panel.Wall.Connection.Picker.Pick(new Vector3(1000, 0, 1200));
@@ -98,7 +83,7 @@ namespace TimberFrame.Tests.Panel
         public void LoadedRandomPartsAreAddedWithNewGuids()
         {
             var panel = new OpenPanel();
-            var random = Random(panel);
+            var random = panel.Random();
             var loaded = RandomBeamQ.GetDefault();
             loaded.NegativeEnd = new Vector3(1000, 0, 500);
             loaded.PositiveEnd = new Vector3(2000, 0, 500);
@@ -116,7 +101,7 @@ namespace TimberFrame.Tests.Panel
         public void APointPickedOnTheBaseLineAddsAnElectraGroupWithItsHandles()
         {
             var panel = new OpenPanel();
-            var electra = Electra(panel);
+            var electra = panel.Electra();
 
             electra.AddMainGroup();
             panel.Wall.Connection.Picker.Pick(new Vector3(2000, 0, 0));
@@ -125,7 +110,7 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal(2000, group.Location.X, 1);
             Assert.NotEmpty(panel.Wall.Beams("E-doos"));
 
-            electra.Activate_BritemexTimberFrame_ElectraControl(SelectedAgain(panel));
+            electra.Activate_BritemexTimberFrame_ElectraControl(panel.SelectedAgain());
             Assert.Equal(group.Guid, electra.SelectedMainGroup.Guid);
             Assert.Single(panel.Wall.Manipulators<ElectraManipulator>());
             Assert.NotEmpty(panel.Wall.Manipulators<ElectraBoxManipulator>());
@@ -139,7 +124,7 @@ namespace TimberFrame.Tests.Panel
         public void APickedStudGivesAFreeTubeAlongItAtHalfItsWidth()
         {
             var panel = new OpenPanel();
-            var electra = Electra(panel);
+            var electra = panel.Electra();
             var stud = panel.Wall.Beams("STIJL").First();
 
             electra.AddRandomTubeFromModel();

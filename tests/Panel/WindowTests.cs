@@ -4,13 +4,11 @@ using System.Linq;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.PanelCode.SubControls.ElectraControls;
 using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PanelCode.SubWindows.UdaWindows.Models;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Enums;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 
 namespace TimberFrame.Tests.Panel
 {
@@ -20,9 +18,10 @@ namespace TimberFrame.Tests.Panel
         private const string Beam =
             "{\"General\": {\"RandomParts\": [{\"NegativeEnd\": {\"X\": 1000, \"Y\": 0, \"Z\": 1200}, \"PositiveEnd\": {\"X\": 2000, \"Y\": 0, \"Z\": 1200}}]}}";
 
-        private static RandomControlViewModel Random(OpenPanel panel)
+        /// <summary>The random section with the wall's beam selected in its grid.</summary>
+        private static RandomControlViewModel RandomWithTheBeam(OpenPanel panel)
         {
-            var random = panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
+            var random = panel.Random();
             random.SelectedRandomPart = panel.Wall.Setup.ViewModel.General.RandomParts.Single();
             return random;
         }
@@ -31,7 +30,7 @@ namespace TimberFrame.Tests.Panel
         public void CopiesOfARandomBeamGoAlongTheChosenAxisAtTheAddedUpDistances()
         {
             var panel = new OpenPanel(Beam);
-            var random = Random(panel);
+            var random = RandomWithTheBeam(panel);
             panel.OnDialog(window =>
             {
                 window.Set("CopyDirection", CopyDirection.PositiveX);
@@ -49,7 +48,7 @@ namespace TimberFrame.Tests.Panel
         public void ACopyOfAFreeTubeIsRaisedByTheDistance()
         {
             var panel = new OpenPanel("{\"General\": {\"ElectraRandomTubes\": [{\"Points\": [{\"X\": 500, \"Y\": 70, \"Z\": 300}, {\"X\": 500, \"Y\": 70, \"Z\": 1000}]}]}}");
-            var electra = panel.Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
+            var electra = panel.Electra();
             electra.SelectedRandomTube = panel.Wall.Setup.ViewModel.General.ElectraRandomTubes.Single();
             panel.OnDialog(window =>
             {
@@ -69,7 +68,7 @@ namespace TimberFrame.Tests.Panel
         public void ThePartPropertiesWindowRenamesTheRandomBeam()
         {
             var panel = new OpenPanel(Beam);
-            var random = Random(panel);
+            var random = RandomWithTheBeam(panel);
             panel.OnDialog(window =>
             {
                 window.Value<RandomBeamQ>("SelectedPart").Name = "LOS";
@@ -88,7 +87,7 @@ namespace TimberFrame.Tests.Panel
         public void AnAttributeAddedInTheUdaWindowIsKeptWithTheRandomBeam()
         {
             var panel = new OpenPanel(Beam);
-            var random = Random(panel);
+            var random = RandomWithTheBeam(panel);
             panel.OnDialog(window =>
             {
                 window.Value<ObservableCollection<UserDefinedAttribute>>("Attributes").Add(new UserDefinedAttribute { Name = "PANEL_NOTE", Value = "los" });
@@ -104,7 +103,7 @@ namespace TimberFrame.Tests.Panel
         public void AnAttributeAddedInTheUdaWindowOfAnOpeningGoesOnItsDummyWhenTheWallIsUpdated()
         {
             var panel = new OpenPanel(PanelTests.Window);
-            var openings = panel.Section<TimberFrame.PanelCode.SubControls.OpeningControls.OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
+            var openings = panel.Openings();
             panel.OnDialog(window =>
             {
                 window.Value<ObservableCollection<UserDefinedAttribute>>("Attributes").Add(new UserDefinedAttribute { Name = "PANEL_NOTE", Value = "raam" });
