@@ -7,14 +7,9 @@ using Tekla.Common.Geometry;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
-using TimberFrame.PanelCode.SubControls.ElectraControls;
-using TimberFrame.PanelCode.SubControls.GeneralControls;
-using TimberFrame.PanelCode.SubControls.OpeningControls;
-using TimberFrame.PanelCode.SubControls.PlateControls;
-using TimberFrame.PanelCode.SubControls.RandomControls;
 using TimberFrame.PluginCode.Plugin.Profiles.Enums;
+using TimberFrame.Tests.DirectModification;
 using Xunit;
-using static TimberFrame.Communicators.Communicator;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Wall = TimberFrame.Tests.Plugin.Wall;
 
@@ -30,35 +25,36 @@ namespace TimberFrame.Tests.Panel
         private static OpenPanel Panel(string settings = "{}") => new OpenPanel(wall:
             $"{{\"basePoints\": [[2000,3000,0],[8000,3000,0]], \"outline\": [[2000,3000,0],[8000,3000,0],[8000,3000,2700],[2000,3000,2700]], \"settings\": {settings}}}");
 
-        private static RandomControlViewModel Random(OpenPanel panel) =>
-            panel.Section<RandomControlViewModel, Activate_BritemexTimberFrame_RandomControl>("Britemex.Timber.Frame.Random");
-
-        private static ElectraControlViewModel Electra(OpenPanel panel) =>
-            panel.Section<ElectraControlViewModel, Activate_BritemexTimberFrame_ElectraControl>("Britemex.Timber.Frame.Electra");
-
         private static List<Vector3> Contour(Part part) => (part is ContourPlate plate ? plate.Contour : ((PolyBeam)part).Contour).ContourPoints
             .Cast<Point>().Select(p => new Vector3(Math.Round(p.X, 1), Math.Round(p.Y, 1), Math.Round(p.Z, 1))).ToList();
 
         [Fact]
-        public void ABeamTakenFromTheModelIsMadeAgainWhereItWas()
+        public void ABeamTakenFromTheModelIsMadeAgainWhereItWasAndRemovingItTakesItAway()
         {
             var panel = Panel();
-            var random = Random(panel);
-            var stud = panel.Wall.Beams("STIJL")[6];
+            var random = panel.Random();
+            var studs = panel.Wall.Beams("STIJL");
+            var stud = studs[6];
             var line = Wall.Line(stud);
 
             random.AddPartFromModel();
-            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
+            // The part under the cursor is highlighted (its six faces), then picked.
+            Assert.Equal(6, panel.Wall.HoverAndPick(new Vector3(3200, 3070, 1000), stud));
 
             var stored = panel.Wall.Stored.General.RandomParts.Single();
+            Assert.Equal((stud.StartPoint.Z, stud.EndPoint.Z, stud.Profile.ProfileString), (stored.NegativeEnd.Z, stored.PositiveEnd.Z, stored.Profile));
+            Assert.Equal(studs.Count + 1, panel.Wall.Beams(stored.Name).Count);
             Assert.Equal(2, panel.Wall.Beams(stored.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
+
+            random.RemoveRandomPart();
+            Assert.Empty(panel.Wall.Stored.General.RandomParts);
         }
 
         [Fact]
         public void ATubeTakenFromTheModelIsMadeAgainWhereItWas()
         {
             var panel = Panel();
-            var electra = Electra(panel);
+            var electra = panel.Electra();
             // A tube the user drew in the model.
             var tube = new PolyBeam { Name = "E-buis", Profile = new Profile { ProfileString = "D19" }, Material = new Material { MaterialString = "PVS" } };
             tube.AddContourPoint(new ContourPoint(new Point(3000, 3000, 1000), null));
@@ -77,7 +73,7 @@ namespace TimberFrame.Tests.Panel
         public void ASplitLinePickedOnAPlateSplitsItThere()
         {
             var panel = Panel();
-            var plates = panel.Section<PlateControlViewModel, Activate_BritemexTimberFrame_PlateControl>("Britemex.Timber.Frame.Plate");
+            var plates = panel.Plates();
 
             plates.AddOutsideSplitLine();
             panel.Wall.Connection.Picker.Pick(new Vector3(4500, 2994, 1000));
@@ -93,7 +89,7 @@ namespace TimberFrame.Tests.Panel
         public void APointPickedForAStudGivesAStudAcrossTheWallThere()
         {
             var panel = Panel();
-            var random = Random(panel);
+            var random = panel.Random();
 
             random.AddStanchion();
             panel.Wall.Connection.Picker.Pick(new Vector3(4500, 3000, 1000));
@@ -107,7 +103,7 @@ namespace TimberFrame.Tests.Panel
         public void PartsPickedTogetherAreMadeAgainWhereTheyWere()
         {
             var panel = Panel();
-            var random = Random(panel);
+            var random = panel.Random();
             var stud = panel.Wall.Beams("STIJL")[6];
             var sheet = panel.Wall.Objects().OfType<ContourPlate>().First();
             var (line, contour) = (Wall.Line(stud), Contour(sheet));
@@ -115,8 +111,11 @@ namespace TimberFrame.Tests.Panel
             random.AddPartsFromModel();
             panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
             panel.Wall.Connection.Picker.Pick(new Vector3(2500, 2994, 1000), sheet);
+            panel.Wall.Connection.Picker.Pick(new Vector3(3200, 3070, 1000), stud);
             panel.Wall.Connection.Picker.End();
 
+            // Each part once, however often it was picked; the pick ends.
+            Assert.Null(panel.Wall.Connection.Picker.Current);
             var stored = panel.Wall.Stored.General;
             Assert.Equal((1, 1), (stored.RandomParts.Count, stored.RandomContours.Count));
             Assert.Equal(2, panel.Wall.Beams(stud.Name).Count(b => Wall.Line(b).SequenceEqual(line)));
@@ -127,7 +126,7 @@ namespace TimberFrame.Tests.Panel
         public void AFreeTubeDrawnPointByPointIsStoredAndMadeThroughThePoints()
         {
             var panel = Panel();
-            var electra = Electra(panel);
+            var electra = panel.Electra();
             var points = new[] { new Vector3(2500, 3070, 300), new Vector3(2500, 3070, 1000), new Vector3(3500, 3070, 1000) };
 
             electra.AddRandomTube();
@@ -147,28 +146,33 @@ namespace TimberFrame.Tests.Panel
         public void AnOutlineSegmentHighlightedAndTypedTakesTheTypedLength()
         {
             var panel = Panel();
-            panel.Section<GeneralControlViewModel, Activate_BritemexTimberFrame_GeneralControl>("Britemex.Timber.Frame.GeneralControl");
+            panel.General();
             var top = panel.Wall.Handles<SegmentHandle>().Single(h => h.StartPoint.Z == 2700 && h.EndPoint.Z == 2700);
 
             top.Highlight();
             panel.Wall.Manipulators<LinearDimensionManipulator>().Single().ChangeMeasure(5000);
 
             Assert.Equal(new[] { new Vector3(2000, 3000, 0), new Vector3(7000, 3000, 0), new Vector3(7000, 3000, 2700), new Vector3(2000, 3000, 2700) },
-                panel.Wall.Wall.Component.GetInput()[1].GetPolygon().ToVector3List());
+                panel.Wall.Outline());
             Assert.Equal(7000, panel.Wall.Objects().OfType<Beam>().Max(b => Math.Max(b.StartPoint.X, b.EndPoint.X)), 0);
         }
 
         [Fact]
-        public void AWindowsWidthTypedInTheOpeningSectionKeepsItsCentre()
+        public void AWindowsWidthAndHeightTypedInTheOpeningSectionResizeItAboutItsCentreBelowItsTop()
         {
             var panel = Panel(PanelTests.Window);
-            panel.Section<OpeningControlViewModel, Activate_BritemexTimberFrame_OpeningControl>("Britemex.Timber.Frame.Opening");
-            var width = panel.Wall.Manipulators<DimensionManipulator>().Single(d => Math.Abs(d.Dimension - 1210) < 1 && d.Segment.Direction.ParallelTo(UnitVector3.UnitX));
+            panel.Openings();
+            var before = OpeningEditTests.Frame(panel.Wall);
+            var dimensions = panel.Wall.Manipulators<DimensionManipulator>().Where(d => Math.Abs(d.Dimension - 1210) < 1).ToList();
 
-            width.ChangeMeasure(1000);
+            dimensions.Single(d => d.Segment.Direction.ParallelTo(UnitVector3.UnitX)).ChangeMeasure(1000);
+            dimensions.Single(d => d.Segment.Direction.ParallelTo(UnitVector3.UnitZ)).ChangeMeasure(1100);
 
             var opening = panel.Wall.Stored.General.Openings.Single();
-            Assert.Equal((1000.0, 3000.0), (opening.Width, opening.CenterPoint.X));
+            Assert.Equal((1000.0, 1100.0, 3000.0), (opening.Width, opening.Height, opening.CenterPoint.X));
+            var frame = OpeningEditTests.Frame(panel.Wall);
+            Assert.Equal((105, -105, 110, 0), (Math.Round(frame.Left - before.Left), Math.Round(frame.Right - before.Right),
+                Math.Round(frame.Bottom - before.Bottom), Math.Round(frame.Top - before.Top)));
         }
     }
 }
