@@ -106,7 +106,6 @@ namespace TimberFrame.Tests.Dashboard
             dashboard.UpdateFrames();
 
             Assert.Equal(170, dashboards.Stored.General.Frame.BottomQ.Height);
-            Assert.True(dashboards.RanAgain());
             Assert.All(dashboards.Now.Beams("REGEL"), b => Assert.Equal("38*170", b.Profile.ProfileString));
             Assert.Equal(100, dashboard.Progress);
         }
@@ -124,7 +123,6 @@ namespace TimberFrame.Tests.Dashboard
 
             var opening = dashboards.Stored.General.Openings.Single();
             Assert.Equal(("MERANTI", "MDF"), (opening.AdjustmentFrame.LeftQ.Material, opening.DaySide.TopQ.Material));
-            Assert.True(dashboards.RanAgain());
         }
 
         [Fact]
@@ -141,7 +139,6 @@ namespace TimberFrame.Tests.Dashboard
 
             Assert.Equal("OSB3", dashboards.Stored.General.Frame.OutsidePlates[0].PlateQ.Material);
             Assert.DoesNotContain(dashboards.Stored.General.Frame.InsidePlates, p => p.PlateQ.Material == "GIPS");
-            Assert.True(dashboards.RanAgain());
             Assert.Contains(dashboards.Now.Objects.OfType<ContourPlate>(), p => p.Name == "PLAAT" && p.Material.MaterialString == "OSB3");
         }
 

@@ -43,9 +43,6 @@ namespace TimberFrame.Tests.Dashboard
         /// <summary>The wall's objects as its plug-in made them in its last run.</summary>
         public Wall Now => new Wall(Wall.Component);
 
-        /// <summary>True when none of the wall's first objects is left: its plug-in ran again.</summary>
-        public bool RanAgain() => !Now.Objects.Select(o => o.Identifier.ID).Intersect(Wall.Objects.Select(o => o.Identifier.ID)).Any();
-
         /// <summary>The settings stored for the wall now, those its plug-in runs with.</summary>
         public MainWindowViewModel Stored => Wall.Component.GetMainWindowViewModel<MainWindowViewModel>();
 

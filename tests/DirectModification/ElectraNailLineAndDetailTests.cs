@@ -21,12 +21,10 @@ namespace TimberFrame.Tests.DirectModification
         {
             var wall = new SelectedWall(ElectraGroup);
             wall.Attach(new ElectraManipulator(wall.Setup, wall.Setup.ViewModel.General.ElectraGroups.Single()));
-            var before = wall.Objects();
-
             wall.Handles<PointHandle>().Single().Drag(new Vector3(1000, 80, 0));
 
             Assert.Equal(new Vector3(2000, 0, 0), wall.Stored.General.ElectraGroups.Single().Location);
-            Assert.True(wall.RanAgain(before));
+            Assert.All(wall.Beams("E-doos"), b => Assert.Equal(2000, b.StartPoint.X, 0));
         }
 
         [Fact]

@@ -55,12 +55,11 @@ namespace TimberFrame.Tests.DirectModification
             var wall = WallWithPlate("InsidePlates", new { ManualHorizontalSplitLines = true, HorizontalSplitLines = new[] { new StanchionSegment(new Segment3(new Vector3(0, 0, 1200), new Vector3(6000, 0, 1200))) } });
             var plate = wall.Setup.ViewModel.General.Frame.InsidePlates[0];
             wall.Attach(new HorizontalPlateManipulator(wall.Setup, plate));
-            var before = wall.Objects();
 
             Assert.False(wall.Handles<SegmentHandle>().Single().Delete());
 
             Assert.Empty(wall.Stored.General.Frame.InsidePlates[0].HorizontalSplitLines);
-            Assert.True(wall.RanAgain(before));
+            Assert.DoesNotContain(wall.Objects().OfType<ContourPlate>().SelectMany(p => p.Contour.ContourPoints.Cast<ContourPoint>()), p => Math.Abs(p.Z - 1200) < 1);
         }
 
         [Fact]
@@ -83,12 +82,13 @@ namespace TimberFrame.Tests.DirectModification
                                                    "\"ThirdPoint\": {\"X\": 1800, \"Y\": 100, \"Z\": 900}}]"));
             var part = wall.Setup.ViewModel.General.RandomParts.Single();
             wall.Attach(new CutOperationManipulator(wall.Setup, part, part.CutOperations.Single()));
-            var before = wall.Objects();
 
             wall.Handles<PointHandle>()[1].Drag(new Vector3(-100, 0, 0));
 
             Assert.Equal(new Vector3(1700, 0, 1100), wall.Stored.General.RandomParts.Single().CutOperations.Single().EndPoint);
-            Assert.True(wall.RanAgain(before));
+            var plane = wall.Objects().OfType<PlaneBoolean>().Single().Plane;
+            // The part's cut runs from (1800, 900) to the dragged end.
+            Assert.Equal((1800.0, Math.Round(-100 / Math.Sqrt(50000), 6)), (plane.Origin.X, Math.Round(plane.AxisX.X, 6)));
         }
     }
 }

@@ -56,9 +56,6 @@ namespace TimberFrame.Tests.DirectModification
         /// <summary>The objects the wall's plug-in made in its last run.</summary>
         public List<ModelObject> Objects() => new Wall(Wall.Component).Objects;
 
-        /// <summary>True when none of the given objects is left: the plug-in ran again and made new ones.</summary>
-        public bool RanAgain(List<ModelObject> before) => !Objects().Select(o => o.Identifier.ID).Intersect(before.Select(o => o.Identifier.ID)).Any();
-
         public List<Beam> Beams(string name) => new Wall(Wall.Component).Beams(name);
 
         /// <summary>Hovers over the parts, then picks the first: the meshes the hover highlighted.</summary>

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
 using TimberFrame.PanelCode.SubControls.AnchorControls.SubSetting;
 using TimberFrame.PluginCode.DirectModification.Base;
+using TimberFrame.PluginCode.DirectModification.Features;
+using TimberFrame.PluginCode.DirectModification.Session;
 using TimberFrame.PluginCode.DirectModification.Manipulators.AnchorManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ProfileManipulators;
 using TimberFrame.PluginCode.Plugin.Creators.AnchorCreators.Models;
@@ -98,6 +101,34 @@ namespace TimberFrame.Tests.Panel
             profiles.RemoveCut();
 
             Assert.Empty(panel.Wall.Stored.General.Frame.BottomQ.CutOperations);
+        }
+
+        [Fact]
+        public void APickedStudStaysSelectedWithItsHandlesAfterItsEndIsDraggedAndTheWallRunsAgain()
+        {
+            var panel = new OpenPanel();
+            var profiles = panel.Profiles();
+            // The main control's profile tab keeps the section in the wall's session.
+            SessionHandler.SaveSession(panel.Wall.Setup.Session, ActiveControl.Profile);
+            profiles.PickObject();
+            panel.Wall.Connection.Picker.Pick(new Vector3(19, 70, 1000), panel.Wall.Beams("STIJL").OrderBy(b => b.StartPoint.X).First());
+            var guid = profiles.BeamQ.Guid;
+
+            // Its top end down.
+            panel.Wall.Handles<PointHandle>()[0].Drag(new Vector3(0, 0, -300));
+            var feature = new ModifyFeature();
+            feature.Activate(panel.Wall.Args);
+            feature.SuggestRefresh(panel.Wall.Args);
+
+            Assert.Equal(guid, profiles.BeamQ.Guid);
+            Assert.Equal(new[] { 2362.0, 38 }, panel.Wall.Handles<PointHandle>().Select(h => Math.Round(h.Location.Z)));
+            profiles.PickPointsForCut();
+            panel.Wall.Connection.Picker.Pick(new Vector3(0, 0, 1000));
+            panel.Wall.Connection.Picker.Pick(new Vector3(100, 0, 1100));
+            panel.Wall.Connection.Picker.Pick(new Vector3(0, 100, 1000));
+            var stud = panel.Wall.Objects().OfType<Beam>().Single(b => b.Identifier.GUID.ToString() == guid);
+            Assert.Equal(2362, Math.Max(stud.StartPoint.Z, stud.EndPoint.Z), 0);
+            Assert.NotEmpty(stud.GetBooleans().Cast<ModelObject>());
         }
     }
 }

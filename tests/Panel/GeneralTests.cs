@@ -43,13 +43,11 @@ namespace TimberFrame.Tests.Panel
             var general = panel.General();
             general.RcValuesSaveCommand();
             Assert.Same(panel.Wall.Setup.ViewModel.General.Information.RcValues, general.InformationSubSetting.RcValues);
-            var before = panel.Wall.Objects();
 
             var loaded = new InformationSubSetting { RcValues = new ObservableCollection<RcValue> { new RcValue { Percentage = 10, Rc = 5 }, new RcValue { Percentage = 30, Rc = 5 } } };
             general.SourceChangedCommand(new SubSaveLoadPanelControlEventArgs { Object = loaded });
 
             Assert.Equal(new[] { (10.0, 5.0), (30.0, 5.0) }, panel.Wall.Stored.General.Information.RcValues.Select(v => (v.Percentage, v.Rc)));
-            Assert.True(panel.Wall.RanAgain(before));
             Assert.Equal(5, panel.Wall.Beams("REGEL").First().GetAssembly().GetUserAttributeProperty<double>("UDA_RC_VALUE"), 2);
         }
 

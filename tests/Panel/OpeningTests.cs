@@ -16,7 +16,6 @@ namespace TimberFrame.Tests.Panel
         {
             var panel = new OpenPanel(PanelTests.Window);
             var openings = panel.Openings();
-            var before = panel.Wall.Objects();
             var frame = panel.Wall.Beams("STELKOZIJN").Count;
 
             openings.AddWindowWithPicker();
@@ -26,7 +25,6 @@ namespace TimberFrame.Tests.Panel
             var stored = panel.Wall.Stored.General.Openings;
             Assert.Equal(new[] { 1600.0, 3000 }, stored.Select(o => o.CenterPoint.X));
             Assert.Equal((1200.0, 1200.0, 2000.0), (stored[0].Width, stored[0].Height, stored[0].TopLevel));
-            Assert.True(panel.Wall.RanAgain(before));
             Assert.Equal(2 * frame, panel.Wall.Beams("STELKOZIJN").Count);
             // Added left of the other, it is the selected one.
             Assert.Equal((1600.0, stored[0].Guid), (openings.SelectedOpening.CenterPoint.X, openings.SelectedOpening.Guid));
@@ -92,12 +90,10 @@ namespace TimberFrame.Tests.Panel
         {
             var panel = new OpenPanel(PanelTests.Window);
             var openings = panel.Openings();
-            var before = panel.Wall.Objects();
             panel.OnDialog(window => window.Command("Cancel"));
 
             openings.PreviewLoadCommand(new SubSaveLoadPanelControlEventArgs { Object = new OpeningSubSetting { Openings = new List<Opening> { Opening.GetDefault() } } });
 
-            Assert.False(panel.Wall.RanAgain(before));
             Assert.Equal(1210, panel.Wall.Stored.General.Openings.Single().Width);
         }
     }

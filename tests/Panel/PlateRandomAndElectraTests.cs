@@ -77,6 +77,10 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal((new Vector3(1000, 0, 1200), new Vector3(3000, 0, 1200)), (stored.NegativeEnd, stored.PositiveEnd));
             Assert.Single(panel.Wall.Beams("RANDOM"));
             Assert.Same(panel.Wall.Setup.ViewModel.General.RandomParts.Single(), random.SelectedRandomPart);
+            // The part keeps its GUID when the wall runs again, so the section opens again on it.
+            panel.Wall.Setup.UpdatePlugin();
+            random.Activate_BritemexTimberFrame_RandomControl(panel.SelectedAgain());
+            Assert.Equal(panel.Wall.Beams("RANDOM").Single().Identifier.GUID.ToString(), random.SelectedRandomPart.Guid);
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 // Stand-in for Tekla.Structures.Model components and Tekla.Structures.Plugins (the Tekla Structures
 // host): see README. Inserting or modifying a component runs the plug-in class whose [Plugin] name
 // is the component's name, in the global work plane; the objects it inserts become the component's
-// children and are replaced on the next run.
+// children and are replaced on the next run, each taking the identifier (ID and GUID) of the object of its
+// type that the previous run inserted at the same place in the order of insertion (new ones get new
+// identifiers; old ones not made again are gone).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -116,6 +118,8 @@ namespace Tekla.Structures.Model
                 child.Delete();
             }
 
+            ModelStore.InsertedBefore[Identifier.ID] = ModelStore.Inserted.TryGetValue(Identifier.ID, out var before) ? before : new List<(Type, Identifier)>();
+            ModelStore.Inserted[Identifier.ID] = new List<(Type, Identifier)>();
             var stored = (Component)ModelStore.Objects[Identifier.ID];
             var plane = ModelStore.Plane;
             ModelStore.Plane = new TransformationPlane();

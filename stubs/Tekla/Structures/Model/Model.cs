@@ -71,6 +71,10 @@ namespace Tekla.Structures.Model
         internal static readonly List<Phase> Phases = new List<Phase> { new Phase(1, "Phase 1", "", 0) };
         internal static readonly Stack<BaseComponent> Running = new Stack<BaseComponent>();
 
+        /// <summary>Per component: the types and identifiers of what its last run inserted, in order.</summary>
+        internal static readonly Dictionary<int, List<(Type Type, Identifier Identifier)>> Inserted = new Dictionary<int, List<(Type, Identifier)>>();
+        internal static readonly Dictionary<int, List<(Type Type, Identifier Identifier)>> InsertedBefore = new Dictionary<int, List<(Type, Identifier)>>();
+
         internal static Matrix ToGlobal => MatrixFactory.FromCoordinateSystem(Plane.CoordinateSystem);
 
         internal static Matrix ToLocal => MatrixFactory.ToCoordinateSystem(Plane.CoordinateSystem);
@@ -93,6 +97,19 @@ namespace Tekla.Structures.Model
         /// <summary>The stored objects that match, in the order of their identifiers, each read as <see cref="Read"/> reads it.</summary>
         internal static ModelObjectEnumerator ReadAll(Func<ModelObject, bool> match) =>
             new ModelObjectEnumerator(All.Where(match).Select(o => Read(o.Identifier.ID)));
+
+        /// <summary>
+        /// The identifier of the object of <paramref name="type"/> that the component's previous run inserted at the same place in
+        /// its order of insertion (per type), else <paramref name="fresh"/>.
+        /// </summary>
+        internal static Identifier Keep(int componentId, Type type, Identifier fresh)
+        {
+            var inserted = Inserted[componentId];
+            var kept = InsertedBefore[componentId].Where(i => i.Type == type).Select(i => i.Identifier)
+                .ElementAtOrDefault(inserted.Count(i => i.Type == type)) ?? fresh;
+            inserted.Add((type, kept));
+            return new Identifier { ID = kept.ID, GUID = kept.GUID };
+        }
 
         internal static void Write(ModelObject local)
         {
@@ -265,6 +282,7 @@ namespace Tekla.Structures.Model
             if (ModelStore.Running.Count > 0 && !(this is Assembly))
             {
                 FatherId = ModelStore.Running.Peek().Identifier.ID;
+                Identifier = ModelStore.Keep(FatherId, GetType(), Identifier);
             }
 
             OnStore();

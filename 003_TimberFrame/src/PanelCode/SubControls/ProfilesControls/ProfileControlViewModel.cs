@@ -121,6 +121,8 @@ public class ProfileControlViewModel : WindowViewModel
                             if (selectedBeam != null)
                             {
                                 BeamQ = selectedBeam;
+                                // Its handles again, as the pick attaches them.
+                                input.EventArgs.Connection.ManipulatorManager.Attach(new ProfilePartManipulator(input, selectedBeam));
                             }
                         }
                     }

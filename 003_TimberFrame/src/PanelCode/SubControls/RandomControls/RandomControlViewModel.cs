@@ -25,6 +25,7 @@ using TimberFrame.PluginCode.DirectModification.Session;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Interfaces;
 using TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles;
 using TimberFrame.PluginCode.Plugin.Profiles.Enums;
+using TimberFrame.PluginCode.Plugin.ViewModels;
 
 namespace TimberFrame.PanelCode.SubControls.RandomControls
 {
@@ -208,7 +209,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     part.NegativeEnd = Input.MatrixToLocal.Transform(pickedPoints[0]);
                     part.PositiveEnd = Input.MatrixToLocal.Transform(pickedPoints[1]);
                     AddPart(part);
-                    Input.UpdatePlugin();
+                    UpdatePluginWithAddedParts();
                 };
                 picker.StartPicking("Kies twee punten voor een los onderdeel");
             }
@@ -239,7 +240,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     if (part != null)
                     {
                         AddPart(part);
-                        Input.UpdatePlugin();
+                        UpdatePluginWithAddedParts();
                     }
                 };
                 picker.StartPicking();
@@ -269,7 +270,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                         AddPart(part);
                     }
 
-                    Input.UpdatePlugin();
+                    UpdatePluginWithAddedParts();
                 };
                 picker.StartPicking("Kies onderdelen uit het model");
             }
@@ -325,7 +326,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                     part.NegativeEnd = Input.MatrixToLocal.Transform(segments[0].NegativeEnd);
                     part.PositiveEnd = Input.MatrixToLocal.Transform(segments[0].PositiveEnd);
                     AddPart(part);
-                    Input.UpdatePlugin();
+                    UpdatePluginWithAddedParts();
                 };
                 picker.StartPicking("Kies een punt voor een stijl");
             }
@@ -335,21 +336,32 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
             }
         }
 
-        /// <summary>The wall's list of the part's kind.</summary>
-        private IList ListOf(IRandomQ part) => part switch
+        /// <summary>The wall's list of the part's kind (in the given settings, else in the panel's).</summary>
+        private IList ListOf(IRandomQ part, MainWindowViewModel viewModel = null) => part switch
         {
-            RandomBeamQ => Input.ViewModel.General.RandomParts,
-            RandomContourQ => Input.ViewModel.General.RandomContours,
-            RandomPolyBeamQ => Input.ViewModel.General.RandomPolyParts,
+            RandomBeamQ => (viewModel ?? Input.ViewModel).General.RandomParts,
+            RandomContourQ => (viewModel ?? Input.ViewModel).General.RandomContours,
+            RandomPolyBeamQ => (viewModel ?? Input.ViewModel).General.RandomPolyParts,
             _ => null
         };
+
+        /// <summary>
+        /// Runs the wall after parts were added. The run gives a new part the GUID of its model part, so the selected
+        /// part takes that GUID from the stored settings, and the session keeps it.
+        /// </summary>
+        private void UpdatePluginWithAddedParts()
+        {
+            var index = ListOf(SelectedRandomPart).IndexOf(SelectedRandomPart);
+            Input.UpdatePlugin();
+            SelectedRandomPart.Guid = ((IRandomQ)ListOf(SelectedRandomPart, Input.Component.GetMainWindowViewModel<MainWindowViewModel>())[index]).Guid;
+            SessionHandler.SaveRandomPart(Input.Session, SelectedRandomPart.Guid);
+        }
 
         /// <summary>Adds the part to the list of its kind and selects it.</summary>
         private void AddPart(IRandomQ part)
         {
             ListOf(part)?.Add(part);
             SelectedRandomPart = part;
-            SessionHandler.SaveRandomPart(Input.Session, part.Guid);
         }
 
         [CommandHandler]
@@ -497,7 +509,7 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                         AddPart(part);
                     }
 
-                    Input.UpdatePlugin();
+                    UpdatePluginWithAddedParts();
                 }
             }
             catch (Exception ex)
