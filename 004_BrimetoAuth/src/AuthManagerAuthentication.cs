@@ -103,7 +103,7 @@ namespace Brimeto.Auth
         private AuthenticationResponse SetToken(AuthenticationResponse response)
         {
             var token = (AuthManagerAuthenticationToken)response.Token;
-            Directory.CreateDirectory(Path.GetDirectoryName(authManager.Configuration.CachePath));
+            if (Path.GetDirectoryName(authManager.Configuration.CachePath) is { Length: > 0 } folder) Directory.CreateDirectory(folder);
             File.WriteAllLines(authManager.Configuration.CachePath, new[] { token.BrimetoIdentityToken, token.BrimetoAccessToken });
             Token = token;
             TokenChanged?.Invoke(this, EventArgs.Empty);

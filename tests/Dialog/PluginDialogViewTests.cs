@@ -2,7 +2,9 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
+using TimberFrame.Framework.BaseFramework.ExternalDatabase;
 using TimberFrame.PluginCode.Plugin.ViewModels;
+using TimberFrame.Tests.Plugin;
 using Xunit;
 
 namespace TimberFrame.Tests.Dialog
@@ -35,12 +37,19 @@ namespace TimberFrame.Tests.Dialog
             Assert.Single(view.Descendants(XName.Get("SaveLoad", SaveLoadControls)));
             // ComponentContext walks the logical tree: no box inside a template, none unchecked.
             var boxes = view.Descendants(XName.Get("CustomCheckBox", SaveLoadControls)).ToList();
-            Assert.Equal(new[] { "General" }, boxes.Select(b => (string)b.Attribute("Attribute")));
+            // Modify writes the dialog's block of each box over the selected wall's (ComponentContext,
+            // followed through the code): each block of General that saved settings carry, a block the
+            // dialog and the wall have, none that holds the wall's opening.
+            Assert.Equal(((JObject)json["General"]).Properties().Select(p => p.Path).Except(new[] { "General.Openings", "General.PolygonGeometry", "General.MainPartGuid" }),
+                boxes.Select(b => (string)b.Attribute("Attribute")));
+            var wall = (JObject)Wall.General($"{{\"Openings\": [{{\"CenterPoint\": {Wall.Vector(3000, 1400)}}}]}}").Component.GetViewModel();
+            var opening = wall.SelectToken("General.Openings[0]");
             Assert.All(boxes, box =>
             {
                 Assert.DoesNotContain(box.Ancestors(), a => a.Name.LocalName.EndsWith("Template"));
                 Assert.Null(box.Attribute("IsChecked"));
-                Assert.Equal(JTokenType.Object, json.SelectToken((string)box.Attribute("Attribute")).Type);
+                Assert.All(new[] { json, wall }, settings => Assert.NotNull(settings.SelectToken((string)box.Attribute("Attribute"))));
+                Assert.DoesNotContain(wall.SelectToken((string)box.Attribute("Attribute")), opening.Ancestors());
             });
         }
     }

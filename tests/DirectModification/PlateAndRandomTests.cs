@@ -47,6 +47,14 @@ namespace TimberFrame.Tests.DirectModification
             var plateEdges = wall.Objects().OfType<ContourPlate>().SelectMany(p => p.Contour.ContourPoints.Cast<ContourPoint>()).Select(p => Math.Round(p.X)).ToList();
             Assert.Contains(plateEdges, x => Math.Abs(x - 3000) < 20);
             Assert.DoesNotContain(plateEdges, x => Math.Abs(x - 2500) < 20);
+
+            // An automatic split line, which the run computes again, stays where it was dragged.
+            wall = new SelectedWall();
+            wall.Attach(new PlateManipulator(wall.Setup, wall.Setup.ViewModel.General.Frame.OutsidePlates[0]));
+            var handle = wall.Handles<SegmentHandle>()[0];
+            var dragged = handle.StartPoint.X + 300;
+            handle.Drag(new Vector3(300, 0, 0));
+            Assert.Contains(wall.Stored.General.Frame.OutsidePlates[0].SplitLines, l => l.NegativeEnd.X == dragged);
         }
 
         [Fact]

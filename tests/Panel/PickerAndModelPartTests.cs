@@ -97,6 +97,8 @@ namespace TimberFrame.Tests.Panel
             var stored = panel.Wall.Stored.General.RandomParts.Single();
             Assert.Equal((PartType.Stanchion, 2500.0, 2500.0), (stored.PartType, stored.NegativeEnd.X, stored.PositiveEnd.X));
             Assert.Single(panel.Wall.Beams("STIJL"), b => Math.Abs(b.StartPoint.X - 4500) < 1 && Math.Abs(b.EndPoint.Z - b.StartPoint.Z) > 2000);
+            // Centred on the pick, as the frame's studs are on their lines.
+            Assert.Single(panel.Wall.Beams("STIJL"), b => Wall.Line(b)[0].X == 4500 && Wall.Line(b)[0].Y == Wall.Line(panel.Wall.Beams("STIJL")[6])[0].Y);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
@@ -114,6 +115,9 @@ namespace TimberFrame.Tests.Panel
             Assert.Equal(group.Guid, electra.SelectedMainGroup.Guid);
             Assert.Single(panel.Wall.Manipulators<ElectraManipulator>());
             Assert.NotEmpty(panel.Wall.Manipulators<ElectraBoxManipulator>());
+            // The handles of the group the run stored: boxes where it placed them, with their tubes.
+            Assert.DoesNotContain(panel.Wall.Handles<IPointHandle>(), h => h.Location == new Vector3(0, 0, 0));
+            Assert.NotEmpty(panel.Wall.Manipulators<SingleTubeManipulator>());
 
             electra.RemoveMainGroup();
             Assert.Empty(panel.Wall.Stored.General.ElectraGroups);

@@ -77,6 +77,7 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                     Input = input;
                     input.ViewModel.General.ElectraGroups ??= new ObservableCollection<ElectraMainGroup>();
                     input.ViewModel.General.ElectraRandomTubes ??= new ObservableCollection<ElectraRandomTubeQ>();
+                    SelectedMainGroup = null;
                     SelectedMainGroup = input.ViewModel.General.ElectraGroups.FirstOrDefault(s => s.Guid.Equals(input.SessionData?.ElectraMainGroup));
                     SelectedRandomTube = input.ViewModel.General.ElectraRandomTubes.FirstOrDefault(s => s.Guid == input.SessionData?.ElectraRandomTubeGuid.ToString());
                     ActivateDirectModification();

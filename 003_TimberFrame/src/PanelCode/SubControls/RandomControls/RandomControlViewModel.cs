@@ -322,6 +322,8 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
                 {
                     var part = RandomBeamQ.GetDefault();
                     part.PartType = PartType.Stanchion;
+                    var stud = Input.ViewModel.General.Frame.StanchionQ;
+                    (part.Plane, part.Depth, part.Rotation) = (stud.Plane, stud.Depth, stud.Rotation);
                     part.NegativeEnd = Input.MatrixToLocal.Transform(segments[0].NegativeEnd);
                     part.PositiveEnd = Input.MatrixToLocal.Transform(segments[0].PositiveEnd);
                     AddPart(part);

@@ -108,6 +108,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.PlateManipulato
                     if (handle.Tag is StanchionSegment stanchionSegment)
                     {
                         _plate.SplitLines.Remove(stanchionSegment);
+                        _plate.ManualSplitLines = true;
                         _input.UpdatePlugin();
                     }
                 }
@@ -141,6 +142,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.PlateManipulato
                         // Converts global handle ends back to wall-local before storing.
                         _plate.SplitLines[index].NegativeEnd = _input.MatrixToLocal.Transform(segmentHandle.Segment.NegativeEnd);
                         _plate.SplitLines[index].PositiveEnd = _input.MatrixToLocal.Transform(segmentHandle.Segment.PositiveEnd);
+                        _plate.ManualSplitLines = true;
 
                         _input.UpdatePlugin();
                     }
