@@ -145,6 +145,10 @@ namespace TimberFrame.Tests.Panel
             Assert.All(tube.Points, p => Assert.Equal(stud.Width / 2, Math.Sqrt(Math.Pow(p.X - stud.StartPoint.X, 2) + Math.Pow(p.Y - stud.StartPoint.Y, 2)), 1));
             Assert.Equal(stud.Length, Math.Abs(tube.Points[2].Z - tube.Points[0].Z), 1);
             Assert.Single(panel.Wall.Objects().OfType<PolyBeam>(), p => p.Name == tube.Name);
+            // Selected again after the wall runs again.
+            panel.Wall.Setup.UpdatePlugin();
+            electra.Activate_BritemexTimberFrame_ElectraControl(panel.SelectedAgain());
+            Assert.Equal(panel.Wall.Stored.General.ElectraRandomTubes.Single().Guid, electra.SelectedRandomTube.Guid);
         }
     }
 }

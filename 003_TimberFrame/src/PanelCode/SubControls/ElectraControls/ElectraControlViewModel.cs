@@ -20,6 +20,7 @@ using TimberFrame.PluginCode.DirectModification.Pickers.ElectraPickers;
 using TimberFrame.PluginCode.DirectModification.Session;
 using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Models;
 using TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.Profiles;
+using TimberFrame.PluginCode.Plugin.ViewModels;
 
 namespace TimberFrame.PanelCode.SubControls.ElectraControls
 {
@@ -307,8 +308,10 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
         {
             Input.ViewModel.General.ElectraRandomTubes.Add(tube);
             SelectedRandomTube = tube;
-            SessionHandler.SaveRandomElectraTube(Input.Session, tube.Guid);
             Input.UpdatePlugin();
+            // The run gives the tube the GUID of the part it made of it; the session keeps that one.
+            tube.Guid = Input.Component.GetMainWindowViewModel<MainWindowViewModel>().General.ElectraRandomTubes[Input.ViewModel.General.ElectraRandomTubes.IndexOf(tube)].Guid;
+            SessionHandler.SaveRandomElectraTube(Input.Session, tube.Guid);
         }
 
         [CommandHandler]
