@@ -1,12 +1,14 @@
 // Stand-in for Tekla.Structures.Model parts (the Tekla Structures host): see README.
 // Beams, poly beams, contour plates and breps with their position, profile and material; solids
-// are boxes of the profile ("h*b", "PLt*b", "PLt", "t", "Dd") along the part, or prisms of the contour.
+// are boxes of the profile ("h*b", "PLt*b", "PLt", "t", "Dd") along the part, or prisms of the contour
+// less the contour plates and beams that cut it through its thickness.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Clipper2Lib;
 using Tekla.Structures.Geometry3d;
 
 namespace Tekla.Structures.Model
@@ -475,7 +477,10 @@ namespace Tekla.Structures.Model
             return Points.Select(p => p + offset).ToList();
         }
 
-        internal override List<List<List<Point>>> SolidFaces()
+        internal override List<List<List<Point>>> SolidFaces() => SolidFaces(true);
+
+        /// <summary>The prism of each outline (with its holes): its two faces parallel to the plate, then its sides.</summary>
+        private List<List<List<Point>>> SolidFaces(bool withCuts)
         {
             var points = Points;
             if (points.Count < 3)
@@ -484,20 +489,82 @@ namespace Tekla.Structures.Model
             }
 
             var (middle, half) = Thickness();
-            var bottom = points.Select(p => p + (middle - half)).ToList();
-            var top = points.Select(p => p + (middle + half)).ToList();
-            var faces = new List<List<List<Point>>>
+            var faces = new List<List<List<Point>>>();
+            var outlines = withCuts ? Outlines(points, middle, half) : new List<List<List<Point>>> { new List<List<Point>> { points } };
+            foreach (var loops in outlines)
             {
-                new List<List<Point>> { Enumerable.Reverse(bottom).ToList() },
-                new List<List<Point>> { top }
-            };
-            for (var i = 0; i < points.Count; i++)
-            {
-                var j = (i + 1) % points.Count;
-                faces.Add(Loop(bottom[i], bottom[j], top[j], top[i]));
+                faces.Add(loops.Select(l => Enumerable.Reverse(l).Select(p => p + (middle - half)).ToList()).ToList());
+                faces.Add(loops.Select(l => l.Select(p => p + (middle + half)).ToList()).ToList());
+                foreach (var loop in loops)
+                {
+                    var bottom = loop.Select(p => p + (middle - half)).ToList();
+                    var top = loop.Select(p => p + (middle + half)).ToList();
+                    for (var i = 0; i < loop.Count; i++)
+                    {
+                        var j = (i + 1) % loop.Count;
+                        faces.Add(Loop(bottom[i], bottom[j], top[j], top[i]));
+                    }
+                }
             }
 
             return faces;
+        }
+
+        /// <summary>
+        /// The contour less the cuts of its booleans whose part, a contour plate or a beam, goes through
+        /// the plate's thickness: that part's face parallel to the plate is taken off (Clipper2). Each
+        /// outline comes with its holes; without such cuts the contour is the one outline.
+        /// </summary>
+        private List<List<List<Point>>> Outlines(List<Point> points, Vector middle, Vector half)
+        {
+            var toPlate = MatrixFactory.ToCoordinateSystem(GetCoordinateSystem());
+            var (low, high) = (toPlate.Transform(points[0] + (middle - half)).Z, toPlate.Transform(points[0] + middle + half).Z);
+            var cuts = new PathsD();
+            foreach (var part in CuttingParts().Where(p => p is Beam || p is ContourPlate))
+            {
+                var faces = (part is ContourPlate plate ? plate.SolidFaces(false) : part.SolidFaces())
+                    .Select(f => f[0].Select(toPlate.Transform).ToList()).ToList();
+                var levels = faces.SelectMany(f => f).Select(p => p.Z).ToList();
+                var face = faces.FirstOrDefault(f => f.All(p => Math.Abs(p.Z - f[0].Z) < 0.01));
+                if (face != null && levels.Min() < low + 0.01 && levels.Max() > high - 0.01)
+                {
+                    cuts.Add(new PathD(face.Select(p => new PointD(p.X, p.Y))));
+                }
+            }
+
+            if (cuts.Count == 0)
+            {
+                return new List<List<List<Point>>> { new List<List<Point>> { points } };
+            }
+
+            var tree = new PolyTreeD();
+            var contour = new PathD(points.Select(toPlate.Transform).Select(p => new PointD(p.X, p.Y)));
+            Clipper.BooleanOp(ClipType.Difference, new PathsD { contour }, cuts, tree, FillRule.NonZero, 2);
+            var toModel = MatrixFactory.FromCoordinateSystem(GetCoordinateSystem());
+            List<Point> ToModel(PathD path, bool outline) =>
+                (Clipper.IsPositive(path) == outline ? path : Enumerable.Reverse(path)).Select(p => toModel.Transform(new Point(p.x, p.y))).ToList();
+
+            // The outlines are the tree's even levels, their holes the odd ones (counter-clockwise about the normal and not).
+            var outlines = new List<List<List<Point>>>();
+            var level = Enumerable.Range(0, tree.Count).Select(i => tree[i]).ToList();
+            while (level.Count > 0)
+            {
+                var holes = level.SelectMany(o => Enumerable.Range(0, o.Count).Select(i => o[i])).ToList();
+                outlines.AddRange(level.Select(o => new[] { ToModel(o.Polygon, true) }
+                    .Concat(Enumerable.Range(0, o.Count).Select(i => ToModel(o[i].Polygon, false))).ToList()));
+                level = holes.SelectMany(h => Enumerable.Range(0, h.Count).Select(i => h[i])).ToList();
+            }
+
+            return outlines;
+        }
+
+        /// <summary>The cutting parts of the booleans on this plate, in its coordinates (the stored plate's are global).</summary>
+        private IEnumerable<Part> CuttingParts()
+        {
+            var stored = ModelStore.Objects.TryGetValue(Identifier.ID, out var held) && ReferenceEquals(held, this);
+            return ModelStore.Objects.Values.OfType<BooleanPart>().Where(b => b.FatherIdentifier == Identifier.ID).ToList()
+                .Select(b => stored ? b.OperativePart : ((BooleanPart)ModelStore.Read(b.Identifier.ID)).OperativePart)
+                .Where(p => p != null);
         }
 
         /// <summary>The shift of the mid-surface and half the thickness, both along the normal.</summary>
