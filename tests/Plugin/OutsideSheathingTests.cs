@@ -88,6 +88,29 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
+        public void SplitPlatesOfBothSidesLeaveOutADoorWithoutSill()
+        {
+            // With its sill removed the door's opening runs from below the bottom plate.
+            var wall = Place(Monopitch, "\"Openings\": [" +
+                                        "{\"CenterPoint\": {\"X\": 1800, \"Y\": 0, \"Z\": 1500}, \"Width\": 900, \"Height\": 1200, \"TopLevel\": 2100}, " +
+                                        "{\"CenterPoint\": {\"X\": 4800, \"Y\": 0, \"Z\": 1100}, \"Width\": 1000, \"Height\": 2200, \"TopLevel\": 2200, \"WindowType\": 1, \"SillType\": 1}]");
+            var (window, door) = (WindowBoxes[0], (x0: 4300.0, z0: 0.0, x1: 5300.0, z1: 2200.0));
+            (double x0, double z0, double x1, double z1) Bounds(List<Point> p) => (p.Min(q => q.X), p.Min(q => q.Z), p.Max(q => q.X), p.Max(q => q.Z));
+
+            foreach (var material in new[] { "RWH", "DURELIS_P5" })
+            {
+                var plates = Plates(wall, material);
+                Assert.DoesNotContain(plates, p => Overlap(Bounds(p), door) || Overlap(Bounds(p), window));
+                // Every piece lies on its layer's face.
+                Assert.Single(wall.Objects.OfType<ContourPlate>().Where(p => p.Material.MaterialString == material)
+                    .SelectMany(p => p.Contour.ContourPoints.Cast<Point>()).Select(q => Math.Round(q.Y, 1)).Distinct());
+                // The window has its pieces below and above it.
+                Assert.Contains(plates, p => Bounds(p).z1 <= window.z0 && Bounds(p).x0 < window.x1 && Bounds(p).x1 > window.x0);
+                Assert.Contains(plates, p => Bounds(p).z0 >= window.z1 && Bounds(p).x0 < window.x1 && Bounds(p).x1 > window.x0);
+            }
+        }
+
+        [Fact]
         public void TheGablesApexPlateIsThere()
         {
             // Split at the studs' end lines, the plate holding the apex has an edge of 2 there.

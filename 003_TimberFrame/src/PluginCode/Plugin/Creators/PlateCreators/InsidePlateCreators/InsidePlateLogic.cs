@@ -90,7 +90,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreato
                  * ******************************/
                 if (_plate.PlateSplitOption == PlateSplitOption.SplitPlate)
                 {
-                    var contours = GetSplitContours(plateContourPoints, new List<List<Vector3>>());
+                    var contours = GetSplitContours(plateContourPoints);
 
                     /**********************************
                      * CREATE PLATES
@@ -158,10 +158,10 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreato
         /// <summary>
         /// The plate's contour split into plates, for the inside and the outside layers: at the
         /// split lines, the openings' sides, in gaps wider than a plate, at the plate height or the
-        /// manual horizontal lines; each piece faces -AxisY, slivers are left out. Doors given in
-        /// doorCuts are cut out of the pieces (the inside contour has them cut out already).
+        /// manual horizontal lines; each piece faces -AxisY, slivers are left out. The doors are cut
+        /// out of the contour first (GetPlateFace).
         /// </summary>
-        public List<List<Vector3>> GetSplitContours(List<Vector3> plateContourPoints, List<List<Vector3>> doorCuts)
+        public List<List<Vector3>> GetSplitContours(List<Vector3> plateContourPoints)
         {
             var returnContours = new List<List<Vector3>>();
             // set segments for split creation
@@ -215,12 +215,12 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreato
                 flagBased = true;
             }
 
-            // actual clipper logic (the outside layers' doors are among the cuts)
+            // actual clipper logic
             var horizontalSplitLineOffset = _plate.SplitLineOffset;
             // The clipper cuts the contour along all segments. The horizontal offset and
             // the plate height control how the pieces between the paired lines are
             // dropped.
-            var splitContourCreator = new SplitContourCreator(plateContourPoints, openingPoints.Concat(doorCuts).ToList(), splitSegments, horizontalSplitLineOffset, flagBased,
+            var splitContourCreator = new SplitContourCreator(plateContourPoints, openingPoints, splitSegments, horizontalSplitLineOffset, flagBased,
                 _plate.PlateHeight);
             var contours = splitContourCreator.GetContours();
 
@@ -491,7 +491,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.InsidePlateCreato
         /// <param name="contourPoints"></param>
         /// <param name="plateContourPoints"></param>
         /// <returns></returns>
-        private List<Vector3> GetPlateFace(PluginInput pluginInput, Plate contourPoints, List<Vector3> plateContourPoints)
+        public List<Vector3> GetPlateFace(PluginInput pluginInput, Plate contourPoints, List<Vector3> plateContourPoints)
         {
             try
             {

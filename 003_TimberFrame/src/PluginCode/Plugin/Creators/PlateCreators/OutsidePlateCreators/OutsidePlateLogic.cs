@@ -68,8 +68,9 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.OutsidePlateCreat
                     return;
                 }
 
-                // Split as the inside layers are (their code); the doors are cut out of the pieces.
-                foreach (var contour in new InsidePlateLogic(_input, _plate).GetSplitContours(plateContourPoints, doorPoints))
+                // Split as the inside layers are (their code), the doors cut out of the outline first.
+                var insidePlateLogic = new InsidePlateLogic(_input, _plate);
+                foreach (var contour in insidePlateLogic.GetSplitContours(insidePlateLogic.GetPlateFace(_input, _plate, plateContourPoints)))
                 {
                     var plate = _plate.PlateQ.Insert(contour.Select(s => new PolyPointQ(s)), _plate.Zone);
                     PartTracker.AddOutsidePlateWithIndex(plate, index);
