@@ -123,7 +123,10 @@ namespace TimberFrame.Tests.Plugin
         public void HorizontalBoardsStayWithinTheOutlineAndEndAtTheSlope()
         {
             const string boards = "{\"ObjectPlateType\": 3, \"OutsideBoard\": {\"DistanceOption\": 1, \"StartOffset\": 120, \"EndOffset\": 0}}";
-            var walls = new[] { (Place(Flat, Layers(boards)), (Func<double, double>)(x => 2600)), (Place(Monopitch, Layers(boards)), x => 2600 + x / 9) };
+            // The row at 2900 meets the slope at 2700 and its top at 4419, past the joint at 4000.
+            const string jointed = "{\"ObjectPlateType\": 3, \"MaxProfileLength\": 3200, \"OutsideBoard\": {\"DistanceOption\": 1, \"StartOffset\": 500, \"EndOffset\": 0}}";
+            var walls = new[] { (Place(Flat, Layers(boards)), (Func<double, double>)(x => 2600)), (Place(Monopitch, Layers(boards)), x => 2600 + x / 9),
+                (Place(Monopitch, Layers(jointed)), x => 2600 + x / 9) };
 
             foreach (var (wall, height) in walls)
             {

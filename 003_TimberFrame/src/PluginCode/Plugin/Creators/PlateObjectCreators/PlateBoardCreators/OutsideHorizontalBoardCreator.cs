@@ -103,15 +103,17 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
                     parts = new List<Segment3> { new Segment3(piece.NegativeEnd, joint), new Segment3(joint, piece.PositiveEnd) };
                 }
 
+                // A part that starts before the start fit point (or ends past the end one) crosses the edge
+                // and is fitted: past a joint, both parts may.
                 foreach (var part in parts)
                 {
                     var beam = _board.BoardQ.Insert(part, _plate.Zone);
-                    if (startFit.HasValue && part.NegativeEnd.DistanceTo(board.NegativeEnd) < 0.01)
+                    if (startFit.HasValue && X(part.NegativeEnd) < X(startFit.Value))
                     {
                         CreateFitting(restrictedFace, new Segment3(startFit.Value + 100 * _input.PickerInput.AxisX, startFit.Value), beam);
                     }
 
-                    if (endFit.HasValue && part.PositiveEnd.DistanceTo(board.PositiveEnd) < 0.01)
+                    if (endFit.HasValue && X(part.PositiveEnd) > X(endFit.Value))
                     {
                         CreateFitting(restrictedFace, new Segment3(endFit.Value - 100 * _input.PickerInput.AxisX, endFit.Value), beam);
                     }
