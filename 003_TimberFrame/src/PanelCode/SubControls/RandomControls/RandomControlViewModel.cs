@@ -353,8 +353,13 @@ namespace TimberFrame.PanelCode.SubControls.RandomControls
         /// </summary>
         private void UpdatePluginWithAddedParts()
         {
-            var index = ListOf(SelectedRandomPart).IndexOf(SelectedRandomPart);
+            var index = ListOf(SelectedRandomPart)?.IndexOf(SelectedRandomPart) ?? -1;
             Input.UpdatePlugin();
+            if (index < 0)
+            {
+                return;
+            }
+
             SelectedRandomPart.Guid = ((IRandomQ)ListOf(SelectedRandomPart, Input.Component.GetMainWindowViewModel<MainWindowViewModel>())[index]).Guid;
             SessionHandler.SaveRandomPart(Input.Session, SelectedRandomPart.Guid);
         }
