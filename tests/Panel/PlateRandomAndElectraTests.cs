@@ -5,6 +5,7 @@ using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
+using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseFramework.Controls.PanelControls;
 using TimberFrame.PanelCode.SubControls.PlateControls.SubSetting;
 using TimberFrame.PanelCode.SubControls.RandomControls.SubSetting;
@@ -149,6 +150,12 @@ namespace TimberFrame.Tests.Panel
             panel.Wall.Setup.UpdatePlugin();
             electra.Activate_BritemexTimberFrame_ElectraControl(panel.SelectedAgain());
             Assert.Equal(panel.Wall.Stored.General.ElectraRandomTubes.Single().Guid, electra.SelectedRandomTube.Guid);
+            // Its top point dragged down after the refresh is what the next run draws.
+            var top = tube.Points[2].Transform(panel.Wall.Setup.MatrixToGlobal);
+            panel.Wall.Handles<PointHandle>().First(h => h.Location == top).Drag(new Vector3(0, 0, -300));
+            Assert.Equal(tube.Points[2].Z - 300, panel.Wall.Stored.General.ElectraRandomTubes.Single().Points[2].Z, 1);
+            var drawn = panel.Wall.Objects().OfType<PolyBeam>().Single(p => p.Name == tube.Name).Contour.ContourPoints.Cast<ContourPoint>();
+            Assert.Contains(drawn, p => Math.Abs(p.Z - (top.Z - 300)) < 1);
         }
     }
 }

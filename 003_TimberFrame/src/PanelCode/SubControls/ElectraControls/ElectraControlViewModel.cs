@@ -79,6 +79,7 @@ namespace TimberFrame.PanelCode.SubControls.ElectraControls
                     input.ViewModel.General.ElectraGroups ??= new ObservableCollection<ElectraMainGroup>();
                     input.ViewModel.General.ElectraRandomTubes ??= new ObservableCollection<ElectraRandomTubeQ>();
                     SelectedMainGroup = null;
+                    SelectedRandomTube = null;
                     SelectedMainGroup = input.ViewModel.General.ElectraGroups.FirstOrDefault(s => s.Guid.Equals(input.SessionData?.ElectraMainGroup));
                     SelectedRandomTube = input.ViewModel.General.ElectraRandomTubes.FirstOrDefault(s => s.Guid == input.SessionData?.ElectraRandomTubeGuid.ToString());
                     ActivateDirectModification();
