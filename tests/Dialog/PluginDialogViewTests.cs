@@ -14,7 +14,7 @@ namespace TimberFrame.Tests.Dialog
     {
         private const string SaveLoadControls = "clr-namespace:TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls";
 
-        private static XDocument View()
+        private static string Source(params string[] path)
         {
             var folder = new DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(folder.FullName, "TimberFrame.sln")))
@@ -22,19 +22,21 @@ namespace TimberFrame.Tests.Dialog
                 folder = folder.Parent;
             }
 
-            return XDocument.Load(Path.Combine(folder.FullName, "003_TimberFrame", "src", "PluginCode", "PluginUI", "MainWindow.xaml"));
+            return Path.Combine(new[] { folder.FullName, "003_TimberFrame", "src", "PluginCode" }.Concat(path).ToArray());
         }
 
         [Fact]
         public void TheDialogHoldsTheSaveLoadControlAndACheckedBoxForEachSettingsBlockModifyTakes()
         {
-            var view = View();
+            var view = XDocument.Load(Source("PluginUI", "MainWindow.xaml"));
             // The dialog's settings as it opens on no applied data: a validated new view model.
             var settings = new MainWindowViewModel();
             settings.Validate();
             var json = JObject.FromObject(settings);
 
             Assert.Single(view.Descendants(XName.Get("SaveLoad", SaveLoadControls)));
+            // Enter in the window acts as Modify.
+            Assert.Contains($"void {view.Root.Attribute("KeyUp").Value}(object sender, KeyEventArgs e)", File.ReadAllText(Source("Plugin", "ViewModels", "TimberFrameFeature.cs")));
             // ComponentContext walks the logical tree: no box inside a template, none unchecked.
             var boxes = view.Descendants(XName.Get("CustomCheckBox", SaveLoadControls)).ToList();
             // Modify writes the dialog's block of each box over the selected wall's (ComponentContext,
