@@ -130,19 +130,23 @@ namespace TimberFrame.Tests.Plugin
 
             foreach (var (wall, height) in walls)
             {
-                var fittings = wall.Objects.OfType<Fitting>().ToList();
+                var planes = wall.Objects.OfType<PlaneBoolean>().ToList();
                 foreach (var board in wall.Beams("PLANK"))
                 {
                     var (x0, z0, x1, z1) = Box(board);
                     Assert.True(x0 > -0.5 && x1 < 7200.5);
-                    // Where the board's top stands above the outline, it is fitted to the slope.
-                    foreach (var end in new[] { x0, x1 }.Where(x => z1 > height(x) + 0.5))
+                    // Where the board's top stands above the outline, it is fitted to the slope if its row
+                    // line ends on it (a fitting moves the end there), else cut along it.
+                    if (new[] { x0, x1 }.Any(x => z1 > height(x) + 0.5))
                     {
-                        Assert.Contains(fittings, f => f.Father.Identifier.ID == board.Identifier.ID &&
-                                                       Math.Abs(f.Plane.Origin.Z - height(f.Plane.Origin.X)) < 1 &&
-                                                       Math.Abs(f.Plane.AxisX.Z / f.Plane.AxisX.X - 1.0 / 9) < 0.001);
+                        var along = planes.Where(f => f.Father.Identifier.ID == board.Identifier.ID &&
+                                                      Math.Abs(f.Plane.Origin.Z - height(f.Plane.Origin.X)) < 1 &&
+                                                      Math.Abs(f.Plane.AxisX.Z / f.Plane.AxisX.X - 1.0 / 9) < 0.001).ToList();
+                        Assert.IsType(new[] { x0, x1 }.Any(x => Math.Abs(z0 - height(x)) < 1) ? typeof(Fitting) : typeof(CutPlane), Assert.Single(along));
                     }
                 }
+                // On the slope the row at 2520 (its row line below it) and, past its joint, the one at 2900 are cut.
+                Assert.Equal(wall == walls[0].Item1 ? 0 : 1, planes.OfType<CutPlane>().Count());
             }
         }
     }

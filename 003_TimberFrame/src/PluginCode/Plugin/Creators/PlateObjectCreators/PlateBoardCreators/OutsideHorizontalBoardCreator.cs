@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.BIM.Geometry;
 using Tekla.Common.Geometry;
+using Tekla.Structures.Model;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.Framework.BaseObjects.Parts;
 using TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models;
@@ -15,7 +16,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
     /// <summary>
     /// Lays horizontal boards on an outside layer, as its sibling lays the vertical ones (its
     /// outline, openings and fittings): rows stacked from the bottom edge up by the board's
-    /// distances, each board fitted where it meets a sloped edge, stopped at the sides of an
+    /// distances, each board fitted or cut where it meets a sloped edge, stopped at the sides of an
     /// opening both its edges pass and cut round one it only reaches, and jointed on backing battens.
     /// </summary>
     public class OutsideHorizontalBoardCreator : OutsideVerticalBoardCreator
@@ -53,7 +54,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
                     foreach (var piece in Pieces(restrictedFace, line))
                     {
                         // Along a sloped edge the board's top edge ends elsewhere than its row line:
-                        // the board reaches the farther end and is fitted to the edge at the nearer.
+                        // the board reaches the farther end and is fitted or cut along the edge at the nearer.
                         var (x0, x1) = (X(piece.NegativeEnd), X(piece.PositiveEnd));
                         var topPiece = topPieces.FirstOrDefault(t => X(t.NegativeEnd) < x1 && X(t.PositiveEnd) > x0);
                         var (t0, t1) = topPiece.Length() > 0 ? (X(topPiece.NegativeEnd), X(topPiece.PositiveEnd)) : (x0, x1);
@@ -103,19 +104,19 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
                     parts = new List<Segment3> { new Segment3(piece.NegativeEnd, joint), new Segment3(joint, piece.PositiveEnd) };
                 }
 
-                // A part that starts before the start fit point (or ends past the end one) crosses the edge
-                // and is fitted: past a joint, both parts may.
+                // A part that starts before the start fit point (or ends past the end one) crosses the edge:
+                // past a joint, both parts may.
                 foreach (var part in parts)
                 {
                     var beam = _board.BoardQ.Insert(part, _plate.Zone);
                     if (startFit.HasValue && X(part.NegativeEnd) < X(startFit.Value))
                     {
-                        CreateFitting(restrictedFace, new Segment3(startFit.Value + 100 * _input.PickerInput.AxisX, startFit.Value), beam);
+                        FitOrCut(restrictedFace, part.NegativeEnd, startFit.Value, _input.PickerInput.AxisX, beam);
                     }
 
                     if (endFit.HasValue && X(part.PositiveEnd) > X(endFit.Value))
                     {
-                        CreateFitting(restrictedFace, new Segment3(endFit.Value - 100 * _input.PickerInput.AxisX, endFit.Value), beam);
+                        FitOrCut(restrictedFace, part.PositiveEnd, endFit.Value, -_input.PickerInput.AxisX, beam);
                     }
 
                     foreach (var cut in restrictedFace.Cuts.Except(passed).Where(cut => Meets(part, cut) || Meets(TopEdge(part), cut)))
@@ -123,6 +124,24 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateBoardC
                         CutHelper.CutWithPoints(beam, cut.Points.ToList(), 200, Depth.Middle);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// A fitting moves the part's end to where its reference line meets the edge, so only a part
+        /// whose reference line ends on the edge through the fit point is fitted; any other is cut
+        /// along that edge (as the sibling's second cut), which takes off the side above it.
+        /// </summary>
+        private void FitOrCut(Face3 restrictedFace, Vector3 end, Vector3 fit, UnitVector3 inward, Beam beam)
+        {
+            var edge = restrictedFace.GetEdgeSegments().OrderBy(e => DistanceSegment3.DistanceTo(e, fit)).First();
+            if (DistanceSegment3.DistanceTo(edge, end) < 1)
+            {
+                CreateFitting(restrictedFace, new Segment3(fit + 100 * inward, fit), beam);
+            }
+            else
+            {
+                FittingHelper.CreateCutPlane(beam, fit, edge.Direction, _input.PickerInput.AxisY);
             }
         }
 
