@@ -66,6 +66,7 @@ namespace TimberFrame.Framework.BaseExtensions
 		/// </summary>
 		public static T? GetValue<T>(this BaseComponent component, object? viewModel, string name)
         {
+            if (viewModel == null) return default;
 
             JObject jObject = JObject.Parse(JsonConvert.SerializeObject(viewModel));
             
