@@ -72,7 +72,7 @@ namespace TimberFrame.Framework.BaseExtensions
             return rebarItems;
         }
         /// <summary>
-        /// Filters on the same "stirrup" usage as the stirrup lookup, so it gives the same result.
+        /// Skips items with the "stirrup" usage, so only main bar items are matched.
         /// </summary>
         public static RebarItem? GetMainRebarItemFromDiameter(string diameter)
         {
@@ -80,7 +80,7 @@ namespace TimberFrame.Framework.BaseExtensions
 
             var dia = Convert.ToDouble(diameter);
 
-            var filteredItems = items.Where(r => r.Usage.Contains("stirrup")).ToList();
+            var filteredItems = items.Where(r => !r.Usage.Contains("stirrup")).ToList();
 
             var item = filteredItems.FirstOrDefault(s => Math.Abs(s.NominalDiameter - dia) < .001);
 
