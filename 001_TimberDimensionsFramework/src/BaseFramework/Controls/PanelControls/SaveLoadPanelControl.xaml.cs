@@ -342,12 +342,14 @@ namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
                     ComboBoxFileList.Focus();
 
                     // This rebuilds the list again and sets the text back to "standard" if that
-                    // entry exists, which replaces the name just set.
+                    // entry exists, so the saved name is set again afterwards.
                     InitializeFileList();
+                    ComboBoxFileList.Text = fileName;
                 }
                 catch (Exception e)
                 {
                     this.LogInfo("Unable to save file " + fileName + ".", e);
+                    System.Windows.MessageBox.Show("File could not be saved " + fileName + " " + e.Message);
                 }
             }
             catch (Exception e)
@@ -389,12 +391,14 @@ namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
                     catch (Exception e)
                     {
                         this.LogError("Error in SaveValues.",e);
+                        throw;
                     }
 
                 }
             } catch (Exception ex)
             {
                 this.LogError(string.Format("Error in {0}. Message: {1}", nameof(SaveValues), ex), null);
+                throw;
             }
         }
 
