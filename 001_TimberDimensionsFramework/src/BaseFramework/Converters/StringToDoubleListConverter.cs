@@ -99,9 +99,9 @@ namespace TimberFrame.Framework.BaseFramework.Converters
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             List<double> result = new List<double>();
-            // Every dot becomes a comma before parsing, so the current culture decides whether
-            // "2.5" reads as 2.5 or as 25.
-            string input = ((string)value)?.Replace('.', ',');
+            // Every dot and comma becomes the current culture's decimal separator before parsing,
+            // so "2.5" and "2,5" both read as 2.5.
+            string input = ((string)value)?.Replace(",", ".").Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
             if (!string.IsNullOrEmpty(input))
             {
