@@ -309,7 +309,7 @@ namespace TimberFrame.Framework.BaseFramework.Localization
                 // Matches a quoted three-letter language code, and the text in the last quoted
                 // argument before ");".
                 _parseLanguageCode = new Regex("\"[a-zA-Z]{3}\"");
-                _parseTranslateText = new Regex("\\, \"([^\"]*)\"\\);");
+                _parseTranslateText = new Regex("\\, \"((?:[^\"\\\\]|\\\\.)*)\"\\);");
                 _parseLabel = new Regex("albl_\\w*");
             }
 
