@@ -93,6 +93,8 @@ namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
             set { SetValue(BoltStandardProperty, value); }
         }
 
+        private bool _copyingFromValue;
+
         /// <summary>
         /// Runs when BoltStandard changes and rebuilds Value from the standard and a size that
         /// exists for it in the catalog. Setting Value here calls OnComponentItemChanged, which
@@ -105,7 +107,7 @@ namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
             {
                 // An empty or null standard is ignored, so clearing the standard never rebuilds
                 // Value.
-                if (!string.IsNullOrEmpty(comboBox.BoltStandard))
+                if (!string.IsNullOrEmpty(comboBox.BoltStandard) && !comboBox._copyingFromValue)
                 {
                     // Create a new instance of CustomBolt
                     CustomBolt customBolt = new CustomBolt();
@@ -251,11 +253,19 @@ namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
                 if (boltCatalog.Value != null)
                 {
 
-                    // The standard is copied first so that the standard callback sees a standard
-                    // that is already in step with Value.
-                    if (!string.IsNullOrEmpty(boltCatalog.Value.Standard))
+                    // The standard is copied while the standard callback is held off, so Value is
+                    // not rebuilt from it.
+                    boltCatalog._copyingFromValue = true;
+                    try
                     {
-                        boltCatalog.BoltStandard = boltCatalog.Value.Standard;
+                        if (!string.IsNullOrEmpty(boltCatalog.Value.Standard))
+                        {
+                            boltCatalog.BoltStandard = boltCatalog.Value.Standard;
+                        }
+                    }
+                    finally
+                    {
+                        boltCatalog._copyingFromValue = false;
                     }
                     // A size of zero or below is treated as unset and keeps the current BoltSize.
                     if (boltCatalog.Value.Size > 0)
