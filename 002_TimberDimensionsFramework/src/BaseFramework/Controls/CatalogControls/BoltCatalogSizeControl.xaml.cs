@@ -88,9 +88,14 @@ namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
                 List<Tekla.Structures.Catalogs.BoltItem> bolts = StaticCatalogs.BoltItems;
                 if (!string.IsNullOrEmpty(userControl.BoltStandard))
                 {
-                    // First throws when no catalog bolt carries this standard, so BoltStandard
-                    // must name a standard present in BoltItems.
-                    List<Tekla.Structures.Catalogs.BoltItem> selectedStandardBolts = bolts.GroupBy(s => s.Standard).First(s => s.Key.Equals(userControl.BoltStandard)).ToList();
+                    // A standard that no catalog bolt carries leaves the list and Value as they
+                    // were.
+                    var selectedGroup = bolts.GroupBy(s => s.Standard).FirstOrDefault(s => s.Key.Equals(userControl.BoltStandard));
+                    if (selectedGroup == null)
+                    {
+                        return;
+                    }
+                    List<Tekla.Structures.Catalogs.BoltItem> selectedStandardBolts = selectedGroup.ToList();
                     List<double> sizes = new List<double>();
                     foreach (Tekla.Structures.Catalogs.BoltItem size in selectedStandardBolts)
                     {
