@@ -182,6 +182,7 @@ namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
                                 {
                                     control.ValueSetting = files[0];
                                 }
+                                control.Value.Setting = control.ValueSetting;
                             }
                         }
                         // Setting is normalised to empty so the Equals checks below never run on
