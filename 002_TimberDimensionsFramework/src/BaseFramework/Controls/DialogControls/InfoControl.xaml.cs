@@ -67,13 +67,13 @@ namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
         /// Dependancy property for the ImageHeight property
         /// </summary>
         public static readonly DependencyProperty ImageHeightProperty =
-          DependencyProperty.Register("ImageHeight", typeof(double), typeof(InfoControl), new UIPropertyMetadata(null));
+          DependencyProperty.Register("ImageHeight", typeof(double), typeof(InfoControl), new UIPropertyMetadata(double.NaN));
 
         /// <summary>
         /// Dependancy property for the ImageWidth property
         /// </summary>
         public static readonly DependencyProperty ImageWidthProperty =
-            DependencyProperty.Register("ImageWidth", typeof(double), typeof(InfoControl), new UIPropertyMetadata(null));
+            DependencyProperty.Register("ImageWidth", typeof(double), typeof(InfoControl), new UIPropertyMetadata(double.NaN));
 
         #endregion
 
