@@ -104,8 +104,8 @@ namespace TimberFrame.Framework.BaseFramework.Controls.ProfileControls
         }
 
         /// <summary>
-        /// One worker per control, kept for its whole lifetime, so handlers added on each profile
-        /// click pile up on it.
+        /// One worker per control, kept for its whole lifetime; each profile click adds its
+        /// handlers and removes them again when the load completes.
         /// </summary>
         private readonly BackgroundWorker _backgroundWorker = new BackgroundWorker();
         private LoadingForm _loadingForm;
@@ -238,11 +238,14 @@ namespace TimberFrame.Framework.BaseFramework.Controls.ProfileControls
         {    
             try
             {
-                // These handlers are added again on every click, so after n clicks each load runs
-                // n times and each completion closes the form n times.
-                _backgroundWorker.DoWork += (obj, ea) => StaticCatalogs.LoadProfiles();
-                _backgroundWorker.RunWorkerCompleted += (obj, ea) =>
+                // These handlers are added on every click and removed when the load completes,
+                // so each load runs once and each completion closes the form once.
+                DoWorkEventHandler doWork = (obj, ea) => StaticCatalogs.LoadProfiles();
+                RunWorkerCompletedEventHandler completed = null;
+                completed = (obj, ea) =>
                 {
+                    _backgroundWorker.DoWork -= doWork;
+                    _backgroundWorker.RunWorkerCompleted -= completed;
                     // A load that finishes before the form exists finds it null and returns;
                     // ShowDialog is then skipped because IsBusy is already false.
                     if (_loadingForm == null) return;
@@ -251,6 +254,8 @@ namespace TimberFrame.Framework.BaseFramework.Controls.ProfileControls
                     _loadingForm.AllowClosing = true;
                     _loadingForm.Close();
                 };
+                _backgroundWorker.DoWork += doWork;
+                _backgroundWorker.RunWorkerCompleted += completed;
                 _backgroundWorker.RunWorkerAsync();
 
                 // The IsBusy check keeps a fast load from leaving an open dialog that nothing will
