@@ -181,14 +181,14 @@ namespace TimberFrame.Framework.BaseFramework.Controls.SaveLoadControls
                 var window = Window.GetWindow(this);
                 if (window != null)
                 {
-                    window.DataContext = DataLoadedFromSelectedComponent(selectedComponent);
+                    window.DataContext = DataLoadedFromSelectedComponent(selectedComponent) ?? window.DataContext;
                 }
             }
         }
 
         private object DataLoadedFromSelectedComponent(BaseComponent component)
         {
-            return Type != null ? UpdatePropertiesWithMapper(component).ToObject(Type) : null;
+            return Type != null ? UpdatePropertiesWithMapper(component)?.ToObject(Type) : null;
         }
 
         /// <summary>
