@@ -348,7 +348,7 @@ namespace TimberFrame.DashboardCode.Controls.Creators.BvxCheckers
 
                     if (distance < 1)
                     {
-                        checkedContourSurfaces.Add(closestFace);
+                        checkedContourSurfaces.Add(face);
                     }
                 }
 
