@@ -132,11 +132,10 @@ namespace TimberFrame.DashboardCode.DrawingControls.Creators.FrameDimensionCreat
                             if (spacers.Count>1)
                             {
                                 // The value is expected in a form like "TRUE_3". If it contains no
-                                // '_', index [1] throws, and the exception is caught by the outer
-                                // handler, which aborts the whole run.
+                                // '_', the ends are left in their default order.
                                 var first = spacers.First().GetAttributeProperty<string>("TQ_MAIN_TRACK").Split('_');
                                 var last = spacers.Last().GetAttributeProperty<string>("TQ_MAIN_TRACK").Split('_');
-                                if (int.TryParse(first[1],out var firstInt))
+                                if (first.Length > 1 && last.Length > 1 && int.TryParse(first[1],out var firstInt))
                                 {
                                     if (int.TryParse(last[1], out var lastInt))
                                     {
