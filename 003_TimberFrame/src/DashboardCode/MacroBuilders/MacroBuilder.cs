@@ -97,7 +97,7 @@ namespace TimberFrame.DashboardCode.MacroBuilders
             {
                 if (i > 0)
                     this._macro.Append(", ");
-                this._macro.Append('"').Append(items[i]).Append('"');
+                this._macro.Append('"').Append(items[i]?.Replace("\\", "\\\\")).Append('"');
             }
 
             this._macro.AppendLine(");");
