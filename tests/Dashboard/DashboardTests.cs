@@ -88,10 +88,12 @@ namespace TimberFrame.Tests.Dashboard
             Select(dashboards.Wall.Component);
             var dashboard = dashboards.Dashboard();
             dashboard.TokenSetting.Tokens.Add(new FrameToken { Attribute = "General.Frame.Material", Value = "C24" });
+            dashboard.TokenSetting.Tokens.Add(new FrameToken { Attribute = "General.Frame.MiddleStanchionDistances", Value = "2*600.5 1200" });
 
             dashboard.UpdateTokens();
 
             Assert.Equal("C24", dashboards.Stored.General.Frame.Material);
+            Assert.Equal(new[] { 600.5, 600.5, 1200 }, dashboards.Stored.General.Frame.MiddleStanchionDistances);
             Assert.Equal(new[] { "C24" }, Materials(dashboards.Now, "STIJL"));
         }
 

@@ -3,6 +3,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using TimberFrame.DashboardCode.TokenCreators.Models;
 using TimberFrame.PluginCode.Plugin.ViewModels;
@@ -248,9 +249,9 @@ namespace TimberFrame.DashboardCode.TokenCreators
             var distanceList = new List<double>();
             try
             {
-                // Dots become commas, so parsing expects a culture whose decimal separator is a
-                // comma; under other cultures "1.5" does not parse as 1.5.
-                var fixedString = attributeChangeValue.Replace('.', ',');
+                // Commas become dots and parsing uses the invariant culture, so both separators
+                // are read as decimal separators on any machine.
+                var fixedString = attributeChangeValue.Replace(',', '.');
 
                 if (!string.IsNullOrEmpty(fixedString))
                 {
@@ -270,7 +271,7 @@ namespace TimberFrame.DashboardCode.TokenCreators
                                 {
                                     for (var j = 0; j < aantal; j++)
                                     {
-                                        if (double.TryParse(aantalValue[1], out var parsedValue))
+                                        if (double.TryParse(aantalValue[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var parsedValue))
                                         {
                                             distanceList.Add(parsedValue);
                                         }
@@ -280,7 +281,7 @@ namespace TimberFrame.DashboardCode.TokenCreators
                         }
                         else
                         {
-                            if (double.TryParse(value, out var parsedValue))
+                            if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var parsedValue))
                             {
                                 distanceList.Add(parsedValue);
                             }
