@@ -26,7 +26,7 @@ namespace TimberFrame.DashboardCode.TrimBim
                 var scale = 1000.0;
                 // This projection is lazy and is never enumerated below, so the vertices do not
                 // reach the built model.
-                var v2 = vertices.Select(x => new Vector3(x.X / scale, x.Y / scale, x.Z / scale));
+                var v2 = vertices?.Select(x => new Vector3(x.X / scale, x.Y / scale, x.Z / scale));
                 var builder = new Brimeto.Technology.TrimBim.Builder.TrimBimModelBuilder();
 
                 var layer = builder.GeometryBuilder.LayerBuilder.Add("TESTLAYER");
