@@ -49,15 +49,19 @@ namespace TimberFrame.DashboardCode.TrimBim
         {
             this.InitializeComponent();
             RightWorkspace = new Workspace(ViewportType.Control3D);
-            var stream = new ReferenceFileTrimBim(@"C:\TeklaStructuresModels\#Customers\DralaRix\2022\DRALARIX - FRAME NIEUW\IFC\TrimBIM.trb");
+            var modelPath = @"C:\TeklaStructuresModels\#Customers\DralaRix\2022\DRALARIX - FRAME NIEUW\IFC\TrimBIM.trb";
+            if (System.IO.File.Exists(modelPath))
+            {
+                var stream = new ReferenceFileTrimBim(modelPath);
 
-            //test trimbim load ; attribute storage
-            var trimaBimReader = AttributeStorageBuilder.FromTrimBim(stream);
-            var fullNames = trimaBimReader.FindFullyQualifiedAttributeNames();
+                //test trimbim load ; attribute storage
+                var trimaBimReader = AttributeStorageBuilder.FromTrimBim(stream);
+                var fullNames = trimaBimReader.FindFullyQualifiedAttributeNames();
 
-            // The model is added with an identity transform and not loaded at once; the zoom right
-            // after fits the camera to the world area of this model.
-            RightWorkspace.Objects.Add(stream, AffineTransform3.Identity, ViewLoadingBehaviour.NotLoaded);
+                // The model is added with an identity transform and not loaded at once; the zoom right
+                // after fits the camera to the world area of this model.
+                RightWorkspace.Objects.Add(stream, AffineTransform3.Identity, ViewLoadingBehaviour.NotLoaded);
+            }
             
             RightWorkspace.ZoomToWorldArea();
             RightWorkspace.Behaviors.Add(new Navigation());
