@@ -1,5 +1,6 @@
 using System.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
+using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.Common.Geometry;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraManipulators;
 using TimberFrame.PluginCode.DirectModification.Manipulators.ElectraTubeManipulators;
@@ -43,6 +44,24 @@ namespace TimberFrame.Tests.DirectModification
             var stored = wall.Stored.General.ElectraGroups.Single().SingleGroups[0].CenterBox.TubeTopMiddle;
             Assert.Equal(tube.Points.Take(tube.Points.Count - 1).Append(top + new Vector3(200, 0, 0)), stored.Points);
             Assert.True(stored.IsManualChanged);
+        }
+
+        [Fact]
+        public void ALengthTypedForATubeSegmentPointedAtTwiceMovesItsEnd()
+        {
+            var wall = new SelectedWall(ElectraGroup);
+            var box = wall.Setup.ViewModel.General.ElectraGroups.Single().SingleGroups[0].CenterBox;
+            box.OverwriteTubePoints = true;
+            var top = box.TubeTopMiddle.Points.Last();
+            wall.Attach(new SingleTubeManipulator(wall.Setup, box.TubeTopMiddle));
+            var last = wall.Handles<SegmentHandle>().Last();
+
+            // Pointed at and left: one dimension stays to type in.
+            last.Highlight();
+            last.Highlight();
+            wall.Manipulators<LinearDimensionManipulator>().Single().ChangeMeasure(top.Z - last.StartPoint.Z + 100);
+
+            Assert.Equal(top + new Vector3(0, 0, 100), wall.Stored.General.ElectraGroups.Single().SingleGroups[0].CenterBox.TubeTopMiddle.Points.Last());
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Tekla.BIM.DirectManipulation.Services.Manipulators
     }
 
     /// <summary>Base of the manipulators: OnInitialize and UpdateView run when it is attached.</summary>
-    public abstract class Manipulator
+    public abstract class Manipulator : IDisposable
     {
         protected Manipulator()
         {
@@ -60,6 +60,12 @@ namespace Tekla.BIM.DirectManipulation.Services.Manipulators
             HandleInteractor.Remove();
             GraphicsContext.Clear();
         }
+
+        /// <summary>Detaches the manipulator from its manager: what it drew and its handles go.</summary>
+        public void Dispose()
+        {
+            ManipulatorManager?.Remove(this);
+        }
     }
 
     /// <summary>The manipulators of one connection.</summary>
@@ -82,6 +88,14 @@ namespace Tekla.BIM.DirectManipulation.Services.Manipulators
         {
             _manipulators.Add(manipulator);
             manipulator.Attach(this, _handleInteractor, _graphicsDrawer.OpenContext());
+        }
+
+        internal void Remove(Manipulator manipulator)
+        {
+            if (_manipulators.Remove(manipulator))
+            {
+                manipulator.Detach();
+            }
         }
 
         /// <summary>Detaches every manipulator: what they drew and their handles go.</summary>

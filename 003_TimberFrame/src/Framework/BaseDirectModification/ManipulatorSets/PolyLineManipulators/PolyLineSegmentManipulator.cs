@@ -19,6 +19,7 @@ public class PolyLineSegmentManipulator : Manipulator
 {
     private readonly List<Vector3> _polygonPoints;
     private Plane3? _tolerationPlane;
+    private DimensionManipulatorBase? _dimensionManipulator;
     public Action<List<Vector3>>? OnChangeCompleted;
 
     public PolyLineSegmentManipulator(List<Vector3> polygonPoints)
@@ -177,6 +178,7 @@ public class PolyLineSegmentManipulator : Manipulator
 
             // A new dimension manipulator is made on every highlight change, on both highlight and
             // unhighlight.
+            _dimensionManipulator?.Dispose();
             var dimensionHandleFactory = ManipulatorFactory.CreateLinearDimensionManipulator(ManipulatorManager, null,
                 segmentHandle.StartPoint, segmentHandle.EndPoint,
                 directionUp);
@@ -192,6 +194,7 @@ public class PolyLineSegmentManipulator : Manipulator
             dimensionHandleFactory.MaxOffsetThreshold = 5;
             dimensionHandleFactory.MaxOffset = 100;
             dimensionHandleFactory.InputDirection = DimensionInputDirection.DirectLengthAndDirection;
+            _dimensionManipulator = dimensionHandleFactory;
         }
     }
 
