@@ -32,10 +32,9 @@ namespace TimberFrame.Framework.BaseDirectModification.Pickers
         {
             // An interrupted pick ends without raising the event, so subscribers never receive a
             // partial selection.
-            if (args.Interrupted) return;
             // The event gets the live list, not a copy; later picks on this instance would change
             // what a subscriber holds.
-            OnPickPointsCompletedEvent?.Invoke(_pickedParts);
+            if (!args.Interrupted) OnPickPointsCompletedEvent?.Invoke(_pickedParts);
             Picker.StopPicking();
             Graphics.Clear();
         }
