@@ -102,9 +102,12 @@ namespace TimberFrame.Framework.BaseExtensions
 	        var seg = new Segment3(beam.StartPoint.ToVector3(), beam.EndPoint.ToVector3());
 	        UnitVector3 beamCenterLine = seg.Direction;
             var frontFaces = beam.GetFrontFaces();
-            // Returns null if no front face qualifies; the match uses exact equality with the
-            // start-to-end direction.
-            var startFace = frontFaces.FirstOrDefault(f => !f.Normal.Equals(beamCenterLine));
+            // Returns null if no front face qualifies; the front face whose plane lies nearest
+            // the start point is taken.
+            var startPoint = seg.NegativeEnd;
+            var startFace = frontFaces
+                .OrderBy(f => System.Math.Abs(f.Plane.DistanceTo(startPoint)))
+                .FirstOrDefault();
             return startFace;
         }
 
