@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Common.Geometry;
 using TimberFrame.Framework.BaseExtensions;
+using TimberFrame.Framework.BaseLogics.Splitters;
 using Xunit;
 
 namespace TimberFrame.Tests.Framework
@@ -32,6 +33,17 @@ namespace TimberFrame.Tests.Framework
 
             Assert.All(moved, p => Assert.Equal(50, p.Y));
             Assert.Equal(new[] { Wall[2], Wall[3], Wall[0], Wall[1] }, reordered);
+        }
+
+        [Fact]
+        public void SplitByTargetLengthsEndsTheRestAtTheSegmentEnd()
+        {
+            var segment = new Segment3(new Vector3(0, 0, 0), new Vector3(1000, 0, 0));
+
+            var pieces = new SplitByTargetLength(null, segment, 10, new List<double> { 300, 400 }).GetSegments().ToList();
+
+            Assert.Equal(new[] { 0.0, 310, 720 }, pieces.Select(p => p.NegativeEnd.X));
+            Assert.Equal(1000, pieces.Last().PositiveEnd.X, 3);
         }
     }
 }

@@ -54,10 +54,9 @@ namespace TimberFrame.Framework.BaseLogics.Splitters
                 {
                     var ret = new List<Segment3>();
                     var sum = _lengths.Sum();
-                    // The rest leaves out the gaps between the given pieces. Lengths 300 and 400
-                    // with gap 10 on 1000 give rest 300, while the space left after the second gap
-                    // is 280.
-                    var rest = lengte - sum - 0;
+                    // The rest takes off one gap after each given piece. Lengths 300 and 400
+                    // with gap 10 on 1000 give rest 280, the space left after the second gap.
+                    var rest = lengte - sum - _lengths.Count * base.Gap;
                     // This only warns. The pieces are still built and may reach past the segment
                     // end.
                     if (rest < 0.01)
