@@ -72,6 +72,25 @@ namespace TimberFrame.Tests.Panel
         }
 
         [Fact]
+        public void AnAttributeFileChosenForAnAnchorLineGivesItsAnchorTheFilesProperties()
+        {
+            var panel = new OpenPanel();
+            var anchors = panel.Anchors();
+            anchors.AddAnchorLineBottom();
+            var folder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(new Model().GetInfo().ModelPath, "attributes")).FullName;
+            System.IO.File.WriteAllLines(System.IO.Path.Combine(folder, "anker.ips"), new[] { "name ANKER-M12", "profile \"M12*150\"", "material 8.8" });
+            var changed = new List<string>();
+            anchors.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            anchors.SelectedAttributeFile = "anker";
+            anchors.SelectionChanged();
+
+            var anchor = anchors.SelectedAnchorLine.DefaultAnchorQ;
+            Assert.Equal(("ANKER-M12", "M12*150", "8.8"), (anchor.Name, anchor.Profile, anchor.Material));
+            Assert.Contains("SelectedAnchorLine", changed);
+        }
+
+        [Fact]
         public void APickedFrameBeamIsShownWithItsHandlesAndThreePicksCutIt()
         {
             var panel = new OpenPanel();

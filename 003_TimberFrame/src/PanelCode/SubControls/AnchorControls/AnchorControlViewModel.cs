@@ -130,15 +130,15 @@ namespace TimberFrame.PanelCode.SubControls.AnchorControls
                     _selectedItemsAnchorLines = new Dictionary<Guid, AnchorLine>();
                     Input = input;
 
+                    // Later steps call Any, Add and Last on this list, so a stored null is
+                    // swapped for an empty list before anything reads it.
+                    if (input.ViewModel.General.AnchorLines == null) //we should always work with a in list
+                    {
+                        input.ViewModel.General.AnchorLines = new List<AnchorLine>();
+                    }
+
                     if (input.SessionData != null)
                     {
-                        // Later steps call Any, Add and Last on this list, so a stored null is
-                        // swapped for an empty list before anything reads it.
-                        if (input.ViewModel.General.AnchorLines == null) //we should always work with a in list
-                        {
-                            input.ViewModel.General.AnchorLines = new List<AnchorLine>();
-                        }
-
                         if (input.ViewModel.General.AnchorLines.Any())
                         {
                             // The lookup below runs only when the session holds a guid for a line
@@ -234,7 +234,10 @@ namespace TimberFrame.PanelCode.SubControls.AnchorControls
                     }
 
                     SelectedAnchorLine.DefaultAnchorQ.PartPrefix = GetValueFromDictionary(allProperties, "part_number_prefix");
-                    SelectedAnchorLine.DefaultAnchorQ.PartNumber = Convert.ToInt32(GetValueFromDictionary(allProperties, "part_number_start_no"));
+                    if (int.TryParse(GetValueFromDictionary(allProperties, "part_number_start_no"), out int partNumber))
+                    {
+                        SelectedAnchorLine.DefaultAnchorQ.PartNumber = partNumber;
+                    }
 
 #pragma warning disable CS0618 // Type or member is obsolete
                     // DefaultAnchorQ is changed in place and the selected reference stays the
@@ -298,9 +301,8 @@ namespace TimberFrame.PanelCode.SubControls.AnchorControls
                     {
                         if (!replace.ContainsKey(value[0]))
                         {
-                            // Every non-alphanumeric character is stripped, so a quoted "S235"
-                            // becomes S235 and 1.5 becomes 15.
-                            replace.Add(value[0], Regex.Replace(value[1], "[^0-9a-zA-Z]+", ""));
+                            // Surrounding quotes are trimmed, so a quoted "S235" becomes S235.
+                            replace.Add(value[0], value[1].Trim('"'));
                         }
                     }
                 }
