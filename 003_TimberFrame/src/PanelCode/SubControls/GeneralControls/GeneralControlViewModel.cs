@@ -313,7 +313,7 @@ namespace TimberFrame.PanelCode.SubControls.GeneralControls
                 var picker = new TwoPointPicker(Input.EventArgs, Input);
                 picker.OnPickPointsCompletedEvent += pickedPoints =>
                 {
-                    var globalPoints = _input.GlobalPolygonPoints;
+                    var globalPoints = _input.GlobalPoints;
                     if (_input.GlobalPolygonPoints != null && _input.GlobalPolygonPoints.Any())
                     {
                         globalPoints = _input.GlobalPolygonPoints;
