@@ -12,12 +12,17 @@ namespace TimberFrame.PanelCode.SubWindows.UdaWindows.Models
 
         /// <summary>
         /// Equal when both names are non-empty and match ignoring case; Type and Value play no
-        /// part. An attribute with an empty name equals nothing, not even itself.
+        /// part. An attribute with an empty name equals only itself.
         /// </summary>
         public override bool Equals(object obj)
         {
             try
             {
+                if (ReferenceEquals(this, obj))
+                {
+                    return true;
+                }
+
                 var attribute = obj as UserDefinedAttribute;
                 if (attribute != null)
                 {
