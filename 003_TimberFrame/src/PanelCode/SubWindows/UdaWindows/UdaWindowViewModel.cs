@@ -1,5 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Fusion;
@@ -165,7 +167,14 @@ namespace TimberFrame.PanelCode.SubWindows.UdaWindows
                     if (keyEventArgs.Key == Key.Delete)
                     {
                         var dataGrid = keyEventArgs.Source as DataGrid;
-                        if (dataGrid != null)
+                        // While a cell is being edited, Delete acts on its text and no row is removed.
+                        var editedElement = keyEventArgs.OriginalSource as DependencyObject;
+                        while (editedElement is Visual && !(editedElement is DataGridCell))
+                        {
+                            editedElement = VisualTreeHelper.GetParent(editedElement);
+                        }
+                        var editedCell = editedElement as DataGridCell;
+                        if (dataGrid != null && (editedCell == null || !editedCell.IsEditing))
                         {
                             var selectedItems = dataGrid.SelectedItems;
                             foreach (var selectedItem in selectedItems)
