@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Tekla.BIM.DirectManipulation.Services.Interaction;
+using Tekla.BIM.DirectManipulation.Services.Manipulators;
 using Tekla.Common.Geometry;
 using Tekla.Structures.Model;
 using TimberFrame.PluginCode.DirectModification.Manipulators.PlateManipulators;
@@ -81,6 +82,22 @@ namespace TimberFrame.Tests.DirectModification
             var stored = wall.Stored.General.RandomParts.Single();
             Assert.Equal((new Vector3(1000, 0, 1500), new Vector3(2000, 0, 1500)), (stored.NegativeEnd, stored.PositiveEnd));
             Assert.Contains(wall.Beams("RANDOM"), b => Math.Abs(b.StartPoint.Z - b.EndPoint.Z) < 1 && b.StartPoint.Z > 1400);
+        }
+
+        [Fact]
+        public void ALengthTypedAfterARandomPartWasDraggedResizesItWhereItLiesNow()
+        {
+            var wall = new SelectedWall(RandomPart());
+            wall.Attach(new RandomPartManipulator(wall.Setup, wall.Setup.ViewModel.General.RandomParts.Single()));
+            var segment = wall.Handles<SegmentHandle>().Single();
+
+            segment.Highlight();
+            segment.Drag(new Vector3(0, 0, 500));
+            segment.Highlight();
+            wall.Manipulators<LinearDimensionManipulator>().Single().ChangeMeasure(1500);
+
+            var stored = wall.Stored.General.RandomParts.Single();
+            Assert.Equal((new Vector3(1000, 0, 1500), new Vector3(2500, 0, 1500)), (stored.NegativeEnd, stored.PositiveEnd));
         }
 
         [Fact]

@@ -25,6 +25,8 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.RandomManipulat
 
         private readonly RandomBeamQ _part;
 
+        private LinearDimensionManipulator _dimensions;
+
         public RandomPartManipulator(ViewModelSetup input, RandomBeamQ part)
         {
             _input = input;
@@ -220,7 +222,7 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.RandomManipulat
 
         /// <summary>
         /// Each highlight change builds a linear dimension along the segment so the beam length can
-        /// be typed in.
+        /// be typed in; the one built before is disposed.
         /// </summary>
         private void OnHighlightChanged(IHandle sender, HandleStateEventArgs<bool> eventargs)
         {
@@ -238,8 +240,10 @@ namespace TimberFrame.PluginCode.DirectModification.Manipulators.RandomManipulat
                         dimensionalDirection = UnitVector3.UnitY;
                     }
 
+                    _dimensions?.Dispose();
                     var dimensions = ManipulatorFactory.CreateLinearDimensionManipulator(ManipulatorManager, null,
                         segmentHandle.StartPoint, segmentHandle.EndPoint, dimensionalDirection);
+                    _dimensions = dimensions;
 
                     // The segment as it was when the dimension was made is stored, so
                     // OnMeasureChanged can tell which end the new measure moved.
