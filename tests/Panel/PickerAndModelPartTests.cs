@@ -145,6 +145,19 @@ namespace TimberFrame.Tests.Panel
         }
 
         [Fact]
+        public void TwoCornersPickedForAWindowAddItWhereTheyWere()
+        {
+            var panel = Panel();
+
+            panel.Openings().AddWindowWithPicker();
+            panel.Wall.Connection.Picker.Pick(new Vector3(3000, 3000, 800));
+            panel.Wall.Connection.Picker.Pick(new Vector3(4200, 3000, 2000));
+
+            var opening = panel.Wall.Stored.General.Openings.Single();
+            Assert.Equal((1600.0, 1200.0, 1200.0, 2000.0), (opening.CenterPoint.X, opening.Width, opening.Height, opening.TopLevel));
+        }
+
+        [Fact]
         public void AnOutlineSegmentHighlightedAndTypedTakesTheTypedLength()
         {
             var panel = Panel();

@@ -63,11 +63,11 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
                 if (args.Interrupted) return;
 
                 // This branch is reached only with three or more points when the picker ends
-                // normally. The points are converted to local coordinates and passed on.
+                // normally. The points are passed on in world coordinates, as on the click path.
                 if (_pickedPoints.Count >= 3)
                 {
                     _pickedPoints.RemoveDuplicates(GeometryTolerance.Graphics);
-                    OnPickPointsCompletedEvent?.Invoke(_pickedPoints.Select(s => ExtendVector3List.Transform(_input.MatrixToLocal, s)).ToList());
+                    OnPickPointsCompletedEvent?.Invoke(_pickedPoints);
 
                     _picker.StopPicking();
                     _graphics.Clear();
