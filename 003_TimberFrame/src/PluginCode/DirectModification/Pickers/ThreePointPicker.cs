@@ -140,6 +140,7 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
 
                     _picker.StopPicking();
                     Graphics.Clear();
+                    return;
                 }
 
                 _pickedPoints.Add(projectedPoint);
