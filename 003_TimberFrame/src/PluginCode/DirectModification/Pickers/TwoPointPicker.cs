@@ -123,9 +123,6 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
                 {
                     Vector3 point1 = _pickedPoints.First();
 
-                    _pickedPoints.Add(point1);
-                    _pickedPoints.Add(projectedPoint);
-
                     List<Vector3> finalVector = new List<Vector3> { point1, projectedPoint };
 
                     OnPickPointsCompletedEvent?.Invoke(finalVector);
