@@ -25,7 +25,9 @@ namespace TimberFrame.Tests.Plugin
             var wall = General("{\"AnchorLines\": [" +
                 $"{{\"NegativeEnd\": {Vector(0, 0)}, \"PositiveEnd\": {Vector(6000, 0)}, \"StartOffset\": 300, \"EndOffset\": 300, \"Number\": 5}}, " +
                 $"{{\"NegativeEnd\": {Vector(0, 2700)}, \"PositiveEnd\": {Vector(6000, 2700)}, \"AnchorSpacingType\": 2, \"TargetSpacing\": 1000, \"UdaComment\": \"top\"}}, " +
-                $"{{\"NegativeEnd\": {Vector(500, 1000)}, \"PositiveEnd\": {Vector(2500, 1000)}, \"AnchorPlacing\": 4, \"AnchorSpacingType\": 1, \"ExactDistances\": [500, 700]}}]}}");
+                $"{{\"NegativeEnd\": {Vector(500, 1000)}, \"PositiveEnd\": {Vector(2500, 1000)}, \"AnchorPlacing\": 4, \"AnchorSpacingType\": 1, \"ExactDistances\": [500, 700]}}, " +
+                $"{{\"NegativeEnd\": {Vector(500, 1500)}, \"PositiveEnd\": {Vector(1501, 1500)}, \"AnchorPlacing\": 4, \"Number\": 4}}, " +
+                $"{{\"NegativeEnd\": {Vector(500, 2000)}, \"PositiveEnd\": {Vector(1500, 2000)}, \"AnchorPlacing\": 4, \"AnchorSpacingType\": 2, \"TargetSpacing\": 0}}]}}");
 
             var anchors = wall.Objects.OfType<Brep>().Where(b => b.Name == "ANKER").ToList();
             List<double> Row(double z) => anchors.Select(Start).Where(p => Math.Abs(p.Z - z) < 1).Select(p => Math.Round(p.X)).OrderBy(x => x).ToList();
@@ -35,6 +37,10 @@ namespace TimberFrame.Tests.Plugin
             Assert.All(anchors.Where(a => Math.Abs(Start(a).Z - 2700) < 1), a => Assert.Equal("top", a.GetUserAttributeProperty<string>("comment")));
             // Free: where it was drawn, at the exact distances.
             Assert.Equal(new[] { 500.0, 1000, 1700 }, Row(1000));
+            // By number where a rounded step would overshoot the end: all four, the last on the end.
+            Assert.Equal(new[] { 500.0, 834, 1167, 1501 }, Row(1500));
+            // A zero target spacing places the end anchor only, instead of looping without end.
+            Assert.Equal(new[] { 1500.0 }, Row(2000));
         }
 
         [Fact]

@@ -190,7 +190,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.AnchorCreators
         }
 
         /// <summary>
-        /// Places Number anchors at a rounded step of length / (Number - 1), so the last one lands
+        /// Places Number anchors at a step of length / (Number - 1), so the last one lands
         /// on, or close to, the positive end. Unlike the other modes, it always uses zone six.
         /// </summary>
         void ByNumber(Segment3 segment, AnchorLine anchorLine)
@@ -198,7 +198,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.AnchorCreators
             try
             {
                 double fullLength = segment.Length().Round(0);
-                double targetSpacing = (fullLength / (anchorLine.Number - 1)).Round(0);
+                double targetSpacing = fullLength / (anchorLine.Number - 1);
                 Vector3 startPoint = segment.NegativeEnd;
 
                 for (int i = 0; i < anchorLine.Number; i++)
@@ -253,9 +253,13 @@ namespace TimberFrame.PluginCode.Plugin.Creators.AnchorCreators
                                                                       anchorLine.FixedEndPosition);
 
                 double fullLength = resizedSegment.Length().Round(0);
-                // A zero TargetSpacing makes the count infinite; a zero length makes the count 0
-                // and the step NaN, so only the end anchor is placed.
+                // A zero TargetSpacing would make the count infinite, so it is treated as 0; a zero
+                // length makes the count 0 and the step NaN, so only the end anchor is placed.
                 double number = Math.Ceiling(fullLength / anchorLine.TargetSpacing);
+                if (double.IsInfinity(number))
+                {
+                    number = 0;
+                }
                 double targetSpacing = (fullLength / number).Round(0);
                 Vector3 startPoint = resizedSegment.NegativeEnd;
 
