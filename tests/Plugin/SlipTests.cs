@@ -6,7 +6,7 @@ using static TimberFrame.Tests.Plugin.Wall;
 
 namespace TimberFrame.Tests.Plugin
 {
-    /// <summary>Split bottom edges and hidden studs beside openings.</summary>
+    /// <summary>Split bottom edges, and hidden and recessed studs beside openings.</summary>
     public class SlipTests
     {
         [Fact]
@@ -31,6 +31,19 @@ namespace TimberFrame.Tests.Plugin
             Assert.DoesNotContain(600.0, studs);
             Assert.Contains(1200.5, studs);
             Assert.Contains(1801.0, studs);
+        }
+
+        [Fact]
+        public void StudsAtTheEndsOfAWindowsHeaderAndSillAreRecessedIntoThem()
+        {
+            var wall = General("{\"ConnectionModel\": {\"Create\": true, \"CreateTop\": true}, " +
+                $"\"Openings\": [{{\"CenterPoint\": {Vector(3000, 1400)}, \"Width\": 1210, \"Height\": 1210, \"TopLevel\": 2100}}]}}");
+
+            var recesses = wall.Objects.OfType<BooleanPart>().ToList();
+            var header = wall.Beams("REGEL").Single(b => Line(b)[0].Z == 2186);
+            var sill = wall.Beams("RAVEELING").Single(b => Line(b)[0].Z == 804);
+            // The stud in the middle and the two at the member's ends.
+            Assert.All(new[] { header, sill }, m => Assert.Equal(3, recesses.Count(c => c.Father.Identifier.ID == m.Identifier.ID)));
         }
     }
 }

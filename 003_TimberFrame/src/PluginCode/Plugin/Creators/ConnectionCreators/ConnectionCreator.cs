@@ -243,7 +243,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.ConnectionCreators
                 // which lets stanchions just beyond the plate ends still find the face.
                 var offsets = new List<double>
                 {
-                    0, 100, 0, 100,
+                    0, -100, 0, -100,
                 };
                 var offsetPoints = new OffsetCreator(reordered, offsets, 0).GetPoints();
                 filteredFacesNew.Add(new Face3(offsetPoints));
@@ -305,7 +305,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.ConnectionCreators
                                     this._input.PickerInput.AxisX);
                                 var offsets = new List<double>
                                 {
-                                    0, 100, 0, 100,
+                                    0, -100, 0, -100,
                                 };
                                 var offsetPoints = new OffsetCreator(reordered, offsets, 0).GetPoints();
                                 filteredFacesNew.Add(new Face3(offsetPoints));
