@@ -264,11 +264,13 @@ public class DaySideCreator
             var segment3 = segment.ResizeFromBothSides(_daySide.TopQ.GetWidth(), _daySide.BottomQ.GetWidth());
 
             // For a door there is no bottom piece, so negative resizes lengthen the side back down
-            // by the widths that were not placed there. These checks read the window frame's own
-            // flags, not the possibly overridden ones.
+            // by the widths that were not placed there. The adjustment frame check reads the
+            // frame in use, which may be the opening's override, as the contour offsets above do;
+            // the DaySide check reads the window frame's flag, under which OpeningCreator runs
+            // this creator.
             if (_opening.WindowType == WindowType.Door)
             {
-                if (_opening.WindowFrame.AdjustmentFrame.Create)
+                if (_adjustmentFrame.Create)
                     segment3 = segment3.ResizeFromBothSides(0, -_adjustmentFrame.BottomQ.GetWidth());
 
                 if (_opening.WindowFrame.DaySide.Create)
@@ -314,7 +316,7 @@ public class DaySideCreator
 
             if (_opening.WindowType == WindowType.Door)
             {
-                if (_opening.WindowFrame.AdjustmentFrame.Create)
+                if (_adjustmentFrame.Create)
                     segment3 = segment3.ResizeFromBothSides(-_adjustmentFrame.BottomQ.GetWidth(), 0);
 
                 if (_opening.WindowFrame.DaySide.Create)
