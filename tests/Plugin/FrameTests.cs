@@ -52,6 +52,21 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
+        public void SlopedCornersOfSplitMembersAreFittedOnThePieceThatReachesThem()
+        {
+            var wall = new Wall("{\"basePoints\": [[0,0,0],[17600,0,0]], \"outline\": [[0,0,0],[17000,0,0],[17600,0,1000],[17600,0,2000],[17000,0,2700],[8000,0,2700]], " +
+                "\"settings\": {\"General\": {\"Frame\": {\"MaxLength\": 7700}}}}");
+
+            // The bottom, the top and the start slope are each split at MaxLength.
+            foreach (var (x, z) in new[] { (17000.0, 0.0), (17000, 2700), (0, 38) })
+            {
+                var fitting = Assert.Single(wall.Objects.OfType<Tekla.Structures.Model.Fitting>(), f => Math.Abs(f.Plane.Origin.X - x) < 0.1 && Math.Abs(f.Plane.Origin.Z - z) < 0.1);
+                var piece = Line(wall.Beams("REGEL").Single(b => b.Identifier.ID == fitting.Father.Identifier.ID));
+                Assert.InRange(x, piece.Min(p => p.X) - 10, piece.Max(p => p.X) + 10);
+            }
+        }
+
+        [Fact]
         public void PlatesLongerThanMaxLengthAreSplitThere()
         {
             var wall = new Wall(Wall.Rectangle(9000, 2700, "{\"General\": {\"Frame\": {\"MaxLength\": 7700}}}"));

@@ -199,6 +199,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
 
                 var length = _geometry.BottomSegment.Length();
                 Beam bottom = null;
+                Beam bottomSplit = null;
                 // For example, a 9000 bottom with MaxLength 7700 gives a 7700 main piece from
                 // NegativeEnd and a 1300 split piece up to PositiveEnd.
                 if (length > _frame.MaxLength)
@@ -212,6 +213,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                     // frame zone.
                     bottom = _frame.BottomQ.Insert(startSegment, Zone.MainPart);
                     var teklaEnd = _frame.BottomSplitPartQ.Insert(endSegment, _frame.Zone);
+                    bottomSplit = teklaEnd;
                     PartTracker.SetBottomSplitPart(teklaEnd);
                     PartTracker.AddBottomParts(bottom);
                     PartTracker.AddBottomParts(teklaEnd);
@@ -249,7 +251,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                 if (_geometry.EndSkewBottom.HasValue) //Skew End Bottom
                 {
                     var offCut = _geometry.EndSkewBottom.Value;
-                    FittingHelper.CreateFitting(bottom, _geometry.EndSkewBottom.Value.NegativeEnd, offCut.Direction, _input.PickerInput.AxisY);
+                    FittingHelper.CreateFitting(bottomSplit ?? bottom, _geometry.EndSkewBottom.Value.NegativeEnd, offCut.Direction, _input.PickerInput.AxisY);
                 }
                 else
                 {
@@ -267,15 +269,12 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                             // plane instead.
                             if(_geometry.FitStartSkewBecauseOfShortEnd == false)
                             {
-                                var allParts = PartTracker.GetBottomTracks();
-                                // A count of exactly 2 means the bottom was split, so the fitting
-                                // at PositiveEnd goes on the split piece, not on the main piece. A
-                                // second bottom member also adds to this list and changes the
-                                // count.
-                                if (allParts.Count == 2)
+                                // When the bottom was split, the fitting at PositiveEnd goes on
+                                // the split piece, not on the main piece.
+                                if (bottomSplit != null)
                                 {
                                     var offCut = _geometry.EndSkew.Value;
-                                    FittingHelper.CreateFitting(allParts.Last(), _geometry.BottomSegment.PositiveEnd, offCut.Direction, _input.PickerInput.AxisY);
+                                    FittingHelper.CreateFitting(bottomSplit, _geometry.BottomSegment.PositiveEnd, offCut.Direction, _input.PickerInput.AxisY);
                                 }
                                 else
                                 {
@@ -651,6 +650,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                 }
 
                 Beam top;
+                Beam topEnd = null;
                 var length = _geometry.TopSegment.Length();
                 if (length > _frame.MaxLength)
                 {
@@ -663,6 +663,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
 
                     top = _frame.TopQ.Insert(startSegment.Flip(), _frame.Zone);
                     var teklaEnd = _frame.TopSplitPartQ.Insert(endSegment.Flip(), _frame.Zone);
+                    topEnd = teklaEnd;
                     PartTracker.AddTopParts(top);
                     PartTracker.AddTopParts(teklaEnd);
                     CreateOperation(_frame.TopQ, top);
@@ -694,20 +695,20 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                 {
                     if (_geometry.EndSkew.HasValue)
                     {
-                        FittingHelper.CreateFitting(top, _geometry.EndSkew.Value.PositiveEnd, _geometry.EndSkew.Value.Direction, _input.PickerInput.AxisY);
+                        FittingHelper.CreateFitting(topEnd ?? top, _geometry.EndSkew.Value.PositiveEnd, _geometry.EndSkew.Value.Direction, _input.PickerInput.AxisY);
                     }
                 }
                 else
                 {
                     if (_geometry.EndSkewBottom.HasValue)
                     {
-                        FittingHelper.CreateFitting(top, _geometry.EndSkewBottom.Value.PositiveEnd, _geometry.EndSkewBottom.Value.Direction, _input.PickerInput.AxisY);
+                        FittingHelper.CreateFitting(topEnd ?? top, _geometry.EndSkewBottom.Value.PositiveEnd, _geometry.EndSkewBottom.Value.Direction, _input.PickerInput.AxisY);
                     }
                     else
                     {
                         if (_geometry.EndSkew.HasValue)
                         {
-                            FittingHelper.CreateFitting(top, _geometry.EndSkew.Value.PositiveEnd, _geometry.EndSkew.Value.Direction, _input.PickerInput.AxisY);
+                            FittingHelper.CreateFitting(topEnd ?? top, _geometry.EndSkew.Value.PositiveEnd, _geometry.EndSkew.Value.Direction, _input.PickerInput.AxisY);
                         }
                     }
                 }
@@ -765,8 +766,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
 
         /// <summary>
         /// Places the start slope, split over MaxLength like the bottom. The first piece holds the
-        /// connection GUID and all fittings except the start-line fitting, which goes on the second
-        /// piece when there is one.
+        /// connection GUID and the fittings at its upper end. The fittings and cut plane at its
+        /// lower end go on the second piece when there is one.
         /// </summary>
         private void InsertStartSkew()
         {
@@ -840,14 +841,14 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                 {
                     if (_geometry.StartSkewBottom.HasValue)
                     {
-                        FittingHelper.CreateFitting(tekla1, _geometry.StartSkewBottom.Value.NegativeEnd, _geometry.StartSkewBottom.Value.Direction, _input.PickerInput.AxisY);
+                        FittingHelper.CreateFitting(tekla2 ?? tekla1, _geometry.StartSkewBottom.Value.NegativeEnd, _geometry.StartSkewBottom.Value.Direction, _input.PickerInput.AxisY);
                     }
                     else
                     {
                         if (_geometry.BottomSegment.Length() > _minLength && !_geometry.StartSkewBottom.HasValue)
                         {
                             var bottomSegment = _geometry.BottomSegment.Translate(_frame.BottomQ.GetWidth() * _input.PickerInput.AxisZ);
-                            FittingHelper.CreateFitting(tekla1, bottomSegment.NegativeEnd, bottomSegment.Direction, _input.PickerInput.AxisY);
+                            FittingHelper.CreateFitting(tekla2 ?? tekla1, bottomSegment.NegativeEnd, bottomSegment.Direction, _input.PickerInput.AxisY);
                         }
                     }
                 }
@@ -856,7 +857,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameCreators
                 // NegativeEnd.
                 if (_geometry.FitStartSkewBecauseOfShortEnd)
                 {
-                    FittingHelper.CreateCutPlane(tekla1, _geometry.BottomSegment.NegativeEnd, -_input.PickerInput.AxisZ, _input.PickerInput.AxisY);
+                    FittingHelper.CreateCutPlane(tekla2 ?? tekla1, _geometry.BottomSegment.NegativeEnd, -_input.PickerInput.AxisZ, _input.PickerInput.AxisY);
                 }
 
                 CreateOperation(_frame.StartSkewQ, tekla1);
