@@ -40,6 +40,16 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
+        public void FrameEdgeNotchIsCutForEdgeBeamsOfTheProfileWidth()
+        {
+            var wall = General("{\"Frame\": {\"FrameEdge\": {\"Create\": true, \"ProfileWidth\": 50}}}");
+
+            // 200 + 50 + 50 deep under the 2700 top: the edge beams fill 2400 to 2500.
+            var edges = wall.Beams("REGEL").Where(b => b.Profile.ProfileString == "50*100").ToList();
+            Assert.Equal(new[] { 2425.0, 2475 }, edges.Select(b => Line(b)[0].Z).OrderBy(z => z));
+        }
+
+        [Fact]
         public void HorizontalStudsAtThePlateJointsOfEachSide()
         {
             var wall = General("{\"Frame\": {\"OutsidePlates\": [{\"PlateHeight\": 1200}], \"InsidePlates\": [{\"PlateHeight\": 1500}]}}");

@@ -57,6 +57,19 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameEdgeCreators
                         // the notch lines up with the placed frame.
                         var translatedBeam = beamLine.Translate(_input.ViewModel.General.GetMoveValueFullFrame() * _input.PickerInput.AxisY);
 
+                        // Edge beams follow the edge width and profile width unless the user has
+                        // set their size.
+                        if (!_frameEdge.FrameEdgeTopBeamQ.IsManuallyChanged)
+                        {
+                            _frameEdge.FrameEdgeTopBeamQ.Height = _frameEdge.Width;
+                            _frameEdge.FrameEdgeTopBeamQ.Width = _frameEdge.ProfileWidth;
+                        }
+                        if (_frameEdge.FrameSecondEdgeTopBeamQ.Create && !_frameEdge.FrameSecondEdgeTopBeamQ.IsManuallyChanged)
+                        {
+                            _frameEdge.FrameSecondEdgeTopBeamQ.Height = _frameEdge.Width;
+                            _frameEdge.FrameSecondEdgeTopBeamQ.Width = _frameEdge.ProfileWidth;
+                        }
+
                         var height = _frameEdge.Height;
                         // Notch depth is the edge height plus the width of each edge beam that
                         // will sit in it. With defaults and the second beam on: 200 + 38 + 38 =
@@ -80,13 +93,6 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameEdgeCreators
                         // not be used after this call.
                         CutParts(teklaBeam);
 
-                        // Edge beams follow the edge width and profile width unless the user has
-                        // set their size.
-                        if (!_frameEdge.FrameEdgeTopBeamQ.IsManuallyChanged)
-                        {
-                            _frameEdge.FrameEdgeTopBeamQ.Height = _frameEdge.Width;
-                            _frameEdge.FrameEdgeTopBeamQ.Width = _frameEdge.ProfileWidth;
-                        }
                         // These end points are stored on the settings so they reflect the latest
                         // placed beam.
                         _frameEdge.FrameEdgeTopBeamQ.DummyNegativeEnd = translatedToTopBeam.NegativeEnd;
@@ -95,12 +101,6 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameEdgeCreators
 
                         if (_frameEdge.FrameSecondEdgeTopBeamQ.Create)
                         {
-                            if (!_frameEdge.FrameSecondEdgeTopBeamQ.IsManuallyChanged)
-                            {
-                                _frameEdge.FrameSecondEdgeTopBeamQ.Height = _frameEdge.Width;
-                                _frameEdge.FrameSecondEdgeTopBeamQ.Width = _frameEdge.ProfileWidth;
-                            }
-
                             var move = _frameEdge.FrameEdgeTopBeamQ.GetWidth();
                             // The second beam sits above the first, one first-beam width back up
                             // along Z.
