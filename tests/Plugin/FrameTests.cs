@@ -83,6 +83,17 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
+        public void WithAStudOnOneSideOfTheLengthMarkOnlyBothPlatesGetAShortJoiningPiece()
+        {
+            var wall = new Wall(Wall.Rectangle(8500, 2700,
+                "{\"General\": {\"Frame\": {\"MaxLength\": 7700, \"StanchionDivideOption\": 2, \"MiddleStanchionDistances\": [8000]}}}"));
+
+            var pieces = wall.Beams("REGEL").Where(b => Line(b).Min(p => p.X) < 7700 && Line(b).Max(p => p.X) > 7700).ToList();
+            Assert.Equal(new[] { 57.0, 2643 }, pieces.Select(b => Line(b)[0].Z).OrderBy(z => z));
+            Assert.All(pieces, b => Assert.Equal(250, Math.Abs(Line(b)[1].X - Line(b)[0].X), 1));
+        }
+
+        [Fact]
         public void StudsFollowThePlateJoints()
         {
             var wall = new Wall(Wall.Rectangle(6000, 2700, "{\"General\": {\"Frame\": {\"StanchionDivideOption\": 1, " +

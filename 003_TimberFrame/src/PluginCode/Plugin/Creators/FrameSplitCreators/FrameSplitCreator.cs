@@ -390,10 +390,15 @@ namespace TimberFrame.PluginCode.Plugin.Creators.FrameSplitCreators
                     int negIndex = distancesPlaneList.IndexOf(nearestNegative);
                     int posIndex = distancesPlaneList.IndexOf(nearestPositive);
 
-                    // There is no negative-index guard here as in the bottom pass: if either side
-                    // has no member, IndexOf returns -1 and the indexer throws. The catch below
-                    // then logs it, and no top piece is made.
-                    if (negIndex < intersections.Count && posIndex < intersections.Count)
+                    // When no member lies on one side, IndexOf returns -1 and, as in the bottom
+                    // pass, a fixed 250 piece is placed from the start point instead.
+                    if (negIndex < 0 || posIndex < 0)
+                    {
+                        smallSegmentStart = smallSegmentStart.ResizeFromOrigin(250);
+                        _frame.TopSplitQ.Insert(smallSegmentStart.Flip(), _frame.Zone);
+                        CreateFrameEdgeSplitPart(smallSegmentStart);
+                    }
+                    else if (negIndex < intersections.Count && posIndex < intersections.Count)
                     {
                         Vector3 intersectionNegative = intersections[negIndex];
                         Vector3 intersectionPositive = intersections[posIndex];
