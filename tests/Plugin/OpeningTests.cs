@@ -27,6 +27,42 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
+        public void EveryPieceOfABottomPlateSplitAtADoorIsConnectedToItsStuds()
+        {
+            var wall = new Wall(Wall.Rectangle(12000, 2700, "{\"General\": {\"ConnectionModel\": {\"Create\": true}, \"Openings\": [{\"CenterPoint\": " +
+                "{\"X\": 2000, \"Y\": 0, \"Z\": 1100}, \"Width\": 1000, \"Height\": 2200, \"TopLevel\": 2200, \"WindowType\": 1, \"SillType\": 1}]}}"));
+
+            var pieces = wall.Beams("REGEL").Where(b => Wall.Line(b).All(p => p.Z < 38)).ToList();
+            Assert.Equal(3, pieces.Count);
+            Assert.All(pieces, piece => Assert.Contains(wall.Objects.OfType<BooleanPart>(), c => c.Father.Identifier.ID == piece.Identifier.ID));
+        }
+
+        [Fact]
+        public void ContinuousStudsAboveTheHeaderLineUpWithTheStudsCutBelowIt()
+        {
+            var wall = new Wall(Wall.Rectangle(6000, 2700,
+                "{\"General\": {\"Openings\": [{\"CenterPoint\": {\"X\": 3000, \"Y\": 0, \"Z\": 1400}, \"Width\": 1210, \"Height\": 1210, \"TopLevel\": 2100, " +
+                "\"ContinuousOutsideProfilesLeft\": 3, \"ContinuousOutsideProfilesRight\": 3, \"NumberOfFullLeftProfiles\": 3, \"NumberOfFullRightProfiles\": 3}]}}"));
+
+            var lines = wall.Objects.OfType<Beam>().Where(b => !Horizontal(b)).Select(Wall.Line).ToList();
+            var cut = lines.Where(l => l.Max(p => p.Z) == 2129).ToList();
+            Assert.Equal(6, cut.Count);
+            Assert.All(cut, l => Assert.Equal(38, l.Min(p => p.Z)));
+            var above = lines.Where(l => l.Min(p => p.Z) == 2205).Select(l => l[0].X).ToList();
+            Assert.All(cut, l => Assert.Contains(l[0].X, above));
+        }
+
+        [Fact]
+        public void WithoutAHeaderTheStudsBesideTheOpeningStayUpright()
+        {
+            var wall = new Wall(Wall.Rectangle(6000, 2700,
+                "{\"General\": {\"Openings\": [{\"CenterPoint\": {\"X\": 3000, \"Y\": 0, \"Z\": 1400}, \"Width\": 1210, \"Height\": 1210, \"TopLevel\": 2100, " +
+                "\"ContinuousOutsideProfilesLeft\": 2, \"ContinuousOutsideProfilesRight\": 2, \"NumberOfFullLeftProfiles\": 3, \"NumberOfFullRightProfiles\": 3, \"TopQ\": {\"Create\": false}}]}}"));
+
+            Assert.All(wall.Objects.OfType<Beam>().Where(b => !Horizontal(b)), b => Assert.Equal(b.StartPoint.X, b.EndPoint.X, 1));
+        }
+
+        [Fact]
         public void DoorGetsAHeaderAndAFrameOpenAtTheBottom()
         {
             var wall = new Wall(Wall.Rectangle(6000, 2700,

@@ -289,6 +289,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.OpeningCreators
                             }
                         }
                         Beam secondBeam = bottomQ.Insert(secondSegment, _frame.Zone);
+                        PartTracker.AddBottomParts(firstBeam);
+                        PartTracker.AddBottomParts(secondBeam);
                     }
                     else
                     {
@@ -561,10 +563,10 @@ namespace TimberFrame.PluginCode.Plugin.Creators.OpeningCreators
 
                     for (var i = 0; i < opening.ContinuousOutsideProfilesRight; i++)
                     {
-                        // Offset grows with i and is added to the already shifted segment, so the
-                        // shifts accumulate: with width 38 the studs move by 0, 38 and then 114.
+                        // Offset grows with i and is applied to the unshifted segment, so with
+                        // width 38 the studs move by 0, 38 and then 76.
                         double offset = i * opening.TopRightQ.GetWidth();
-                        currentSegment = currentSegment.Translate(offset * _input.PickerInput.AxisX);
+                        currentSegment = topSegment.Translate(offset * _input.PickerInput.AxisX);
                         Beam continuousBeam = opening.TopRightQ.Insert(currentSegment, opening.Zone);
                         _geometry.InsertFitting(_input, continuousBeam, currentSegment.PositiveEnd); 
                     }
@@ -672,7 +674,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.OpeningCreators
                     for (var i = 0; i < opening.ContinuousOutsideProfilesLeft; i++)
                     {
                         double offset = i * opening.TopLeftQ.GetWidth();
-                        currentSegment = currentSegment.Translate(offset * -_input.PickerInput.AxisX);
+                        currentSegment = topSegment.Translate(offset * -_input.PickerInput.AxisX);
                         Beam continuousBeam = opening.TopLeftQ.Insert(currentSegment, opening.Zone);
                         _geometry.InsertFitting(_input, continuousBeam, currentSegment.PositiveEnd); 
                     }
@@ -732,14 +734,14 @@ namespace TimberFrame.PluginCode.Plugin.Creators.OpeningCreators
                 Segment3 lastSegment = rightSegment;
                 lastSegment = lastSegment.Translate(opening.RightQ.GetWidth() * _input.PickerInput.AxisX);
                 // Each further full stud is placed one stud width outward from the last and
-                // clipped to the wall polygon; studs with index below the continuous count end at
-                // the header line instead of the top.
+                // clipped to the wall polygon; when a header is made, studs with index below the
+                // continuous count end at the header line instead of the top.
                 for (var i = 1; i < opening.RightProfiles.Count; i++)
                 {
                     Segment3 currentSegment = lastSegment.FindIntersections(_geometry);
                     Segment3 currentSegment2 = currentSegment;
                     OpeningProfileQ q = opening.RightProfiles[i];
-                    if (i < opening.ContinuousOutsideProfilesRight)
+                    if (opening.TopQ.Create && i < opening.ContinuousOutsideProfilesRight)
                     {
                         Vector3 point = DistanceSegment3.ClosestPointTo(_shortTopSegment, currentSegment.PositiveEnd);
                         currentSegment2 = new Segment3(currentSegment.NegativeEnd, point);
@@ -820,7 +822,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.OpeningCreators
                     Segment3 currentSegment = lastSegment.FindIntersections(_geometry);
                     Segment3 currentSegment2 = currentSegment;
                     OpeningProfileQ q = opening.LeftProfiles[i];
-                    if (i < opening.ContinuousOutsideProfilesLeft)
+                    if (opening.TopQ.Create && i < opening.ContinuousOutsideProfilesLeft)
                     {
                         Vector3 point = DistanceSegment3.ClosestPointTo(_shortTopSegment, currentSegment.PositiveEnd);
                         currentSegment2 = new Segment3(currentSegment.NegativeEnd, point);
