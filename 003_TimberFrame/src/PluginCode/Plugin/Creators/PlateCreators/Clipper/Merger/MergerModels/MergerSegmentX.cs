@@ -24,7 +24,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Clipper.Merger.Me
         public Segment3 GetSegmentExtended(double start = 0, double end = 0)
         {
             var returnValue = new Segment3(NegativeEnd.Point, PositiveEnd.Point);
-            if (NegativeEnd.CornerType == MergeCornerType.Outside && PositiveEnd.CornerType == MergeCornerType.Inside)
+            if (NegativeEnd.CornerType == MergeCornerType.Inside && PositiveEnd.CornerType == MergeCornerType.Inside)
             {
                 return returnValue.ResizeFromBothSides(-start, -end);
             }
