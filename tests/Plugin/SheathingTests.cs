@@ -74,5 +74,15 @@ namespace TimberFrame.Tests.Plugin
             Assert.Equal(4, flags.Count);
             Assert.Contains(flags, p => p.Count == 8);
         }
+
+        [Fact]
+        public void AWindowDownToTheFloorHasAPlateAboveItAndTheOthersBesideIt()
+        {
+            var wall = new Wall(Wall.Rectangle(6000, 2700, "{\"General\": {\"Openings\": [{\"CenterPoint\": {\"X\": 3000, \"Y\": 0, \"Z\": 1000}, \"Width\": 1000, \"Height\": 2000, \"TopLevel\": 2029}]}}"));
+
+            var pieces = wall.Objects.OfType<ContourPlate>().Where(p => p.Material.MaterialString == "DURELIS_P5").Select(Contour).ToList();
+            Assert.Equal(7, pieces.Count);
+            Assert.Contains(pieces, p => p.Min(q => q.X) == 2472 && p.Max(q => q.X) == 3528 && p.Min(q => q.Z) == 2058 && p.Max(q => q.Z) == 2700);
+        }
     }
 }

@@ -197,18 +197,25 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Clipper.Merger
             foreach (var polygon in _insidePolygons)
             {
                 var insideSegments = polygon.ToLinkedSegmentList();
+                var isTouching = false;
                 foreach (var insideSegment in insideSegments)
                 {
                     var closestSegments = outsideSegments.Select(s => s.DistanceTo(insideSegment.Origin)).ToList();
-                    // The distance is rounded to whole units before the test, so any start under
-                    // 0.5 from the outline counts as touching.
+                    // The distance is rounded to whole units before the test, so any edge whose
+                    // midpoint lies under 0.5 from the outline counts as touching.
                     if (closestSegments.Any(s => s.Round(0) < 0.01))
                     {
-                        _touchingPolygons.Add(polygon);
+                        isTouching = true;
                         break;
                     }
+                }
+                if (isTouching)
+                {
+                    _touchingPolygons.Add(polygon);
+                }
+                else
+                {
                     _noneTouchingPolygons.Add(polygon);
-                    break;
                 }
             }
         }
