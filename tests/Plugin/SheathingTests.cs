@@ -58,6 +58,16 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
+        public void OutsidePlatesCoverTheEdgeMembersInFrontAtTheBottomAndTop()
+        {
+            var wall = General("{\"Frame\": {\"BottomEdgeQ\": {\"Create\": true, \"EdgeQLocation\": 0}, \"TopEdgeQ\": {\"Create\": true, \"EdgeQLocation\": 0}}}");
+
+            var plates = wall.Objects.OfType<ContourPlate>().Where(p => p.Material.MaterialString == "RWH").Select(Contour).ToList();
+            Assert.NotEmpty(plates);
+            Assert.All(plates, p => Assert.Equal((-38.0, 2738.0), (p.Min(q => q.Z), p.Max(q => q.Z))));
+        }
+
+        [Fact]
         public void InsideSheathingIsSplitAtStudLinesAndAroundTheWindow()
         {
             var byOpening = new Wall(Wall.Rectangle(6000, 2700, $"{{\"General\": {{{Window}}}}}"));

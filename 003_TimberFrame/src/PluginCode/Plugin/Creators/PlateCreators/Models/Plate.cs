@@ -127,9 +127,9 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateCreators.Models
                         edgeQWidth = 0;
                     }
 
-                    // The top edge always adds 0, whatever edgeQWidth works out to.
-                    tempOffsets.Add(0);
-                    insideOffsets.Add(0);
+                    // The top edge adds its edge member width, like the other edges.
+                    tempOffsets.Add(edgeQWidth);
+                    insideOffsets.Add(-edgeQWidth);
                 }
 
                 if (input.ViewModel.General.PolygonGeometry.EndSkew != null)
