@@ -26,10 +26,23 @@ namespace TimberFrame.Tests.Plugin
 
             var battens = wall.Beams("PANLAT");
             Assert.All(battens, b => Assert.Equal(Line(b)[0].X, Line(b)[1].X, 3));
+            Assert.All(battens, b => Assert.True(Line(b).Max(p => p.Z) <= 2700));
             Assert.Contains(battens, b => Math.Abs(Line(b)[0].X - 600) < 1);
             // Beside the window and cut short above and below it.
             Assert.Contains(battens, b => Math.Abs(Line(b)[0].X - 2350.5) < 1);
             Assert.Equal(2, battens.Count(b => Math.Abs(Line(b)[0].X - 2967.5) < 1));
+        }
+
+        [Fact]
+        public void VerticalBattensWithRestOrToATargetLeaveNoWiderGapOnAShortWall()
+        {
+            foreach (var profile in new[] { "{\"DistanceOption\": 2}", "{\"DistanceOption\": 3, \"StartOffset\": 600}" })
+            {
+                var wall = new Wall(Wall.Rectangle(3000, 2700, $"{{\"General\": {{\"Frame\": {{\"OutsidePlates\": [{{\"ObjectPlateType\": 1, \"OutsideProfile\": {profile}}}]}}}}}}"));
+
+                var xs = wall.Beams("PANLAT").Select(b => Line(b)[0].X).OrderBy(x => x).ToList();
+                Assert.All(xs.Zip(xs.Skip(1), (a, b) => b - a), gap => Assert.True(gap <= 600));
+            }
         }
 
         [Fact]

@@ -443,14 +443,14 @@ public class OutsideVerticalProfileCreator : OutsideProfileCreator
             var segment2 = new Segment3(point2, otherDirection,50000);
             var distance = segment1.DistanceTo(segment2.Origin);
             var segments = new List<Segment3>() {segment1};
-            var currentDistance = _plate.OutsideProfile.StartOffset;
+            double currentDistance = 0;
             // The gap count is rounded up, and the gap is rounded to whole units. For example, a
             // distance of 2500 with a target of 600 gives 5 gaps of 500. If the distance is 0,
             // times becomes 0 and the division that follows is not finite.
             var times = Convert.ToInt32(Math.Ceiling(distance / _plate.OutsideProfile.TargetDistance));
             var target = Math.Round(distance / times, 0);
-            // currentDistance starts at StartOffset rather than 0, so the intermediate battens
-            // stop early by that much. The end line segment2 is always added afterwards.
+            // currentDistance is measured from segment1, which already includes StartOffset. The
+            // end line segment2 is always added afterwards.
             while (currentDistance + target< distance)
             {
                 segment1 = segment1.Translate(target * moveDirection);
@@ -493,10 +493,9 @@ public class OutsideVerticalProfileCreator : OutsideProfileCreator
             var segment2 = new Segment3(point2, otherDirection,50000);
             var distance = segment1.DistanceTo(segment2.Origin);
             var segments = new List<Segment3>() {segment1};
-            // The counter starts at the first distance, and the loop adds that distance again. A
-            // step is skipped once the running sum would pass the span. First throws when
-            // Distances is empty.
-            var currentDistance = _plate.OutsideProfile.Distances.First();
+            // The counter starts at 0, and the loop adds each distance in turn. It stops at the
+            // first step that would pass the span.
+            double currentDistance = 0;
             foreach (var i in _plate.OutsideProfile.Distances)
             {
                 if(currentDistance+i>distance)
@@ -596,7 +595,7 @@ public class OutsideVerticalProfileCreator : OutsideProfileCreator
     /// <summary>
     /// Projects each line onto the face and splits it where it crosses face edges and opening
     /// edges. The pieces that lie on the face become battens. Lines with no crossings get end or
-    /// stanchion handling, chosen by their index after sorting by X.
+    /// stanchion handling, chosen by their index after sorting along _moveDirection.
     /// </summary>
     private void CreateProfiles(Face3 restrictedFace, List<Segment3> profileSegments, List<Segment3> allSegments)
     {
@@ -621,9 +620,9 @@ public class OutsideVerticalProfileCreator : OutsideProfileCreator
             var restrictedSegments = profileSegments
                 .Select(s => s.GetProjectedSegment(restrictedFace).ResizeFromBothSides(-1000, -1000))
                 .ToList();
-            // Sorting is by world X, not along _moveDirection. Index 0 and the last index are
+            // Sorting is along _moveDirection. Index 0 and the last index are
             // treated as the outer battens.
-            restrictedSegments = restrictedSegments.OrderBy(s => s.NegativeEnd.X).ToList();
+            restrictedSegments = restrictedSegments.OrderBy(s => _moveDirection.Dot(s.NegativeEnd)).ToList();
             var intendedSegmentIndexes = new List<int>();
             for (int i = 0; i < restrictedSegments.Count; i++)
             {
@@ -678,11 +677,11 @@ public class OutsideVerticalProfileCreator : OutsideProfileCreator
                             var newSegment = segment3;
                             var parallelSegment = allSegments.Aggregate((s1, s2) =>
                                 s1.DistanceTo(segment3.PositiveEnd) < s2.DistanceTo(segment3.PositiveEnd) ? s1 : s2);
-                            // If the nearest edge at the top is sloped, the top end is shortened
+                            // If the nearest edge at the top is sloped, the top end is lengthened
                             // by 50 and then cut by CreateFitting.
-                            if (!parallelSegment.Direction.Equivalent(_input.PickerInput.AxisX,
+                            if (!parallelSegment.Direction.ParallelTo(_input.PickerInput.AxisX,
                                     GeometryTolerance.Graphics) &&
-                                !parallelSegment.Direction.Equivalent(_input.PickerInput.AxisZ,
+                                !parallelSegment.Direction.ParallelTo(_input.PickerInput.AxisZ,
                                     GeometryTolerance.Graphics))
                             {
                                 newSegment = segment3.ResizeFromBothSides(0, -50);
