@@ -272,6 +272,10 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PolygonGeometyCreators
                 _input.ViewModel.General.PolygonGeometry.StartSkew = null;
                 _input.ViewModel.General.PolygonGeometry.EndSkewBottom = null;
                 _input.ViewModel.General.PolygonGeometry.StartSkewBottom = null;
+                _input.ViewModel.General.PolygonGeometry.InsideEndSkew = null;
+                _input.ViewModel.General.PolygonGeometry.InsideStartSkew = null;
+                _input.ViewModel.General.PolygonGeometry.InsideEndSkewBottom = null;
+                _input.ViewModel.General.PolygonGeometry.InsideStartSkewBottom = null;
             }
             catch (Exception ex)
             {
