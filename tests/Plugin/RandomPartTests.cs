@@ -39,7 +39,9 @@ namespace TimberFrame.Tests.Plugin
         public void ACopyOfALooseBeamKeepsTheCutsPlaneAndTheAttributes()
         {
             var wall = General("{\"RandomParts\": [{" +
-                $"\"NegativeEnd\": {Vector(1000, 500)}, \"PositiveEnd\": {Vector(2000, 500)}, \"VerticalCopyDirection\": 3, \"VerticalDistances\": [800], {Uda}, " +
+                $"\"NegativeEnd\": {Vector(1000, 500)}, \"PositiveEnd\": {Vector(2000, 500)}, \"VerticalCopyDirection\": 3, \"VerticalDistances\": [800], " +
+                // A double with a thousands separator before the comment must not stop the comment being written.
+                "\"UserDefinedAttributes\": [{\"Name\": \"LENGTH\", \"Type\": 2, \"Value\": \"1,234.5\"}, {\"Name\": \"COMMENT\", \"Type\": 0, \"Value\": \"loose\"}], " +
                 $"\"CutOperations\": [{{\"StartPoint\": {Vector(1500, 0)}, \"EndPoint\": {Vector(1500, 2700)}, \"ThirdPoint\": {{\"X\": 1500, \"Y\": 100, \"Z\": 2700}}, \"CutType\": 2}}]}}]}}");
 
             var cuts = wall.Objects.OfType<CutPlane>().ToList();

@@ -104,9 +104,9 @@ public class UdaRandomCreator
                 {
                     // The TryParse only acts as a check in the current culture; the stored value
                     // is parsed again with the invariant culture after commas become points.
-                    if (double.TryParse(att.Value, out var doubleVal))
+                    if (double.TryParse(att.Value, out var doubleVal)
+                        && double.TryParse(att.Value.Replace(',', '.'), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var dv))
                     {
-                        var dv = double.Parse(att.Value.Replace(',', '.'), CultureInfo.InvariantCulture);
                         
                         // Values below 0.01 in size count as zero and are written as int.MinValue
                         // cast to double, the same as for integers.
