@@ -434,8 +434,9 @@ namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
                     ComboBoxFileList.Text = fileName;
                     ComboBoxFileList.Focus();
                     // InitializeFileList rebuilds the list once more and may switch the text to
-                    // "standard" if that entry exists.
+                    // "standard" if that entry exists, so the saved name is set again afterwards.
                     InitializeFileList();
+                    ComboBoxFileList.Text = fileName;
                 }
                 catch (Exception e)
                 {
@@ -475,12 +476,14 @@ namespace TimberFrame.Framework.BaseFramework.Controls.PanelControls
                     catch (Exception e)
                     {
                         ExtendIHost.LogError(this, "Error in SaveValues.", e);
+                        throw;
                     }
                 }
             }
             catch (Exception e)
             {
                 System.Windows.Forms.MessageBox.Show($@"Error in {nameof(SaveValues)}. Message: {e}");
+                throw;
             }
         }
 
