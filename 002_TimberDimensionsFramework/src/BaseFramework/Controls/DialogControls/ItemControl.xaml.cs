@@ -200,14 +200,18 @@ namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
         {
             try
             {
-                // Create and configure the worker
-                _backgroundWorker.DoWork += (_, _) =>
+                // Create and configure the worker; the handlers are removed when the load
+                // completes, so a later click does not run them again.
+                DoWorkEventHandler doWork = (_, _) =>
                 {
                     StaticCatalogs.LoadShapes();
                 };
 
-                _backgroundWorker.RunWorkerCompleted += (_, _) =>
+                RunWorkerCompletedEventHandler completed = null;
+                completed = (_, _) =>
                 {
+                    _backgroundWorker.DoWork -= doWork;
+                    _backgroundWorker.RunWorkerCompleted -= completed;
                     if (_loadingForm is null)
                     {
                         return;
@@ -216,6 +220,8 @@ namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
                     _loadingForm.AllowClosing = true; // Ensure the form is allowed to close
                     _loadingForm.Close();
                 };
+                _backgroundWorker.DoWork += doWork;
+                _backgroundWorker.RunWorkerCompleted += completed;
 
                 // Start the work
                 _backgroundWorker.RunWorkerAsync();

@@ -200,19 +200,24 @@ namespace TimberFrame.Framework.BaseFramework.Controls.DialogControls
         /// </summary>
         private void OnProfileButtonClicked(object sender, RoutedEventArgs e)
         {
-            // Handlers are added on every click and never removed, so each later click runs every
-            // earlier load and close handler again.
-            _backgroundWorker.DoWork += delegate
+            // Handlers are added on every click and removed when the load completes, so each load
+            // runs once and each completion closes the form once.
+            DoWorkEventHandler doWork = delegate
             {
                StaticCatalogs.LoadProfiles();
             };
-            _backgroundWorker.RunWorkerCompleted += delegate
+            RunWorkerCompletedEventHandler completed = null;
+            completed = delegate
             {
+                _backgroundWorker.DoWork -= doWork;
+                _backgroundWorker.RunWorkerCompleted -= completed;
                 if (_loadingForm == null)
                     return;
                 _loadingForm.AllowClosing = true;
                 _loadingForm.Close();
             };
+            _backgroundWorker.DoWork += doWork;
+            _backgroundWorker.RunWorkerCompleted += completed;
             // RunWorkerAsync throws InvalidOperationException if the worker is still busy from an
             // earlier click.
             _backgroundWorker.RunWorkerAsync();
