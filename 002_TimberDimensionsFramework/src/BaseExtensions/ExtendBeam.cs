@@ -114,9 +114,9 @@ namespace TimberDimensions.Framework.BaseExtensions
             // Get real Faces
             var faces = beam.GetFrontFaces();
 
-            // Returns the first end face whose normal differs from the start to end direction, so
-            // which end this yields depends on face order; null when none is found.
-            return faces.FirstOrDefault(f => !f.Normal.Equals(beamCenterLine));
+            // Returns the end face whose plane lies nearest the start point; null when none is
+            // found.
+            return faces.OrderBy(f => System.Math.Abs(f.Plane.DistanceTo(startPoint))).FirstOrDefault();
         }
 
         public static System.Collections.Generic.List<Face3> GetFrontFaces(this Beam beam)
