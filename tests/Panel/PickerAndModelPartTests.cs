@@ -164,6 +164,8 @@ namespace TimberFrame.Tests.Panel
             panel.General();
             var top = panel.Wall.Handles<SegmentHandle>().Single(h => h.StartPoint.Z == 2700 && h.EndPoint.Z == 2700);
 
+            // Pointing at another edge first leaves only the dimension of the edge pointed at last.
+            panel.Wall.Handles<SegmentHandle>().Single(h => h.StartPoint.Z == 0 && h.EndPoint.Z == 0).Highlight();
             top.Highlight();
             panel.Wall.Manipulators<LinearDimensionManipulator>().Single().ChangeMeasure(5000);
 

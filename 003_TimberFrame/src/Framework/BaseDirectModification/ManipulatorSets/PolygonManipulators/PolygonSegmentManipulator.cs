@@ -31,6 +31,7 @@ public class PolygonSegmentManipulator(List<Vector3> polygonPoints, bool closePo
     /// even after corners move.
     /// </summary>
     private readonly Face3 _face = new Face3(polygonPoints);
+    private LinearDimensionManipulator _linearDimensionManipulator;
     protected override void OnInitialize()
     {
         try
@@ -253,8 +254,10 @@ public class PolygonSegmentManipulator(List<Vector3> polygonPoints, bool closePo
                   {
                        directionNormal = UnitVector3.UnitY;
                   }
-                  // Create a Manipulator
+                  // Create a Manipulator; the one made on the previous highlight change goes
+                  _linearDimensionManipulator?.Dispose();
                   LinearDimensionManipulator linearDimensionManipulator = ManipulatorFactory.CreateLinearDimensionManipulator(ManipulatorManager, null, segmentHandleLinear.StartPoint, segmentHandleLinear.EndPoint, directionNormal);
+                  _linearDimensionManipulator = linearDimensionManipulator;
                   // The manipulator is tagged with the handle's current segment, which
                   // OnMeasureChanged reads as the edited edge.
                   linearDimensionManipulator.Tag = segmentHandleLinear.Segment;
