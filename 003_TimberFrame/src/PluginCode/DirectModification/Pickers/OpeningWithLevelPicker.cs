@@ -172,13 +172,12 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
                 if (args.Interrupted) return;
 
                 // This branch is reached only with three or more picks, and only when the picker
-                // ends normally. Unlike the click path, it converts the points to local
-                // coordinates.
+                // ends normally. Like the click path, it passes world coordinates.
                 if (_pickedPoints.Count >= 3)
                 {
                     _pickedPoints.RemoveDuplicates(GeometryTolerance.Graphics);
 
-                    OnPickPointsCompletedEvent?.Invoke(_pickedPoints.Select(s => ExtendVector3List.Transform(_input.MatrixToLocal, s)).ToList(), _topLevel, _bottomLevel);
+                    OnPickPointsCompletedEvent?.Invoke(_pickedPoints, _topLevel, _bottomLevel);
 
                     _picker.StopPicking();
                     _graphics.Clear();
