@@ -107,9 +107,9 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
                     _picker.StopPicking();
                     _graphics.Clear();
 
-                    // The list holds the four corners in world coordinates. The click is then
-                    // appended again after the event, making five entries.
+                    // The list holds the four corners in world coordinates.
                     OnPickPointsCompletedEvent?.Invoke(_pickedPoints);
+                    return;
                 }
 
                 _pickedPoints.Add(projectedPoint);
