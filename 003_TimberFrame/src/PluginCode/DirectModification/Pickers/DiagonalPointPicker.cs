@@ -60,7 +60,11 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
         {
             try
             {
-                if (args.Interrupted) return;
+                if (args.Interrupted)
+                {
+                    _graphics.Clear();
+                    return;
+                }
 
                 // This branch is reached only with three or more points when the picker ends
                 // normally. The points are passed on in world coordinates, as on the click path.
