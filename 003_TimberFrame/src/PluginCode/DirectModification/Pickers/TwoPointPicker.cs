@@ -73,13 +73,18 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
         }
 
         /// <summary>
-        /// Interrupted endings report nothing. Reporting here needs at least three stored points.
+        /// Interrupted endings report nothing and clear the preview. Reporting here needs at least
+        /// three stored points.
         /// </summary>
         private void OnPickEnding(IPickerListener sender, PickerEndingEventArgs args)
         {
             try
             {
-                if (args.Interrupted) return;
+                if (args.Interrupted)
+                {
+                    Graphics.Clear();
+                    return;
+                }
 
                 if (_pickedPoints.Count >= 3)
                 {
