@@ -82,14 +82,18 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
         }
 
         /// <summary>
-        /// Runs when the session ends. An interrupted ending is ignored, so nothing is reported on
-        /// cancel.
+        /// Runs when the session ends. An interrupted ending only clears the preview, so nothing is
+        /// reported on cancel.
         /// </summary>
         private void OnPickEnding(IPickerListener sender, PickerEndingEventArgs args)
         {
             try
             {
-                if (args.Interrupted) return;
+                if (args.Interrupted)
+                {
+                    Graphics.Clear();
+                    return;
+                }
 
                 if (_pickedPoints.Count >= 3)
                 {
