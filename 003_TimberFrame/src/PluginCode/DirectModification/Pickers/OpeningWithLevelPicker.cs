@@ -169,7 +169,11 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
         {
             try 
             {
-                if (args.Interrupted) return;
+                if (args.Interrupted)
+                {
+                    _graphics.Clear();
+                    return;
+                }
 
                 // This branch is reached only with three or more picks, and only when the picker
                 // ends normally. Like the click path, it passes world coordinates.
