@@ -77,7 +77,11 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
         {
             try
             {
-                if (args.Interrupted) return;
+                if (args.Interrupted)
+                {
+                    Graphics.Clear();
+                    return;
+                }
 
                 if (_pickedPoints.Count >= 3)
                 {
