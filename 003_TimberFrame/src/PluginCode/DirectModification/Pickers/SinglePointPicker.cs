@@ -110,7 +110,11 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
         {
             try
             {
-                if (args.Interrupted) return;
+                if (args.Interrupted)
+                {
+                    Graphics.Clear();
+                    return;
+                }
 
                 // Nothing in this class adds to this list, so with the code shown this condition
                 // is false and this branch does not run.
