@@ -60,6 +60,15 @@ namespace TimberFrame.Tests.Plugin
         }
 
         [Fact]
+        public void HorizontalBattensToATargetLeaveNoWiderGap()
+        {
+            var wall = OutsideLayer("{\"ObjectPlateType\": 2, \"OutsideProfile\": {\"DistanceOption\": 3, \"StartOffset\": 600}}");
+
+            var zs = wall.Beams("PANLAT").Select(b => Line(b)[0].Z).Distinct().OrderBy(z => z).ToList();
+            Assert.All(zs.Zip(zs.Skip(1), (a, b) => b - a), gap => Assert.True(gap <= 600));
+        }
+
+        [Fact]
         public void VerticalBoardsAreLaidInColumnsStoppedAtTheWindow()
         {
             // Horizontal boards: OutsideSheathingTests.

@@ -246,7 +246,7 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfil
                 var realDistance = beginSegment.DistanceTo(endSegment.Origin);
 
                 var stancionSegments = new List<Segment3> { beginSegment };
-                var distance = _plate.OutsideProfile.StartOffset;
+                double distance = 0;
 
                 // Ceiling keeps every gap at or below TargetDistance. For example, a span of 2450
                 // with a target of 600 gives 5 gaps of 490.
@@ -257,8 +257,8 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PlateObjectCreators.PlateProfil
                 var gapDistance = ExtendDouble.Round(realDistance / numberOfSegmentGaps, 0);
 
                 // This stops before a batten would reach or pass the end line, so there is no
-                // duplicate at the end. The counter starts at StartOffset because beginSegment is
-                // already shifted by it.
+                // duplicate at the end. The counter starts at 0 because realDistance is measured
+                // from beginSegment, which is already shifted by StartOffset.
                 while (distance + gapDistance < realDistance)
                 {
                     beginSegment = beginSegment.Translate(gapDistance * moveDirection);
