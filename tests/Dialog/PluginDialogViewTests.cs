@@ -22,7 +22,7 @@ namespace TimberFrame.Tests.Dialog
                 folder = folder.Parent;
             }
 
-            return Path.Combine(new[] { folder.FullName, "003_TimberFrame", "src", "PluginCode" }.Concat(path).ToArray());
+            return Path.Combine(new[] { folder.FullName, "TimberFrame", "src", "PluginCode" }.Concat(path).ToArray());
         }
 
         [Fact]
