@@ -55,8 +55,8 @@ namespace TimberFrame.DashboardCode.TrimBim
                 var stream = new ReferenceFileTrimBim(modelPath);
 
                 //test trimbim load ; attribute storage
-                var trimaBimReader = AttributeStorageBuilder.FromTrimBim(stream);
-                var fullNames = trimaBimReader.FindFullyQualifiedAttributeNames();
+                var trimBimReader = AttributeStorageBuilder.FromTrimBim(stream);
+                var fullNames = trimBimReader.FindFullyQualifiedAttributeNames();
 
                 // The model is added with an identity transform and not loaded at once; the zoom right
                 // after fits the camera to the world area of this model.

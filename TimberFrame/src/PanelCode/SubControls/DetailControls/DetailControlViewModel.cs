@@ -181,18 +181,18 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
             {
                 if (_selectedItemsDetails.Any())
                 {
-                    var test = new DetailSubSetting();
+                    var subSetting = new DetailSubSetting();
 
                     foreach (var pair in _selectedItemsDetails)
                     {
                         var item = pair.Value;
                         if (item != null)
                         {
-                            test.Details.Add(item);
+                            subSetting.Details.Add(item);
                         }
                     }
 
-                    DetailSubSetting = test;
+                    DetailSubSetting = subSetting;
                 }
             }
             catch (Exception ex)
@@ -211,18 +211,18 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
             {
                 if (_selectedItemsDetailLines.Any())
                 {
-                    var test = new DetailLineSubSetting();
+                    var subSetting = new DetailLineSubSetting();
 
                     foreach (var pair in _selectedItemsDetailLines)
                     {
                         var item = pair.Value;
                         if (item != null)
                         {
-                            test.Details.Add(item);
+                            subSetting.Details.Add(item);
                         }
                     }
 
-                    DetailLineSubSetting = test;
+                    DetailLineSubSetting = subSetting;
                 }
             }
             catch (Exception ex)
@@ -333,10 +333,10 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
 
                         // SelectedItem is the primary row; its first detail becomes the selected
                         // detail, or null when the line has none.
-                        if (senderItem.SelectedItem is DetailLine test)
+                        if (senderItem.SelectedItem is DetailLine detailLine)
                         {
-                            SelectedDetailLine = test;
-                            SelectedDetail = test.Details.FirstOrDefault();
+                            SelectedDetailLine = detailLine;
+                            SelectedDetail = detailLine.Details.FirstOrDefault();
 
                             SessionHandler.SaveDetailLine(Input.Session, ActiveControl.Detail, SelectedDetailLine.Guid);
                             if (SelectedDetail != null)
@@ -387,11 +387,11 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
                         
                         // Only the primary row drives the session and the handles; the rest of the
                         // selection only feeds the preset save.
-                        if (senderItem.SelectedItem is Detail test)
+                        if (senderItem.SelectedItem is Detail detail)
                         {
-                            SelectedDetail = test;
+                            SelectedDetail = detail;
                             
-                            SessionHandler.SaveDetail(Input.Session, ActiveControl.Detail, test.Guid);
+                            SessionHandler.SaveDetail(Input.Session, ActiveControl.Detail, detail.Guid);
                             ActivateDirectModification(SelectedDetail);
                         }
                     }
@@ -439,9 +439,9 @@ namespace TimberFrame.PanelCode.SubControls.DetailControls
 
                 // The new default line becomes the selection; the plugin update pushes it to the
                 // model.
-                var test = DetailLine.GetDefault();
+                var detailLine = DetailLine.GetDefault();
 
-                Input.ViewModel.General.DetailLines.Add(test);
+                Input.ViewModel.General.DetailLines.Add(detailLine);
                 SelectedDetailLine = Input.ViewModel.General.DetailLines.LastOrDefault();
 
                 Input.UpdatePlugin();

@@ -403,17 +403,17 @@ namespace TimberFrame.DashboardCode.Controls.Creators.BvxCheckers
         {
             try
             {
-                List<Vector3> pointsOfInetersection = new List<Vector3>();
+                List<Vector3> pointsOfIntersection = new List<Vector3>();
                 foreach (var beamSegment in beamSegments)
                 {
                     var intersection = beamSegment.IntersectionWith(plane);
                     if (intersection != null)
                     {
-                        pointsOfInetersection.Add(intersection.Value);
+                        pointsOfIntersection.Add(intersection.Value);
                     }
                 }
 
-                if (pointsOfInetersection.Any())
+                if (pointsOfIntersection.Any())
                 {
                     return true;
                 }

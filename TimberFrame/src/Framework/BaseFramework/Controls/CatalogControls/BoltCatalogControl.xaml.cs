@@ -242,11 +242,11 @@ namespace TimberFrame.Framework.BaseFramework.Controls.CatalogControls
                 var binding = BindingOperations.GetBinding(boltCatalog, BoltCatalogControl.ValueProperty);
                 if (binding != null)
                 {
-                    var test = ChildControlHelper<BoltCatalogControl>.GetBindingProperty(d, BoltCatalogControl.ValueProperty);
-                    if (test != null)
+                    var filterCheckBox = ChildControlHelper<BoltCatalogControl>.GetBindingProperty(d, BoltCatalogControl.ValueProperty);
+                    if (filterCheckBox != null)
                     {
-                        test.Attribute = binding.Path.Path;
-                        test.IsChecked = true;
+                        filterCheckBox.Attribute = binding.Path.Path;
+                        filterCheckBox.IsChecked = true;
                     }
                 }
 

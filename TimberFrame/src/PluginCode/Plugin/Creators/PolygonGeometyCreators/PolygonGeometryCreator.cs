@@ -339,14 +339,13 @@ namespace TimberFrame.PluginCode.Plugin.Creators.PolygonGeometyCreators
                     widths.Add(_input.ViewModel.General.Frame.StartQ.GetWidth());
                 }
                 
-                var testContour = _input.PickerInput.PolygonPoints
+                var projectedContour = _input.PickerInput.PolygonPoints
                     .Select(s => basePlane.ClosestPointTo(s))
                     .ToList();
                 
                 var offsetCreator =
-                    new OffsetCreator(testContour, widths, 0);
-                var test = offsetCreator.GetPoints();
-                return test;
+                    new OffsetCreator(projectedContour, widths, 0);
+                return offsetCreator.GetPoints();
             }
             catch (Exception ex)
             {

@@ -138,11 +138,11 @@ namespace TimberFrame.PluginCode.Plugin.Creators.RandomCreators.Profiles
         public RandomBeamQ CloneRandom()
         {
             string jsonString = JsonConvert.SerializeObject(this);
-            var elevationCoordinatesViewModel = JsonConvert.DeserializeObject<RandomBeamQ>(jsonString);
+            var clone = JsonConvert.DeserializeObject<RandomBeamQ>(jsonString);
             // A new GUID keeps the clone from being Equal to the source. It is replaced by the
             // GUID of the inserted beam.
-            elevationCoordinatesViewModel.Guid = System.Guid.NewGuid().ToString();
-            return elevationCoordinatesViewModel;
+            clone.Guid = System.Guid.NewGuid().ToString();
+            return clone;
         }
     }
 }
