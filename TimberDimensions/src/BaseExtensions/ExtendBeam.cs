@@ -106,10 +106,6 @@ namespace TimberDimensions.Framework.BaseExtensions
         public static Face3 GetStartFace(this Beam beam)
         {
             var startPoint = beam.StartPoint.ToVector3();
-            var endPoint = beam.EndPoint.ToVector3();
-
-            UnitVector3 beamCenterLine =
-                new Segment3(startPoint, endPoint).Direction;
 
             // Get real Faces
             var faces = beam.GetFrontFaces();

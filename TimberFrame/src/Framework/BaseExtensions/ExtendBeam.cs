@@ -99,12 +99,10 @@ namespace TimberFrame.Framework.BaseExtensions
 
         public static Face3 GetStartFace(this Beam beam)
         {
-	        var seg = new Segment3(beam.StartPoint.ToVector3(), beam.EndPoint.ToVector3());
-	        UnitVector3 beamCenterLine = seg.Direction;
+            var startPoint = beam.StartPoint.ToVector3();
             var frontFaces = beam.GetFrontFaces();
             // Returns null if no front face qualifies; the front face whose plane lies nearest
             // the start point is taken.
-            var startPoint = seg.NegativeEnd;
             var startFace = frontFaces
                 .OrderBy(f => System.Math.Abs(f.Plane.DistanceTo(startPoint)))
                 .FirstOrDefault();
