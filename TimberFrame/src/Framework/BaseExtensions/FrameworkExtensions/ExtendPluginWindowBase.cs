@@ -85,9 +85,10 @@ namespace TimberFrame.Framework.BaseExtensions.FrameworkExtensions
         /// <param name="window"></param>
         /// <param name="viewModel"></param>
         /// <param name="pluginName"></param>
-        public static void GetViewModel(this object window, object viewModel, string pluginName)
+        /// <returns>object</returns>
+        public static object GetViewModel(this object window, object viewModel, string pluginName)
         {
-            StaticViewModel.GetInstance(pluginName);
+            return StaticViewModel.GetInstance(pluginName);
         }
     }
 }
