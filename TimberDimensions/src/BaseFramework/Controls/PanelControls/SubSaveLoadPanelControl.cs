@@ -361,7 +361,10 @@ namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls
                     ComboBoxFileListUpdate();
                     ComboBoxFileList.Text = fileName;
                     ComboBoxFileList.Focus();
+                    // InitializeFileList may switch the text to "standard", so the saved name is
+                    // set again afterwards.
                     InitializeFileList();
+                    ComboBoxFileList.Text = fileName;
                 }
                 catch (Exception exception)
                 {
@@ -390,8 +393,8 @@ namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls
                         {
                             var filePath = GetFilePath(fileName);
 
-                            // Errors while writing are logged. Errors outside this block are shown
-                            // in a message box.
+                            // Errors while writing are logged. Every error is shown in a message
+                            // box and passed on, so the caller does not list an unsaved name.
                             using (var file = File.CreateText(filePath))
                             {
                                 var serializer = new JsonSerializer
@@ -405,12 +408,14 @@ namespace TimberDimensions.Framework.BaseFramework.Controls.PanelControls
                     catch (Exception exception)
                     {
                         this.LogError(exception: exception, messageFrom: "Error in SaveValues.");
+                        throw;
                     }
                 }
             }
             catch (Exception Exc)
             {
                 MessageBox.Show(String.Format("Error in {0}. Message: {1}", "SaveValues", Exc));
+                throw;
             }
         }
 
