@@ -113,6 +113,10 @@ namespace TimberFrame.Tests.Plugin
                 "{\"General\": {\"Frame\": {\"StanchionDivideOption\": 2, \"MiddleStanchionDistances\": [1000, 1500, 2000]}}}"));
 
             Assert.Equal(new[] { 19.0, 57.0, 1000, 2500, 4500, 5943, 5981 }, wall.StudPositions(2700));
+
+            var ends = new Wall(Wall.Rectangle(6000, 2700,
+                "{\"General\": {\"Frame\": {\"StanchionDivideOption\": 2, \"EndStanchionDistances\": [1000, 1500]}}}"));
+            Assert.Equal(new[] { 19.0, 57.0, 1000, 2500, 5943, 5981 }, ends.StudPositions(2700));
         }
     }
 }

@@ -109,20 +109,22 @@ namespace TimberFrame.PluginCode.Plugin.Creators.StanchionCreators.StanchionByMa
                 placeSegment = placeSegment.ResizeFromBothSides(_frame.BottomQ.GetWidth(), (_frame.TopQ.GetWidth()));
                 if (_frame.EndStanchionDistances.Any())
                 {
-                    // Each end distance is multiplied by its 1-based position, so an entry of 600
-                    // at index 2 places a stud at 1800 from the start.
+                    // End distances accumulate from the start: entries 400 and 600 give studs at
+                    // 400 and 1000.
+                    var total = 0d;
                     for (int i = 0; i < _frame.EndStanchionDistances.Count; i++)
                     {
-                        var total = _frame.EndStanchionDistances[i] * (i + 1);
+                        total += _frame.EndStanchionDistances[i];
                         var placePositive = placeSegment.Translate((direction * total));
                         segments.Add(new StanchionSegment(placePositive) { StanchionPosition = StanchionPosition.EndLine });
                     }
 
-                    // Middle distances are likewise multiplied by position from the start and do
-                    // not follow the end studs.
+                    // Middle distances likewise accumulate from the start and do not follow the
+                    // end studs.
+                    total = 0d;
                     for (int j = 0; j < _frame.MiddleStanchionDistances.Count; j++)
                     {
-                        var total = _frame.MiddleStanchionDistances[j] * (j + 1);
+                        total += _frame.MiddleStanchionDistances[j];
                         var placePositive = placeSegment.Translate((direction * total));
                         segments.Add(new StanchionSegment(placePositive) { StanchionPosition = StanchionPosition.Middle });
                     }
