@@ -238,12 +238,12 @@ namespace TimberFrame.PluginCode.Plugin.Trackers
                     if (_zoneZeroParts.Any())
                     {
                         _mainPart = _zoneZeroParts.First();
-                        if (_mainPart == null)
+                    }
+                    if (_mainPart == null)
+                    {
+                        if (_randomParts.Any())
                         {
-                            if (_randomParts.Any())
-                            {
-                                _mainPart = _randomParts.First();
-                            }
+                            _mainPart = _randomParts.First();
                         }
                     }
                 }
