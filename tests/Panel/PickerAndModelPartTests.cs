@@ -145,6 +145,21 @@ namespace TimberFrame.Tests.Panel
         }
 
         [Fact]
+        public void AFreeTubeOfThreePicksOnTwoPlacesIsNotMade()
+        {
+            var panel = Panel();
+            panel.Electra().AddRandomTube();
+            foreach (var point in new[] { new Vector3(2500, 3070, 300), new Vector3(2500, 3070, 300), new Vector3(2500, 3070, 1000) })
+            {
+                panel.Wall.Connection.Picker.Pick(point);
+            }
+
+            panel.Wall.Connection.Picker.End();
+
+            Assert.Empty(panel.Wall.Stored.General.ElectraRandomTubes);
+        }
+
+        [Fact]
         public void TwoCornersPickedForAWindowAddItWhereTheyWere()
         {
             var panel = Panel();

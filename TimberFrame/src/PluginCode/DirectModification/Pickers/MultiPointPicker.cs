@@ -83,12 +83,12 @@ namespace TimberFrame.PluginCode.DirectModification.Pickers
                     return;
                 }
 
+                // Picks that coincide within graphics tolerance are removed before the count
+                // check, so the list passed on always holds at least three points.
+                _pickedPoints.RemoveDuplicates(tolerance: GeometryTolerance.Graphics);
+
                 if (_pickedPoints.Count >= 3)
                 {
-                    // Duplicates are removed only after the count check, so the list passed on can
-                    // hold fewer than three points when picks coincide within graphics tolerance.
-                    _pickedPoints.RemoveDuplicates(tolerance: GeometryTolerance.Graphics);
-
                     // Points are kept in global coordinates while picking and converted to local
                     // here with the input's matrix to local, so previews and the result use
                     // different frames.
