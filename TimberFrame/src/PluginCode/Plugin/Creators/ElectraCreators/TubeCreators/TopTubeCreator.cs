@@ -229,13 +229,15 @@ namespace TimberFrame.PluginCode.Plugin.Creators.ElectraCreators.TubeCreators
             }
         }
 
-        /// <summary>
-        /// The middle tube uses TubeTopMiddle as is, with no default filled in when it is null.
-        /// </summary>
         private void CreateMiddleTube(Segment3 segment)
         {
             try
             {
+                if (_electraBox.TubeTopMiddle == null)
+                {
+                    _electraBox.TubeTopMiddle = ElectraTube.GetDefault();
+                }
+
                 List<Vector3> tubePoints = GetPolyPoints(segment);
                 InsertTube(tubePoints, _electraBox.TubeTopMiddle);
             }
