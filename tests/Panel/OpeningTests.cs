@@ -83,6 +83,8 @@ namespace TimberFrame.Tests.Panel
             Assert.Same(loaded, offered.Single());
             var stored = panel.Wall.Stored.General.Openings.Single();
             Assert.Equal((2, 1210.0, 3000.0, guid), (stored.NumberOfFullLeftProfiles, stored.Width, stored.CenterPoint.X, stored.Guid));
+            // The opening now in the panel is the selected one, so the next edit reaches it.
+            Assert.Same(loaded, openings.SelectedOpening);
         }
 
         [Fact]

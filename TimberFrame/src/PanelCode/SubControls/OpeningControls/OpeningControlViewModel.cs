@@ -288,8 +288,8 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
 
                 if (result.Openings.Any())
                 {
-                    // These values are read before the slot is overwritten, because afterwards
-                    // SelectedOpening no longer refers to the item in the list.
+                    // These values are read before the slot is overwritten; afterwards the
+                    // loaded opening in that slot becomes SelectedOpening.
                     var height = SelectedOpening.Height;
                     var width = SelectedOpening.Width;
                     var topLevel = SelectedOpening.TopLevel;
@@ -302,6 +302,10 @@ namespace TimberFrame.PanelCode.SubControls.OpeningControls
                     Input.ViewModel.General.Openings[indexOf].TopLevel = topLevel;
                     Input.ViewModel.General.Openings[indexOf].Guid = guid;
                     Input.ViewModel.General.Openings[indexOf].CenterPoint = centerPoint;
+                    // Set on the field and raised by hand: Opening equality is by Guid, which
+                    // the loaded opening now shares, so the setter would keep the old object.
+                    _selectedOpening = Input.ViewModel.General.Openings[indexOf];
+                    this.RaisePropertyChanged(nameof(SelectedOpening));
                     Input.UpdatePlugin();
                 }
             }
