@@ -24,8 +24,10 @@ namespace TimberFrame.Tests.Plugin
         {
             var wall = General("{\"Slot\": {\"Create\": true}}");
 
-            Assert.Single(On<BooleanPart>(wall, Bottom(wall)));
+            var cut = (ContourPlate)On<BooleanPart>(wall, Bottom(wall)).Single().OperativePart;
             Assert.Single(wall.Objects.OfType<BooleanPart>());
+            // The slot starts at the underside of the 38 wide bottom plate.
+            Assert.Equal(0, cut.Contour.ContourPoints.Cast<Point>().Min(p => Math.Round(p.Z, 1)));
         }
 
         [Fact]

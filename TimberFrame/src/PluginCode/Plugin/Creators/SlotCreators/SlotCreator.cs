@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TimberFrame.Framework.BaseExtensions;
 using TimberFrame.PluginCode.Plugin.Creators.SlotCreators.Models;
+using TimberFrame.PluginCode.Plugin.Profiles;
 using TimberFrame.PluginCode.PluginSetup;
 using Tekla.Common.Geometry;
 using Tekla.Structures;
@@ -52,12 +53,12 @@ namespace TimberFrame.PluginCode.Plugin.Creators.SlotCreators
                     // Objects that are missing or are not beams are skipped without an error.
                     if (model.SelectModelObject(new Identifier(_input.ViewModel.General.Frame.BottomEdgeQ.Guid)) is Beam bottomPart)
                     {
-                        CreateCut(bottomPart);
+                        CreateCut(bottomPart, _input.ViewModel.General.Frame.BottomEdgeQ);
                     }
 
                     if (model.SelectModelObject(new Identifier(_input.ViewModel.General.Frame.BottomSecondEdgeQ.Guid)) is Beam bottomSecondPart)
                     {
-                        CreateCut(bottomSecondPart);
+                        CreateCut(bottomSecondPart, _input.ViewModel.General.Frame.BottomSecondEdgeQ);
                     }
                 }
                 else
@@ -65,12 +66,12 @@ namespace TimberFrame.PluginCode.Plugin.Creators.SlotCreators
                     var model = new Model();
                     if (model.SelectModelObject(new Identifier(_input.ViewModel.General.MainPartGuid)) is Beam bottomPart)
                     {
-                        CreateCut(bottomPart);
+                        CreateCut(bottomPart, _input.ViewModel.General.Frame.BottomQ);
                     }
 
                     if (model.SelectModelObject(new Identifier(_input.ViewModel.General.Frame.SecondBottomQ.Guid)) is Beam bottomSecondPart)
                     {
-                        CreateCut(bottomSecondPart);
+                        CreateCut(bottomSecondPart, _input.ViewModel.General.Frame.SecondBottomQ);
                     }
                 }
             }
@@ -80,12 +81,11 @@ namespace TimberFrame.PluginCode.Plugin.Creators.SlotCreators
             }
         }
 
-        private void CreateCut(Beam bottomPart)
+        private void CreateCut(Beam bottomPart, FrameBeamQ bottomQ)
         {
             var bottomCenterLine = ((Part)bottomPart).GetCenterLine(false).Cast<Point>().ToVector3List().ToSegment();
-            // The centre line is moved down by half the bottom edge member width, even when the
-            // main part is the one being cut.
-            var moveLine = bottomCenterLine.Translate(_input.ViewModel.General.Frame.BottomEdgeQ.GetWidth() * 0.5 * -_input.PickerInput.AxisZ);
+            // The centre line is moved down by half the width of the member being cut.
+            var moveLine = bottomCenterLine.Translate(bottomQ.GetWidth() * 0.5 * -_input.PickerInput.AxisZ);
             moveLine = moveLine.Translate(_slot.PlaneOffset * _input.PickerInput.AxisY);
             // One unit is added to each end; the negative sign lengthens the line here.
             moveLine = moveLine.ResizeFromBothSides(-1, -1);
